@@ -1,5 +1,4 @@
 using GooglePlayGames;
-using HoneyFramework;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

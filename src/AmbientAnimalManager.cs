@@ -1,4 +1,3 @@
-using HoneyFramework;
 using System.Collections.Generic;
 using UnityEngine;
 

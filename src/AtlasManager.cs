@@ -1,4 +1,3 @@
-using HoneyFramework;
 using UnityEngine;
 
 public class AtlasManager : MonoBehaviour

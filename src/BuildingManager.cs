@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using RiverTools;
 
 public class BuildingManager : MonoBehaviour
 {
@@ -203,7 +202,7 @@ public class BuildingManager : MonoBehaviour
 	{
 		// Main is never instantiated. Its single existing instance is re-initialized and added
 		// instead.
-		if ((data.Type != (int)Building.BuildingType.Main))
+		if ((data.Type != 1))
 		{
 			instance.InstantiateBuilding(data, reusableBuilding);
 		}
@@ -279,7 +278,7 @@ public class BuildingManager : MonoBehaviour
 			Building building = instance.InstantiateBuilding(data);
 
 			GameManager.CloseOpenWindow(false);
-			CameraController.CenterOnPoint(new Vector2(building.transform.position.x, building.transform.position.z));
+			CameraController.CenterOnPoint(new Vector2(building.transform.position.x, building.transform.position.z), 1f);
 
 			return true;
 		}

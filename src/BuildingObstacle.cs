@@ -11,7 +11,7 @@ public class BuildingObstacle : Building
     {
         if (buildingState == BuildingActionState.Extend)
             ChangeActiveState();
-        else if (buildingState == BuildingActionState.ObjectInfoDisplay)
+        else if (buildingState == BuildingActionState.Production)
             ChangeObjectInfoDisplay();
     }
 

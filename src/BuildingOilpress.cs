@@ -33,7 +33,7 @@ public class BuildingOilpress : BuildingProduction
 
     public override void ChangeState(BuildingActionState buildingState)
     {
-        if (buildingState == BuildingActionState.ObjectInfoDisplay && !isChangingState)
+        if (buildingState == BuildingActionState.Production && !isChangingState)
             StartCoroutine(ChangeProductionState());
     }
 

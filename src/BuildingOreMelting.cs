@@ -41,7 +41,7 @@ public class BuildingOreMelting : BuildingProduction
 
     public override void ChangeState(BuildingActionState buildingState)
     {
-        if (buildingState == BuildingActionState.ObjectInfoDisplay && !isChangingState)
+        if (buildingState == BuildingActionState.Production && !isChangingState)
             StartCoroutine(ChangeProductionState());
     }
 

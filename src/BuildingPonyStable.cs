@@ -67,7 +67,7 @@ public class BuildingPonyStable : BuildingMoveable
 
     public override void ChangeState(BuildingActionState buildingState)
     {
-        if (buildingState == BuildingActionState.None || buildingState == BuildingActionState.Shop || buildingState == BuildingActionState.Pony)
+        if (buildingState == BuildingActionState.Production || buildingState == BuildingActionState.Shop || buildingState == BuildingActionState.Pony)
         {
             InstantiatePonys(false);
         }

@@ -53,7 +53,7 @@ public class BuildingProduction : BuildingMoveable
 
     public override void ChangeState(BuildingActionState buildingState)
     {
-        if (buildingState == BuildingActionState.None && !isChangingState)
+        if (buildingState == BuildingActionState.Production && !isChangingState)
         {
             StartCoroutine(ChangeProductionState());
         }

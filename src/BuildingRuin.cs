@@ -4,7 +4,7 @@ public class BuildingRuin : Building
 
     public override void ChangeState(BuildingActionState buildingState)
     {
-        if (buildingState == BuildingActionState.None)
+        if (buildingState == BuildingActionState.Production)
         {
             ChangeObjectInfoDisplay();
         }

@@ -92,7 +92,7 @@ public class BuildingStable : BuildingMoveable
     /// <param name="buildingState">The new building state which should be checked.</param>
     public override void ChangeState(Building.BuildingActionState buildingState)
     {
-        if (buildingState == BuildingActionState.Normal)
+        if (buildingState == BuildingActionState.Production)
         {
             if (!isChangingState)
             {

@@ -25,7 +25,7 @@ public class BuildingTradingPost : Building
                 // Money can be collected when a truck carries money and its transit is over.
                 SetFinishedDisplay(TradingManager.Trucks != null && TradingManager.Trucks.Exists(obj => obj.Money > 0 && obj.TransitDuration <= 0f));
                 break;
-            case BuildingActionState.Normal:
+            case BuildingActionState.Production:
                 // The loop tween runs while a waiting customer's quest can be fulfilled with the
                 // stock. Other action states leave the display and tween untouched.
                 if (TradingManager.Customers != null && TradingManager.Customers.Exists(obj => obj.Duration <= 0f && TradingManager.HasEnoughItemsForQuest(obj)))

@@ -51,7 +51,7 @@ public class BuildingTree : BuildingMoveable
     /// <param name="buildingState">The new building state which should be checked.</param>
     public override void ChangeState(BuildingActionState buildingState)
     {
-        if (buildingState == BuildingActionState.Normal)
+        if (buildingState == BuildingActionState.Production)
         {
             this.ChangeAppearance();
         }

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
-using Notifications;
-using Quests;
 using Alvario;
 using Alvario.Languages;
 using UnityEngine;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
-using Notifications;
-using Quests;
 using Alvario;
 using Alvario.Languages;
 using UnityEngine;

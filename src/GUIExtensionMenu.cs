@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using Alvario;
 using UnityEngine.Analytics;
-using SimpleJSON;
 using Newtonsoft.Json.Linq;
 
 /// <summary>

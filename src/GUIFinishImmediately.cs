@@ -1,6 +1,4 @@
 using Newtonsoft.Json.Linq;
-using Notifications;
-using Quests;
 using Alvario;
 using Alvario.Languages;
 using UnityEngine;

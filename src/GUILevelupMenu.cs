@@ -1,4 +1,3 @@
-using Mitaria.Util;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Mitaria.Util;
 using UnityEngine;
 
 public class GUILibrary : GUIBase

@@ -10,7 +10,6 @@ using Alvario.Languages;
 using UnityEngine;
 using UnityEngine.Networking;
 
-using Stores;
 
 /// <summary>
 /// Paged newspaper window. Each page shows one news entry; the window waits for NewspaperManager to

@@ -74,7 +74,7 @@ public class GUIProfileHighscore : GUIBase {
     // sorting actually changes.
     if (togglePoints.value && HighscoreManager.Sorting != HighscoreManager.HighscoreSorting.Score) {
 
-      HighscoreManager.Initialize(HighscoreManager.HighscoreSorting.Score);
+      HighscoreManager.Initialize(HighscoreManager.HighscoreSorting.Score, 0);
 
     }
 
@@ -84,7 +84,7 @@ public class GUIProfileHighscore : GUIBase {
 
     if (toggleCustomers.value && HighscoreManager.Sorting != HighscoreManager.HighscoreSorting.Quests) {
 
-      HighscoreManager.Initialize(HighscoreManager.HighscoreSorting.Quests);
+      HighscoreManager.Initialize(HighscoreManager.HighscoreSorting.Quests, 0);
 
     }
 
@@ -94,7 +94,7 @@ public class GUIProfileHighscore : GUIBase {
 
     if (toggleTasks.value && HighscoreManager.Sorting != HighscoreManager.HighscoreSorting.Tasks) {
 
-      HighscoreManager.Initialize(HighscoreManager.HighscoreSorting.Tasks);
+      HighscoreManager.Initialize(HighscoreManager.HighscoreSorting.Tasks, 0);
 
     }
 

@@ -119,7 +119,7 @@ public class GUIRingMenu : GUIBase
                 }
             else
                 {
-                ringMenuRecipes[i].Initialize(null);
+                ringMenuRecipes[i].Initialize(null, null, false);
                 }
             }
         }

@@ -144,7 +144,7 @@ public class GUIRingMenuPony : GUIBase
                 }
             else
                 {
-                ringMenuRecipes[i].Initialize(null);
+                ringMenuRecipes[i].Initialize(null, null, false);
                 }
 
             // Each slot returns to its resting position with the amount label hidden, so a recipe
@@ -217,7 +217,7 @@ public class GUIRingMenuPony : GUIBase
             // The menu closes before the camera centers on the board's x/z ground position and the
             // pony menu opens.
             OnClickClose();
-            CameraController.CenterOnPoint(new Vector2(sensibleQuestBoard.transform.position.x, sensibleQuestBoard.transform.position.z));
+            CameraController.CenterOnPoint(new Vector2(sensibleQuestBoard.transform.position.x, sensibleQuestBoard.transform.position.z), 1f);
             PonyManager.InitializeMenu();
             }
         else

@@ -64,8 +64,8 @@ public class GUISearchMenuItem : MonoBehaviour
         SpriteBackground.color = isOdd ? OddColor : NormalColor;
         // The blocked and invite icons appear only in Players mode. There exactly one of them
         // shows, depending on Blocked.
-        SpriteBlocked.gameObject.SetActive(SearchManager.ActualSearchMode == SearchManager.SearchMode.Players && data.Blocked);
-        SpriteFriendInvite.gameObject.SetActive(SearchManager.ActualSearchMode == SearchManager.SearchMode.Players && !data.Blocked);
+        SpriteBlocked.gameObject.SetActive(SearchManager.ActualSearchMode == SearchManager.SearchMode.Friends && data.Blocked);
+        SpriteFriendInvite.gameObject.SetActive(SearchManager.ActualSearchMode == SearchManager.SearchMode.Friends && !data.Blocked);
 
         // The level label is hidden when either level or points is zero or below.
         if (data.Level <= 0 || data.Points <= 0)
@@ -88,7 +88,7 @@ public class GUISearchMenuItem : MonoBehaviour
     {
         // In Players mode clicks on blocked players are ignored. In every other mode all clicks
         // are passed on.
-        if (SearchManager.ActualSearchMode != SearchManager.SearchMode.Players || !data.Blocked)
+        if (SearchManager.ActualSearchMode != SearchManager.SearchMode.Friends || !data.Blocked)
         {
             SearchManager.ClickPlayer(data);
         }

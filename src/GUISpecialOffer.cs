@@ -1,4 +1,3 @@
-using Assets._Project.Script.Script.Models;
 using UnityEngine;
 using System.Collections.Generic;
 using Alvario.Languages;

@@ -1,4 +1,3 @@
-using Assets._Project.Script.Script.Models;
 using Alvario.Languages;
 using UnityEngine;
 

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ColorConverter = GaldaDor.ColorConverter;
 using Random = UnityEngine.Random;
-using TemporalStore = RiverTools.TemporalStore;
 
 public static partial class NetworkCallbacks {
 	/// <summary>
@@ -151,14 +149,14 @@ public static partial class NetworkCallbacks {
 				JsonObject paymentItem = ((JsonObject)paymentItems[0]);
 
 				List<int> paymentSelectables = GetPaymentBonusSelectables(paymentItem);
-				SpecialOfferManager.ShowPaymentPopup(paymentItem.GetInt("id").Value, paymentSelectables);
+				SpecialOfferManager.ShowPaymentPopup(paymentItem.GetInt("id").Value, paymentSelectables, 0);
 			}
 		}else if (data.ContainsKey("choices")) {
 			var paymentItems = data.GetArray("choices");
 			UnityEngine.Debug.Log("Paymentitem\nChoices!");
 
 			List<GUIPaymentSelectables.PaymentPackage> paymentTransactions = GetPaymentPackages(paymentItems);
-			SpecialOfferManager.ShowPaymentPopup(paymentTransactions);
+			SpecialOfferManager.ShowPaymentPopup(paymentTransactions, 0);
 
 			UnityEngine.Debug.Log("Paymentitem\nChoices: ID: " + paymentItems.GetObject(0).GetInt("groupId").Value);
 		}
@@ -324,7 +322,7 @@ public static partial class NetworkCallbacks {
 	/// <param name="response">Response of the server.</param>
 	public static void GetCurrentTaskCallback(IJsonResult response) {
 		var data = response.ToObject();
-		TaskManager.SetNewTasks(GetTasks(data.GetArray("tasks")), true);
+		TaskManager.SetNewTasks(GetTasks(data.GetArray("tasks")), true, false, false);
 	}
 
 	/// <summary>

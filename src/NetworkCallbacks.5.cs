@@ -315,7 +315,7 @@ public static partial class NetworkCallbacks
 
         if (!(poniesWeddingHall is null))
         {
-            PonyManager.InstantiatePonyCustomer(null);
+            PonyManager.InstantiatePonyCustomer(null, false);
         }
 
         // remaining_pins must be present, since .Value is read without a check.
@@ -425,11 +425,11 @@ public static partial class NetworkCallbacks
             // the key order of "list", one per date.
             if (jsonObjectPerDate.GetBool("user").Value)
             {
-                visitStatusPerDate.Visit = jsonObjectPerDate.GetBool("friend").Value ? RelationsManager.VisitStatus.PlayerAndFriend : RelationsManager.VisitStatus.Player;
+                visitStatusPerDate.Visit = jsonObjectPerDate.GetBool("friend").Value ? RelationsManager.VisitStatus.CompletedVisit : RelationsManager.VisitStatus.PlayerVisitedFriend;
             }
             else
             {
-                visitStatusPerDate.Visit = jsonObjectPerDate.GetBool("friend").Value ? RelationsManager.VisitStatus.Friend : RelationsManager.VisitStatus.None;
+                visitStatusPerDate.Visit = jsonObjectPerDate.GetBool("friend").Value ? RelationsManager.VisitStatus.FriendVisitedPlayer : RelationsManager.VisitStatus.NoVisit;
             }
 
             visitStatus.Add(visitStatusPerDate);

@@ -26,10 +26,10 @@ public static partial class NetworkCallbacks
 		}
 		if (o.ContainsKey("marketInventory"))
 		{
-			marketplace.MarketplaceSlots = ReturnMarketplaceSlots(o.GetArray("marketInventory"));
+			marketplace.MarketplaceSlots = ReturnMarketplaceSlots(o.GetArray("marketInventory"), false);
 			// Both lists come from the same marketInventory array. The getWishes flag picks the
 			// wish entries instead of the sale entries.
-			marketplace.MarketplaceWishSlots = ReturnMarketplaceSlots(o.GetArray("marketInventory"), getWishes: true);
+			marketplace.MarketplaceWishSlots = ReturnMarketplaceSlots(o.GetArray("marketInventory"), true);
 		}
 		// GetValueOrDefault turns a missing or null marketMoney into 0, so the status refresh is
 		// requested only for a positive balance.
@@ -157,8 +157,8 @@ public static partial class NetworkCallbacks
 	{
 		if (data.ContainsKey("uniqueID"))
 		{
-			System.Collections.Generic.List<MarketplaceManager.MarketplaceSlot> slots = ReturnMarketplaceSlots(data.GetArray("marketInventory"));
-			System.Collections.Generic.List<MarketplaceManager.MarketplaceSlot> wishSlots = ReturnMarketplaceSlots(data.GetArray("marketInventory"), getWishes: true);
+			System.Collections.Generic.List<MarketplaceManager.MarketplaceSlot> slots = ReturnMarketplaceSlots(data.GetArray("marketInventory"), false);
+			System.Collections.Generic.List<MarketplaceManager.MarketplaceSlot> wishSlots = ReturnMarketplaceSlots(data.GetArray("marketInventory"), true);
 			MarketplaceManager.ChangeMarketplaceCallback(data.GetInt("uniqueID").Value, slots, wishSlots, data.ContainsKey("nextSlotPrice") ? data.GetInt("nextSlotPrice").Value : 0, data.ContainsKey("nextWishSlotPrice") ? data.GetInt("nextWishSlotPrice").Value : 0);
 			return true;
 		}
@@ -174,8 +174,8 @@ public static partial class NetworkCallbacks
 			{
 				BuildingID = o.GetInt("uniqueID").Value,
 				Message = o.GetString("message").Replace("\\n", "\n"),
-				MarketplaceSlots = ReturnMarketplaceSlots(o.GetArray("marketInventory")),
-				MarketplaceWishSlots = ReturnMarketplaceSlots(o.GetArray("marketInventory"), getWishes: true)
+				MarketplaceSlots = ReturnMarketplaceSlots(o.GetArray("marketInventory"), false),
+				MarketplaceWishSlots = ReturnMarketplaceSlots(o.GetArray("marketInventory"), true)
 			};
 			MarketplaceManager.InitializeFriendFarmOverviewCallback(obj);
 		}
@@ -193,8 +193,8 @@ public static partial class NetworkCallbacks
 		// already-bought warning can follow.
 		if (o.ContainsKey("uniqueID"))
 		{
-			System.Collections.Generic.List<MarketplaceManager.MarketplaceSlot> slots = ReturnMarketplaceSlots(o.GetArray("marketInventory"));
-			System.Collections.Generic.List<MarketplaceManager.MarketplaceSlot> wishSlots = ReturnMarketplaceSlots(o.GetArray("marketInventory"), getWishes: true);
+			System.Collections.Generic.List<MarketplaceManager.MarketplaceSlot> slots = ReturnMarketplaceSlots(o.GetArray("marketInventory"), false);
+			System.Collections.Generic.List<MarketplaceManager.MarketplaceSlot> wishSlots = ReturnMarketplaceSlots(o.GetArray("marketInventory"), true);
 			MarketplaceManager.BuyMarketplaceOfferCallback(o.GetInt("uniqueID").Value, slots, wishSlots);
 		}
 		else if (o.ContainsKey("warning") && (o.GetString("warning") == "somebody bought it before you" || o.GetString("warning") == "too slow, bitch!"))

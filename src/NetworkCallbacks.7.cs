@@ -1,8 +1,6 @@
-using RiverTools;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using JsonLib;
 public static partial class NetworkCallbacks
 {
 

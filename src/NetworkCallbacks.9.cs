@@ -1,5 +1,3 @@
-using RiverMainMenu;
-using RiverTools;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -92,7 +90,7 @@ public static partial class NetworkCallbacks
         //update tasks
         if (!pointsOnly && data.ContainsKey("tasks"))
         {
-            TaskManager.SetNewTasks(GetTasks(data.GetArray("tasks")), false, false);
+            TaskManager.SetNewTasks(GetTasks(data.GetArray("tasks")), false, false, false);
         }
 
         //update storystuff

@@ -8,7 +8,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-using JsonLib;
 
 /// <summary>
 /// Singleton holding the pony-ride state in static lists. Timers count down locally each second,

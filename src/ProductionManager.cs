@@ -624,7 +624,7 @@ public class ProductionManager : MonoBehaviour {
 			Transform obj = building == null ? GameManager.LastSelectedTransform ?? GameManager.CameraFrontObject : building.transform;
 			if (obj != null) {
 				if (GameManager.ActualVisitedFriendID == null) {
-					ObjectInfoDisplayManager.CreateFlyingDisplay(obj, amount, "Icon_" + itemID, item.IsSilo ? ObjectInfoDisplayManager.FlyingDisplayType.Wheat : ObjectInfoDisplayManager.FlyingDisplayType.Material3, new Vector2(70f, 70f));
+					ObjectInfoDisplayManager.CreateFlyingDisplay(obj, amount, "Icon_" + itemID, item.IsSilo ? ObjectInfoDisplayManager.FlyingDisplayType.SiloProduct : ObjectInfoDisplayManager.FlyingDisplayType.ShelterProduct, new Vector2(70f, 70f));
 				} else {
 					ObjectInfoDisplayManager.CreateFlyingDisplay(obj, amount, "Icon_" + itemID, ObjectInfoDisplayManager.FlyingDisplayType.Diamonds, new Vector2(70f, 70f));
 				}
