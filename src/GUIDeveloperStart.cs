@@ -81,5 +81,9 @@ public class GUIDeveloperStart : GUIBase
 
     public void OnStart()
     {
+        PlayerPrefs.SetString("SSID", this.inputSSID.value);
+        NetworkManager.IsDevServer = this.popupListServer.value == "DevServer";
+        this.Close();
+        GameManager.StartLogin(AlvarioLanguageTool.GetCodeByLanguage(this.popupListLanguage.value));
     }
 }
