@@ -15,6 +15,12 @@ namespace UnityEngine
 
 		public float speed { get; set; } = 1f;
 
+		/// <summary>No root motion: the animation moves nothing.</summary>
+		public Vector3 deltaPosition
+		{
+			get { return Vector3.zero; }
+		}
+
 		public void SetTrigger(string name)
 		{
 			this.triggers.Add(name);

@@ -705,6 +705,26 @@ namespace UnityEngine
 			return this.Contains((Vector2)point);
 		}
 
+		public static bool operator ==(Rect lhs, Rect rhs)
+		{
+			return lhs.x == rhs.x && lhs.y == rhs.y && lhs.width == rhs.width && lhs.height == rhs.height;
+		}
+
+		public static bool operator !=(Rect lhs, Rect rhs)
+		{
+			return !(lhs == rhs);
+		}
+
+		public override bool Equals(object other)
+		{
+			return other is Rect r && this == r;
+		}
+
+		public override int GetHashCode()
+		{
+			return this.x.GetHashCode() ^ (this.width.GetHashCode() << 2) ^ (this.y.GetHashCode() >> 2) ^ (this.height.GetHashCode() >> 1);
+		}
+
 		public override string ToString()
 		{
 			return string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", this.x, this.y, this.width, this.height);

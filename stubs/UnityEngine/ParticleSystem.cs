@@ -13,6 +13,11 @@ namespace UnityEngine
 
 		private Color startColor = Color.white;
 
+		private MinMaxCurve startLifetime = new MinMaxCurve(5f);
+
+		/// <summary>Playback position in seconds; kept as set.</summary>
+		public float time { get; set; }
+
 		public bool isPlaying
 		{
 			get { return this.playing; }
@@ -89,6 +94,12 @@ namespace UnityEngine
 			{
 				get { return this.system.looping; }
 				set { this.system.looping = value; }
+			}
+
+			public MinMaxCurve startLifetime
+			{
+				get { return this.system.startLifetime; }
+				set { this.system.startLifetime = value; }
 			}
 
 			public MinMaxGradient startColor

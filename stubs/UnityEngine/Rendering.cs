@@ -1,4 +1,6 @@
 // Part of the stand-in for the Unity engine: Camera, renderers, materials, textures and lights. Nothing is drawn.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	public class Camera : Behaviour
@@ -136,11 +138,25 @@ namespace UnityEngine
 			this.name = source.name;
 			this.color = source.color;
 			this.mainTexture = source.mainTexture;
+			this.colors = new Dictionary<string, Color>(source.colors);
 		}
+
+		private Dictionary<string, Color> colors = new Dictionary<string, Color>();
 
 		public Color color { get; set; } = Color.white;
 
 		public Texture mainTexture { get; set; }
+
+		/// <summary>A color property not set yet reads as (0, 0, 0, 0).</summary>
+		public Color GetColor(string name)
+		{
+			return this.colors.TryGetValue(name, out Color value) ? value : Color.clear;
+		}
+
+		public void SetColor(string name, Color value)
+		{
+			this.colors[name] = value;
+		}
 	}
 
 	public class Texture : Object
