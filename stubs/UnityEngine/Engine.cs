@@ -117,6 +117,7 @@ namespace UnityEngine
 			DestroyQueued();
 			LoadQueuedScenes();
 			behaviours.RemoveAll(behaviour => behaviour.destroyed);
+			sceneObjects.RemoveAll(go => go.destroyed);
 			coroutines.RemoveAll(coroutine => coroutine.done);
 		}
 
@@ -124,15 +125,25 @@ namespace UnityEngine
 
 		#region Objects
 
-		internal static GameObject[] SceneObjects()
+		/// <summary>The scene's objects that are not destroyed, oldest first.</summary>
+		internal static List<GameObject> SceneObjects()
 		{
-			return sceneObjects.ToArray();
+			List<GameObject> alive = new List<GameObject>(sceneObjects.Count);
+			foreach (GameObject go in sceneObjects)
+			{
+				if (!go.destroyed)
+				{
+					alive.Add(go);
+				}
+			}
+			return alive;
 		}
 
 		internal static void Register(GameObject go)
 		{
-			if (!go.isAsset)
+			if (!go.isAsset && !go.inScene)
 			{
+				go.inScene = true;
 				sceneObjects.Add(go);
 			}
 		}
@@ -141,14 +152,12 @@ namespace UnityEngine
 		internal static void SetAsset(GameObject go, bool asset)
 		{
 			go.isAsset = asset;
-			if (asset)
+			if (asset && go.inScene)
 			{
+				go.inScene = false;
 				sceneObjects.Remove(go);
 			}
-			else if (!sceneObjects.Contains(go))
-			{
-				sceneObjects.Add(go);
-			}
+			Register(go);
 			foreach (Transform child in go.transform.children)
 			{
 				SetAsset(child.gameObject, asset);
@@ -290,7 +299,6 @@ namespace UnityEngine
 						MarkDestroyed(component);
 					}
 					member.destroyed = true;
-					sceneObjects.Remove(member);
 				}
 				go.transform.Detach();
 			}
@@ -362,7 +370,7 @@ namespace UnityEngine
 				}
 				if (load.Value == SceneManagement.LoadSceneMode.Single)
 				{
-					foreach (GameObject go in sceneObjects.ToArray())
+					foreach (GameObject go in SceneObjects())
 					{
 						if (!go.destroyed && ReferenceEquals(go.transform.parent, null) && !go.dontDestroyOnLoad)
 						{
@@ -567,8 +575,9 @@ namespace UnityEngine
 		/// <summary>Runs a coroutine until its next yield, entering nested enumerators at once.</summary>
 		internal static void RunCoroutine(Coroutine coroutine)
 		{
-			if (!coroutines.Contains(coroutine))
+			if (!coroutine.registered)
 			{
+				coroutine.registered = true;
 				coroutines.Add(coroutine);
 			}
 			while (!coroutine.done)

@@ -18,6 +18,9 @@ namespace UnityEngine
 
 		internal bool dontDestroyOnLoad;
 
+		/// <summary>Listed among the scene's objects.</summary>
+		internal bool inScene;
+
 		private string tagValue = "Untagged";
 
 		public GameObject() : this("New Game Object")

@@ -167,6 +167,9 @@ namespace UnityEngine
 
 		internal bool done;
 
+		/// <summary>Listed among the running coroutines.</summary>
+		internal bool registered;
+
 		/// <summary>What the coroutine waits for, and the frame in which it began to wait.</summary>
 		internal object waitingFor;
 
