@@ -732,7 +732,9 @@ namespace UnityEngine
 						continue;
 					}
 					Type fieldType = field.FieldType;
-					if (fieldType == typeof(GameObject) || (typeof(Component).IsAssignableFrom(fieldType) && !fieldType.IsAbstract))
+					bool concreteComponent = typeof(Component).IsAssignableFrom(fieldType) && !fieldType.IsAbstract
+						&& fieldType != typeof(Component) && fieldType != typeof(Behaviour) && fieldType != typeof(MonoBehaviour);
+					if (fieldType == typeof(GameObject) || concreteComponent)
 					{
 						fields.Add(field);
 					}

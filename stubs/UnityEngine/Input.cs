@@ -62,11 +62,6 @@ namespace UnityEngine
 			};
 		}
 
-		public static Touch[] touches
-		{
-			get { return touchCount == 1 ? new[] { GetTouch(0) } : new Touch[0]; }
-		}
-
 		public static Vector3 mousePosition
 		{
 			get { return tapPoint; }
@@ -81,11 +76,6 @@ namespace UnityEngine
 		{
 			return button == 0 && tapFrame == 2;
 		}
-
-		public static bool GetMouseButton(int button)
-		{
-			return button == 0 && tapFrame > 0;
-		}
 	}
 
 	public struct Touch
@@ -93,8 +83,6 @@ namespace UnityEngine
 		public int fingerId { get; set; }
 
 		public Vector2 position { get; set; }
-
-		public Vector2 deltaPosition { get; set; }
 
 		public TouchPhase phase { get; set; }
 

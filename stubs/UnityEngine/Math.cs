@@ -62,12 +62,6 @@ namespace UnityEngine
 			return Clamp(t - Floor(t / length) * length, 0f, length);
 		}
 
-		public static float PingPong(float t, float length)
-		{
-			t = Repeat(t, length * 2f);
-			return length - Abs(t - length);
-		}
-
 		public static float DeltaAngle(float current, float target)
 		{
 			float delta = Repeat(target - current, 360f);
@@ -78,48 +72,9 @@ namespace UnityEngine
 			return delta;
 		}
 
-		public static float LerpAngle(float a, float b, float t)
-		{
-			return a + DeltaAngle(a, b) * Clamp01(t);
-		}
-
 		public static bool Approximately(float a, float b)
 		{
 			return Abs(b - a) < Max(1E-06f * Max(Abs(a), Abs(b)), Epsilon * 8f);
-		}
-
-		public static float SmoothStep(float from, float to, float t)
-		{
-			t = Clamp01(t);
-			t = -2f * t * t * t + 3f * t * t;
-			return to * t + from * (1f - t);
-		}
-
-		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-		{
-			smoothTime = Max(0.0001f, smoothTime);
-			float omega = 2f / smoothTime;
-			float x = omega * deltaTime;
-			float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-			float change = current - target;
-			float originalTo = target;
-			float maxChange = maxSpeed * smoothTime;
-			change = Clamp(change, -maxChange, maxChange);
-			target = current - change;
-			float temp = (currentVelocity + omega * change) * deltaTime;
-			currentVelocity = (currentVelocity - omega * temp) * exp;
-			float output = target + (change + temp) * exp;
-			if (originalTo - current > 0f == output > originalTo)
-			{
-				output = originalTo;
-				currentVelocity = (output - originalTo) / deltaTime;
-			}
-			return output;
-		}
-
-		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
-		{
-			return SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
 		}
 	}
 
@@ -482,24 +437,6 @@ namespace UnityEngine
 			return Normalize(q);
 		}
 
-		public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
-		{
-			Vector3 from = fromDirection.normalized;
-			Vector3 to = toDirection.normalized;
-			float dot = Vector3.Dot(from, to);
-			if (dot < -0.999999f)
-			{
-				Vector3 axis = Vector3.Cross(Vector3.right, from);
-				if (axis.magnitude < 1E-06f)
-				{
-					axis = Vector3.Cross(Vector3.up, from);
-				}
-				return AngleAxis(180f, axis);
-			}
-			Vector3 c = Vector3.Cross(from, to);
-			return Normalize(new Quaternion(c.x, c.y, c.z, 1f + dot));
-		}
-
 		public static Quaternion Normalize(Quaternion q)
 		{
 			float m = Mathf.Sqrt(Dot(q, q));
@@ -755,16 +692,6 @@ namespace UnityEngine
 		public static int Range(int min, int max)
 		{
 			return max <= min ? min : generator.Next(min, max);
-		}
-
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				float angle = Range(0f, 2f * Mathf.PI);
-				float radius = Mathf.Sqrt(value);
-				return new Vector2(Mathf.Cos(angle) * radius, Mathf.Sin(angle) * radius);
-			}
 		}
 	}
 }

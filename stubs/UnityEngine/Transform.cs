@@ -148,14 +148,6 @@ namespace UnityEngine
 			this.SetSiblingIndex(int.MaxValue);
 		}
 
-		public void DetachChildren()
-		{
-			foreach (Transform child in this.children.ToArray())
-			{
-				child.SetParent(null, true);
-			}
-		}
-
 		public IEnumerator GetEnumerator()
 		{
 			return this.children.ToArray().GetEnumerator();
@@ -202,19 +194,16 @@ namespace UnityEngine
 		public Vector3 forward
 		{
 			get { return this.rotation * Vector3.forward; }
-			set { this.rotation = Quaternion.LookRotation(value); }
 		}
 
 		public Vector3 right
 		{
 			get { return this.rotation * Vector3.right; }
-			set { this.rotation = Quaternion.FromToRotation(Vector3.right, value); }
 		}
 
 		public Vector3 up
 		{
 			get { return this.rotation * Vector3.up; }
-			set { this.rotation = Quaternion.FromToRotation(Vector3.up, value); }
 		}
 
 		public Vector3 TransformPoint(Vector3 position)
@@ -233,11 +222,6 @@ namespace UnityEngine
 		public Vector3 TransformDirection(Vector3 direction)
 		{
 			return this.rotation * direction;
-		}
-
-		public Vector3 InverseTransformDirection(Vector3 direction)
-		{
-			return Quaternion.Inverse(this.rotation) * direction;
 		}
 
 		public void Translate(Vector3 translation)
@@ -260,64 +244,11 @@ namespace UnityEngine
 			this.Translate(new Vector3(x, y, z), relativeTo);
 		}
 
-		public void Rotate(Vector3 eulers)
-		{
-			this.Rotate(eulers, Space.Self);
-		}
-
-		public void Rotate(Vector3 eulers, Space relativeTo)
-		{
-			Quaternion rotation = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self)
-			{
-				this.localRotation = this.localRotation * rotation;
-			}
-			else
-			{
-				this.rotation = rotation * this.rotation;
-			}
-		}
-
-		public void Rotate(float xAngle, float yAngle, float zAngle)
-		{
-			this.Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-		}
-
-		public void Rotate(Vector3 axis, float angle)
-		{
-			this.Rotate(axis, angle, Space.Self);
-		}
-
-		public void Rotate(Vector3 axis, float angle, Space relativeTo)
-		{
-			Quaternion rotation = Quaternion.AngleAxis(angle, relativeTo == Space.Self ? this.TransformDirection(axis) : axis);
-			this.rotation = rotation * this.rotation;
-		}
-
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
 		{
 			Quaternion rotation = Quaternion.AngleAxis(angle, axis);
 			this.position = point + rotation * (this.position - point);
 			this.rotation = rotation * this.rotation;
-		}
-
-		public void LookAt(Transform target)
-		{
-			this.LookAt(target.position, Vector3.up);
-		}
-
-		public void LookAt(Vector3 worldPosition)
-		{
-			this.LookAt(worldPosition, Vector3.up);
-		}
-
-		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-		{
-			Vector3 direction = worldPosition - this.position;
-			if (direction != Vector3.zero)
-			{
-				this.rotation = Quaternion.LookRotation(direction, worldUp);
-			}
 		}
 
 		#endregion
