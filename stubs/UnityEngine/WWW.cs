@@ -92,6 +92,11 @@ namespace UnityEngine
 			return WebUtility.UrlEncode(s);
 		}
 
+		public static string EscapeURL(string s, Encoding e)
+		{
+			return Uri.EscapeDataString(s).Replace("%20", "+");
+		}
+
 		public static string UnEscapeURL(string s)
 		{
 			return WebUtility.UrlDecode(s);
