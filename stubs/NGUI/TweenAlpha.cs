@@ -1,0 +1,20 @@
+// Stands in for NGUI's TweenAlpha: tweens the alpha of the widget on its object.
+using UnityEngine;
+
+/// <summary>
+/// Moves the widget's alpha from <see cref="from"/> to <see cref="to"/>.
+/// </summary>
+public class TweenAlpha : UITweener
+{
+    public float from = 1f;
+    public float to = 1f;
+
+    protected override void OnUpdate(float factor, bool isFinished)
+    {
+        UIWidget widget = GetComponent<UIWidget>();
+        if (widget != null)
+        {
+            widget.alpha = Mathf.Lerp(from, to, factor);
+        }
+    }
+}

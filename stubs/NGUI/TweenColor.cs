@@ -1,0 +1,20 @@
+// Stands in for NGUI's TweenColor: tweens the colour of the widget on its object.
+using UnityEngine;
+
+/// <summary>
+/// Moves the widget's colour from <see cref="from"/> to <see cref="to"/>.
+/// </summary>
+public class TweenColor : UITweener
+{
+    public Color from = Color.white;
+    public Color to = Color.white;
+
+    protected override void OnUpdate(float factor, bool isFinished)
+    {
+        UIWidget widget = GetComponent<UIWidget>();
+        if (widget != null)
+        {
+            widget.color = Color.Lerp(from, to, factor);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+// Stands in for NGUI's UISpriteData: one sprite's entry in an atlas.
+using System;
+
+/// <summary>
+/// A sprite of an atlas, known by its name.
+/// </summary>
+[Serializable]
+public class UISpriteData
+{
+    public string name = "Sprite";
+}
