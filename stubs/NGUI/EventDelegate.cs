@@ -1,5 +1,5 @@
-// Stands in for NGUI's EventDelegate: a call to a method picked by its target and its name, as kept
-// in the widgets' event lists (a button's onClick, an input's onChange...).
+// Stands in for the UI toolkit's EventDelegate: a call to a method picked by its target and its
+// name, as kept in the widgets' event lists (a button's onClick, an input's onChange...).
 using System;
 using System.Collections.Generic;
 using System.Reflection;

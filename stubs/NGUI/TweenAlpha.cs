@@ -1,4 +1,4 @@
-// Stands in for NGUI's TweenAlpha: tweens the alpha of the widget on its object.
+// Stands in for the UI toolkit's TweenAlpha: tweens the alpha of the widget on its object.
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,4 @@
-// Stands in for NGUI's TweenColor: tweens the colour of the widget on its object.
+// Stands in for the UI toolkit's TweenColor: tweens the colour of the widget on its object.
 using UnityEngine;
 
 /// <summary>

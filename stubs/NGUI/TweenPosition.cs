@@ -1,4 +1,4 @@
-// Stands in for NGUI's TweenPosition: tweens the local position of its object.
+// Stands in for the UI toolkit's TweenPosition: tweens the local position of its object.
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,4 @@
-// Stands in for NGUI's TweenScale: tweens the local scale of its object.
+// Stands in for the UI toolkit's TweenScale: tweens the local scale of its object.
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,5 @@
-// Stands in for NGUI's TweenTransform: tweens its object from one transform's place to another's.
+// Stands in for the UI toolkit's TweenTransform: tweens its object from one transform's place to
+// another's.
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,5 @@
-// Stands in for NGUI's UIAtlas: a texture holding many named sprites, with the list of their names.
+// Stands in for the UI toolkit's UIAtlas: a texture holding many named sprites, with the list of
+// their names.
 using System.Collections.Generic;
 using UnityEngine;
 

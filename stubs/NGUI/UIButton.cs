@@ -1,5 +1,5 @@
-// Stands in for NGUI's UIButton: a clickable UI element. NGUI's OnClick message presses it: when
-// the button is enabled, its onClick list runs (with UIButton.current set to it).
+// Stands in for the UI toolkit's UIButton: a clickable UI element. The toolkit's OnClick message
+// presses it: when the button is enabled, its onClick list runs (with UIButton.current set to it).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -92,7 +92,7 @@ public class UIButton : MonoBehaviour
     }
 
     /// <summary>
-    /// NGUI's click message: runs onClick when the button is enabled.
+    /// The toolkit's click message: runs onClick when the button is enabled.
     /// </summary>
     protected virtual void OnClick()
     {

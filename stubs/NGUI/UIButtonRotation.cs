@@ -1,5 +1,5 @@
-// Stands in for NGUI's UIButtonRotation: turns a button's target while the pointer hovers over it
-// or presses it. No pointer hovers or presses here, so it keeps no state.
+// Stands in for the UI toolkit's UIButtonRotation: turns a button's target while the pointer hovers
+// over it or presses it. No pointer hovers or presses here, so it keeps no state.
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,5 @@
-// Stands in for NGUI's UICamera: the camera that draws the UI and sends it the pointer's events.
-// No pointer is over the UI here, so nothing is hovered.
+// Stands in for the UI toolkit's UICamera: the camera that draws the UI and sends it the pointer's
+// events. No pointer is over the UI here, so nothing is hovered.
 using System.Collections.Generic;
 using UnityEngine;
 

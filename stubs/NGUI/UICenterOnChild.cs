@@ -1,12 +1,12 @@
-// Stands in for NGUI's UICenterOnChild: scrolls the scroll view above it so that one child sits in
-// the middle of the view, then reports that the move has finished.
+// Stands in for the UI toolkit's UICenterOnChild: scrolls the scroll view above it so that one
+// child sits in the middle of the view, then reports that the move has finished.
 using UnityEngine;
 
 /// <summary>
 /// Centers the scroll view above it on a child: on <see cref="CenterOn"/>, or on the child
 /// nearest to the middle when enabled or on <see cref="Recenter"/>. The middle of the view is
 /// where the scroll view's own origin was at the start of its content. The move is made at once;
-/// <see cref="onFinished"/> runs on the next update, when NGUI's spring would be done.
+/// <see cref="onFinished"/> runs on the next update, when the toolkit's smooth scroll would be done.
 /// </summary>
 public class UICenterOnChild : MonoBehaviour
 {

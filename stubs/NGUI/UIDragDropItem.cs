@@ -1,5 +1,5 @@
-// Stands in for NGUI's UIDragDropItem: a UI item that can be dragged and dropped on a surface.
-// The drag steps are virtual, for items that add their own behaviour.
+// Stands in for the UI toolkit's UIDragDropItem: a UI item that can be dragged and dropped on a
+// surface. The drag steps are virtual, for items that add their own behaviour.
 using UnityEngine;
 
 /// <summary>

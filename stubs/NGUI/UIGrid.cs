@@ -1,5 +1,5 @@
-// Stands in for NGUI's UIGrid: lays its active children out in cells of a fixed size, in the order
-// of their names, row by row.
+// Stands in for the UI toolkit's UIGrid: lays its active children out in cells of a fixed size, in
+// the order of their names, row by row.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,5 @@
-// Stands in for NGUI's UIImageButton: a button that shows one sprite name when it can be pressed
-// and another when it is disabled.
+// Stands in for the UI toolkit's UIImageButton: a button that shows one sprite name when it can be
+// pressed and another when it is disabled.
 using UnityEngine;
 
 /// <summary>

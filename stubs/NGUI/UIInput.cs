@@ -1,6 +1,6 @@
-// Stands in for NGUI's UIInput: a text input field. It keeps its text, checks typed characters
-// (its validation, onValidate and character limit), runs onChange when the text changes and
-// onSubmit on Submit(), and shows its text (or the default text) on its label.
+// Stands in for the UI toolkit's UIInput: a text input field. It keeps its text, checks typed
+// characters (its validation, onValidate and character limit), runs onChange when the text changes
+// and onSubmit on Submit(), and shows its text (or the default text) on its label.
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;

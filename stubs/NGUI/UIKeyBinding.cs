@@ -1,5 +1,5 @@
-// Stands in for NGUI's UIKeyBinding: ties a keyboard key to the UI object it sits on. It keeps the
-// key and what the key does.
+// Stands in for the UI toolkit's UIKeyBinding: ties a keyboard key to the UI object it sits on. It
+// keeps the key and what the key does.
 using UnityEngine;
 
 /// <summary>

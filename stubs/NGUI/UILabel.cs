@@ -1,5 +1,5 @@
-// Stands in for NGUI's UILabel: a text widget. It keeps its text and text settings; nothing is
-// drawn.
+// Stands in for the UI toolkit's UILabel: a text widget. It keeps its text and text settings;
+// nothing is drawn.
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,5 @@
-// Stands in for NGUI's UIPopupList: a drop-down list of texts. It keeps the chosen text; no list
-// is shown.
+// Stands in for the UI toolkit's UIPopupList: a drop-down list of texts. It keeps the chosen text;
+// no list is shown.
 using UnityEngine;
 
 /// <summary>

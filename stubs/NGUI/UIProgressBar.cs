@@ -1,5 +1,5 @@
-// Stands in for NGUI's UIProgressBar: a bar filled to a value from 0 to 1. It keeps the value and
-// runs onChange when it changes; nothing is drawn.
+// Stands in for the UI toolkit's UIProgressBar: a bar filled to a value from 0 to 1. It keeps the
+// value and runs onChange when it changes; nothing is drawn.
 using System.Collections.Generic;
 using UnityEngine;
 

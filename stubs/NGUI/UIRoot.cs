@@ -1,5 +1,5 @@
-// Stands in for NGUI's UIRoot: the top of a UI hierarchy, sized for a fixed screen height. Every
-// active root is in UIRoot.list.
+// Stands in for the UI toolkit's UIRoot: the top of a UI hierarchy, sized for a fixed screen
+// height. Every active root is in UIRoot.list.
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,5 +1,5 @@
-// Stands in for NGUI's UIScrollView: a clipped area whose content is scrolled by moving the scroll
-// view's object. It keeps where it started, to scroll back there.
+// Stands in for the UI toolkit's UIScrollView: a clipped area whose content is scrolled by moving
+// the scroll view's object. It keeps where it started, to scroll back there.
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,5 @@
-// Stands in for NGUI's UISprite: a widget that shows one named picture of an atlas. It keeps the
-// atlas and the sprite name; nothing is drawn.
+// Stands in for the UI toolkit's UISprite: a widget that shows one named picture of an atlas. It
+// keeps the atlas and the sprite name; nothing is drawn.
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,4 @@
-// Stands in for NGUI's UISpriteData: one sprite's entry in an atlas.
+// Stands in for the UI toolkit's UISpriteData: one sprite's entry in an atlas.
 using System;
 
 /// <summary>

@@ -1,5 +1,5 @@
-// Stands in for NGUI's UITable: stacks its active children one below the other, in the order of
-// their names, each taking the height of its widget.
+// Stands in for the UI toolkit's UITable: stacks its active children one below the other, in the
+// order of their names, each taking the height of its widget.
 using System;
 using System.Collections.Generic;
 using System.Linq;

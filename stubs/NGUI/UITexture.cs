@@ -1,5 +1,5 @@
-// Stands in for NGUI's UITexture: a widget that shows a whole texture. It keeps the texture;
-// nothing is drawn.
+// Stands in for the UI toolkit's UITexture: a widget that shows a whole texture. It keeps the
+// texture; nothing is drawn.
 using UnityEngine;
 
 /// <summary>

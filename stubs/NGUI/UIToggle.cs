@@ -1,5 +1,6 @@
-// Stands in for NGUI's UIToggle: a checkbox or radio button. It keeps its state; a change runs its
-// onChange list (with UIToggle.current set to it), and NGUI's click message flips it.
+// Stands in for the UI toolkit's UIToggle: a checkbox or radio button. It keeps its state; a change
+// runs its onChange list (with UIToggle.current set to it), and the toolkit's click message flips
+// it.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -43,7 +44,7 @@ public class UIToggle : MonoBehaviour
     }
 
     /// <summary>
-    /// NGUI's click message: a click flips the toggle.
+    /// The toolkit's click message: a click flips the toggle.
     /// </summary>
     private void OnClick()
     {

@@ -1,6 +1,6 @@
-// Stands in for NGUI's UITweener: the base of the tweens, which move a value from a start to an
-// end over time. While enabled, a tween advances each frame by Time.deltaTime (after its delay);
-// at the end it applies the end value, switches itself off and runs onFinished.
+// Stands in for the UI toolkit's UITweener: the base of the tweens, which move a value from a start
+// to an end over time. While enabled, a tween advances each frame by Time.deltaTime (after its
+// delay); at the end it applies the end value, switches itself off and runs onFinished.
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,5 +1,5 @@
-// Stands in for NGUI's UIWidget: the base of every drawn UI element (label, sprite, texture). It
-// keeps its colour, size, depth and pivot; nothing is drawn.
+// Stands in for the UI toolkit's UIWidget: the base of every drawn UI element (label, sprite,
+// texture). It keeps its colour, size, depth and pivot; nothing is drawn.
 using UnityEngine;
 
 /// <summary>
