@@ -47,17 +47,17 @@ public class EventDelegate
                 {
                     return mValue;
                 }
-                if (obj == null || string.IsNullOrEmpty(field))
+                if (obj == null || string.IsNullOrEmpty(this.field))
                 {
                     return obj;
                 }
                 const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-                FieldInfo fieldInfo = obj.GetType().GetField(field, flags);
+                FieldInfo fieldInfo = obj.GetType().GetField(this.field, flags);
                 if (fieldInfo != null)
                 {
                     return fieldInfo.GetValue(obj);
                 }
-                PropertyInfo propertyInfo = obj.GetType().GetProperty(field, flags);
+                PropertyInfo propertyInfo = obj.GetType().GetProperty(this.field, flags);
                 return propertyInfo != null ? propertyInfo.GetValue(obj, null) : null;
             }
             set
@@ -127,6 +127,16 @@ public class EventDelegate
     public bool isValid
     {
         get { return mCachedCallback != null || (mTarget != null && !string.IsNullOrEmpty(mMethodName)); }
+    }
+
+    /// <summary>Forgets the target, the method and the callback: nothing is called any more.</summary>
+    public void Clear()
+    {
+        mTarget = null;
+        mMethodName = null;
+        mCachedCallback = null;
+        mMethod = null;
+        mParameters = null;
     }
 
     /// <summary>

@@ -14,6 +14,12 @@ public class UIRoot : MonoBehaviour
     /// <summary>Screen height the UI is laid out for.</summary>
     public int manualHeight = 720;
 
+    /// <summary>Height the UI is laid out for: the fixed <see cref="manualHeight"/>.</summary>
+    public int activeHeight
+    {
+        get { return manualHeight; }
+    }
+
     private void OnEnable()
     {
         list.Add(this);
