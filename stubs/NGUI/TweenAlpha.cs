@@ -11,8 +11,7 @@ public class TweenAlpha : UITweener
 
     protected override void OnUpdate(float factor, bool isFinished)
     {
-        UIWidget widget = GetComponent<UIWidget>();
-        if (widget != null)
+        foreach (UIWidget widget in GetComponents<UIWidget>())
         {
             widget.alpha = Mathf.Lerp(from, to, factor);
         }

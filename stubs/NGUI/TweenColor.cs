@@ -11,8 +11,7 @@ public class TweenColor : UITweener
 
     protected override void OnUpdate(float factor, bool isFinished)
     {
-        UIWidget widget = GetComponent<UIWidget>();
-        if (widget != null)
+        foreach (UIWidget widget in GetComponents<UIWidget>())
         {
             widget.color = Color.Lerp(from, to, factor);
         }

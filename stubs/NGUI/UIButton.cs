@@ -33,8 +33,8 @@ public class UIButton : MonoBehaviour
         {
             if (!mColorKnown)
             {
-                UIWidget widget = GetComponent<UIWidget>();
-                mDefaultColor = widget != null ? widget.color : Color.white;
+                UIWidget[] widgets = GetComponents<UIWidget>();
+                mDefaultColor = widgets.Length > 0 ? widgets[0].color : Color.white;
                 mColorKnown = true;
             }
             return mDefaultColor;
@@ -48,7 +48,7 @@ public class UIButton : MonoBehaviour
 
     /// <summary>
     /// Whether the button reacts to clicks: the component is enabled, it is not switched off and
-    /// its collider (if it has one) is enabled. Setting it switches the collider too.
+    /// its colliders (if it has any) are enabled. Setting it switches the colliders too.
     /// </summary>
     public bool isEnabled
     {
@@ -58,8 +58,14 @@ public class UIButton : MonoBehaviour
             {
                 return false;
             }
-            Collider col = GetComponent<Collider>();
-            return col == null || col.enabled;
+            foreach (Collider col in GetComponents<Collider>())
+            {
+                if (!col.enabled)
+                {
+                    return false;
+                }
+            }
+            return true;
         }
         set
         {
@@ -68,8 +74,7 @@ public class UIButton : MonoBehaviour
                 return;
             }
             mIsEnabled = value;
-            Collider col = GetComponent<Collider>();
-            if (col != null)
+            foreach (Collider col in GetComponents<Collider>())
             {
                 col.enabled = value;
             }
@@ -84,8 +89,7 @@ public class UIButton : MonoBehaviour
     public void UpdateColor(bool shouldBeEnabled, bool immediate)
     {
         Color color = shouldBeEnabled ? defaultColor : disabledColor;
-        UIWidget widget = GetComponent<UIWidget>();
-        if (widget != null)
+        foreach (UIWidget widget in GetComponents<UIWidget>())
         {
             widget.color = color;
         }

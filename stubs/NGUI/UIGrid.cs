@@ -56,7 +56,7 @@ public class UIGrid : MonoBehaviour
         foreach (Transform child in children)
         {
             float depth = child.localPosition.z;
-            child.localPosition = new Vector3(cellWidth * x, -cellHeight * y, depth);
+            child.localPosition = new Vector3(cellWidth * x, cellHeight * -y, depth);
             if (++x >= maxPerLine && maxPerLine > 0)
             {
                 x = 0;

@@ -17,8 +17,8 @@ public class UIImageButton : MonoBehaviour
     private bool mIsEnabled = true;
 
     /// <summary>
-    /// Whether the button can be pressed: it is not switched off and its collider (if it has one)
-    /// is enabled. Setting it switches the collider too and updates the sprite.
+    /// Whether the button can be pressed: it is not switched off and its colliders (if it has any)
+    /// are enabled. Setting it switches the colliders too and updates the sprite.
     /// </summary>
     public bool isEnabled
     {
@@ -28,8 +28,14 @@ public class UIImageButton : MonoBehaviour
             {
                 return false;
             }
-            Collider col = GetComponent<Collider>();
-            return col == null || col.enabled;
+            foreach (Collider col in GetComponents<Collider>())
+            {
+                if (!col.enabled)
+                {
+                    return false;
+                }
+            }
+            return true;
         }
         set
         {
@@ -38,8 +44,7 @@ public class UIImageButton : MonoBehaviour
                 return;
             }
             mIsEnabled = value;
-            Collider col = GetComponent<Collider>();
-            if (col != null)
+            foreach (Collider col in GetComponents<Collider>())
             {
                 col.enabled = value;
             }

@@ -46,12 +46,11 @@ public class UILabel : UIWidget
     }
 
     /// <summary>
-    /// Makes the box collider on this object, if any, cover the label's size.
+    /// Makes the box colliders on this object, if any, cover the label's size.
     /// </summary>
     public void ResizeCollider()
     {
-        BoxCollider box = GetComponent<BoxCollider>();
-        if (box != null)
+        foreach (BoxCollider box in GetComponents<BoxCollider>())
         {
             box.size = new Vector3(width, height, 0f);
         }

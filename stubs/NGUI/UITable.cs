@@ -50,8 +50,8 @@ public class UITable : MonoBehaviour
         float y = 0f;
         foreach (Transform child in children)
         {
-            UIWidget widget = child.GetComponent<UIWidget>();
-            float height = widget != null ? widget.height : 0f;
+            UIWidget[] widgets = child.GetComponents<UIWidget>();
+            float height = widgets.Length > 0 ? widgets[0].height : 0f;
             child.localPosition = new Vector3(padding.x, y - padding.y, child.localPosition.z);
             y -= height + padding.y * 2f;
         }

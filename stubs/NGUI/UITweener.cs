@@ -40,11 +40,6 @@ public class UITweener : MonoBehaviour
         }
     }
 
-    protected virtual void Start()
-    {
-        Update();
-    }
-
     private void Update()
     {
         float delta = Time.deltaTime;
@@ -61,7 +56,7 @@ public class UITweener : MonoBehaviour
         }
 
         mFactor += amountPerDelta * delta;
-        if (duration == 0f || mFactor > 1f || mFactor < 0f)
+        if (duration == 0f || (mFactor >= 1f && mAmountPerDelta > 0f) || (mFactor <= 0f && mAmountPerDelta < 0f))
         {
             mFactor = Mathf.Clamp01(mFactor);
             Sample(mFactor, true);
@@ -95,7 +90,9 @@ public class UITweener : MonoBehaviour
         Play(false);
     }
 
-    /// <summary>Plays the tween in the given direction from where it is now.</summary>
+    /// <summary>
+    /// Plays the tween in the given direction from where it is now; it moves from the next frame.
+    /// </summary>
     public void Play(bool forward)
     {
         mAmountPerDelta = Mathf.Abs(amountPerDelta);
@@ -104,7 +101,6 @@ public class UITweener : MonoBehaviour
             mAmountPerDelta = -mAmountPerDelta;
         }
         enabled = true;
-        Update();
     }
 
     /// <summary>
