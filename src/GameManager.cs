@@ -145,7 +145,26 @@ public class GameManager : MonoBehaviour
 
 	public static GameManager instance { get; private set; }
 
-	public static event LoadLevelAction OnLoadLevel;
+	/// <summary>
+	/// Raised when the game starts and before each farm's data is applied; the managers renew
+	/// their lists. One that subscribes after the start gets the call at once, so its lists exist
+	/// before its first Update.
+	/// </summary>
+	public static event LoadLevelAction OnLoadLevel
+	{
+		add
+		{
+			onLoadLevel += value;
+			if (levelLoaded)
+			{
+				value();
+			}
+		}
+		remove
+		{
+			onLoadLevel -= value;
+		}
+	}
 
 	public static GameState ActualGameState { get; set; }
 	public static Building SelectedBuilding { get; set; }
@@ -203,6 +222,8 @@ public class GameManager : MonoBehaviour
 	/// </summary>
 	public bool GameServerUpdateInProgress;
 
+	private static LoadLevelAction onLoadLevel;
+	private static bool levelLoaded;
 	private static string paymentURL;
 	private static string languageCode;
 	private static bool clickBlocked;
@@ -300,9 +321,9 @@ public class GameManager : MonoBehaviour
 			Destroy(mole.gameObject);
 		}
 
-		if (OnLoadLevel != null)
+		if (onLoadLevel != null)
 		{
-			OnLoadLevel();
+			onLoadLevel();
 		}
 	}
 
@@ -529,7 +550,6 @@ public class GameManager : MonoBehaviour
 				QualitySettings.antiAliasing = 4;
 				break;
 		}
-		QualitySettings.realtimeReflectionProbes = PlayerPrefs.GetInt("reflection", QualitySettings.realtimeReflectionProbes ? 1 : 0) == 1;
 	}
 
 	#endregion
@@ -626,23 +646,90 @@ public class GameManager : MonoBehaviour
 		clickBlocked = block;
 	}
 
-	public static void OpenProductionMenu() { OpenMenu(GameState.Production); }
-	public static void OpenPonystableMenu() { OpenMenu(GameState.Ponystable); }
-	public static void OpenStorageMenu() { OpenMenu(GameState.Storage); }
-	public static void OpenTradingMenu() { OpenMenu(GameState.Trading); }
-	public static void OpenTaskMenu() { OpenMenu(GameState.Task); }
-	public static void OpenSkipTaskCooldownMenu() { OpenMenu(GameState.SkipTaskCooldown); }
-	public static void OpenShop() { OpenMenu(GameState.Shop); }
-	public static void OpenExtensionMenu() { OpenMenu(GameState.Extension); }
-	public static void OpenTreeMenu() { OpenMenu(GameState.Tree); }
-	public static void OpenWholesaleCustomerMenu() { OpenMenu(GameState.WholesaleCustomer); }
-	public static void OpenPeriodicCustomerMenu() { OpenMenu(GameState.PeriodicCustomer); }
-	public static void OpenPonyCustomerMenu() { OpenMenu(GameState.Ponyride); }
-	public static void OpenStoryQuestMenu() { OpenMenu(GameState.StoryQuest); }
-	public static void OpenSearchMenu() { OpenMenu(GameState.Search); }
-	public static void OpenRelationsMenu() { OpenMenu(GameState.Relations); }
-	public static void OpenProfileMenu() { OpenMenu(GameState.Profile); }
-	public static void OpenMessageMenu() { OpenMenu(GameState.Message); }
+	public static void OpenProductionMenu()
+	{
+		OpenMenu(GameState.Production);
+	}
+
+	public static void OpenPonystableMenu()
+	{
+		OpenMenu(GameState.Ponystable);
+	}
+
+	public static void OpenStorageMenu()
+	{
+		OpenMenu(GameState.Storage);
+	}
+
+	public static void OpenTradingMenu()
+	{
+		OpenMenu(GameState.Trading);
+	}
+
+	public static void OpenTaskMenu()
+	{
+		OpenMenu(GameState.Task);
+	}
+
+	public static void OpenSkipTaskCooldownMenu()
+	{
+		OpenMenu(GameState.SkipTaskCooldown);
+	}
+
+	public static void OpenShop()
+	{
+		OpenMenu(GameState.Shop);
+	}
+
+	public static void OpenExtensionMenu()
+	{
+		OpenMenu(GameState.Extension);
+	}
+
+	public static void OpenTreeMenu()
+	{
+		OpenMenu(GameState.Tree);
+	}
+
+	public static void OpenWholesaleCustomerMenu()
+	{
+		OpenMenu(GameState.WholesaleCustomer);
+	}
+
+	public static void OpenPeriodicCustomerMenu()
+	{
+		OpenMenu(GameState.PeriodicCustomer);
+	}
+
+	public static void OpenPonyCustomerMenu()
+	{
+		OpenMenu(GameState.Ponyride);
+	}
+
+	public static void OpenStoryQuestMenu()
+	{
+		OpenMenu(GameState.StoryQuest);
+	}
+
+	public static void OpenSearchMenu()
+	{
+		OpenMenu(GameState.Search);
+	}
+
+	public static void OpenRelationsMenu()
+	{
+		OpenMenu(GameState.Relations);
+	}
+
+	public static void OpenProfileMenu()
+	{
+		OpenMenu(GameState.Profile);
+	}
+
+	public static void OpenMessageMenu()
+	{
+		OpenMenu(GameState.Message);
+	}
 
 	public static void OpenPaymentWindow()
 	{
@@ -1149,8 +1236,17 @@ public class GameManager : MonoBehaviour
 		NetworkManager.AddWaitForRequests(new EventDelegate(instance, "OnLoadingFinished"));
 	}
 
+	/// <summary>
+	/// The friend's farm is loaded: moles, pins and the visit's bars come up. A visit left before
+	/// its load ended (a restart after a network error) is skipped.
+	/// </summary>
 	private void OnFriendFarmLoaded()
 	{
+		if (!ActualVisitedFriendID.HasValue)
+		{
+			return;
+		}
+
 		BuildingManager.ExecuteLateStart();
 		FloordecorationManager.Initialize();
 		VisitFriendManager.Initialize();
@@ -1187,14 +1283,15 @@ public class GameManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The managers' lists are created before their first Update. A developer scene asks for
-	/// server and SSID first, otherwise the login starts at once.
+	/// The level is loaded: the managers create their lists. A developer scene asks for server
+	/// and SSID first, otherwise the login starts at once.
 	/// </summary>
 	private void Start()
 	{
-		if (OnLoadLevel != null)
+		levelLoaded = true;
+		if (onLoadLevel != null)
 		{
-			OnLoadLevel();
+			onLoadLevel();
 		}
 
 		Payment.Initialize();
