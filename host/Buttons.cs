@@ -1,0 +1,68 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+
+namespace Host
+{
+	/// <summary>
+	/// The buttons a window's prefab would carry: each one's onClick calls a handler of the window
+	/// by name through an NGUI EventDelegate. A button is wired the first time its handler is asked
+	/// for: the window's own button field named after the handler (OnClickShop and buttonShop) when
+	/// it has one and nothing else calls it yet, else a new button under the window.
+	/// </summary>
+	public static class Buttons
+	{
+		private const BindingFlags AnyInstance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+		public static UIButton For(MonoBehaviour target, string handler)
+		{
+			foreach (UIButton button in target.GetComponentsInChildren<UIButton>(true))
+			{
+				if (button.onClick.Exists(call => call.target == target && call.methodName == handler))
+				{
+					return button;
+				}
+			}
+
+			UIButton wired = FieldNamedAfter(target, handler) ?? NewButton(target, handler);
+			wired.onClick.Add(new EventDelegate(target, handler));
+			return wired;
+		}
+
+		private static UIButton FieldNamedAfter(MonoBehaviour target, string handler)
+		{
+			string name = Simplify(handler.StartsWith("OnClick") ? handler.Substring("OnClick".Length) : handler);
+			for (Type type = target.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+			{
+				foreach (FieldInfo field in type.GetFields(AnyInstance | BindingFlags.DeclaredOnly))
+				{
+					if (field.GetValue(target) is UIButton button && button.onClick.Count == 0 && Simplify(field.Name) == name)
+					{
+						return button;
+					}
+				}
+			}
+			return null;
+		}
+
+		private static string Simplify(string name)
+		{
+			string lower = name.ToLowerInvariant();
+			foreach (string prefix in new[] { "button", "btn" })
+			{
+				if (lower.StartsWith(prefix))
+				{
+					return lower.Substring(prefix.Length);
+				}
+			}
+			return lower;
+		}
+
+		private static UIButton NewButton(MonoBehaviour target, string handler)
+		{
+			GameObject buttonObject = new GameObject(handler);
+			buttonObject.transform.parent = target.transform;
+			return buttonObject.AddComponent<UIButton>();
+		}
+	}
+}

@@ -1,0 +1,240 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+namespace Host
+{
+	/// <summary>
+	/// A player's touches and what a screen shows, as typed commands: click, type, tap, wait, show
+	/// and quit. Each command runs the frames that follow it until the game has handled its replies.
+	/// </summary>
+	public class Commands
+	{
+		/// <summary>Game seconds of one frame.</summary>
+		private const float Frame = 0.1f;
+
+		/// <summary>Game seconds a command's frames may run at most before the next command.</summary>
+		private const float MaxSettle = 30f;
+
+		private const BindingFlags AnyInstance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+		private readonly TextWriter output;
+
+		public Commands(TextWriter output)
+		{
+			this.output = output;
+		}
+
+		/// <summary>Runs one command line; false once the program should end.</summary>
+		public bool Run(string line)
+		{
+			if (line.Length == 0 || line.StartsWith("#"))
+			{
+				return true;
+			}
+			string[] parts = line.Split(new[] { ' ' }, 2);
+			string argument = parts.Length > 1 ? parts[1].Trim() : string.Empty;
+			switch (parts[0])
+			{
+				case "click":
+					Click(argument);
+					break;
+				case "type":
+					Type(argument);
+					break;
+				case "tap":
+					Tap(argument);
+					break;
+				case "wait":
+					Wait(float.Parse(argument, CultureInfo.InvariantCulture));
+					break;
+				case "show":
+					Show();
+					break;
+				case "quit":
+					return false;
+				default:
+					output.WriteLine("unknown command: " + parts[0] + " (click, type, tap, wait, show, quit)");
+					break;
+			}
+			output.Flush();
+			return true;
+		}
+
+		/// <summary>
+		/// Runs frames until the network queue has been idle for a few frames, so every reply of
+		/// the last touch has been handled.
+		/// </summary>
+		public void Settle()
+		{
+			int idleFrames = 0;
+			for (float time = 0f; time < MaxSettle && idleFrames < 5; time += Frame)
+			{
+				Engine.Step(Frame);
+				bool busy = NetworkManager.Instance != null && (NetworkManager.RequestInProgress || NetworkRequests.RequestBatchInProgress);
+				idleFrames = busy ? 0 : idleFrames + 1;
+			}
+		}
+
+		/// <summary>"Window.OnClickX" or "Window#2.OnClickX" (the third open instance).</summary>
+		private void Click(string argument)
+		{
+			int dot = argument.LastIndexOf('.');
+			MonoBehaviour target = dot > 0 ? FindOpen(argument.Substring(0, dot)) : null;
+			if (target == null)
+			{
+				return;
+			}
+			string handler = argument.Substring(dot + 1);
+			if (target.GetType().GetMethods(AnyInstance).All(method => method.Name != handler))
+			{
+				output.WriteLine(target.GetType().Name + " has no handler " + handler);
+				return;
+			}
+			UIButton button = Buttons.For(target, handler);
+			if (!button.isEnabled)
+			{
+				output.WriteLine("button " + button.name + " is disabled");
+				return;
+			}
+			button.SendMessage("OnClick");
+			Settle();
+		}
+
+		/// <summary>"Window.field text": the text goes into the UIInput held in that field.</summary>
+		private void Type(string argument)
+		{
+			string[] parts = argument.Split(new[] { ' ' }, 2);
+			int dot = parts[0].LastIndexOf('.');
+			MonoBehaviour target = dot > 0 ? FindOpen(parts[0].Substring(0, dot)) : null;
+			if (target == null)
+			{
+				return;
+			}
+			string fieldName = parts[0].Substring(dot + 1);
+			FieldInfo field = null;
+			for (Type type = target.GetType(); type != null && field == null; type = type.BaseType)
+			{
+				field = type.GetField(fieldName, AnyInstance | BindingFlags.DeclaredOnly);
+			}
+			if (!(field?.GetValue(target) is UIInput input))
+			{
+				output.WriteLine(target.GetType().Name + " has no input field " + fieldName);
+				return;
+			}
+			input.value = parts.Length > 1 ? parts[1] : string.Empty;
+			input.Submit();
+			Settle();
+		}
+
+		/// <summary>"Name" or "Name#2": a tap on the world object of that name.</summary>
+		private void Tap(string argument)
+		{
+			string name = argument;
+			int index = 0;
+			int hash = argument.LastIndexOf('#');
+			if (hash > 0)
+			{
+				name = argument.Substring(0, hash);
+				index = int.Parse(argument.Substring(hash + 1), CultureInfo.InvariantCulture);
+			}
+			List<GameObject> found = UnityEngine.Object.FindObjectsOfType<Transform>()
+				.Select(transform => transform.gameObject)
+				.Where(gameObject => gameObject.name == name)
+				.ToList();
+			if (index >= found.Count)
+			{
+				output.WriteLine("nothing named " + argument + " on the screen");
+				return;
+			}
+			Engine.Tap(found[index]);
+			Settle();
+		}
+
+		private void Wait(float seconds)
+		{
+			for (float left = seconds; left > 0f; left -= Frame * 10f)
+			{
+				Engine.Step(Math.Min(left, Frame * 10f));
+			}
+			Settle();
+		}
+
+		/// <summary>Each open window with its labels, toggles and buttons, then the world's objects.</summary>
+		private void Show()
+		{
+			output.WriteLine("== windows");
+			foreach (GUIBase window in UnityEngine.Object.FindObjectsOfType<GUIBase>())
+			{
+				if (window.transform.parent != null && window.transform.parent.GetComponentInParent<GUIBase>() != null)
+				{
+					continue;
+				}
+				output.WriteLine("[" + window.GetType().Name + "]");
+				foreach (Component widget in window.GetComponentsInChildren<Component>())
+				{
+					if (widget is UILabel label && !string.IsNullOrEmpty(label.text))
+					{
+						output.WriteLine("  " + label.name + ": " + label.text.Replace("\n", " / "));
+					}
+					else if (widget is UIToggle toggle)
+					{
+						output.WriteLine("  " + toggle.name + " (toggle): " + (toggle.value ? "on" : "off"));
+					}
+					else if (widget is UIButton button)
+					{
+						output.WriteLine("  " + button.name + " (button): " + (button.isEnabled ? "enabled" : "disabled"));
+					}
+				}
+			}
+
+			output.WriteLine("== world");
+			foreach (Building building in UnityEngine.Object.FindObjectsOfType<Building>())
+			{
+				BuildingManager.BuildingData data = building.Data;
+				string line = building.name + "  " + building.GetType().Name;
+				if (data != null)
+				{
+					line += "  id=" + data.ID + " type=" + data.Type + " \"" + data.Name + "\" at (" + data.Coords.x + "," + data.Coords.y + ")";
+					foreach (ProductionManager.Production production in ProductionManager.Productions?.Where(obj => obj.BuildingID == data.ID) ?? Enumerable.Empty<ProductionManager.Production>())
+					{
+						string item = ProductionManager.Items?.Find(obj => obj.ItemID == production.ItemID)?.Name ?? production.ItemID.ToString();
+						line += "  [" + item + (production.Duration > 0 ? " " + Math.Ceiling(production.Duration) + "s" : " ready") + "]";
+					}
+				}
+				output.WriteLine(line);
+			}
+			foreach (Extension extension in UnityEngine.Object.FindObjectsOfType<Extension>())
+			{
+				ExtensionManager.ExtensionData data = extension.Data;
+				output.WriteLine(extension.name + "  Extension" + (data == null ? string.Empty : "  id=" + data.ID + (data.Owned ? " owned" : data.Purchasable ? " for sale" : " closed")));
+			}
+		}
+
+		/// <summary>The open instance of a class named "Window" or "Window#n".</summary>
+		private MonoBehaviour FindOpen(string reference)
+		{
+			string typeName = reference;
+			int index = 0;
+			int hash = reference.LastIndexOf('#');
+			if (hash > 0)
+			{
+				typeName = reference.Substring(0, hash);
+				index = int.Parse(reference.Substring(hash + 1), CultureInfo.InvariantCulture);
+			}
+			List<MonoBehaviour> open = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
+				.Where(behaviour => behaviour.GetType().Name == typeName)
+				.ToList();
+			if (index >= open.Count)
+			{
+				output.WriteLine("no open " + reference);
+				return null;
+			}
+			return open[index];
+		}
+	}
+}
