@@ -20,7 +20,16 @@ namespace UnityEngine
 
 		private static readonly List<GameObject> sceneObjects = new List<GameObject>();
 
-		private static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+		/// <summary>Enabled behaviours whose Start has not run, and those with each per-frame method, oldest first.</summary>
+		private static readonly List<MonoBehaviour> pendingStart = new List<MonoBehaviour>();
+
+		private static readonly List<MonoBehaviour> fixedUpdaters = new List<MonoBehaviour>();
+
+		private static readonly List<MonoBehaviour> updaters = new List<MonoBehaviour>();
+
+		private static readonly List<MonoBehaviour> lateUpdaters = new List<MonoBehaviour>();
+
+		private static bool anyDestroyed;
 
 		private static readonly List<Coroutine> coroutines = new List<Coroutine>();
 
@@ -34,7 +43,7 @@ namespace UnityEngine
 
 		private static readonly List<KeyValuePair<string, Func<string, IDictionary<string, string>, byte[]>>> transports = new List<KeyValuePair<string, Func<string, IDictionary<string, string>, byte[]>>>();
 
-		private static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
+		private static readonly Dictionary<(Type, string, bool), MethodInfo> methodCache = new Dictionary<(Type, string, bool), MethodInfo>();
 
 		private static readonly Dictionary<Type, FieldInfo[]> serializedFieldCache = new Dictionary<Type, FieldInfo[]>();
 
@@ -91,9 +100,11 @@ namespace UnityEngine
 			Time.timeSinceLevelLoad += scaled;
 			Input.NextFrame();
 
-			foreach (MonoBehaviour behaviour in behaviours.ToArray())
+			MonoBehaviour[] starting = pendingStart.ToArray();
+			pendingStart.Clear();
+			foreach (MonoBehaviour behaviour in starting)
 			{
-				if (!behaviour.started && behaviour.isActiveAndEnabled)
+				if (!behaviour.started && !behaviour.destroyed && behaviour.isActiveAndEnabled)
 				{
 					behaviour.started = true;
 					Call(behaviour, "Start");
@@ -102,22 +113,28 @@ namespace UnityEngine
 
 			Time.fixedDeltaTime = scaled;
 			Time.inFixedUpdate = true;
-			CallOnStarted("FixedUpdate");
+			CallOnStarted(fixedUpdaters, "FixedUpdate");
 			Time.inFixedUpdate = false;
 			ResumeCoroutines(typeof(WaitForFixedUpdate));
 
-			CallOnStarted("Update");
+			CallOnStarted(updaters, "Update");
 			RunInvokes();
 			ResumeCoroutines(null);
 
-			CallOnStarted("LateUpdate");
+			CallOnStarted(lateUpdaters, "LateUpdate");
 			endOfFramePass++;
 			ResumeCoroutines(typeof(WaitForEndOfFrame));
 
 			DestroyQueued();
 			LoadQueuedScenes();
-			behaviours.RemoveAll(behaviour => behaviour.destroyed);
-			sceneObjects.RemoveAll(go => go.destroyed);
+			if (anyDestroyed)
+			{
+				anyDestroyed = false;
+				fixedUpdaters.RemoveAll(behaviour => behaviour.destroyed);
+				updaters.RemoveAll(behaviour => behaviour.destroyed);
+				lateUpdaters.RemoveAll(behaviour => behaviour.destroyed);
+				sceneObjects.RemoveAll(go => go.destroyed);
+			}
 			coroutines.RemoveAll(coroutine => coroutine.done);
 		}
 
@@ -168,7 +185,19 @@ namespace UnityEngine
 		{
 			if (component is MonoBehaviour behaviour)
 			{
-				behaviours.Add(behaviour);
+				Type type = behaviour.GetType();
+				if (FindMethod(type, "FixedUpdate", false)?.GetParameters().Length == 0)
+				{
+					fixedUpdaters.Add(behaviour);
+				}
+				if (FindMethod(type, "Update", false)?.GetParameters().Length == 0)
+				{
+					updaters.Add(behaviour);
+				}
+				if (FindMethod(type, "LateUpdate", false)?.GetParameters().Length == 0)
+				{
+					lateUpdaters.Add(behaviour);
+				}
 				RefreshBehaviour(behaviour);
 			}
 		}
@@ -215,6 +244,10 @@ namespace UnityEngine
 			if (shouldBeEnabled && !behaviour.enableCalled)
 			{
 				behaviour.enableCalled = true;
+				if (!behaviour.started)
+				{
+					pendingStart.Add(behaviour);
+				}
 				Call(behaviour, "OnEnable");
 			}
 			else if (!shouldBeEnabled && behaviour.enableCalled)
@@ -341,6 +374,7 @@ namespace UnityEngine
 		private static void MarkDestroyed(Component component)
 		{
 			component.destroyed = true;
+			anyDestroyed = true;
 			if (component is MonoBehaviour behaviour)
 			{
 				behaviour.StopAllCoroutines();
@@ -397,7 +431,7 @@ namespace UnityEngine
 		/// <summary>A method of that name with no parameter, or one if wanted, searched up to MonoBehaviour (private ones too).</summary>
 		internal static MethodInfo FindMethod(Type type, string name, bool withArgument)
 		{
-			string key = type.FullName + ":" + name + ":" + withArgument;
+			(Type, string, bool) key = (type, name, withArgument);
 			if (methodCache.TryGetValue(key, out MethodInfo cached))
 			{
 				return cached;
@@ -461,11 +495,14 @@ namespace UnityEngine
 			return null;
 		}
 
-		private static void CallOnStarted(string name)
+		/// <summary>Calls the method on each started, active and enabled behaviour listed before the call began.</summary>
+		private static void CallOnStarted(List<MonoBehaviour> list, string name)
 		{
-			foreach (MonoBehaviour behaviour in behaviours.ToArray())
+			int count = list.Count;
+			for (int i = 0; i < count; i++)
 			{
-				if (behaviour.started && behaviour.isActiveAndEnabled)
+				MonoBehaviour behaviour = list[i];
+				if (behaviour.started && !behaviour.destroyed && behaviour.isActiveAndEnabled)
 				{
 					Call(behaviour, name);
 				}
@@ -624,8 +661,10 @@ namespace UnityEngine
 		/// <summary>Resumes the coroutines whose wait ends in this part of the frame (null: after Update).</summary>
 		private static void ResumeCoroutines(Type phase)
 		{
-			foreach (Coroutine coroutine in coroutines.ToArray())
+			int count = coroutines.Count;
+			for (int i = 0; i < count; i++)
 			{
+				Coroutine coroutine = coroutines[i];
 				if (coroutine.done)
 				{
 					continue;
