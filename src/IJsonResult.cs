@@ -1,0 +1,7 @@
+/// <summary>
+/// A decoded JSON reply: a JsonObject or a JsonArray.
+/// </summary>
+public interface IJsonResult
+{
+    JsonObject ToObject();
+}
