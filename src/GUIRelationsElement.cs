@@ -1,4 +1,5 @@
 using UnityEngine;
+using Alvario.Languages;
 
 /// <summary>
 /// One row of the relations list. The AddFriend, AddIgnore and AddSlot modes set only the display,

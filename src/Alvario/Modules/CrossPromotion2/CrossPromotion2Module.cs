@@ -202,8 +202,8 @@ namespace Alvario.Modules.CrossPromotion2
 
         public void SetGameData(string userId, int gameId, int customReward = 0)
         {
-            _gameData = new CrossPromotionGameData(userId, gameId, customReward, CrossPromotionConstants.Language,
-                CrossPromotionConstants.OS, CrossPromotionConstants.AppStore.Name);
+            _gameData = new CrossPromotionGameData(userId, gameId, customReward, CrossPromotionStatic.Language,
+                CrossPromotionStatic.OS, CrossPromotionStatic.AppStore.Name);
             
             StartCoroutine(GetCrosspromoData());
 
@@ -212,8 +212,8 @@ namespace Alvario.Modules.CrossPromotion2
 
         public void SetGameData(int userId, int gameId, int customReward = 0)
         {
-            _gameData = new CrossPromotionGameData(userId.ToString(), gameId, customReward, CrossPromotionConstants.Language,
-                CrossPromotionConstants.OS, CrossPromotionConstants.AppStore.Name);
+            _gameData = new CrossPromotionGameData(userId.ToString(), gameId, customReward, CrossPromotionStatic.Language,
+                CrossPromotionStatic.OS, CrossPromotionStatic.AppStore.Name);
 
             StartCoroutine(GetCrosspromoData());
 
@@ -249,7 +249,7 @@ namespace Alvario.Modules.CrossPromotion2
         private void InstallApp(int targetGameId, string packageName, string url)
         {
             string preHash = _gameData.UserId.ToString() + _gameData.GameId.ToString() + targetGameId.ToString() + CrossPromotionStatic.Secret;
-            string expectedHash = CrossPromotionConstants.CalculateHash(preHash);
+            string expectedHash = CrossPromotionStatic.CalculateHash(preHash);
 
             CrossPromotionInstallData installData = new CrossPromotionInstallData { GameId = targetGameId, Hash = expectedHash, PackageName = packageName };
 
@@ -375,7 +375,7 @@ namespace Alvario.Modules.CrossPromotion2
                 }
 
                 string preHash = _gameData.UserId.ToString() + _gameData.GameId.ToString() + installData.GameId.ToString() + CrossPromotionStatic.Secret;
-                string expectedHash = CrossPromotionConstants.CalculateHash(preHash);
+                string expectedHash = CrossPromotionStatic.CalculateHash(preHash);
 
                 if (installData.Hash == expectedHash)
                 {
