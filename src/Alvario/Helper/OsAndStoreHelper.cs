@@ -1,20 +1,23 @@
-using UnityEngine;
-
 namespace Alvario.Helper
 {
     /// <summary>
-    /// Names the device's operating system and its store, as the promotion API expects them.
+    /// Names the operating system the game was built for and its store, as the promotion API
+    /// expects them.
     /// </summary>
     public static class OsAndStoreHelper
     {
         /// <summary>
-        /// "ios" on iPhone and iPad, "android" everywhere else.
+        /// "ios" in an iOS build, "android" in every other build.
         /// </summary>
         public static string OS
         {
             get
             {
-                return Application.platform == RuntimePlatform.IPhonePlayer ? "ios" : "android";
+#if UNITY_IOS
+                return "ios";
+#else
+                return "android";
+#endif
             }
         }
 

@@ -10,33 +10,21 @@ namespace Alvario.Modules.CrossPromotion2
     [Serializable]
     public class CrossPromotionGameData
     {
-        [SerializeField]
-        private string userId;
-        [SerializeField]
-        private int gameId;
-        [SerializeField]
-        private int customReward;
-        [SerializeField]
-        private string lang;
-        [SerializeField]
-        private string os;
-        [SerializeField]
-        private string store;
-
-        public string UserId { get { return userId; } }
-        public int GameId { get { return gameId; } }
-        public string Lang { get { return lang; } }
-        public string OS { get { return os; } }
-        public string Store { get { return store; } }
+        public string UserId;
+        public int GameId;
+        public int CustomReward;
+        public string Lang;
+        public string OS;
+        public string Store;
 
         public CrossPromotionGameData(string userId, int gameId, int customReward, string lang, string os, string store)
         {
-            this.userId = userId;
-            this.gameId = gameId;
-            this.customReward = customReward;
-            this.lang = lang;
-            this.os = os;
-            this.store = store;
+            UserId = userId;
+            GameId = gameId;
+            CustomReward = customReward;
+            Lang = lang;
+            OS = os;
+            Store = store;
         }
 
         public string ToJsonString()
