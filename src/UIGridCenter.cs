@@ -1,0 +1,63 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Lays out the grid on the same object and then shifts its active children so that the row sits
+/// centred on the grid's origin, however many of them are switched on.
+/// </summary>
+public class UIGridCenter : MonoBehaviour
+{
+	/// <summary>
+	/// Set to lay the children out again on the next frame.
+	/// </summary>
+	public bool repositionNow;
+
+	private UIGrid grid;
+
+	private void Awake()
+	{
+		grid = GetComponent<UIGrid>();
+	}
+
+	private void LateUpdate()
+	{
+		if (repositionNow)
+		{
+			repositionNow = false;
+			Reposition();
+		}
+	}
+
+	private void Reposition()
+	{
+		grid.Reposition();
+
+		List<Transform> children = new List<Transform>();
+		for (int i = 0; i < transform.childCount; i++)
+		{
+			Transform child = transform.GetChild(i);
+			if (child.gameObject.activeSelf)
+			{
+				children.Add(child);
+			}
+		}
+		if (children.Count == 0)
+		{
+			return;
+		}
+
+		// The grid starts at its origin, so the centre is halfway between the outermost cells.
+		Vector3 min = children[0].localPosition;
+		Vector3 max = children[0].localPosition;
+		foreach (Transform child in children)
+		{
+			min = Vector3.Min(min, child.localPosition);
+			max = Vector3.Max(max, child.localPosition);
+		}
+		Vector3 center = (min + max) * 0.5f;
+		foreach (Transform child in children)
+		{
+			child.localPosition -= center;
+		}
+	}
+}
