@@ -94,10 +94,15 @@ public class TavernCharacter : MonoBehaviour
 
 	/// <summary>
 	/// Walks back out the way it came; at the path's start the guest is removed and the path is
-	/// free again. A guest without a path is removed at once.
+	/// free again. A guest without a path is removed at once. TavernManager may send a guest away
+	/// on several ticks, so a guest already on its way out keeps going.
 	/// </summary>
 	public void Leave()
 	{
+		if (CurrentState == "WalkOut")
+		{
+			return;
+		}
 		if (path == null)
 		{
 			Destroy(gameObject);
