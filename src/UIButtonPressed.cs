@@ -22,9 +22,11 @@ public class UIButtonPressed : UIButton
 
 	private float nextRepeat;
 
-	protected override void OnPress(bool isPressed)
+	/// <summary>
+	/// The toolkit's press message: true when the touch begins, false when it ends.
+	/// </summary>
+	private void OnPress(bool isPressed)
 	{
-		base.OnPress(isPressed);
 		isHeld = isPressed && isEnabled;
 		if (isHeld)
 		{

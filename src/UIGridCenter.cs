@@ -46,15 +46,14 @@ public class UIGridCenter : MonoBehaviour
 			return;
 		}
 
-		// The grid starts at its origin, so the centre is halfway between the outermost cells.
-		Vector3 min = children[0].localPosition;
-		Vector3 max = children[0].localPosition;
+		// The grid starts at its origin; for evenly spaced cells the mean position is the middle of
+		// the row.
+		Vector3 center = Vector3.zero;
 		foreach (Transform child in children)
 		{
-			min = Vector3.Min(min, child.localPosition);
-			max = Vector3.Max(max, child.localPosition);
+			center += child.localPosition;
 		}
-		Vector3 center = (min + max) * 0.5f;
+		center /= children.Count;
 		foreach (Transform child in children)
 		{
 			child.localPosition -= center;

@@ -156,7 +156,8 @@ public class UIObjectInfoDisplay : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Projects the pinned point through the game camera onto the UI camera.
+	/// Puts the badge where the game camera shows the pinned point. The UI root is pixel-perfect,
+	/// so one unit under the UI camera is one screen pixel, counted from the screen's middle.
 	/// </summary>
 	public void PlaceInfoDisplay()
 	{
@@ -166,10 +167,8 @@ public class UIObjectInfoDisplay : MonoBehaviour
 			worldPoint += moveTime > 0f ? moveOffset * Mathf.Clamp01(moveTimer / moveTime) : moveOffset;
 		}
 
-		Vector3 viewportPoint = Camera.main.WorldToViewportPoint(worldPoint);
-		Vector3 position = ObjectInfoDisplayManager.UIcameraTransform.GetComponent<Camera>().ViewportToWorldPoint(viewportPoint);
-		transform.position = position;
-		transform.localPosition = new Vector3(transform.localPosition.x + screenOffset.x, transform.localPosition.y + screenOffset.y, 0f);
+		Vector3 screenPoint = Camera.main.WorldToScreenPoint(worldPoint);
+		transform.localPosition = new Vector3(screenPoint.x - Screen.width * 0.5f + screenOffset.x, screenPoint.y - Screen.height * 0.5f + screenOffset.y, 0f);
 	}
 
 	public void Destroy()
