@@ -9,6 +9,9 @@ using UnityEngine;
 /// </summary>
 public class UIDragDropItem : MonoBehaviour
 {
+    /// <summary>Whether a drag moves a copy of the item rather than the item itself.</summary>
+    public bool cloneOnDrag;
+
     private bool mDragging;
     private Vector3 mStartPosition;
 

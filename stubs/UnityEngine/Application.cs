@@ -153,6 +153,8 @@ namespace UnityEngine
 		public static int antiAliasing { get; set; }
 
 		public static int vSyncCount { get; set; } = 1;
+
+		public static bool realtimeReflectionProbes { get; set; } = true;
 	}
 
 	public static class RenderSettings
