@@ -550,6 +550,7 @@ public class GameManager : MonoBehaviour
 				QualitySettings.antiAliasing = 4;
 				break;
 		}
+		QualitySettings.realtimeReflectionProbes = PlayerPrefs.GetInt("reflection", QualitySettings.realtimeReflectionProbes ? 1 : 0) == 1;
 	}
 
 	#endregion
