@@ -352,14 +352,6 @@ public class GameManager : MonoBehaviour
 	private void OnLoadingFinished()
 	{
 		BuildingManager.ExecuteLateStart();
-		FloordecorationManager.Initialize();
-
-		// Spawned animals are not tracked for removal, so they are spawned once.
-		if (!ambientAnimalsSpawned)
-		{
-			AmbientAnimalManager.SpawnAnimals();
-			ambientAnimalsSpawned = true;
-		}
 
 		if (!GameInitialized)
 		{
@@ -369,15 +361,22 @@ public class GameManager : MonoBehaviour
 		TimeSinceInitialization = 0f;
 		statusUpdateTimer = statusUpdateInterval;
 
-		MobileAppTrackingManager.Initialize();
-
 		GetGUIElement<GUILoading>().FinishLoading();
 		GUIActionBar actionBar = GetGUIElement<GUIActionBar>();
 		actionBar.Open();
 		actionBar.Initialize();
 		UpdateSpecialOffersDisplay();
-
 		CameraController.SetActive(true);
+
+		FloordecorationManager.Initialize();
+		// Spawned animals are not tracked for removal, so they are spawned once.
+		if (!ambientAnimalsSpawned)
+		{
+			AmbientAnimalManager.SpawnAnimals();
+			ambientAnimalsSpawned = true;
+		}
+
+		MobileAppTrackingManager.Initialize();
 		GuildManager.OnFinishedLoading();
 	}
 
