@@ -862,33 +862,18 @@ public class GameManager : MonoBehaviour
 		{
 			ProductionManager.InitializeStockMenu(((BuildingStorage)building).IsSilo);
 		}
-		else if (building is BuildingTree)
+		else if (building is BuildingTree || building is BuildingDecoration)
 		{
-			// A tree ready for harvest is harvested, otherwise its growth is shown.
-			DecorationManager.Decoration tree = DecorationManager.Decorations.Find(obj => obj.BuildingID == building.Data.ID);
-			if (tree != null && tree.Duration <= 0)
-			{
-				DecorationManager.CollectDecorationItemRequest(tree);
-			}
-			else
-			{
-				DecorationManager.OpenDecorationInfo(tree);
-			}
-		}
-		else if (building is BuildingDecoration)
-		{
-			// Only decorations that drop items have an entry.
+			// A tree or decoration ready for harvest is harvested, otherwise its info shows. Plain
+			// decorations drop nothing and have no entry.
 			DecorationManager.Decoration decoration = DecorationManager.Decorations.Find(obj => obj.BuildingID == building.Data.ID);
-			if (decoration != null)
+			if (decoration != null && decoration.Duration <= 0)
 			{
-				if (decoration.Duration <= 0)
-				{
-					DecorationManager.CollectDecorationItemRequest(decoration);
-				}
-				else
-				{
-					DecorationManager.OpenDecorationInfo(decoration);
-				}
+				DecorationManager.CollectDecorationItemRequest(decoration);
+			}
+			else if (decoration != null)
+			{
+				DecorationManager.OpenDecorationInfo(decoration);
 			}
 		}
 		else if (building is BuildingObstacle || building is BuildingRuin)
