@@ -61,7 +61,7 @@ public class GUICampaignItemModifier : GUIBase
 
     /// <summary>
     /// The item's name, then one line per change that helps the player: time below 1, experience,
-    /// amount and worth above 1. A time of 0.75 reads "-25%", an amount of 1.5 "+50%".
+    /// amount and worth above 1. A time of 0.75 reads "-25% ...", an amount of 1.5 "+50% ...".
     /// </summary>
     private string GetModifierText(CampaignManager.ItemModifier modifier)
     {
@@ -69,19 +69,19 @@ public class GUICampaignItemModifier : GUIBase
 
         if (modifier.ModifierTime < 1f)
         {
-            text += "\n" + TranslationManager.GetTranslation("campaign_itemModifier_time").Replace("%%VARIABLE%%", "-" + Mathf.RoundToInt((1f - modifier.ModifierTime) * 100f) + "%");
+            text += "\n-" + Mathf.RoundToInt((1f - modifier.ModifierTime) * 100f) + "% " + TranslationManager.GetTranslation("campaign_itemModifier_time");
         }
         if (modifier.ModifierExperience > 1f)
         {
-            text += "\n" + TranslationManager.GetTranslation("campaign_itemModifier_experience").Replace("%%VARIABLE%%", "+" + Mathf.RoundToInt((modifier.ModifierExperience - 1f) * 100f) + "%");
+            text += "\n+" + Mathf.RoundToInt((modifier.ModifierExperience - 1f) * 100f) + "% " + TranslationManager.GetTranslation("campaign_itemModifier_experience");
         }
         if (modifier.ModifierAmount > 1f)
         {
-            text += "\n" + TranslationManager.GetTranslation("campaign_itemModifier_amount").Replace("%%VARIABLE%%", "+" + Mathf.RoundToInt((modifier.ModifierAmount - 1f) * 100f) + "%");
+            text += "\n+" + Mathf.RoundToInt((modifier.ModifierAmount - 1f) * 100f) + "% " + TranslationManager.GetTranslation("campaign_itemModifier_amount");
         }
         if (modifier.ModifierMoney > 1f)
         {
-            text += "\n" + TranslationManager.GetTranslation("campaign_itemModifier_money").Replace("%%VARIABLE%%", "+" + Mathf.RoundToInt((modifier.ModifierMoney - 1f) * 100f) + "%");
+            text += "\n+" + Mathf.RoundToInt((modifier.ModifierMoney - 1f) * 100f) + "% " + TranslationManager.GetTranslation("campaign_itemModifier_money");
         }
 
         return text;
