@@ -1,0 +1,54 @@
+// Part of the stand-in for the game's server: the shop, special offers and gifts.
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    public partial class Server
+    {
+        /// <summary>
+        /// The shop entries of the data file, each with how many of it the farm has ("current",
+        /// animals counted in their stables) and the level at which more may be built ("next",
+        /// 0: the limit does not grow).
+        /// </summary>
+        private JObject GetShopInventory(Player player, JObject data)
+        {
+            JArray entries = new JArray();
+            foreach (JObject shopEntry in (JArray)config.Data["shop"])
+            {
+                JObject entry = (JObject)shopEntry.DeepClone();
+                int type = (int)entry["typeID"];
+                entry["current"] = (int)entry["category"] == 5
+                    ? player.Structures.Where(obj => obj.AnimalID == type).Sum(obj => obj.AnimalAmount)
+                    : player.Structures.Count(obj => obj.Type == type);
+                entry["next"] = 0;
+                entries.Add(entry);
+            }
+            return new JObject { ["data"] = entries };
+        }
+
+        /// <summary>
+        /// Offers and payment bonuses running for the player: none.
+        /// </summary>
+        private JObject GetSpecialOffers(Player player, JObject data)
+        {
+            JObject reply = new JObject();
+            AddSpecialOffers(reply);
+            return reply;
+        }
+
+        private void AddSpecialOffers(JObject reply)
+        {
+            reply["specialOffer"] = new JArray();
+            reply["paymentbonus"] = new JArray();
+        }
+
+        /// <summary>
+        /// Gifts waiting for the player: none.
+        /// </summary>
+        private JObject GetGifts(Player player, JObject data)
+        {
+            return new JObject { ["gifts"] = new JArray() };
+        }
+    }
+}
