@@ -31,12 +31,13 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The texts of the language; English for a language the data file has none for.
+        /// The texts of the language (the game sends its code in capitals, "EN"); English for a
+        /// language the data file has none for.
         /// </summary>
         private JObject GetTranslation(Player player, JObject data)
         {
             JObject texts = (JObject)config.Data["texts"];
-            JToken language = texts[(string)data["language"] ?? "en"] ?? texts["en"];
+            JToken language = texts[((string)data["language"] ?? "en").ToLowerInvariant()] ?? texts["en"];
             return new JObject { ["translations"] = language.DeepClone() };
         }
 

@@ -77,19 +77,16 @@ namespace GameServer
             string function = (string)request["request"];
             JObject data = (JObject)request["data"] ?? new JObject();
 
-            JObject reply;
+            JObject reply = null;
             Func<Player, JObject, JObject> handler;
+            Player player = PlayerOf(data);
             if (function == "user__login")
             {
                 reply = Login(data);
             }
-            else if (handlers.TryGetValue(function, out handler) && PlayerOf(data) != null)
+            else if (handlers.TryGetValue(function, out handler) && player != null)
             {
-                reply = handler(PlayerOf(data), data);
-            }
-            else
-            {
-                reply = null;
+                reply = handler(player, data);
             }
             return Compress((reply ?? Error()).ToString(Formatting.None));
         }
