@@ -66,13 +66,26 @@ namespace Host
 		}
 
 		/// <summary>
+		/// Runs the frames of the start: until the farm is loaded and the loading screen has gone.
+		/// </summary>
+		public void Start()
+		{
+			for (float time = 0f; time < 60f && !(GameManager.GameInitialized && !GameManager.GetGUIElement<GUILoading>().gameObject.activeSelf); time += Frame)
+			{
+				Engine.Step(Frame);
+			}
+			Settle();
+		}
+
+		/// <summary>
 		/// Runs frames until the network queue has been idle for a few frames, so every reply of
 		/// the last touch has been handled.
 		/// </summary>
 		public void Settle()
 		{
 			int idleFrames = 0;
-			for (float time = 0f; time < MaxSettle && idleFrames < 5; time += Frame)
+			// At least a second and a half, for the fades and short delays a touch starts.
+			for (float time = 0f; time < MaxSettle && (idleFrames < 5 || time < 1.5f); time += Frame)
 			{
 				Engine.Step(Frame);
 				bool busy = NetworkManager.Instance != null && (NetworkManager.RequestInProgress || NetworkRequests.RequestBatchInProgress);
@@ -180,6 +193,10 @@ namespace Host
 					if (widget is UILabel label && !string.IsNullOrEmpty(label.text))
 					{
 						output.WriteLine("  " + label.name + ": " + label.text.Replace("\n", " / "));
+					}
+					else if (widget is UISprite sprite && !string.IsNullOrEmpty(sprite.spriteName))
+					{
+						output.WriteLine("  " + sprite.name + " (sprite): " + sprite.spriteName);
 					}
 					else if (widget is UIToggle toggle)
 					{

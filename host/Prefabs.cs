@@ -1,26 +1,135 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 namespace Host
 {
 	/// <summary>
 	/// What the project's prefabs carry beyond art: the building class of each building type that
-	/// BuildingManager loads as "Buildings/Building_{type}". Everything else is a blank placeholder.
+	/// BuildingManager loads as "Buildings/Building_{type}", and the parts the building's code
+	/// counts on (the four plots of a field, the animals' places in a stable). Everything else is a
+	/// blank placeholder.
 	/// </summary>
 	public static class Prefabs
 	{
 		private static readonly Dictionary<int, Type> buildings = new Dictionary<int, Type>
 		{
+			{ 2, typeof(BuildingStorage) },
+			{ 3, typeof(BuildingStorage) },
+			{ 4, typeof(BuildingObstacle) },
+			{ 5, typeof(BuildingRuin) },
 			{ 22, typeof(BuildingField) },
+			{ 30, typeof(BuildingProduction) },
+			{ 31, typeof(BuildingProduction) },
+			{ 40, typeof(BuildingStable) },
+			{ 60, typeof(BuildingDecoration) },
+			{ 186, typeof(BuildingNightTime) },
+			{ 212, typeof(BuildingTavern) },
+			{ 254, typeof(BuildingLibrary) },
+			{ 262, typeof(BuildingPonyStable) },
 		};
+
+		/// <summary>The animal ids the stables hold.</summary>
+		private static readonly int[] animals = { 201 };
 
 		public static void Register()
 		{
 			foreach (KeyValuePair<int, Type> building in buildings)
 			{
-				((GameObject)Resources.Load("Buildings/Building_" + building.Key)).AddComponent(building.Value);
+				GameObject prefab = (GameObject)Resources.Load("Buildings/Building_" + building.Key);
+				Building script = (Building)prefab.AddComponent(building.Value);
+				// The finished badge is made when a production ends; the prefab has none.
+				UnityEngine.Object.DestroyImmediate(script.finishedDisplay.gameObject, true);
+				script.finishedDisplay = null;
+				if (script is BuildingStorage storage)
+				{
+					storage.IsSilo = building.Key == 2;
+				}
+				else if (script is BuildingField)
+				{
+					Fill(script, "fields", 4);
+				}
+				else if (script is BuildingStable)
+				{
+					Fill(script, "AnimalSpawnPoints", 5);
+				}
 			}
+			// A stable's animals: one look (skin) and one sound.
+			foreach (int animal in animals)
+			{
+				Animal prefab = Prefab<Animal>("Animals/Animal" + animal);
+				prefab.skinList.Add(new Animal.SkinMaterials());
+				prefab.Sounds.Add(Resources.Load<AudioClip>("Sounds/Animal" + animal));
+			}
+		}
+
+		/// <summary>
+		/// The ambient animals' prefabs: one kind each of the farm's animals, the wild ones, the
+		/// birds and the sea animals.
+		/// </summary>
+		public static void AmbientAnimals(AmbientAnimalManager manager)
+		{
+			Scenes.Set(manager, "farmAnimalPrefabs", new List<AmbientAnimal> { Prefab<AmbientAnimal>("Animals/Ambient_Farm") });
+			Scenes.Set(manager, "wildAnimalPrefabs", new List<AmbientAnimal> { Prefab<AmbientAnimalRacoon>("Animals/Ambient_Racoon") });
+			Scenes.Set(manager, "birdPrefabs", new List<AmbientAnimal> { Prefab<AmbientAnimalBird>("Animals/Ambient_Bird") });
+			Scenes.Set(manager, "seaAnimalPrefabs", new List<AmbientAnimal> { Prefab<AmbientAnimalFish>("Animals/Ambient_Fish") });
+		}
+
+		private static T Prefab<T>(string path) where T : Component
+		{
+			return ((GameObject)Resources.Load(path)).AddComponent<T>();
+		}
+
+		/// <summary>
+		/// The land plot that ExtensionManager copies for each plot: a wall, a buy button, an edge and
+		/// a line on each of its four sides.
+		/// </summary>
+		public static Extension Extension()
+		{
+			Extension extension = ((GameObject)Resources.Load("Objects/Extension")).AddComponent<Extension>();
+			foreach (string field in new[] { "WallObjects", "ExtensionButtons", "EdgeObjects", "LineObjects" })
+			{
+				Fill(extension, field, 4);
+			}
+			return extension;
+		}
+
+		/// <summary>
+		/// Gives a list field of the prefab that many entries: a child transform each, or an entry
+		/// whose transforms are children.
+		/// </summary>
+		private static void Fill(Component prefab, string field, int count)
+		{
+			FieldInfo info = prefab.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			IList list = (IList)info.GetValue(prefab);
+			Type entryType = info.FieldType.GetGenericArguments()[0];
+			for (int i = 0; i < count; i++)
+			{
+				if (entryType == typeof(Transform) || entryType == typeof(GameObject))
+				{
+					Transform part = Part(prefab, field + i);
+					list.Add(entryType == typeof(Transform) ? (object)part : part.gameObject);
+					continue;
+				}
+				object entry = Activator.CreateInstance(entryType, true);
+				foreach (FieldInfo part in entryType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+				{
+					if (part.FieldType == typeof(Transform))
+					{
+						part.SetValue(entry, Part(prefab, part.Name + i));
+					}
+				}
+				list.Add(entry);
+			}
+		}
+
+		private static Transform Part(Component prefab, string name)
+		{
+			GameObject part = (GameObject)Resources.Load("Parts/" + prefab.name + "/" + name);
+			part.transform.SetParent(prefab.transform, false);
+			return part.transform;
 		}
 	}
 }

@@ -50,7 +50,7 @@ namespace Host
 			Scenes.LoadBoot(dev);
 
 			var commands = new Commands(Console.Out);
-			commands.Settle();
+			commands.Start();
 			string line;
 			while ((line = Console.ReadLine()) != null)
 			{

@@ -88,6 +88,7 @@ namespace UnityEngine
 				if (clone is MonoBehaviour behaviour)
 				{
 					behaviour.ResetEngineState();
+					Engine.Track(behaviour);
 				}
 				copy.components.Add(clone);
 				map[component] = clone;

@@ -185,20 +185,29 @@ namespace UnityEngine
 		{
 			if (component is MonoBehaviour behaviour)
 			{
-				Type type = behaviour.GetType();
-				if (FindMethod(type, "FixedUpdate", false)?.GetParameters().Length == 0)
-				{
-					fixedUpdaters.Add(behaviour);
-				}
-				if (FindMethod(type, "Update", false)?.GetParameters().Length == 0)
-				{
-					updaters.Add(behaviour);
-				}
-				if (FindMethod(type, "LateUpdate", false)?.GetParameters().Length == 0)
-				{
-					lateUpdaters.Add(behaviour);
-				}
+				Track(behaviour);
+				// Scene and prefab data is there from the start, before any Awake, even on an
+				// inactive object; copies take it over from their original.
+				FillSerializedFields(behaviour);
 				RefreshBehaviour(behaviour);
+			}
+		}
+
+		/// <summary>Enters a behaviour in the frame's lists of the methods it has.</summary>
+		internal static void Track(MonoBehaviour behaviour)
+		{
+			Type type = behaviour.GetType();
+			if (FindMethod(type, "FixedUpdate", false)?.GetParameters().Length == 0)
+			{
+				fixedUpdaters.Add(behaviour);
+			}
+			if (FindMethod(type, "Update", false)?.GetParameters().Length == 0)
+			{
+				updaters.Add(behaviour);
+			}
+			if (FindMethod(type, "LateUpdate", false)?.GetParameters().Length == 0)
+			{
+				lateUpdaters.Add(behaviour);
 			}
 		}
 
@@ -232,7 +241,10 @@ namespace UnityEngine
 			if (go.IsLive && !behaviour.awoken)
 			{
 				behaviour.awoken = true;
-				FillSerializedFields(behaviour);
+				if (!behaviour.fieldsFilled)
+				{
+					FillSerializedFields(behaviour);
+				}
 				Call(behaviour, "Awake");
 				if (behaviour.destroyed)
 				{
@@ -715,10 +727,13 @@ namespace UnityEngine
 		/// <summary>
 		/// Unity fills serialized references from the scene or prefab before Awake. Each still-null
 		/// serialized field of type GameObject, Transform or a concrete Component gets a blank
-		/// placeholder child named after the field, or the component an ancestor already has.
+		/// placeholder child named after the field, or the component an ancestor already has; a field
+		/// named as a prefab gets a placeholder asset instead. A still-null list, array or
+		/// serializable class gets an empty one.
 		/// </summary>
 		private static void FillSerializedFields(MonoBehaviour behaviour)
 		{
+			behaviour.fieldsFilled = true;
 			int depth = 0;
 			for (Transform t = behaviour.transform; !ReferenceEquals(t, null); t = t.parent)
 			{
@@ -739,7 +754,22 @@ namespace UnityEngine
 				}
 				Type type = field.FieldType;
 				object value;
-				if (type == typeof(GameObject))
+				if (type.IsArray)
+				{
+					// The serializer never leaves a list or array null: an empty one stands for none.
+					value = Array.CreateInstance(type.GetElementType(), 0);
+				}
+				else if (!typeof(Object).IsAssignableFrom(type))
+				{
+					value = Activator.CreateInstance(type);
+				}
+				else if (field.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0)
+				{
+					// A prefab is an asset outside the scene, not a child that wakes with it.
+					GameObject prefab = CreatePlaceholder(field.Name, null);
+					value = type == typeof(GameObject) ? prefab : type == typeof(Transform) ? prefab.transform : (object)prefab.AddComponent(type);
+				}
+				else if (type == typeof(GameObject))
 				{
 					value = CreatePlaceholder(field.Name, behaviour.transform);
 				}
@@ -755,6 +785,7 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>The serialized fields a scene fills: objects, components, lists, arrays and serializable classes.</summary>
 		private static FieldInfo[] SerializedReferenceFields(Type type)
 		{
 			if (serializedFieldCache.TryGetValue(type, out FieldInfo[] cached))
@@ -773,7 +804,10 @@ namespace UnityEngine
 					Type fieldType = field.FieldType;
 					bool concreteComponent = typeof(Component).IsAssignableFrom(fieldType) && !fieldType.IsAbstract
 						&& fieldType != typeof(Component) && fieldType != typeof(Behaviour) && fieldType != typeof(MonoBehaviour);
-					if (fieldType == typeof(GameObject) || concreteComponent)
+					bool serializedValue = fieldType.IsArray
+						|| (fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>))
+						|| (fieldType.IsClass && fieldType.IsDefined(typeof(SerializableAttribute), false) && fieldType.GetConstructor(Type.EmptyTypes) != null && !typeof(Object).IsAssignableFrom(fieldType));
+					if (fieldType == typeof(GameObject) || concreteComponent || serializedValue)
 					{
 						fields.Add(field);
 					}

@@ -201,7 +201,8 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>(bool includeInactive)
 		{
 			T[] found = this.GetComponentsInChildren<T>(includeInactive);
-			return found.Length > 0 ? found[0] : default(T);
+			// A placeholder stands for a whole prefab part: it grows what is asked of it.
+			return found.Length > 0 ? found[0] : this.isPlaceholder ? this.GetComponent<T>() : default(T);
 		}
 
 		public T[] GetComponentsInChildren<T>()

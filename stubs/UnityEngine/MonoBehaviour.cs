@@ -10,6 +10,9 @@ namespace UnityEngine
 	{
 		internal bool awoken;
 
+		/// <summary>Set once its serialized fields have been filled; a copy keeps its original's.</summary>
+		internal bool fieldsFilled;
+
 		internal bool started;
 
 		/// <summary>OnEnable has run and OnDisable has not yet.</summary>
