@@ -170,9 +170,9 @@ namespace Host
 
 		private void Wait(float seconds)
 		{
-			for (float left = seconds; left > 0f; left -= Frame * 10f)
+			for (float left = seconds; left > 0f; left -= Frame)
 			{
-				Engine.Step(Math.Min(left, Frame * 10f));
+				Engine.Step(Math.Min(left, Frame));
 			}
 			Settle();
 		}

@@ -1,7 +1,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
+using System.Text.Json;
 using UnityEngine;
 
 namespace Host
@@ -66,6 +68,35 @@ namespace Host
 		}
 
 		/// <summary>
+		/// The icon atlas, blank art: a sprite for each of AtlasManager's symbols and for the icon
+		/// of each item and building type in the game data.
+		/// </summary>
+		public static UIAtlas IconAtlas(string dataFile)
+		{
+			UIAtlas atlas = ((GameObject)Resources.Load("Interface/IconAtlas")).AddComponent<UIAtlas>();
+			foreach (FieldInfo symbol in typeof(AtlasManager).GetFields(BindingFlags.Public | BindingFlags.Static))
+			{
+				string name = (string)symbol.GetRawConstantValue();
+				if (!name.EndsWith("_"))
+				{
+					atlas.spriteList.Add(new UISpriteData { name = name });
+				}
+			}
+			using (JsonDocument data = JsonDocument.Parse(File.ReadAllText(dataFile)))
+			{
+				foreach (JsonElement item in data.RootElement.GetProperty("items").EnumerateArray())
+				{
+					atlas.spriteList.Add(new UISpriteData { name = AtlasManager.ItemSymbolName + item.GetProperty("id").GetInt32() });
+				}
+				foreach (JsonElement building in data.RootElement.GetProperty("buildings").EnumerateArray())
+				{
+					atlas.spriteList.Add(new UISpriteData { name = AtlasManager.BuildingSymbolName + building.GetProperty("type").GetInt32() });
+				}
+			}
+			return atlas;
+		}
+
+		/// <summary>
 		/// The ambient animals' prefabs: one kind each of the farm's animals, the wild ones, the
 		/// birds and the sea animals.
 		/// </summary>
@@ -79,7 +110,19 @@ namespace Host
 
 		private static T Prefab<T>(string path) where T : Component
 		{
-			return ((GameObject)Resources.Load(path)).AddComponent<T>();
+			T prefab = ((GameObject)Resources.Load(path)).AddComponent<T>();
+			if (prefab is AmbientAnimal animal)
+			{
+				AmbientAnimal(animal);
+			}
+			return prefab;
+		}
+
+		/// <summary>An ambient animal turns toward where it goes and has a sound for a tap.</summary>
+		public static void AmbientAnimal(AmbientAnimal prefab)
+		{
+			Scenes.Set(prefab, "turnSpeed", 5f);
+			Scenes.Set(prefab, "ClickSounds", new List<AudioClip> { Resources.Load<AudioClip>("Sounds/" + prefab.name) });
 		}
 
 		/// <summary>

@@ -38,7 +38,8 @@ namespace Host
 
 			Engine.PersistentDataPath = data;
 			long start = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-			var server = new GameServer.Server(Path.Combine(AppContext.BaseDirectory, "gamedata.json"), () => start + (long)Time.realtimeSinceStartup);
+			string gameData = Path.Combine(AppContext.BaseDirectory, "gamedata.json");
+			var server = new GameServer.Server(gameData, () => start + (long)Time.realtimeSinceStartup);
 			// Both the live and the development address of the game lead to the server stand-in.
 			foreach (bool devServer in new[] { false, true })
 			{
@@ -46,7 +47,7 @@ namespace Host
 				Engine.RegisterTransport(NetworkManager.BaseGameUrl, (url, form) => server.Handle(form));
 			}
 			NetworkManager.IsDevServer = false;
-			Scenes.Register();
+			Scenes.Register(gameData);
 			Scenes.LoadBoot(dev);
 
 			var commands = new Commands(Console.Out);
