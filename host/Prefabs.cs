@@ -42,6 +42,7 @@ namespace Host
 			{
 				GameObject prefab = (GameObject)Resources.Load("Buildings/Building_" + building.Key);
 				Building script = (Building)prefab.AddComponent(building.Value);
+				Sounds(script);
 				// The finished badge is made when a production ends; the prefab has none.
 				UnityEngine.Object.DestroyImmediate(script.finishedDisplay.gameObject, true);
 				script.finishedDisplay = null;
@@ -63,7 +64,7 @@ namespace Host
 			{
 				Animal prefab = Prefab<Animal>("Animals/Animal" + animal);
 				prefab.skinList.Add(new Animal.SkinMaterials());
-				prefab.Sounds.Add(Resources.Load<AudioClip>("Sounds/Animal" + animal));
+				Sounds(prefab);
 			}
 		}
 
@@ -118,11 +119,34 @@ namespace Host
 			return prefab;
 		}
 
+		/// <summary>
+		/// Sound is art: each sound field of the component gets a blank clip, and each list of sounds
+		/// one.
+		/// </summary>
+		public static void Sounds(Component component)
+		{
+			for (Type type = component.GetType(); type != typeof(MonoBehaviour) && type != null; type = type.BaseType)
+			{
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					string path = "Sounds/" + type.Name + "/" + field.Name;
+					if (field.FieldType == typeof(AudioClip) && field.GetValue(component) == null)
+					{
+						field.SetValue(component, Resources.Load<AudioClip>(path));
+					}
+					else if (field.GetValue(component) is List<AudioClip> clips && clips.Count == 0)
+					{
+						clips.Add(Resources.Load<AudioClip>(path));
+					}
+				}
+			}
+		}
+
 		/// <summary>An ambient animal turns toward where it goes and has a sound for a tap.</summary>
 		public static void AmbientAnimal(AmbientAnimal prefab)
 		{
 			Scenes.Set(prefab, "turnSpeed", 5f);
-			Scenes.Set(prefab, "ClickSounds", new List<AudioClip> { Resources.Load<AudioClip>("Sounds/" + prefab.name) });
+			Sounds(prefab);
 		}
 
 		/// <summary>

@@ -1,0 +1,39 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+/// <summary>
+/// Starts the program as a player does (the host, on a new device) and types commands into it;
+/// gives back what the screen showed.
+/// </summary>
+public static class Player
+{
+    public static string Play(params string[] commands)
+    {
+        string device = Path.Combine(Path.GetTempPath(), "farm-game-test-" + Guid.NewGuid());
+        ProcessStartInfo start = new ProcessStartInfo("dotnet")
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            UseShellExecute = false,
+        };
+        start.ArgumentList.Add(typeof(Host.Program).Assembly.Location);
+        start.ArgumentList.Add("--data");
+        start.ArgumentList.Add(device);
+        using (Process host = Process.Start(start))
+        {
+            host.ErrorDataReceived += (sender, line) => { };
+            host.BeginErrorReadLine();
+            foreach (string command in commands)
+            {
+                host.StandardInput.WriteLine(command);
+            }
+            host.StandardInput.Close();
+            string screen = host.StandardOutput.ReadToEnd();
+            host.WaitForExit();
+            Directory.Delete(device, true);
+            return screen;
+        }
+    }
+}
