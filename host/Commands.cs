@@ -84,8 +84,9 @@ namespace Host
 		public void Settle()
 		{
 			int idleFrames = 0;
-			// At least a second and a half, for the fades and short delays a touch starts.
-			for (float time = 0f; time < MaxSettle && (idleFrames < 5 || time < 1.5f); time += Frame)
+			// The queue stays idle for a second and a half, for the fades and short delays that the
+			// last reply starts.
+			for (float time = 0f; time < MaxSettle && idleFrames < 15; time += Frame)
 			{
 				Engine.Step(Frame);
 				bool busy = NetworkManager.Instance != null && (NetworkManager.RequestInProgress || NetworkRequests.RequestBatchInProgress);

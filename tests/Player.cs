@@ -8,7 +8,16 @@ using System.IO;
 /// </summary>
 public static class Player
 {
+    /// <summary>What the device kept (its PlayerPrefs file) when the last program ended.</summary>
+    public static string Stored { get; private set; }
+
     public static string Play(params string[] commands)
+    {
+        return Play(false, commands);
+    }
+
+    /// <summary>With dev, the program starts on the developer start screen (--dev).</summary>
+    public static string Play(bool dev, params string[] commands)
     {
         string device = Path.Combine(Path.GetTempPath(), "farm-game-test-" + Guid.NewGuid());
         ProcessStartInfo start = new ProcessStartInfo("dotnet")
@@ -21,6 +30,10 @@ public static class Player
         start.ArgumentList.Add(typeof(Host.Program).Assembly.Location);
         start.ArgumentList.Add("--data");
         start.ArgumentList.Add(device);
+        if (dev)
+        {
+            start.ArgumentList.Add("--dev");
+        }
         using (Process host = Process.Start(start))
         {
             host.ErrorDataReceived += (sender, line) => { };
@@ -32,6 +45,7 @@ public static class Player
             host.StandardInput.Close();
             string screen = host.StandardOutput.ReadToEnd();
             host.WaitForExit();
+            Stored = File.ReadAllText(Path.Combine(device, "PlayerPrefs.json"));
             Directory.Delete(device, true);
             return screen;
         }

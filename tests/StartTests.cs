@@ -35,6 +35,16 @@ public class StartTests
         Assert.Contains("icon (sprite): Icon_3\n  labelLevel: Level 3", ringMenu);
     }
 
+    [Fact]
+    public void TheDeveloperStartScreenLogsInWithTheChosenSsidAndKeepsIt()
+    {
+        string screen = Player.Play(true, "show", "type GUIDeveloperStart.inputSSID tester-device", "click GUIDeveloperStart.OnStart", "show");
+
+        Assert.Contains("labelServer: DevServer", Window(screen, "GUIDeveloperStart"));
+        Assert.Contains("labelMoney: 500", Window(screen.Substring(screen.LastIndexOf("== windows")), "GUIActionBar"));
+        Assert.Contains("\"SSID\":[\"string\",\"tester-device\"]", Player.Stored);
+    }
+
     /// <summary>The lines of one open window in a screen dump.</summary>
     public static string Window(string screen, string window)
     {
