@@ -17,8 +17,10 @@ public class PlaneDisplay : MonoBehaviour
 	[SerializeField]
 	private float speed = 5f;
 
+	[SerializeField]
 	private List<Transform> arriveWaypoints;
 
+	[SerializeField]
 	private List<Transform> leaveWaypoints;
 
 	/// <summary>

@@ -1,9 +1,6 @@
+using System;
 using UnityEngine;
 
-/// <summary>
-/// Number field with step buttons, limited to a minimum and maximum. Every change made by the
-/// player (a step or a submitted entry) reports through the change delegate given to Initialize.
-/// </summary>
 public class UINumberInput : MonoBehaviour
 {
 	[SerializeField]
@@ -26,17 +23,18 @@ public class UINumberInput : MonoBehaviour
 
 	private int maxValue;
 
-	private EventDelegate onChange;
+	private EventDelegate onSubmit;
 
 	/// <summary>
-	/// Clamped on read, because typed text is stored before the next display update clamps it.
+	/// Clamped on read because typed input and the step buttons can push the stored value outside
+	/// the limits until the next display update.
 	/// </summary>
 	public int ActualValue => Mathf.Clamp(actualValue, minValue, maxValue);
 
 	private void Start()
 	{
-		// UIButtonPressed steps on press and keeps stepping while held; plain buttons step once
-		// per click.
+		// UIButtonPressed fires on press, which lets holding the button repeat the step; plain
+		// buttons step once per click.
 		if (buttonForward is UIButtonPressed)
 		{
 			(buttonForward as UIButtonPressed).onPress.Add(new EventDelegate(this, "OnClickForward"));
@@ -55,59 +53,76 @@ public class UINumberInput : MonoBehaviour
 		}
 		input.onChange.Add(new EventDelegate(this, "OnChangeInput"));
 		input.onSubmit.Add(new EventDelegate(this, "OnSubmitInput"));
+		input.keyboardType = UIInput.KeyboardType.NumberPad;
 		input.validation = UIInput.Validation.Integer;
+		labelInput.maxLineCount = 1;
+		// Return presses and clicks the input, so hardware keyboards submit without the on-screen
+		// button.
+		UIKeyBinding uIKeyBinding = input.gameObject.AddComponent<UIKeyBinding>();
+		uIKeyBinding.action = UIKeyBinding.Action.PressAndClick;
+		uIKeyBinding.keyCode = KeyCode.Return;
+		uIKeyBinding.modifier = UIKeyBinding.Modifier.None;
 	}
 
 	/// <summary>
-	/// Sets value and limits without reporting a change, so a change handler may call it again.
-	/// Pages count from 1, which is why the minimum defaults to 1.
+	/// Expects minValue &lt;= maxValue; with min 0 and max 10, a start value of 15 is shown as 10.
 	/// </summary>
-	public void Initialize(EventDelegate onChange, int actualValue, int maxValue, int minValue = 1)
+	public void Initialize(EventDelegate onSubmit, int actualValue, int maxValue, int minValue = 0)
 	{
-		this.onChange = onChange;
 		this.actualValue = actualValue;
-		this.maxValue = maxValue;
 		this.minValue = minValue;
+		this.maxValue = maxValue;
+		this.onSubmit = onSubmit;
 		UpdateDisplay();
 	}
 
 	private void OnClickForward()
 	{
-		actualValue = ActualValue + 1;
+		// Not clamped here; UpdateDisplay, called through OnSubmitInput, clamps it and disables
+		// the button at the limit.
+		actualValue++;
 		OnSubmitInput();
 	}
 
 	private void OnClickBackwards()
 	{
-		actualValue = ActualValue - 1;
+		actualValue--;
 		OnSubmitInput();
 	}
 
 	private void OnChangeInput()
 	{
-		// Unparsable text gives 0, which the next display update clamps to the minimum.
+		// On unparsable text TryParse sets actualValue to 0, which the next UpdateDisplay then
+		// clamps to minValue.
 		int.TryParse(input.value, out actualValue);
-	}
-
-	private void OnSubmitInput()
-	{
-		UpdateDisplay();
-		if (onChange != null)
-		{
-			onChange.Execute();
-		}
 	}
 
 	private void UpdateDisplay()
 	{
-		actualValue = ActualValue;
-		input.value = actualValue.ToString();
+		actualValue = Mathf.Clamp(actualValue, minValue, maxValue);
 		if (ShowMaxValue)
 		{
+			input.value = actualValue.ToString();
 			// With value 3 and max 10 the label reads "3/10".
 			labelInput.text = actualValue + "/" + maxValue;
 		}
+		else
+		{
+			input.value = actualValue.ToString();
+		}
 		buttonBackwards.isEnabled = actualValue > minValue;
 		buttonForward.isEnabled = actualValue < maxValue;
+	}
+
+	public void OnSubmitInput()
+	{
+		// Deselecting first stops the field's editing state from holding on to the typed text
+		// while the display is refreshed.
+		input.isSelected = false;
+		UpdateDisplay();
+		if (onSubmit != null)
+		{
+			onSubmit.Execute();
+		}
 	}
 }
