@@ -109,13 +109,23 @@ namespace Host
 				output.WriteLine(target.GetType().Name + " has no handler " + handler);
 				return;
 			}
-			UIButton button = Buttons.For(target, handler);
-			if (!button.isEnabled)
+			// A widget whose own OnClick is the handler takes the touch itself; any other handler
+			// sits behind a button.
+			GameObject pressed = target.gameObject;
+			if (handler != "OnClick")
 			{
-				output.WriteLine("button " + button.name + " is disabled");
-				return;
+				UIButton button = Buttons.For(target, handler);
+				if (!button.isEnabled)
+				{
+					output.WriteLine("button " + button.name + " is disabled");
+					return;
+				}
+				pressed = button.gameObject;
 			}
-			button.SendMessage("OnClick");
+			// NGUI's touch: pressed, released, clicked.
+			pressed.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			pressed.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			pressed.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 			Settle();
 		}
 
