@@ -158,14 +158,7 @@ namespace Host
 		/// <summary>"Name" or "Name#2": a tap on the world object of that name.</summary>
 		private void Tap(string argument)
 		{
-			string name = argument;
-			int index = 0;
-			int hash = argument.LastIndexOf('#');
-			if (hash > 0)
-			{
-				name = argument.Substring(0, hash);
-				index = int.Parse(argument.Substring(hash + 1), CultureInfo.InvariantCulture);
-			}
+			string name = Numbered(argument, out int index);
 			List<GameObject> found = UnityEngine.Object.FindObjectsOfType<Transform>()
 				.Select(transform => transform.gameObject)
 				.Where(gameObject => gameObject.name == name)
@@ -243,17 +236,18 @@ namespace Host
 			}
 		}
 
+		/// <summary>"Name#2" names the third of that name; a plain "Name" the first.</summary>
+		private static string Numbered(string reference, out int index)
+		{
+			int hash = reference.LastIndexOf('#');
+			index = hash > 0 ? int.Parse(reference.Substring(hash + 1), CultureInfo.InvariantCulture) : 0;
+			return hash > 0 ? reference.Substring(0, hash) : reference;
+		}
+
 		/// <summary>The open instance of a class named "Window" or "Window#n".</summary>
 		private MonoBehaviour FindOpen(string reference)
 		{
-			string typeName = reference;
-			int index = 0;
-			int hash = reference.LastIndexOf('#');
-			if (hash > 0)
-			{
-				typeName = reference.Substring(0, hash);
-				index = int.Parse(reference.Substring(hash + 1), CultureInfo.InvariantCulture);
-			}
+			string typeName = Numbered(reference, out int index);
 			List<MonoBehaviour> open = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
 				.Where(behaviour => behaviour.GetType().Name == typeName)
 				.ToList();
