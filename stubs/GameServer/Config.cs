@@ -72,13 +72,6 @@ namespace GameServer
         public List<BuildingLevel> Levels = new List<BuildingLevel>();
     }
 
-    public class AnimalType
-    {
-        public int ID;
-        public string Name;
-        public int Stable;
-    }
-
     public class LevelInfo
     {
         public int Level;
@@ -172,7 +165,6 @@ namespace GameServer
         public List<ItemType> Items;
         public List<Recipe> Recipes;
         public List<BuildingType> Buildings;
-        public List<AnimalType> Animals;
         public List<CustomerOrder> Customers;
         public VideoAdsConfig VideoAds;
 
@@ -188,7 +180,6 @@ namespace GameServer
                 Items = data["items"].ToObject<List<ItemType>>(),
                 Recipes = data["recipes"].ToObject<List<Recipe>>(),
                 Buildings = data["buildings"].ToObject<List<BuildingType>>(),
-                Animals = data["animals"].ToObject<List<AnimalType>>(),
                 Customers = data["customers"].ToObject<List<CustomerOrder>>(),
                 VideoAds = data["videoAds"].ToObject<VideoAdsConfig>()
             };
