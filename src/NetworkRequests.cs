@@ -231,6 +231,12 @@ public static class NetworkRequests
             NetworkCallbacks.InformServerThatThereIsNoSpaceToPlaceCallback);
     }
 
+    public static void UpgradeBuilding(int buildingID)
+    {
+        NetworkManager.AddRequest("farm__upgradeBuilding", Table("buildingID", buildingID),
+            NetworkCallbacks.UpgradeBuildingCallback, CancelCheck.Precise);
+    }
+
     public static void UpgradeBuildingForCoins(int uniqueID)
     {
         NetworkManager.AddRequest("farm__upgradeBuildingForCoins", Table("uniqueID", uniqueID),
@@ -942,6 +948,18 @@ public static class NetworkRequests
     {
         NetworkManager.AddRequest("pony__feedPonyForPremium", Table("uniqueID", uniqueID, "slotID", slotID, "additionalID", additionalID),
             NetworkCallbacks.FeedPonyForPremiumCallback);
+    }
+
+    public static void PonyAccelerateFeeding(int buildingID, int slotID)
+    {
+        NetworkManager.AddRequest("pony__ponyAccelerateFeeding", Table("buildingID", buildingID, "slotID", slotID),
+            NetworkCallbacks.PonyAccelerateFeedingCallback, CancelCheck.Precise);
+    }
+
+    public static void StopPonyFeeding(int buildingID, int slotID)
+    {
+        NetworkManager.AddRequest("pony__stopPonyFeeding", Table("buildingID", buildingID, "slotID", slotID),
+            NetworkCallbacks.StopPonyFeedingCallback, CancelCheck.Precise);
     }
 
     public static void GetPonyAccelerateFeedingMoney(int buildingID, int slotID)
