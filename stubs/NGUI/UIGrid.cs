@@ -39,17 +39,7 @@ public class UIGrid : MonoBehaviour
     /// </summary>
     public void Reposition()
     {
-        List<Transform> children = new List<Transform>();
-        for (int i = 0; i < transform.childCount; i++)
-        {
-            Transform child = transform.GetChild(i);
-            if (child.gameObject.activeSelf)
-            {
-                children.Add(child);
-            }
-        }
-        // A stable sort: children with the same name keep their order.
-        children = children.OrderBy(child => child.name, StringComparer.Ordinal).ToList();
+        List<Transform> children = ActiveChildrenByName(transform);
 
         int x = 0;
         int y = 0;
@@ -63,5 +53,20 @@ public class UIGrid : MonoBehaviour
                 ++y;
             }
         }
+    }
+
+    /// <summary>The active children sorted by name; the sort is stable, so equal names keep their order.</summary>
+    internal static List<Transform> ActiveChildrenByName(Transform parent)
+    {
+        List<Transform> children = new List<Transform>();
+        for (int i = 0; i < parent.childCount; i++)
+        {
+            Transform child = parent.GetChild(i);
+            if (child.gameObject.activeSelf)
+            {
+                children.Add(child);
+            }
+        }
+        return children.OrderBy(child => child.name, StringComparer.Ordinal).ToList();
     }
 }

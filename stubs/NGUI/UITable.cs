@@ -36,16 +36,7 @@ public class UITable : MonoBehaviour
     /// </summary>
     public void Reposition()
     {
-        List<Transform> children = new List<Transform>();
-        for (int i = 0; i < transform.childCount; i++)
-        {
-            Transform child = transform.GetChild(i);
-            if (child.gameObject.activeSelf)
-            {
-                children.Add(child);
-            }
-        }
-        children = children.OrderBy(child => child.name, StringComparer.Ordinal).ToList();
+        List<Transform> children = UIGrid.ActiveChildrenByName(transform);
 
         float y = 0f;
         foreach (Transform child in children)
