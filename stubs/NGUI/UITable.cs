@@ -1,8 +1,6 @@
 // Stands in for the UI toolkit's UITable: stacks its active children one below the other, in the
 // order of their names, each taking the height of its widget.
-using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 /// <summary>
