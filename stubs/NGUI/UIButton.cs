@@ -54,18 +54,7 @@ public class UIButton : MonoBehaviour
     {
         get
         {
-            if (!enabled || !mIsEnabled)
-            {
-                return false;
-            }
-            foreach (Collider col in GetComponents<Collider>())
-            {
-                if (!col.enabled)
-                {
-                    return false;
-                }
-            }
-            return true;
+            return enabled && mIsEnabled && CollidersEnabled(this);
         }
         set
         {
@@ -74,11 +63,30 @@ public class UIButton : MonoBehaviour
                 return;
             }
             mIsEnabled = value;
-            foreach (Collider col in GetComponents<Collider>())
-            {
-                col.enabled = value;
-            }
+            SetColliders(this, value);
             UpdateColor(value, false);
+        }
+    }
+
+    /// <summary>Whether every collider on the button's object is enabled (true without any).</summary>
+    internal static bool CollidersEnabled(Component button)
+    {
+        foreach (Collider col in button.GetComponents<Collider>())
+        {
+            if (!col.enabled)
+            {
+                return false;
+            }
+        }
+        return true;
+    }
+
+    /// <summary>Switches every collider on the button's object, so it takes touches or not.</summary>
+    internal static void SetColliders(Component button, bool value)
+    {
+        foreach (Collider col in button.GetComponents<Collider>())
+        {
+            col.enabled = value;
         }
     }
 

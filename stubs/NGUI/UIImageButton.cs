@@ -24,18 +24,7 @@ public class UIImageButton : MonoBehaviour
     {
         get
         {
-            if (!mIsEnabled)
-            {
-                return false;
-            }
-            foreach (Collider col in GetComponents<Collider>())
-            {
-                if (!col.enabled)
-                {
-                    return false;
-                }
-            }
-            return true;
+            return mIsEnabled && UIButton.CollidersEnabled(this);
         }
         set
         {
@@ -44,10 +33,7 @@ public class UIImageButton : MonoBehaviour
                 return;
             }
             mIsEnabled = value;
-            foreach (Collider col in GetComponents<Collider>())
-            {
-                col.enabled = value;
-            }
+            UIButton.SetColliders(this, value);
             UpdateImage();
         }
     }
