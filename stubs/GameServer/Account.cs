@@ -9,6 +9,7 @@ namespace GameServer
         /// The status the game polls: unread mails, open friend invites, the player's servants
         /// (an absent key would clear them) and the player block.
         /// </summary>
+        [Request("user__getUserStatusUpdate")]
         private JObject GetUserStatusUpdate(Player player, JObject data)
         {
             JObject reply = new JObject
@@ -24,6 +25,7 @@ namespace GameServer
         /// The settings last sent by the game. Before the first SetOptions there are none, and
         /// the game answers with its own.
         /// </summary>
+        [Request("user__getOptions")]
         private JObject GetOptions(Player player, JObject data)
         {
             JObject reply = new JObject();
@@ -34,6 +36,7 @@ namespace GameServer
             return reply;
         }
 
+        [Request("user__setOptions")]
         private JObject SetOptions(Player player, JObject data)
         {
             player.Options = new JObject

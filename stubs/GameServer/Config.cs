@@ -120,6 +120,24 @@ namespace GameServer
     }
 
     /// <summary>
+    /// One of the other players the server holds from its start, on a starting farm with these
+    /// values; Structures are built beside the starting ones.
+    /// </summary>
+    public class DataPlayerEntry
+    {
+        public int ID;
+        public string Ssid;
+        public string Name;
+        public string Password;
+        public int Level;
+        public int Points;
+        public int Money;
+        public int Coins;
+        public int Avatar;
+        public List<StartStructure> Structures = new List<StartStructure>();
+    }
+
+    /// <summary>
     /// The farm is a grid of 4x4 plots; the plots in the corner ownedX by ownedY are owned from
     /// the start.
     /// </summary>
@@ -151,7 +169,7 @@ namespace GameServer
         public int Amount;
     }
 
-    public class Config
+    public partial class Config
     {
         /// <summary>
         /// The data file as read; the tables the game takes as they are (decorations, prices,
@@ -167,6 +185,7 @@ namespace GameServer
         public List<BuildingType> Buildings;
         public List<CustomerOrder> Customers;
         public VideoAdsConfig VideoAds;
+        public List<DataPlayerEntry> Players;
 
         public static Config Load(string dataFile)
         {
@@ -181,7 +200,8 @@ namespace GameServer
                 Recipes = data["recipes"].ToObject<List<Recipe>>(),
                 Buildings = data["buildings"].ToObject<List<BuildingType>>(),
                 Customers = data["customers"].ToObject<List<CustomerOrder>>(),
-                VideoAds = data["videoAds"].ToObject<VideoAdsConfig>()
+                VideoAds = data["videoAds"].ToObject<VideoAdsConfig>(),
+                Players = data["players"].ToObject<List<DataPlayerEntry>>()
             };
 
             // A crop's own recipe has the crop's id, as the game builds it: one unit in, Amount out.

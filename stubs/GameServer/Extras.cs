@@ -8,6 +8,7 @@ namespace GameServer
     {
         #region Skins
 
+        [Request("skin__getSkinModConfig")]
         private JObject GetSkinModConfig(Player player, JObject data)
         {
             return new JObject { ["skinConfig"] = config.Data["skinConfig"].DeepClone() };
@@ -16,6 +17,7 @@ namespace GameServer
         /// <summary>
         /// The skins the player bought: none yet.
         /// </summary>
+        [Request("skin__getAvailableSkinMods")]
         private JObject GetAvailableSkinMods(Player player, JObject data)
         {
             return new JObject { ["availableSkins"] = new JArray() };
@@ -29,6 +31,7 @@ namespace GameServer
         /// Videos left today, and now once the wait after the last one is over; the rewards of the
         /// day in order, the first ones received as many as videos were watched.
         /// </summary>
+        [Request("ads__videoAdsGetStatus")]
         private JObject VideoAdsGetStatus(Player player, JObject data)
         {
             VideoAdsConfig ads = config.VideoAds;
@@ -62,6 +65,7 @@ namespace GameServer
         /// <summary>
         /// Ride customers of the pony farm: none without one.
         /// </summary>
+        [Request("pony__getPonyCustomers")]
         private JObject GetPonyCustomers(Player player, JObject data)
         {
             return new JObject { ["customerList"] = new JArray() };
@@ -70,6 +74,7 @@ namespace GameServer
         /// <summary>
         /// Ponies of the player: none yet.
         /// </summary>
+        [Request("pony__getPonyFarmOverview")]
         private JObject GetPonyFarmOverview(Player player, JObject data)
         {
             return new JObject { ["ponyList"] = new JArray() };
@@ -82,11 +87,13 @@ namespace GameServer
         /// <summary>
         /// Events running: none.
         /// </summary>
+        [Request("event__getEvents")]
         private JObject GetEvents(Player player, JObject data)
         {
             return new JObject { ["events"] = new JArray() };
         }
 
+        [Request("quest__getStoryQuestOverview")]
         private JObject GetStoryQuestOverview(Player player, JObject data)
         {
             JObject reply = new JObject();

@@ -52,7 +52,7 @@ namespace GameServer
         public long LeaseEnds;
     }
 
-    public class Player
+    public partial class Player
     {
         public int ID;
         /// <summary>The session id the game sends with every request; a device logs in with it.</summary>
@@ -105,7 +105,7 @@ namespace GameServer
     /// Creates new farms from the start values and keeps the running ids of structures,
     /// productions and customers.
     /// </summary>
-    public class Farms
+    public partial class Farms
     {
         private readonly Config config;
         private int nextPlayerID = 1;
@@ -154,7 +154,47 @@ namespace GameServer
                 }
             }
 
-            foreach (StartStructure entry in start.Structures)
+            AddStructures(player, start.Structures, now);
+
+            for (int i = 0; i < start.Customers && i < config.Customers.Count; i++)
+            {
+                player.Customers.Add(NewCustomer(config.Customers[i], now));
+            }
+            foreach (int truckID in start.Trucks)
+            {
+                player.Trucks.Add(new Truck { ID = truckID });
+            }
+            return player;
+        }
+
+        /// <summary>
+        /// A player of the data file: a starting farm with the entry's values and buildings added.
+        /// Its ids come from its own range (player id, structures from id * 1000), so a new device's
+        /// farm is numbered the same whoever else the server holds.
+        /// </summary>
+        public Player DataPlayer(DataPlayerEntry entry, long now)
+        {
+            int playerID = nextPlayerID;
+            int structureID = nextStructureID;
+            nextPlayerID = entry.ID;
+            nextStructureID = entry.ID * 1000 + 1;
+
+            Player player = NewPlayer(entry.Ssid, entry.Name, entry.Password, now);
+            player.Level = entry.Level;
+            player.Points = entry.Points;
+            player.Money = entry.Money;
+            player.Coins = entry.Coins;
+            player.Avatar = entry.Avatar;
+            AddStructures(player, entry.Structures, now);
+
+            nextPlayerID = playerID;
+            nextStructureID = structureID;
+            return player;
+        }
+
+        private void AddStructures(Player player, List<StartStructure> structures, long now)
+        {
+            foreach (StartStructure entry in structures)
             {
                 Structure structure = new Structure
                 {
@@ -177,16 +217,6 @@ namespace GameServer
                     player.Productions.Add(NewProduction(structure.UniqueID, crop.ID, crop.ID, crop.Duration, now - plant.StartedAgo));
                 }
             }
-
-            for (int i = 0; i < start.Customers && i < config.Customers.Count; i++)
-            {
-                player.Customers.Add(NewCustomer(config.Customers[i], now));
-            }
-            foreach (int truckID in start.Trucks)
-            {
-                player.Trucks.Add(new Truck { ID = truckID });
-            }
-            return player;
         }
 
         public Production NewProduction(int buildingID, int recipeID, int itemID, int duration, long start)

@@ -14,6 +14,7 @@ namespace GameServer
         /// recipes, decorations, truck rents, obstacle and ruin prices, pet values, prices and
         /// packages, servant types and their offer ids.
         /// </summary>
+        [Request("game__initializeGame")]
         private JObject InitializeGame(Player player, JObject data)
         {
             JObject file = config.Data;
@@ -34,6 +35,7 @@ namespace GameServer
         /// The texts of the language (the game sends its code in capitals, "EN"); English for a
         /// language the data file has none for.
         /// </summary>
+        [Request("game__getTranslation")]
         private JObject GetTranslation(Player player, JObject data)
         {
             JObject texts = (JObject)config.Data["texts"];
@@ -45,6 +47,7 @@ namespace GameServer
         /// The running state of the own farm: productions and animals, storage, tasks, trucks and
         /// customers, offers and story quests.
         /// </summary>
+        [Request("game__refreshGameState")]
         private JObject RefreshGameState(Player player, JObject data)
         {
             JObject reply = new JObject
@@ -69,6 +72,7 @@ namespace GameServer
         /// <summary>
         /// The player's profile, the farm's plots, its buildings and the gifts waiting.
         /// </summary>
+        [Request("farm__initializeFarm")]
         private JObject InitializeFarm(Player player, JObject data)
         {
             LevelInfo level = config.Level(player.Level);
@@ -95,11 +99,13 @@ namespace GameServer
             };
         }
 
+        [Request("farm__getFarmOverview")]
         private JObject GetFarmOverview(Player player, JObject data)
         {
             return new JObject { ["data"] = FarmOverview(player) };
         }
 
+        [Request("farm__getFarmBuildings")]
         private JObject GetFarmBuildings(Player player, JObject data)
         {
             return new JObject { ["structures"] = Structures(player) };

@@ -10,6 +10,7 @@ namespace GameServer
     {
         #region Storage
 
+        [Request("production__getItems")]
         private JObject GetItems(Player player, JObject data)
         {
             JObject reply = new JObject();
@@ -56,16 +57,19 @@ namespace GameServer
         /// Plants a crop on a field (the recipe is the crop's id). Answers "plantSeed" with the
         /// seed taken and the field's plantings, or "plantSeedFail" with what is missing.
         /// </summary>
+        [Request("production__plantField")]
         private JObject PlantField(Player player, JObject data)
         {
             return StartReply(player, data, "field", "plantSeed", "plantSeedFail");
         }
 
+        [Request("production__produceItem")]
         private JObject ProduceItem(Player player, JObject data)
         {
             return StartReply(player, data, "production", "produce", "productionFail");
         }
 
+        [Request("production__feedAnimal")]
         private JObject FeedAnimal(Player player, JObject data)
         {
             return StartReply(player, data, "stable", "feed", "feedFail");
@@ -190,6 +194,7 @@ namespace GameServer
         /// back per building (crops as "newCrops", the others as "newProductions") so the game can
         /// replace its placeholders; any that fail are named in "warnings".
         /// </summary>
+        [Request("production__sendBatchedRequests")]
         private JObject SendBatchedRequests(Player player, JObject data)
         {
             Dictionary<int, JArray> crops = new Dictionary<int, JArray>();
@@ -238,16 +243,19 @@ namespace GameServer
 
         #region Collecting
 
+        [Request("production__harvestField")]
         private JObject HarvestField(Player player, JObject data)
         {
             return Collect(player, data, "field");
         }
 
+        [Request("production__collectItem")]
         private JObject CollectItem(Player player, JObject data)
         {
             return Collect(player, data, "production");
         }
 
+        [Request("production__collectAnimal")]
         private JObject CollectAnimal(Player player, JObject data)
         {
             return Collect(player, data, "stable");

@@ -3,12 +3,27 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Reflection;
 using System.Text;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
 {
+    /// <summary>
+    /// Marks a handler with the request name ("area__action") it answers.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public class RequestAttribute : Attribute
+    {
+        public readonly string Name;
+
+        public RequestAttribute(string name)
+        {
+            Name = name;
+        }
+    }
+
     /// <summary>
     /// Answers the game's requests in-process. A request is the form field "data" holding
     /// {"request": "area__action", "data": {...}}; the reply is gzip-compressed JSON.
@@ -28,42 +43,21 @@ namespace GameServer
             config = Config.Load(dataFile);
             this.now = now;
             farms = new Farms(config);
-
-            handlers = new Dictionary<string, Func<Player, JObject, JObject>>
+            foreach (DataPlayerEntry entry in config.Players)
             {
-                { "user__refreshLT", RefreshLoginTimer },
-                { "user__getUserStatusUpdate", GetUserStatusUpdate },
-                { "user__getOptions", GetOptions },
-                { "user__setOptions", SetOptions },
-                { "game__initializeGame", InitializeGame },
-                { "game__getTranslation", GetTranslation },
-                { "game__refreshGameState", RefreshGameState },
-                { "farm__initializeFarm", InitializeFarm },
-                { "farm__getFarmOverview", GetFarmOverview },
-                { "farm__getFarmBuildings", GetFarmBuildings },
-                { "production__getItems", GetItems },
-                { "production__plantField", PlantField },
-                { "production__produceItem", ProduceItem },
-                { "production__feedAnimal", FeedAnimal },
-                { "production__harvestField", HarvestField },
-                { "production__collectItem", CollectItem },
-                { "production__collectAnimal", CollectAnimal },
-                { "production__sendBatchedRequests", SendBatchedRequests },
-                { "shop__getShopInventory", GetShopInventory },
-                { "shop__getSpecialOffers", GetSpecialOffers },
-                { "shop__getGifts", GetGifts },
-                { "trading__getTrucks", GetTrucks },
-                { "trading__getCustomers", GetCustomers },
-                { "trading__getWholesaleCustomer", GetWholesaleCustomer },
-                { "trading__getPeriodicCustomer", GetPeriodicCustomer },
-                { "skin__getSkinModConfig", GetSkinModConfig },
-                { "skin__getAvailableSkinMods", GetAvailableSkinMods },
-                { "ads__videoAdsGetStatus", VideoAdsGetStatus },
-                { "pony__getPonyCustomers", GetPonyCustomers },
-                { "pony__getPonyFarmOverview", GetPonyFarmOverview },
-                { "event__getEvents", GetEvents },
-                { "quest__getStoryQuestOverview", GetStoryQuestOverview }
-            };
+                Player player = farms.DataPlayer(entry, now());
+                players[player.Ssid] = player;
+            }
+
+            handlers = new Dictionary<string, Func<Player, JObject, JObject>>();
+            foreach (MethodInfo method in typeof(Server).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic))
+            {
+                RequestAttribute request = method.GetCustomAttribute<RequestAttribute>();
+                if (request != null)
+                {
+                    handlers[request.Name] = (Func<Player, JObject, JObject>)method.CreateDelegate(typeof(Func<Player, JObject, JObject>), this);
+                }
+            }
         }
 
         /// <summary>
@@ -179,6 +173,7 @@ namespace GameServer
         /// <summary>
         /// A new login time; the game then loads everything again.
         /// </summary>
+        [Request("user__refreshLT")]
         private JObject RefreshLoginTimer(Player player, JObject data)
         {
             player.LoginTime = now();

@@ -11,6 +11,7 @@ namespace GameServer
         /// animals counted in their stables) and the level at which more may be built ("next",
         /// 0: the limit does not grow).
         /// </summary>
+        [Request("shop__getShopInventory")]
         private JObject GetShopInventory(Player player, JObject data)
         {
             JArray entries = new JArray();
@@ -30,6 +31,7 @@ namespace GameServer
         /// <summary>
         /// Offers and payment bonuses running for the player: none.
         /// </summary>
+        [Request("shop__getSpecialOffers")]
         private JObject GetSpecialOffers(Player player, JObject data)
         {
             JObject reply = new JObject();
@@ -46,6 +48,7 @@ namespace GameServer
         /// <summary>
         /// Gifts waiting for the player: none.
         /// </summary>
+        [Request("shop__getGifts")]
         private JObject GetGifts(Player player, JObject data)
         {
             return new JObject { ["gifts"] = new JArray() };

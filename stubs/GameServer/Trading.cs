@@ -6,11 +6,13 @@ namespace GameServer
 {
     public partial class Server
     {
+        [Request("trading__getTrucks")]
         private JObject GetTrucks(Player player, JObject data)
         {
             return new JObject { ["trucks"] = Trucks(player) };
         }
 
+        [Request("trading__getCustomers")]
         private JObject GetCustomers(Player player, JObject data)
         {
             return new JObject { ["quests"] = Quests(player), ["nextSlotPrice"] = player.NextCustomerSlotPrice };
@@ -19,6 +21,7 @@ namespace GameServer
         /// <summary>
         /// The ship's customer: none is on its way.
         /// </summary>
+        [Request("trading__getWholesaleCustomer")]
         private JObject GetWholesaleCustomer(Player player, JObject data)
         {
             return new JObject();
@@ -27,6 +30,7 @@ namespace GameServer
         /// <summary>
         /// The plane's customer: none is on its way.
         /// </summary>
+        [Request("trading__getPeriodicCustomer")]
         private JObject GetPeriodicCustomer(Player player, JObject data)
         {
             return new JObject();
