@@ -227,6 +227,10 @@ namespace Host
 						line += "  [" + item + (production.Duration > 0 ? " " + Math.Ceiling(production.Duration) + "s" : " ready") + "]";
 					}
 				}
+				if (building is BuildingGift gift && !string.IsNullOrEmpty(gift.Gift?.GiverName))
+				{
+					line += "  from " + gift.Gift.GiverName;
+				}
 				output.WriteLine(line);
 			}
 			foreach (Extension extension in UnityEngine.Object.FindObjectsOfType<Extension>())

@@ -95,7 +95,7 @@ namespace GameServer
                 ["tutorial"] = player.Tutorial,
                 ["extensions"] = Extensions(player),
                 ["structures"] = Structures(player),
-                ["gifts"] = new JArray()
+                ["gifts"] = GiftList(player)
             };
         }
 

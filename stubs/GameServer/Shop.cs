@@ -1,4 +1,4 @@
-// Part of the stand-in for the game's server: the shop, special offers and gifts.
+// Part of the stand-in for the game's server: the shop and special offers.
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -43,15 +43,6 @@ namespace GameServer
         {
             reply["specialOffer"] = new JArray();
             reply["paymentbonus"] = new JArray();
-        }
-
-        /// <summary>
-        /// Gifts waiting for the player: none.
-        /// </summary>
-        [Request("shop__getGifts")]
-        private JObject GetGifts(Player player, JObject data)
-        {
-            return new JObject { ["gifts"] = new JArray() };
         }
     }
 }

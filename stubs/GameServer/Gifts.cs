@@ -1,0 +1,112 @@
+// Part of the stand-in for the game's server: the gift boxes waiting on the player's farm.
+using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    /// <summary>
+    /// A gift box on the farm; what it holds goes to the player when it is opened. From is the
+    /// giver's name the box shows, if any.
+    /// </summary>
+    public class Gift
+    {
+        public int ID;
+        public string From;
+        public int Money;
+        public int Coins;
+        public List<ItemAmount> Items = new List<ItemAmount>();
+    }
+
+    /// <summary>
+    /// A gift of the data file ("gifts"), waiting for the player To of the data file's players.
+    /// </summary>
+    public class DataGift : Gift
+    {
+        public int To;
+    }
+
+    public partial class Player
+    {
+        public List<Gift> Gifts = new List<Gift>();
+    }
+
+    public partial class Server
+    {
+        private int nextGiftID = 1;
+
+        #region Gifts
+
+        /// <summary>
+        /// Puts a gift box on the player's farm: a reward, a bought offer. The game fetches the
+        /// boxes with GetGifts.
+        /// </summary>
+        private void AddGift(Player player, Gift gift)
+        {
+            gift.ID = nextGiftID++;
+            player.Gifts.Add(gift);
+        }
+
+        /// <summary>
+        /// The gifts of the data file go to their players at the start.
+        /// </summary>
+        private void AddDataGifts()
+        {
+            foreach (DataGift gift in config.Data["gifts"].ToObject<List<DataGift>>())
+            {
+                foreach (Player player in players.Values)
+                {
+                    if (player.ID == gift.To)
+                    {
+                        AddGift(player, gift);
+                    }
+                }
+            }
+        }
+
+        [Request("shop__getGifts")]
+        private JObject GetGifts(Player player, JObject data)
+        {
+            return new JObject { ["gifts"] = GiftList(player) };
+        }
+
+        /// <summary>
+        /// The boxes with their giver's name.
+        /// </summary>
+        private static JArray GiftList(Player player)
+        {
+            JArray list = new JArray();
+            foreach (Gift gift in player.Gifts)
+            {
+                list.Add(new JObject { ["giftID"] = gift.ID, ["fromUser"] = gift.From });
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// Opens a box: its items go into storage, its money and diamonds to the player, and the
+        /// box is gone. A box that is not there (opened before) is refused.
+        /// </summary>
+        [Request("shop__openGift")]
+        private JObject OpenGift(Player player, JObject data)
+        {
+            Gift gift = player.Gifts.Find(obj => obj.ID == (int)data["giftID"]);
+            if (gift == null)
+            {
+                return null;
+            }
+
+            player.Gifts.Remove(gift);
+            player.Money += gift.Money;
+            player.Coins += gift.Coins;
+            JArray changes = new JArray();
+            foreach (ItemAmount item in gift.Items)
+            {
+                player.AddItem(item.ItemID, item.Amount);
+                changes.Add(ItemChange(player, item.ItemID, item.Amount));
+            }
+            return WithPlayer(player, new JObject { ["giftId"] = gift.ID, ["itemChanges"] = changes });
+        }
+
+        #endregion
+    }
+}
