@@ -59,6 +59,11 @@ namespace Host
 					Fill(script, "AnimalSpawnPoints", 5);
 				}
 			}
+			// A coin package row hides its bonus banner, the bonus label's parent, for a package without bonus.
+			GUICoinConvertItem coinsRow = Prefab<GUICoinConvertItem>("Rows/GUICoinConvertItem");
+			Transform bonusLabel = Part(coinsRow, "labelBonus");
+			bonusLabel.SetParent(Part(coinsRow, "bonus"), false);
+			Scenes.Set(coinsRow, "labelBonus", bonusLabel.GetComponent<UILabel>());
 			// A stable's animals: one look (skin) and one sound.
 			foreach (int animal in animals)
 			{
