@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -8,7 +9,8 @@ namespace Host
 	/// The buttons a window's prefab would carry: each one's onClick calls a handler of the window
 	/// by name through an NGUI EventDelegate. A button is wired the first time its handler is asked
 	/// for: the window's own button field named after the handler (OnClickShop and buttonShop) when
-	/// it has one and nothing else calls it yet, else a new button under the window.
+	/// it has one and nothing else calls it yet, else a new button under the window. A popup's
+	/// buttons are wired by the game itself and are found wherever they are.
 	/// </summary>
 	public static class Buttons
 	{
@@ -16,7 +18,8 @@ namespace Host
 
 		public static UIButton For(MonoBehaviour target, string handler)
 		{
-			foreach (UIButton button in target.GetComponentsInChildren<UIButton>(true))
+			// A popup's button calls a handler of the window or manager that opened it.
+			foreach (UIButton button in target.GetComponentsInChildren<UIButton>(true).Concat(UnityEngine.Object.FindObjectsOfType<UIButton>()))
 			{
 				if (button.onClick.Exists(call => call.target == target && call.methodName == handler))
 				{

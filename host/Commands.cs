@@ -24,12 +24,16 @@ namespace Host
 
 		private readonly TextWriter output;
 
+		/// <summary>Set once the game has quit (Application.Quit).</summary>
+		private bool quit;
+
 		public Commands(TextWriter output)
 		{
 			this.output = output;
+			Application.quitting += () => quit = true;
 		}
 
-		/// <summary>Runs one command line; false once the program should end.</summary>
+		/// <summary>Runs one command line; false once the program should end: quit typed, or the game quit.</summary>
 		public bool Run(string line)
 		{
 			if (line.Length == 0 || line.StartsWith("#"))
@@ -62,7 +66,7 @@ namespace Host
 					break;
 			}
 			output.Flush();
-			return true;
+			return !quit;
 		}
 
 		/// <summary>
@@ -104,15 +108,18 @@ namespace Host
 				return;
 			}
 			string handler = argument.Substring(dot + 1);
-			if (target.GetType().GetMethods(AnyInstance).All(method => method.Name != handler))
+			// A toggle whose onChange calls the handler, or the toggle held in the field named, flips.
+			UIToggle toggle = target.GetComponentsInChildren<UIToggle>(true)
+				.FirstOrDefault(obj => obj.onChange.Exists(call => call.target == target && call.methodName == handler)) ?? Field(target, handler) as UIToggle;
+			if (toggle == null && target.GetType().GetMethods(AnyInstance).All(method => method.Name != handler))
 			{
 				output.WriteLine(target.GetType().Name + " has no handler " + handler);
 				return;
 			}
 			// A widget whose own OnClick is the handler takes the touch itself; any other handler
 			// sits behind a button.
-			GameObject pressed = target.gameObject;
-			if (handler != "OnClick")
+			GameObject pressed = toggle != null ? toggle.gameObject : target.gameObject;
+			if (toggle == null && handler != "OnClick")
 			{
 				UIButton button = Buttons.For(target, handler);
 				if (!button.isEnabled)
@@ -140,12 +147,7 @@ namespace Host
 				return;
 			}
 			string fieldName = parts[0].Substring(dot + 1);
-			FieldInfo field = null;
-			for (Type type = target.GetType(); type != null && field == null; type = type.BaseType)
-			{
-				field = type.GetField(fieldName, AnyInstance | BindingFlags.DeclaredOnly);
-			}
-			if (!(field?.GetValue(target) is UIInput input))
+			if (!(Field(target, fieldName) is UIInput input))
 			{
 				output.WriteLine(target.GetType().Name + " has no input field " + fieldName);
 				return;
@@ -153,6 +155,17 @@ namespace Host
 			input.value = parts.Length > 1 ? parts[1] : string.Empty;
 			input.Submit();
 			Settle();
+		}
+
+		/// <summary>The value of the window's field of that name, or null.</summary>
+		private static object Field(MonoBehaviour target, string name)
+		{
+			FieldInfo field = null;
+			for (Type type = target.GetType(); type != null && field == null; type = type.BaseType)
+			{
+				field = type.GetField(name, AnyInstance | BindingFlags.DeclaredOnly);
+			}
+			return field?.GetValue(target);
 		}
 
 		/// <summary>"Name" or "Name#2": a tap on the world object of that name.</summary>
@@ -210,6 +223,15 @@ namespace Host
 					{
 						output.WriteLine("  " + button.name + " (button): " + (button.isEnabled ? "enabled" : "disabled"));
 					}
+				}
+			}
+
+			foreach (Popup popup in UnityEngine.Object.FindObjectsOfType<Popup>())
+			{
+				output.WriteLine("[Popup] " + popup.Label.text.Replace("\n", " / "));
+				foreach (Popup.ButtonScripts button in popup.Buttons.Where(obj => obj.ButtonScript != null))
+				{
+					output.WriteLine("  " + button.LabelScript.text + " (button): " + string.Join(", ", button.ButtonScript.onClick.Select(call => call.target.GetType().Name + "." + call.methodName)));
 				}
 			}
 

@@ -88,6 +88,11 @@ namespace Host
 					atlas.spriteList.Add(new UISpriteData { name = name });
 				}
 			}
+			// The avatars players and customers choose from (GUIProfileStats: 0 to 8).
+			for (int avatar = 0; avatar <= 8; avatar++)
+			{
+				atlas.spriteList.Add(new UISpriteData { name = AtlasManager.CustomerSymbolName + avatar });
+			}
 			using (JsonDocument data = JsonDocument.Parse(File.ReadAllText(dataFile)))
 			{
 				foreach (JsonElement item in data.RootElement.GetProperty("items").EnumerateArray())
@@ -166,6 +171,36 @@ namespace Host
 				Fill(extension, field, 4);
 			}
 			return extension;
+		}
+
+		/// <summary>
+		/// The popups PopupManager copies, by the number the game picks (0 to 3): a background, the
+		/// text and two buttons, each with its label.
+		/// </summary>
+		public static List<Popup> Popups()
+		{
+			List<Popup> popups = new List<Popup>();
+			for (int number = 0; number < 4; number++)
+			{
+				Popup popup = ((GameObject)Resources.Load("Interface/Popup" + number)).AddComponent<Popup>();
+				popup.BackgroundSprite = Part(popup, "Background").gameObject.AddComponent<UISprite>();
+				popup.Label = Part(popup, "Label").gameObject.AddComponent<UILabel>();
+				popup.Buttons = new List<Popup.ButtonScripts>();
+				for (int i = 0; i < 2; i++)
+				{
+					Transform button = Part(popup, "Button" + i);
+					Transform label = Part(popup, "Button" + i + "Text");
+					label.SetParent(button, false);
+					popup.Buttons.Add(new Popup.ButtonScripts
+					{
+						ButtonScript = button.gameObject.AddComponent<UIButton>(),
+						SpriteScript = button.gameObject.AddComponent<UISprite>(),
+						LabelScript = label.gameObject.AddComponent<UILabel>()
+					});
+				}
+				popups.Add(popup);
+			}
+			return popups;
 		}
 
 		/// <summary>

@@ -151,6 +151,8 @@ public class GUIProfileStats : GUIBase {
 
   public void OnClickPortalDeleteAccount() {
 
+    GameManager.GetGUIElement<GUIPortalDeleteAccount>().Initialize();
+
   }
 
   public void OnClickButtonExit() {

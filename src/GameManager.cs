@@ -389,6 +389,7 @@ public class GameManager : MonoBehaviour
 	/// </summary>
 	public static void ChangeAccount(string name, string password)
 	{
+		GetGUIElement<GUIChangeAccount>().Close();
 		PlayerPrefs.SetString("username", name);
 		PlayerPrefs.SetString("userpassword", password);
 		PlayerPrefs.Save();

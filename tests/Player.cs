@@ -11,6 +11,9 @@ public static class Player
     /// <summary>What the device kept (its PlayerPrefs file) when the last program ended.</summary>
     public static string Stored { get; private set; }
 
+    /// <summary>The game's log (standard error) of the last program.</summary>
+    public static string Log { get; private set; }
+
     public static string Play(params string[] commands)
     {
         return Play(false, commands);
@@ -36,7 +39,8 @@ public static class Player
         }
         using (Process host = Process.Start(start))
         {
-            host.ErrorDataReceived += (sender, line) => { };
+            System.Text.StringBuilder log = new System.Text.StringBuilder();
+            host.ErrorDataReceived += (sender, line) => { lock (log) { log.AppendLine(line.Data); } };
             host.BeginErrorReadLine();
             foreach (string command in commands)
             {
@@ -45,6 +49,7 @@ public static class Player
             host.StandardInput.Close();
             string screen = host.StandardOutput.ReadToEnd();
             host.WaitForExit();
+            Log = log.ToString();
             Stored = File.ReadAllText(Path.Combine(device, "PlayerPrefs.json"));
             Directory.Delete(device, true);
             return screen;

@@ -123,7 +123,7 @@ namespace GameServer
     /// One of the other players the server holds from its start, on a starting farm with these
     /// values; Structures are built beside the starting ones.
     /// </summary>
-    public class DataPlayerEntry
+    public partial class DataPlayerEntry
     {
         public int ID;
         public string Ssid;

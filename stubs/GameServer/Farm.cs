@@ -185,6 +185,8 @@ namespace GameServer
             player.Money = entry.Money;
             player.Coins = entry.Coins;
             player.Avatar = entry.Avatar;
+            player.Quests = entry.Quests;
+            player.Tasks = entry.Tasks;
             AddStructures(player, entry.Structures, now);
 
             nextPlayerID = playerID;

@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Host
+{
+	/// <summary>
+	/// What the prefabs of the profile and settings windows hold: the profile's tabs and the stats
+	/// tab's Google Play button are windows of their own, the settings' toggles and track rows
+	/// call their handlers, the achievement tab shows a page of five.
+	/// </summary>
+	public static partial class Scenes
+	{
+		/// <summary>The toggles whose onChange the prefab points at a handler of their window.</summary>
+		private static readonly Dictionary<Type, string[]> toggleHandlers = new Dictionary<Type, string[]>
+		{
+			{ typeof(GUISettings), new[] { "toggleSound", "OnClickChangeSound", "toggleMusic", "OnClickChangeMusic",
+				"toggleVsync", "OnClickChangeVsync", "toggleReflections", "OnClickChangeReflections",
+				"toggleDeactivateNotifications", "OnClickChangeDeactivateNotifications",
+				"toggleNotificationReminder", "OnClickNotificationReminder", "toggleNotificationWholesale", "OnClickNotificationWholesale",
+				"toggleNotificationEvents", "OnClickNotificationEvents",
+				"toggleAutomaticChangeOfField", "ToggleAllowAutomaticChangeOfField", "toggleInstantFinishAll", "ToggleAllowInstantFinishAll" } },
+			{ typeof(GUIVideoAdsSettings), new[] { "togglePersonalizedAds", "OnClickPersonalizedAds" } },
+			{ typeof(GUIProfileHighscore), new[] { "togglePoints", "TogglePoints", "toggleCustomers", "ToggleCustomers", "toggleTasks", "ToggleTasks" } },
+			{ typeof(GUIProfileAchievement), new[] { "toggleDisplayNextAchievements", "OnClickToggleDisplay", "toggleDisplayFinishedAchievements", "OnClickToggleDisplay" } },
+		};
+
+		private static void ProfileWindows(GameObject uiRoot)
+		{
+			Nest<GUIProfileMenu, GUIProfileStats>(uiRoot, "tabStats");
+			Nest<GUIProfileMenu, GUIProfileAchievement>(uiRoot, "tabAchievements");
+			Nest<GUIProfileMenu, GUIProfileHighscore>(uiRoot, "tabHighscore");
+			GUIGooglePlayGamesServices google = uiRoot.GetComponentInChildren<GUIGooglePlayGamesServices>(true);
+			google.transform.parent = uiRoot.GetComponentInChildren<GUIProfileStats>(true).transform;
+			Set(google.transform.parent.GetComponent<GUIProfileStats>(), "buttonGoogle", google.gameObject);
+			Set(uiRoot.GetComponentInChildren<GUIProfileAchievement>(true), "elementsPerPage", 5);
+
+			foreach (KeyValuePair<Type, string[]> window in toggleHandlers)
+			{
+				MonoBehaviour script = Array.Find(uiRoot.GetComponentsInChildren<MonoBehaviour>(true), obj => obj.GetType() == window.Key);
+				for (int i = 0; i < window.Value.Length; i += 2)
+				{
+					UIToggle toggle = new GameObject(window.Value[i]).AddComponent<UIToggle>();
+					toggle.transform.parent = script.transform;
+					toggle.onChange.Add(new EventDelegate(script, window.Value[i + 1]));
+					Set(script, window.Value[i], toggle);
+				}
+			}
+
+			// One row for each track of the playlist: its name, its toggle, play and pause.
+			GUISettings settings = uiRoot.GetComponentInChildren<GUISettings>(true);
+			GUISettings.UIMusicTracklist track = new GUISettings.UIMusicTracklist
+			{
+				LabelName = new GameObject("LabelName").AddComponent<UILabel>(),
+				Toggle = new GameObject("Toggle").AddComponent<UIToggle>(),
+				ButtonPlay = new GameObject("ButtonPlay").AddComponent<UIButton>(),
+				ButtonPause = new GameObject("ButtonPause").AddComponent<UIButton>()
+			};
+			foreach (Component part in new Component[] { track.LabelName, track.Toggle, track.ButtonPlay, track.ButtonPause })
+			{
+				part.transform.parent = settings.transform;
+			}
+			track.Toggle.onChange.Add(new EventDelegate(settings, "OnClickChangeTrack"));
+			track.ButtonPlay.onClick.Add(new EventDelegate(settings, "OnClickPlay"));
+			track.ButtonPause.onClick.Add(new EventDelegate(settings, "OnClickPause"));
+			Set(settings, "musicTrackList", new List<GUISettings.UIMusicTracklist> { track });
+		}
+
+		/// <summary>A window that the prefab of another holds in a field, as its child.</summary>
+		private static void Nest<TOuter, TInner>(GameObject uiRoot, string field) where TOuter : Component where TInner : Component
+		{
+			TOuter outer = uiRoot.GetComponentInChildren<TOuter>(true);
+			TInner inner = uiRoot.GetComponentInChildren<TInner>(true);
+			inner.transform.parent = outer.transform;
+			Set(outer, field, inner);
+		}
+	}
+}
