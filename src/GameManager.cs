@@ -232,6 +232,7 @@ public class GameManager : MonoBehaviour
 	private static bool buildingMoved;
 	private static float statusUpdateTimer;
 	private static float? focusLostTime;
+	private static UnityEngine.Purchasing.Product purchase;
 	private static readonly Dictionary<Type, GUIBase> guiElements = new Dictionary<Type, GUIBase>();
 	private static readonly List<GUISpecialOfferButton> specialOfferButtons = new List<GUISpecialOfferButton>();
 
@@ -811,6 +812,58 @@ public class GameManager : MonoBehaviour
 
 	#endregion
 
+	#region Payment
+
+	/// <summary>
+	/// A purchase goes to the store; the loading screen shows until the store answers.
+	/// </summary>
+	private static void OnPurchaseStarted(UnityEngine.Purchasing.Product product)
+	{
+		purchase = product;
+		GetGUIElement<GUIPaymentLoading>().Open();
+	}
+
+	/// <summary>
+	/// The store was paid: the server checks the receipt and credits the diamonds
+	/// (HandlePaymentCallback); then the store's transaction is closed.
+	/// </summary>
+	private static void OnPurchasePaid(UnityEngine.Purchasing.Product product)
+	{
+		instance.GameServerUpdateInProgress = true;
+		NetworkRequests.HandlePayment(product.definition.id, product.receipt);
+		NetworkManager.AddWaitForRequests(new EventDelegate(instance, "FinishPurchase"));
+	}
+
+	private void FinishPurchase()
+	{
+		Payment.SetTransactionAsFinished(purchase);
+		purchase = null;
+		GameServerUpdateInProgress = false;
+		GetGUIElement<GUIPaymentLoading>().Close();
+	}
+
+	/// <summary>
+	/// The store refused a purchase: nothing was paid, and the error popup offers the support
+	/// page. An error outside a purchase (the store finding no products yet) is only logged.
+	/// </summary>
+	private static void OnPurchaseFailed(string message)
+	{
+		Debug.LogWarning("Payment: " + message);
+		if (purchase != null)
+		{
+			OnPurchaseCanceled();
+			GetGUIElement<GUIError>().Initialize(GUIError.ErrorType.PaymentError);
+		}
+	}
+
+	private static void OnPurchaseCanceled()
+	{
+		purchase = null;
+		GetGUIElement<GUIPaymentLoading>().Close();
+	}
+
+	#endregion
+
 	#region World
 
 	/// <summary>
@@ -1266,6 +1319,10 @@ public class GameManager : MonoBehaviour
 		Settings = new GameSettings();
 		Payment = new Alvario.Modules.Payment.PaymentModule();
 		Payment.OnRegister();
+		Payment.OnPurchase += OnPurchaseStarted;
+		Payment.OnPaymentSuccessfully += OnPurchasePaid;
+		Payment.OnError += OnPurchaseFailed;
+		Payment.OnUserCanceled += OnPurchaseCanceled;
 	}
 
 	/// <summary>

@@ -683,6 +683,15 @@ public static class NetworkRequests
             NetworkCallbacks.SelectPaymentBonusCallback);
     }
 
+    /// <summary>
+    /// A purchase the store was paid for: the server checks its receipt and credits the diamonds.
+    /// </summary>
+    public static void HandlePayment(string packageID, string receipt)
+    {
+        NetworkManager.AddRequest("shop__handlePayment", Table("packageID", packageID, "receipt", receipt),
+            NetworkCallbacks.HandlePaymentCallback, CancelCheck.Precise);
+    }
+
     public static void BuyMoneyPackage(int packageID)
     {
         NetworkManager.AddRequest("shop__buyMoneyPackage", Table("packageID", packageID),

@@ -88,7 +88,7 @@ namespace GameServer
                 ["points"] = player.Points,
                 ["currentLevel"] = level.Points,
                 ["nextLevel"] = next.Points,
-                ["is_payment"] = 0,
+                ["is_payment"] = player.Receipts.Count > 0 ? 1 : 0,
                 ["fl_block"] = player.FriendListBlocked ? 1 : 0,
                 ["msg_block"] = player.MessagesBlocked ? 1 : 0,
                 ["maxFriends"] = player.MaxFriends,
