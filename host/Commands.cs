@@ -9,13 +9,16 @@ using UnityEngine;
 namespace Host
 {
 	/// <summary>
-	/// A player's touches and what a screen shows, as typed commands: click, type, tap, wait, show
-	/// and quit. Each command runs the frames that follow it until the game has handled its replies.
+	/// A player's touches and what a screen shows, as typed commands: click, type, tap, hold, drag,
+	/// wait, show and quit. Each command runs the frames that follow it until the game has handled its replies.
 	/// </summary>
 	public class Commands
 	{
 		/// <summary>Game seconds of one frame.</summary>
 		private const float Frame = 0.1f;
+
+		/// <summary>Game seconds a held finger rests on its object.</summary>
+		private const float HoldSeconds = 2f;
 
 		/// <summary>Game seconds a command's frames may run at most before the next command.</summary>
 		private const float MaxSettle = 30f;
@@ -53,6 +56,12 @@ namespace Host
 				case "tap":
 					Tap(argument);
 					break;
+				case "hold":
+					Hold(argument);
+					break;
+				case "drag":
+					Drag(argument);
+					break;
 				case "wait":
 					Wait(float.Parse(argument, CultureInfo.InvariantCulture));
 					break;
@@ -62,7 +71,7 @@ namespace Host
 				case "quit":
 					return false;
 				default:
-					output.WriteLine("unknown command: " + parts[0] + " (click, type, tap, wait, show, quit)");
+					output.WriteLine("unknown command: " + parts[0] + " (click, type, tap, hold, drag, wait, show, quit)");
 					break;
 			}
 			output.Flush();
@@ -171,6 +180,53 @@ namespace Host
 		/// <summary>"Name" or "Name#2": a tap on the world object of that name.</summary>
 		private void Tap(string argument)
 		{
+			GameObject target = WorldObject(argument);
+			if (target != null)
+			{
+				Engine.Tap(target);
+				Touch();
+			}
+		}
+
+		/// <summary>"Name": a finger held still on the world object for a few seconds, then lifted.</summary>
+		private void Hold(string argument)
+		{
+			GameObject target = WorldObject(argument);
+			if (target != null)
+			{
+				Engine.Hold(target, (int)(HoldSeconds / Frame));
+				Touch();
+			}
+		}
+
+		/// <summary>"Name X Z": a finger pressed on the world object, moved to the floor point (X, Z), lifted there.</summary>
+		private void Drag(string argument)
+		{
+			string[] parts = argument.Split(' ');
+			GameObject target = parts.Length == 3 ? WorldObject(parts[0]) : null;
+			if (parts.Length != 3)
+			{
+				output.WriteLine("drag needs a name and a floor point: drag Name X Z");
+			}
+			if (target != null)
+			{
+				Engine.Drag(target, new Vector3(float.Parse(parts[1], CultureInfo.InvariantCulture), 0f, float.Parse(parts[2], CultureInfo.InvariantCulture)));
+				Touch();
+			}
+		}
+
+		/// <summary>Runs the frames of the touch, then those of its replies.</summary>
+		private void Touch()
+		{
+			while (Engine.Touching)
+			{
+				Engine.Step(Frame);
+			}
+			Settle();
+		}
+
+		private GameObject WorldObject(string argument)
+		{
 			string name = Numbered(argument, out int index);
 			List<GameObject> found = UnityEngine.Object.FindObjectsOfType<Transform>()
 				.Select(transform => transform.gameObject)
@@ -179,10 +235,9 @@ namespace Host
 			if (index >= found.Count)
 			{
 				output.WriteLine("nothing named " + argument + " on the screen");
-				return;
+				return null;
 			}
-			Engine.Tap(found[index]);
-			Settle();
+			return found[index];
 		}
 
 		private void Wait(float seconds)
@@ -242,7 +297,13 @@ namespace Host
 				string line = building.name + "  " + building.GetType().Name;
 				if (data != null)
 				{
-					line += "  id=" + data.ID + " type=" + data.Type + " \"" + data.Name + "\" at (" + data.Coords.x + "," + data.Coords.y + ")";
+					line += "  id=" + data.ID + " type=" + data.Type + " \"" + data.Name + "\" at (" + data.Coords.x + "," + data.Coords.y + ")"
+						+ (data.Rotation != 0 ? " turned " + data.Rotation : string.Empty);
+					ProductionManager.Animal animals = building is BuildingStable ? ProductionManager.Animals?.Find(obj => obj.BuildingID == data.ID) : null;
+					if (animals != null)
+					{
+						line += "  animals=" + animals.Amount;
+					}
 					foreach (ProductionManager.Production production in ProductionManager.Productions?.Where(obj => obj.BuildingID == data.ID) ?? Enumerable.Empty<ProductionManager.Production>())
 					{
 						string item = ProductionManager.Items?.Find(obj => obj.ItemID == production.ItemID)?.Name ?? production.ItemID.ToString();

@@ -75,7 +75,7 @@ namespace Host
 
 		/// <summary>
 		/// The icon atlas, blank art: a sprite for each of AtlasManager's symbols and for the icon
-		/// of each item and building type in the game data.
+		/// of each item, building type and animal of the shop in the game data.
 		/// </summary>
 		public static UIAtlas IconAtlas(string dataFile)
 		{
@@ -102,6 +102,13 @@ namespace Host
 				foreach (JsonElement building in data.RootElement.GetProperty("buildings").EnumerateArray())
 				{
 					atlas.spriteList.Add(new UISpriteData { name = AtlasManager.BuildingSymbolName + building.GetProperty("type").GetInt32() });
+				}
+				foreach (JsonElement entry in data.RootElement.GetProperty("shop").EnumerateArray())
+				{
+					if (entry.GetProperty("category").GetInt32() == 5)
+					{
+						atlas.spriteList.Add(new UISpriteData { name = AtlasManager.AnimalSymbolName + entry.GetProperty("typeID").GetInt32() });
+					}
 				}
 			}
 			return atlas;
@@ -171,6 +178,14 @@ namespace Host
 				Fill(extension, field, 4);
 			}
 			return extension;
+		}
+
+		/// <summary>A prefab with one part, for code that takes its first child.</summary>
+		public static GameObject WithPart(string path, string part)
+		{
+			GameObject prefab = (GameObject)Resources.Load(path);
+			Part(prefab.transform, part);
+			return prefab;
 		}
 
 		/// <summary>

@@ -28,6 +28,9 @@ public class BuildingMoveable : Building
             groundTile.transform.localScale = buildingData.Size;
         }
 
+        // Where Cancel puts it back until it is selected or placed.
+        lastValidPosition = data.Coords;
+        lastValidRotation = data.Rotation;
         groundTile.gameObject.SetActive(false);
         PlaceBuildingArrows(false);
         // Colors[0] is the idle tint, [1] selected on a free spot, [2] selected on a blocked spot.

@@ -80,6 +80,11 @@ public class GameManager : MonoBehaviour
 	private const int PonyFarmTypeID = 262;
 
 	/// <summary>
+	/// Seconds a finger rests on a moveable building before build mode takes it.
+	/// </summary>
+	private const float HoldToMoveTime = 1f;
+
+	/// <summary>
 	/// The windows that belong to each state. CloseOpenWindow closes those of the actual state.
 	/// </summary>
 	private static readonly Dictionary<GameState, Type[]> stateWindows = new Dictionary<GameState, Type[]>
@@ -92,7 +97,7 @@ public class GameManager : MonoBehaviour
 		{ GameState.Task, new[] { typeof(GUITaskMenu) } },
 		{ GameState.SkipTaskCooldown, new[] { typeof(GUISkipTaskCooldown) } },
 		{ GameState.Shop, new[] { typeof(GUIBottom), typeof(GUIShop) } },
-		{ GameState.Build, new Type[0] },
+		{ GameState.Build, new[] { typeof(GUIBuildMenu) } },
 		{ GameState.Extension, new[] { typeof(GUIExtensionMenu) } },
 		{ GameState.Tree, new[] { typeof(GUITreeMenu) } },
 		{ GameState.WholesaleCustomer, new[] { typeof(GUIWholesaleCustomer) } },
@@ -230,6 +235,7 @@ public class GameManager : MonoBehaviour
 	private static bool waitingForNetwork;
 	private static bool ambientAnimalsSpawned;
 	private static bool buildingMoved;
+	private static float pressTime;
 	private static float statusUpdateTimer;
 	private static float? focusLostTime;
 	private static UnityEngine.Purchasing.Product purchase;
@@ -1010,7 +1016,8 @@ public class GameManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Build mode: moveable buildings are selected and dragged, a tap on the ground ends it.
+	/// Build mode: moveable buildings are selected and dragged, a tap on the ground ends it. Its
+	/// panel rotates, demolishes, places or puts back the selected building.
 	/// </summary>
 	public static void OpenBuildMenu()
 	{
@@ -1019,6 +1026,7 @@ public class GameManager : MonoBehaviour
 			CloseOpenWindow(false);
 		}
 		ActualGameState = GameState.Build;
+		GetGUIElement<GUIBuildMenu>().Open();
 		ExtensionManager.SetBuildMode(true);
 		// Dragging moves the selected building instead of the camera.
 		CameraController.SetActive(false);
@@ -1212,10 +1220,31 @@ public class GameManager : MonoBehaviour
 	/// </summary>
 	private static void OnRelease(Vector3 position)
 	{
+		pressTime = 0f;
 		if (buildingMoved)
 		{
 			buildingMoved = false;
 			BuildingManager.Place();
+		}
+	}
+
+	/// <summary>
+	/// A finger held still on a moveable building of the own farm enters build mode with it.
+	/// </summary>
+	private static void OnPress(Vector3 position)
+	{
+		pressTime += Time.deltaTime;
+		if (pressTime < HoldToMoveTime || ActualGameState == GameState.Build || ActualVisitedFriendID.HasValue || clickBlocked || waitingForNetwork || UICamera.hoveredObject != null)
+		{
+			return;
+		}
+
+		RaycastHit hit;
+		Building building = Physics.Raycast(Camera.main.ScreenPointToRay(position), out hit) ? FindInParents<Building>(hit.collider.transform) : null;
+		if (building is BuildingMoveable)
+		{
+			OpenBuildMenu();
+			BuildModeSelect((BuildingMoveable)building);
 		}
 	}
 
@@ -1343,6 +1372,7 @@ public class GameManager : MonoBehaviour
 		InputManager.Click += OnClick;
 		InputManager.Move += OnMove;
 		InputManager.Release += OnRelease;
+		InputManager.Press += OnPress;
 
 		GetGUIElement<GUILoading>().Restart();
 

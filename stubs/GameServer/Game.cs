@@ -170,20 +170,10 @@ namespace GameServer
                 {
                     entry["outside"] = true;
                 }
-                BuildingLevel upgrade = config.BuildingLevel(structure.Type, structure.Level + 1);
+                JObject upgrade = UpgradeCost(structure);
                 if (upgrade != null)
                 {
-                    JObject cost = new JObject
-                    {
-                        ["money"] = upgrade.Money,
-                        ["coins"] = upgrade.Coins,
-                        ["items"] = ItemList(upgrade.Items)
-                    };
-                    if (upgrade.Capacity.HasValue)
-                    {
-                        cost["newCapacity"] = upgrade.Capacity.Value;
-                    }
-                    entry["upgrade"] = cost;
+                    entry["upgrade"] = upgrade;
                 }
                 list.Add(entry);
             }

@@ -9,7 +9,7 @@ namespace UnityEngine
 {
 	/// <summary>
 	/// What the Unity player does around the scripts: runs the frames, loads the scenes the host
-	/// registered, carries web requests to the host's transport and turns a tap into touch input.
+	/// registered, carries web requests to the host's transport and turns a tap, hold or drag into touch input.
 	/// </summary>
 	public static class Engine
 	{
@@ -82,6 +82,24 @@ namespace UnityEngine
 		public static void Tap(GameObject target)
 		{
 			Input.BeginTap(target);
+		}
+
+		/// <summary>A finger resting on a world object for that many frames (Stationary), then lifted.</summary>
+		public static void Hold(GameObject target, int frames)
+		{
+			Input.BeginHold(target, frames);
+		}
+
+		/// <summary>A finger pressed on a world object, moved to a world point (Moved), and lifted there.</summary>
+		public static void Drag(GameObject target, Vector3 to)
+		{
+			Input.BeginDrag(target, to);
+		}
+
+		/// <summary>True while the last touch has frames left.</summary>
+		public static bool Touching
+		{
+			get { return Input.Touching; }
 		}
 
 		/// <summary>

@@ -1,50 +1,90 @@
-// Part of the stand-in for the Unity engine: Input, driven by the host's taps (Engine.Tap).
+// Part of the stand-in for the Unity engine: Input, driven by the host's touches (Engine.Tap, Hold, Drag).
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	/// <summary>
-	/// A tap is one touch over two frames: Began in the first, Ended in the second, both at the
-	/// same screen point (where the main camera sees the target), so it never counts as a drag.
-	/// The mouse reports the same: button down, then up.
+	/// The host's touches, one finger, a step each frame: a tap is Began then Ended at one screen
+	/// point (where the main camera sees the target), so it never counts as a drag; a hold rests
+	/// there (Stationary) before it lifts; a drag moves to a floor point, then lifts there. While
+	/// the finger is down, Physics.Raycast hits the touched object. The mouse reports the button
+	/// down and up of a tap.
 	/// </summary>
 	public static class Input
 	{
-		private static GameObject pendingTap;
+		private struct Step
+		{
+			public TouchPhase Phase;
+			/// <summary>The world point under the finger; null: on the touched object.</summary>
+			public Vector3? Point;
+		}
 
-		private static int tapFrame;
+		private static readonly Queue<Step> steps = new Queue<Step>();
 
-		private static Vector2 tapPoint;
+		private static GameObject pendingTarget;
 
-		/// <summary>The tapped object while the touch lasts, else null.</summary>
+		private static Step? current;
+
+		private static Vector2 touchPoint;
+
+		/// <summary>The touched object while the touch lasts, else null.</summary>
 		internal static GameObject TappedObject { get; private set; }
+
+		/// <summary>True while a touch has steps left.</summary>
+		internal static bool Touching
+		{
+			get { return current != null || steps.Count > 0; }
+		}
 
 		internal static void BeginTap(GameObject target)
 		{
-			pendingTap = target;
+			Begin(target);
+			steps.Enqueue(new Step { Phase = TouchPhase.Ended });
+		}
+
+		internal static void BeginHold(GameObject target, int frames)
+		{
+			Begin(target);
+			for (int i = 0; i < frames; i++)
+			{
+				steps.Enqueue(new Step { Phase = TouchPhase.Stationary });
+			}
+			steps.Enqueue(new Step { Phase = TouchPhase.Ended });
+		}
+
+		internal static void BeginDrag(GameObject target, Vector3 to)
+		{
+			Begin(target);
+			steps.Enqueue(new Step { Phase = TouchPhase.Moved, Point = to });
+			steps.Enqueue(new Step { Phase = TouchPhase.Ended, Point = to });
+		}
+
+		private static void Begin(GameObject target)
+		{
+			steps.Clear();
+			pendingTarget = target;
+			steps.Enqueue(new Step { Phase = TouchPhase.Began });
 		}
 
 		internal static void NextFrame()
 		{
-			if (pendingTap != null)
+			if (steps.Count == 0)
 			{
-				TappedObject = pendingTap;
-				pendingTap = null;
-				tapFrame = 1;
-				tapPoint = Camera.ScreenPointOf(TappedObject.transform.position);
-			}
-			else if (tapFrame == 1)
-			{
-				tapFrame = 2;
-			}
-			else
-			{
-				tapFrame = 0;
+				current = null;
 				TappedObject = null;
+				return;
 			}
+			current = steps.Dequeue();
+			if (current.Value.Phase == TouchPhase.Began)
+			{
+				TappedObject = pendingTarget;
+			}
+			touchPoint = Camera.ScreenPointOf(current.Value.Point ?? TappedObject.transform.position);
 		}
 
 		public static int touchCount
 		{
-			get { return tapFrame > 0 ? 1 : 0; }
+			get { return current != null ? 1 : 0; }
 		}
 
 		public static Touch GetTouch(int index)
@@ -56,25 +96,25 @@ namespace UnityEngine
 			return new Touch
 			{
 				fingerId = 0,
-				position = tapPoint,
-				phase = tapFrame == 1 ? TouchPhase.Began : TouchPhase.Ended,
+				position = touchPoint,
+				phase = current.Value.Phase,
 				tapCount = 1
 			};
 		}
 
 		public static Vector3 mousePosition
 		{
-			get { return tapPoint; }
+			get { return touchPoint; }
 		}
 
 		public static bool GetMouseButtonDown(int button)
 		{
-			return button == 0 && tapFrame == 1;
+			return button == 0 && current != null && current.Value.Phase == TouchPhase.Began;
 		}
 
 		public static bool GetMouseButtonUp(int button)
 		{
-			return button == 0 && tapFrame == 2;
+			return button == 0 && current != null && current.Value.Phase == TouchPhase.Ended;
 		}
 	}
 
