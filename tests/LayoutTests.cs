@@ -57,7 +57,7 @@ public class LayoutTests
         string screen = Player.Play(true, DevLogin + "clara-device", "click GUIDeveloperStart.OnStart",
             "click GUIActionBar.OnClickShop", "click GUIShopElement.OnClickBuy", "show");
 
-        Assert.Contains("Label: There is no free place for this building.\n  Button0 (button): enabled\n  Button0Label: Okay", StartTests.Window(screen, "Popup"));
+        Assert.Contains("[Popup] There is no free place for this building.\n  Okay (button): PopupManager.ClosePopup", screen.Replace("\r", ""));
         Assert.Contains("labelMoney: 700", screen);
         Assert.Equal(4, screen.Split('\n').Count(line => line.Contains("BuildingField  id=")));
     }
