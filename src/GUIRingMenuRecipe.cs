@@ -201,6 +201,7 @@ public class GUIRingMenuRecipe : UIDragDropItem
 		else if (isUpgradeSlot)
 		{
 			Initialize(null, null, false);
+			gameObject.SetActive(true);
 			spriteBackground.gameObject.SetActive(true);
 			
 			labelAddSlot.gameObject.SetActive(true);
@@ -744,9 +745,8 @@ public class GUIRingMenuRecipe : UIDragDropItem
 			onClickTime = 0f;
 		}
 
-		// Runs every frame and needs Data set. Tavern labels count down spawn time first, then
-		// leave time.
-		if (Data.BuildingID == TavernManager.TavernTypeID && CustomerData != null)
+		// Tavern labels count down spawn time first, then leave time.
+		if (Data != null && Data.BuildingID == TavernManager.TavernTypeID && CustomerData != null)
 		{
 			if (CustomerData.Served)
 			{

@@ -20,6 +20,8 @@ namespace GameServer
                 ["vassals"] = new JArray()
             };
             AddNewAchievements(player, reply);
+            AddTavernStatus(player, reply);
+            AddNightStatus(player, reply);
             return WithPlayer(player, reply);
         }
 

@@ -26,6 +26,8 @@ namespace GameServer
         public int MinLevel;
         public int Structure;
         public int Duration;
+        [JsonProperty("start_day")] public int StartDay;
+        [JsonProperty("start_night")] public int StartNight;
 
         /// <summary>
         /// The same split as the game's: these categories go to the silo, the rest to the shelter.
