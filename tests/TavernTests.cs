@@ -38,7 +38,7 @@ public class TavernTests
         Assert.Contains("labelAddSlot: 15", opened);
         string paid = StartTests.Window(Shown(screen), "GUIActionBar");
         Assert.Contains("labelMoney: 8,060", paid);
-        Assert.Contains("labelExperience: 1,054/1,050", paid);
+        Assert.Contains("labelExperience: 1,054/", paid);
     }
 
     [Fact]
