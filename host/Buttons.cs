@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -32,9 +33,14 @@ namespace Host
 			return wired;
 		}
 
+		/// <summary>
+		/// The button field named after the handler; else the one field whose name starts with it
+		/// (OnClickDeliver and buttonDeliverCustomer).
+		/// </summary>
 		private static UIButton FieldNamedAfter(MonoBehaviour target, string handler)
 		{
 			string name = Simplify(handler.StartsWith("OnClick") ? handler.Substring("OnClick".Length) : handler);
+			List<UIButton> starting = new List<UIButton>();
 			for (Type type = target.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
 			{
 				foreach (FieldInfo field in type.GetFields(AnyInstance | BindingFlags.DeclaredOnly))
@@ -43,9 +49,13 @@ namespace Host
 					{
 						return button;
 					}
+					if (field.GetValue(target) is UIButton other && other.onClick.Count == 0 && Simplify(field.Name).StartsWith(name))
+					{
+						starting.Add(other);
+					}
 				}
 			}
-			return null;
+			return starting.Count == 1 ? starting[0] : null;
 		}
 
 		private static string Simplify(string name)

@@ -314,6 +314,10 @@ namespace Host
 				{
 					line += "  from " + gift.Gift.GiverName;
 				}
+				if (building.finishedDisplay != null)
+				{
+					line += "  (badge)";
+				}
 				output.WriteLine(line);
 			}
 			foreach (Extension extension in UnityEngine.Object.FindObjectsOfType<Extension>())
