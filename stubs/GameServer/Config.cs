@@ -163,6 +163,10 @@ namespace GameServer
         public int PerDay;
         public int Cooldown;
         public List<VideoReward> ToolRewards;
+        /// <summary>Diamonds for a full set of shards, one shard a video.</summary>
+        public int ShardCoins;
+        /// <summary>Shards the data file's players (by id) have collected.</summary>
+        public Dictionary<int, int> PlayerShards = new Dictionary<int, int>();
     }
 
     public class VideoReward

@@ -1,4 +1,4 @@
-// Part of the stand-in for the game's server: skins, video ads, pony farm, events and story quests.
+// Part of the stand-in for the game's server: skins, pony farm, events and story quests.
 using System;
 using Newtonsoft.Json.Linq;
 
@@ -21,41 +21,6 @@ namespace GameServer
         private JObject GetAvailableSkinMods(Player player, JObject data)
         {
             return new JObject { ["availableSkins"] = new JArray() };
-        }
-
-        #endregion
-
-        #region Video ads
-
-        /// <summary>
-        /// Videos left today, and now once the wait after the last one is over; the rewards of the
-        /// day in order, the first ones received as many as videos were watched.
-        /// </summary>
-        [Request("ads__videoAdsGetStatus")]
-        private JObject VideoAdsGetStatus(Player player, JObject data)
-        {
-            VideoAdsConfig ads = config.VideoAds;
-            long cooldown = Math.Max(0, player.NextVideoAt - now());
-            int today = Math.Max(0, ads.PerDay - player.VideosWatched);
-
-            JArray rewards = new JArray();
-            for (int i = 0; i < ads.ToolRewards.Count; i++)
-            {
-                rewards.Add(new JObject
-                {
-                    ["itemId"] = ads.ToolRewards[i].ItemId,
-                    ["amount"] = ads.ToolRewards[i].Amount,
-                    ["received"] = i < player.VideosWatched ? 1 : 0
-                });
-            }
-            return new JObject
-            {
-                ["videosNow"] = cooldown > 0 ? 0 : today,
-                ["videosToday"] = today,
-                ["cooldown"] = cooldown,
-                ["coinShards"] = player.CoinShards,
-                ["toolRewards"] = rewards
-            };
         }
 
         #endregion

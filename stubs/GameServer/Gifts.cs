@@ -47,10 +47,18 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The gifts of the data file go to their players at the start.
+        /// The data file's players get their gifts and video shards at the start.
         /// </summary>
-        private void AddDataGifts()
+        private void AddDataPlayerOffers()
         {
+            foreach (Player player in players.Values)
+            {
+                int shards;
+                if (config.VideoAds.PlayerShards.TryGetValue(player.ID, out shards))
+                {
+                    player.CoinShards = shards;
+                }
+            }
             foreach (DataGift gift in config.Data["gifts"].ToObject<List<DataGift>>())
             {
                 foreach (Player player in players.Values)

@@ -48,7 +48,7 @@ namespace GameServer
                 Player player = farms.DataPlayer(entry, now());
                 players[player.Ssid] = player;
             }
-            AddDataGifts();
+            AddDataPlayerOffers();
 
             handlers = new Dictionary<string, Func<Player, JObject, JObject>>();
             foreach (MethodInfo method in typeof(Server).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic))

@@ -1,16 +1,18 @@
-// Stands in for an ad service: a video ad that rewards the player for watching. No ad is ever
-// loaded, so none is shown and no reward is earned.
+// Stands in for an ad service: a video ad that rewards the player for watching. An ad loads on
+// request; shown, it is watched to the end and closed.
 using System;
 
 namespace GoogleMobileAds.Api
 {
     /// <summary>
-    /// A rewarded video ad for one ad unit. Loading never brings an ad, so it is never loaded
-    /// and showing it does nothing; its events are never raised.
+    /// A rewarded video ad for one ad unit. Loading brings an ad at once; showing it plays it to
+    /// the end: the reward is earned, then the ad closes and is used up.
     /// </summary>
     public class RewardedAd
     {
         private readonly string adUnitId;
+
+        private bool loaded;
 
         public RewardedAd(string adUnitId)
         {
@@ -23,20 +25,28 @@ namespace GoogleMobileAds.Api
 
         public event EventHandler<EventArgs> OnAdClosed;
 
-        /// <summary>Asks for an ad: none comes.</summary>
+        /// <summary>Asks for an ad: it is there at once.</summary>
         public void LoadAd(AdRequest request)
         {
+            loaded = true;
+            OnAdLoaded?.Invoke(this, EventArgs.Empty);
         }
 
-        /// <summary>Whether an ad is ready to show: never.</summary>
         public bool IsLoaded()
         {
-            return false;
+            return loaded;
         }
 
-        /// <summary>Shows the loaded ad: there is none.</summary>
+        /// <summary>Plays the loaded ad to its end: the reward, then the close.</summary>
         public void Show()
         {
+            if (!loaded)
+            {
+                return;
+            }
+            loaded = false;
+            OnUserEarnedReward?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
+            OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
     }
 }
