@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 /// <summary>
@@ -20,7 +21,7 @@ public class VideoAdsTests
         Assert.Contains("buttonPlay (button): disabled", watched);
         Assert.Contains("labelCurrentShards: Diamond shards: 15/15", watched);
         Assert.Contains("labelCurrentState: Next video in 5 min", watched);
-        Assert.Contains("giftPrefab(Clone)  BuildingGift\n", shows[2].Replace("\r", ""));
+        Assert.Equal(3, shows[2].Split('\n').Count(line => line.Contains("BuildingGift")));
         Assert.Contains("labelCurrentState: A video is ready.", StartTests.Window(shows[3], "GUIVideoAds"));
     }
 
