@@ -53,4 +53,69 @@ public class TradingTests
         Assert.Contains("labelBuyNewSlotCost: 20", skipped);
         Assert.Contains("labelCoins: 9", StartTests.Window(shows[2], "GUIActionBar"));
     }
+
+    [Fact]
+    public void TheShipTakesItsOrderForExperienceAndMoneyAsSplitAndSailsAway()
+    {
+        string screen = Player.Play(
+            "tap BuildingWholesaleCustomer", "click UIValueShift.OnClickButtonLeft", "click UIValueShift.OnClickButtonLeft", "show",
+            "click GUIWholesaleCustomer.OnClickDeliver", "show");
+        string[] shows = screen.Split("== windows");
+
+        string anchored = StartTests.Window(shows[1], "GUIWholesaleCustomer");
+        Assert.Contains("labelLeft: 2\n  labelRight: 56", anchored);
+        Assert.Contains("spriteIcon (sprite): Icon_1\n  labelCost: 6/3\n  spriteIcon (sprite): Icon_2\n  labelCost: 4/2", anchored);
+        Assert.Contains("labelMoney: 556", StartTests.Window(shows[2], "GUIActionBar"));
+        Assert.Contains("labelExperience: 2/10", StartTests.Window(shows[2], "GUIActionBar"));
+        Assert.Contains("labelTimeRemainingDescription: Back in", StartTests.Window(shows[2], "GUIWholesaleCustomer"));
+    }
+
+    [Fact]
+    public void TheShipComesBackAfterItsCooldownWithANewOrderThatMayLackItems()
+    {
+        string screen = Player.Play(
+            "tap BuildingWholesaleCustomer", "click GUIWholesaleCustomer.OnClickDeliver", "wait 880", "show",
+            "wait 20", "show", "click GUIWholesaleCustomer.OnClickDeliver");
+        string[] shows = screen.Split("== windows");
+
+        Assert.Contains("labelTimeRemaining: 00:00:1", StartTests.Window(shows[1], "GUIWholesaleCustomer"));
+        string back = StartTests.Window(shows[2], "GUIWholesaleCustomer");
+        Assert.Contains("labelTimeRemainingDescription: Leaves in", back);
+        Assert.Contains("labelCost: 0/4", back);
+        Assert.Contains("buttonDeliver (button): disabled", back);
+        Assert.Contains("button buttonDeliver is disabled", shows[2]);
+    }
+
+    [Fact]
+    public void ThePlaneOfTheRunningCampaignTakesItsOrderAndComesBackWhenItsCooldownIsSkipped()
+    {
+        string screen = Player.Play(true,
+            "type GUIDeveloperStart.inputSSID anna-device", "click GUIDeveloperStart.OnStart",
+            "tap BuildingPeriodicCustomer", "show", "click GUIPeriodicCustomer.OnClickDeliver", "show",
+            "click GUIPeriodicCustomer.OnClickSkipCooldown", "show", "click GUISkipPeriodicCustomerCooldown.OnClickSkipCooldown", "show");
+        string[] shows = screen.Split("== windows");
+
+        Assert.Contains("labelCost: 6/2\n  spriteIcon (sprite): Icon_2\n  labelCost: 4/1", StartTests.Window(shows[1], "GUIPeriodicCustomer"));
+        Assert.Contains("labelMoney: 8,040", StartTests.Window(shows[2], "GUIActionBar"));
+        Assert.Contains("labelTimeRemainingDescription: The plane lands in", StartTests.Window(shows[2], "GUIPeriodicCustomer"));
+        Assert.Contains("labelDiamondAmount: 1", StartTests.Window(shows[3], "GUISkipPeriodicCustomerCooldown"));
+        Assert.Contains("labelCoins: 149", StartTests.Window(shows[4], "GUIActionBar"));
+        Assert.Contains("labelTimeRemainingDescription: Leaves in", StartTests.Window(shows[4], "GUIPeriodicCustomer"));
+    }
+
+    [Fact]
+    public void ThePlaneComesOnlyDuringACampaignAndLandsWhenADismissedCustomersCooldownIsOver()
+    {
+        Assert.Contains("labelNotAvailableDescription: No plane is coming.",
+            StartTests.Window(Player.Play("tap BuildingPeriodicCustomer", "show"), "GUIPeriodicCustomer"));
+
+        string screen = Player.Play(true,
+            "type GUIDeveloperStart.inputSSID anna-device", "click GUIDeveloperStart.OnStart",
+            "tap BuildingPeriodicCustomer", "click GUIPeriodicCustomer.OnClickDismiss", "click GUIPeriodicCustomer.OnClickDismissConfirmation",
+            "wait 580", "show", "wait 20", "show");
+        string[] shows = screen.Split("== windows");
+
+        Assert.Contains("labelTimeRemainingDescription: The plane lands in", StartTests.Window(shows[1], "GUIPeriodicCustomer"));
+        Assert.Contains("labelTimeRemainingDescription: Leaves in", StartTests.Window(shows[2], "GUIPeriodicCustomer"));
+    }
 }

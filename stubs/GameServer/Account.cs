@@ -22,6 +22,7 @@ namespace GameServer
             AddNewAchievements(player, reply);
             AddTavernStatus(player, reply);
             AddNightStatus(player, reply);
+            reply["periodicEvents"] = Campaigns(player);
             return WithPlayer(player, reply);
         }
 

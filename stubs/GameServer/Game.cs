@@ -45,7 +45,7 @@ namespace GameServer
 
         /// <summary>
         /// The running state of the own farm: productions and animals, storage, tasks, trucks and
-        /// customers, offers and story quests.
+        /// customers, the ship's customer, offers and story quests.
         /// </summary>
         [Request("game__refreshGameState")]
         private JObject RefreshGameState(Player player, JObject data)
@@ -57,7 +57,8 @@ namespace GameServer
                 ["tasks"] = new JArray(),
                 ["trucks"] = Trucks(player),
                 ["quests"] = Quests(player),
-                ["nextSlotPrice"] = player.NextCustomerSlotPrice
+                ["nextSlotPrice"] = player.NextCustomerSlotPrice,
+                ["specialCustomer"] = ShipOrder(player, "wholesale")
             };
             AddStorage(player, reply);
             AddSpecialOffers(reply);

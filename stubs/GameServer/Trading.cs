@@ -28,9 +28,55 @@ namespace GameServer
         public int Duration;
     }
 
+    /// <summary>
+    /// The ship's or plane's rules: how long a customer stays and the wait for the next, the
+    /// experience a unit of his worth buys, and the first customer's order.
+    /// </summary>
+    public class ShipConfig
+    {
+        public int Cooldown;
+        public int Stay;
+        public double ExpToMoney;
+        public ShipFirstOrder First;
+    }
+
+    public class ShipFirstOrder
+    {
+        public List<ItemAmount> Items;
+        public int Worth;
+    }
+
+    /// <summary>A campaign of the data file: from the server's start for Duration seconds.</summary>
+    public class CampaignEntry
+    {
+        public bool Customer;
+        public int Duration;
+        public int MinLevel;
+    }
+
+    /// <summary>The ship's or plane's customer; he is there from ArrivesAt until LeavesAt.</summary>
+    public class ShipCustomer
+    {
+        public List<ItemAmount> Items;
+        public int Worth;
+        public long ArrivesAt;
+        public long LeavesAt;
+    }
+
+    public partial class Player
+    {
+        /// <summary>The ship's ("wholesale") and the plane's ("periodic") customer.</summary>
+        public Dictionary<string, ShipCustomer> ShipOrders = new Dictionary<string, ShipCustomer>();
+        public int ShipOrdersDrawn;
+    }
+
     public partial class Config
     {
         public TradingConfig Trading => Data["trading"].ToObject<TradingConfig>();
+
+        public ShipConfig Ship(string kind) => Data[kind].ToObject<ShipConfig>();
+
+        public List<CampaignEntry> Campaigns => Data["campaigns"].ToObject<List<CampaignEntry>>();
 
         public List<TruckPrice> TruckPrices => Data["truckPrices"].ToObject<List<TruckPrice>>();
     }
@@ -271,22 +317,237 @@ namespace GameServer
 
         #endregion
 
+        #region Ship and plane
+
         /// <summary>
-        /// The ship's customer: none is on its way.
+        /// The ship's customer: the one on his way or anchored, or the next once he has left.
         /// </summary>
         [Request("trading__getWholesaleCustomer")]
         private JObject GetWholesaleCustomer(Player player, JObject data)
         {
-            return new JObject();
+            return new JObject { ["specialCustomer"] = ShipOrder(player, "wholesale") };
+        }
+
+        [Request("trading__serveWholesaleCustomer")]
+        private JObject ServeWholesaleCustomer(Player player, JObject data)
+        {
+            return ServeOrder(player, "wholesale", (int)data["experience"]);
+        }
+
+        [Request("trading__dismissWholesaleCustomer")]
+        private JObject DismissWholesaleCustomer(Player player, JObject data)
+        {
+            return DismissOrder(player, "wholesale");
+        }
+
+        [Request("trading__getSkipWholesaleCustomerCooldownPrice")]
+        private JObject GetSkipWholesaleCustomerCooldownPrice(Player player, JObject data)
+        {
+            return SkipOrderPrice(player, "wholesale");
+        }
+
+        [Request("trading__skipWholesaleCustomerCooldown")]
+        private JObject SkipWholesaleCustomerCooldown(Player player, JObject data)
+        {
+            return SkipOrderCooldown(player, "wholesale");
         }
 
         /// <summary>
-        /// The plane's customer: none is on its way.
+        /// The plane's customer, while a campaign with a customer runs.
         /// </summary>
         [Request("trading__getPeriodicCustomer")]
         private JObject GetPeriodicCustomer(Player player, JObject data)
         {
-            return new JObject();
+            JObject reply = new JObject();
+            if (CampaignCustomer(player))
+            {
+                reply["periodicCustomer"] = ShipOrder(player, "periodic");
+            }
+            return reply;
         }
+
+        [Request("trading__servePeriodicCustomer")]
+        private JObject ServePeriodicCustomer(Player player, JObject data)
+        {
+            return CampaignCustomer(player) ? ServeOrder(player, "periodic", (int)data["experience"]) : null;
+        }
+
+        [Request("trading__dismissPeriodicCustomer")]
+        private JObject DismissPeriodicCustomer(Player player, JObject data)
+        {
+            return CampaignCustomer(player) ? DismissOrder(player, "periodic") : null;
+        }
+
+        [Request("trading__getSkipPeriodicCustomerCooldownPrice")]
+        private JObject GetSkipPeriodicCustomerCooldownPrice(Player player, JObject data)
+        {
+            return CampaignCustomer(player) ? SkipOrderPrice(player, "periodic") : null;
+        }
+
+        [Request("trading__skipPeriodicCustomerCooldown")]
+        private JObject SkipPeriodicCustomerCooldown(Player player, JObject data)
+        {
+            return CampaignCustomer(player) ? SkipOrderCooldown(player, "periodic") : null;
+        }
+
+        /// <summary>
+        /// The customer takes his order: the items leave, and his worth is paid as the player
+        /// split it, the experience at the exchange rate and the rest as money. Refused before he
+        /// is there, with items missing, or for more experience than his worth buys. He then
+        /// leaves, and the next comes after the cooldown.
+        /// </summary>
+        private JObject ServeOrder(Player player, string kind, int experience)
+        {
+            ShipCustomer customer = CurrentOrder(player, kind);
+            ShipConfig rules = config.Ship(kind);
+            if (customer.ArrivesAt > now() || experience < 0 || experience > customer.Worth * rules.ExpToMoney
+                || customer.Items.Exists(item => player.ItemAmount(item.ItemID) < item.Amount))
+            {
+                return null;
+            }
+
+            JArray changes = new JArray();
+            foreach (ItemAmount item in customer.Items)
+            {
+                player.AddItem(item.ItemID, -item.Amount);
+                changes.Add(ItemChange(player, item.ItemID, -item.Amount));
+            }
+            player.Money += customer.Worth - (int)Math.Floor(experience / rules.ExpToMoney);
+            AddPoints(player, experience);
+            player.ShipOrders[kind] = DrawOrder(player, rules, now() + rules.Cooldown);
+            JObject reply = new JObject { ["itemChanges"] = changes };
+            reply[kind == "wholesale" ? "specialCustomer" : "periodicCustomer"] = ShipOrder(player, kind);
+            return WithPlayer(player, reply);
+        }
+
+        /// <summary>
+        /// The anchored customer leaves unserved; the next comes after the cooldown.
+        /// </summary>
+        private JObject DismissOrder(Player player, string kind)
+        {
+            ShipConfig rules = config.Ship(kind);
+            if (CurrentOrder(player, kind).ArrivesAt > now())
+            {
+                return null;
+            }
+            player.ShipOrders[kind] = DrawOrder(player, rules, now() + rules.Cooldown);
+            JObject reply = new JObject();
+            reply[kind == "wholesale" ? "specialCustomer" : "periodicCustomer"] = ShipOrder(player, kind);
+            return reply;
+        }
+
+        private JObject SkipOrderPrice(Player player, string kind)
+        {
+            ShipCustomer customer = CurrentOrder(player, kind);
+            return customer.ArrivesAt > now() ? new JObject { ["skipPrice"] = SkipCost(customer.ArrivesAt - now()) } : null;
+        }
+
+        /// <summary>
+        /// The customer on his way is there at once, for the diamonds his wait costs.
+        /// </summary>
+        private JObject SkipOrderCooldown(Player player, string kind)
+        {
+            ShipCustomer customer = CurrentOrder(player, kind);
+            if (customer.ArrivesAt <= now() || player.Coins < SkipCost(customer.ArrivesAt - now()))
+            {
+                return null;
+            }
+            player.Coins -= SkipCost(customer.ArrivesAt - now());
+            customer.LeavesAt = now() + config.Ship(kind).Stay;
+            customer.ArrivesAt = now();
+            JObject reply = new JObject();
+            reply[kind == "wholesale" ? "specialCustomer" : "periodicCustomer"] = ShipOrder(player, kind);
+            return WithPlayer(player, reply);
+        }
+
+        /// <summary>
+        /// The customer of the ship or plane: the first one of the data file, there from the
+        /// start; after one has left unserved, the next comes after the cooldown.
+        /// </summary>
+        private ShipCustomer CurrentOrder(Player player, string kind)
+        {
+            ShipConfig rules = config.Ship(kind);
+            ShipCustomer customer;
+            if (!player.ShipOrders.TryGetValue(kind, out customer))
+            {
+                customer = new ShipCustomer { Items = rules.First.Items, Worth = rules.First.Worth, ArrivesAt = now(), LeavesAt = now() + rules.Stay };
+                player.ShipOrders[kind] = customer;
+            }
+            else if (customer.LeavesAt <= now())
+            {
+                customer = DrawOrder(player, rules, now() + rules.Cooldown);
+                player.ShipOrders[kind] = customer;
+            }
+            return customer;
+        }
+
+        /// <summary>
+        /// An order drawn from the items the player can make at his level: two or three kinds,
+        /// three to six of each, worth three times their price. The draw follows the count of
+        /// orders the player had, so a farm sees the same orders each time it is played.
+        /// </summary>
+        private ShipCustomer DrawOrder(Player player, ShipConfig rules, long arrivesAt)
+        {
+            Random random = new Random(player.ID * 1000 + player.ShipOrdersDrawn++);
+            List<ItemAmount> items = config.Items
+                .Where(item => config.Recipes.Exists(recipe => recipe.ItemID == item.ID && recipe.Level <= player.Level))
+                .OrderBy(item => random.Next())
+                .Take(random.Next(2, 4))
+                .Select(item => new ItemAmount { ItemID = item.ID, Amount = random.Next(3, 7) })
+                .ToList();
+            return new ShipCustomer
+            {
+                Items = items,
+                Worth = items.Sum(item => 3 * item.Amount * config.Item(item.ItemID).Money),
+                ArrivesAt = arrivesAt,
+                LeavesAt = arrivesAt + rules.Stay
+            };
+        }
+
+        /// <summary>
+        /// The order, its worth, the seconds until the customer is there and until he leaves,
+        /// and the experience a unit of money buys.
+        /// </summary>
+        private JObject ShipOrder(Player player, string kind)
+        {
+            ShipCustomer customer = CurrentOrder(player, kind);
+            return new JObject
+            {
+                ["items"] = ItemList(customer.Items),
+                ["worth"] = customer.Worth,
+                ["start"] = Math.Max(0, customer.ArrivesAt - now()),
+                ["end"] = customer.LeavesAt - now(),
+                ["expToMoney"] = config.Ship(kind).ExpToMoney
+            };
+        }
+
+        #endregion
+
+        #region Campaigns
+
+        /// <summary>The server's start, from which the data file's campaigns run.</summary>
+        private long? campaignsStart;
+
+        /// <summary>
+        /// The campaigns running for the player, with the seconds left; "garrara" marks one with
+        /// the plane's customer. They run from the server's start, for players of their level.
+        /// </summary>
+        private JArray Campaigns(Player player)
+        {
+            campaignsStart = campaignsStart ?? now();
+            JArray list = new JArray();
+            foreach (CampaignEntry campaign in config.Campaigns.Where(obj => player.Level >= obj.MinLevel && campaignsStart + obj.Duration > now()))
+            {
+                list.Add(new JObject { ["garrara"] = campaign.Customer ? 1 : 0, ["end"] = campaignsStart + campaign.Duration - now() });
+            }
+            return list;
+        }
+
+        private bool CampaignCustomer(Player player)
+        {
+            return Campaigns(player).Any(obj => (int)obj["garrara"] == 1);
+        }
+
+        #endregion
     }
 }
