@@ -17,6 +17,12 @@ namespace Host
 	{
 		private const BindingFlags AnyInstance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
+		/// <summary>Buttons a prefab wires to a handler of another name: the window type, then handler and button field in pairs.</summary>
+		private static readonly Dictionary<Type, string[]> prefabButtons = new Dictionary<Type, string[]>
+		{
+			{ typeof(GUIRingMenuProduction), new[] { "OnClickCollect", "buttonProgressBar", "OnClickFinishInstant", "buttonInstantFinish", "OnClickAbort", "buttonAbortProduction" } },
+		};
+
 		public static UIButton For(MonoBehaviour target, string handler)
 		{
 			// A popup's button calls a handler of the window or manager that opened it.
@@ -39,6 +45,14 @@ namespace Host
 		/// </summary>
 		private static UIButton FieldNamedAfter(MonoBehaviour target, string handler)
 		{
+			if (prefabButtons.TryGetValue(target.GetType(), out string[] pairs))
+			{
+				int index = Array.IndexOf(pairs, handler);
+				if (index >= 0 && index % 2 == 0)
+				{
+					return (UIButton)target.GetType().GetField(pairs[index + 1], AnyInstance).GetValue(target);
+				}
+			}
 			string name = Simplify(handler.StartsWith("OnClick") ? handler.Substring("OnClick".Length) : handler);
 			List<UIButton> starting = new List<UIButton>();
 			for (Type type = target.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)

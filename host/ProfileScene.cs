@@ -23,6 +23,7 @@ namespace Host
 			{ typeof(GUIVideoAdsSettings), new[] { "togglePersonalizedAds", "OnClickPersonalizedAds" } },
 			{ typeof(GUIProfileHighscore), new[] { "togglePoints", "TogglePoints", "toggleCustomers", "ToggleCustomers", "toggleTasks", "ToggleTasks" } },
 			{ typeof(GUIProfileAchievement), new[] { "toggleDisplayNextAchievements", "OnClickToggleDisplay", "toggleDisplayFinishedAchievements", "OnClickToggleDisplay" } },
+			{ typeof(GUIFinishImmediately), new[] { "toggleInstantFinishAll", "ToggleAllowInstantFinishAll" } },
 		};
 
 		private static void ProfileWindows(GameObject uiRoot)

@@ -30,6 +30,13 @@ public class NetworkManager : MonoBehaviour {
   public static string LastRequest { get; set; }
   public static object LastCallback { get; set; }
 
+  /// <summary>
+  /// True while a request of the function waits in the queue or is in flight.
+  /// </summary>
+  public static bool IsQueued(string function) {
+    return Instance.requestQueue.Exists(obj => obj.Function == function);
+  }
+
   public static void AddWaitForRequests(EventDelegate eventDelegate) {
     Instance.waitForRequestQueue.Add(eventDelegate);
   }

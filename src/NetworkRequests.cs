@@ -580,9 +580,12 @@ public static class NetworkRequests
     public static bool GroupRequests { get; set; }
 
     /// <summary>
-    /// True from the first collected action until the reply to its batch has been handled.
+    /// True from the first collected action until the reply to its batch has been handled or
+    /// dropped (an error reply).
     /// </summary>
-    public static bool RequestBatchInProgress => batch.Count > 0 || batchesSent > 0;
+    public static bool RequestBatchInProgress => batch.Count > 0 || NetworkManager.IsQueued(BatchFunction);
+
+    private const string BatchFunction = "production__sendBatchedRequests";
 
     /// <summary>
     /// Seconds after its first action that a batch is sent by itself.
@@ -590,7 +593,6 @@ public static class NetworkRequests
     private const float BatchDelay = 3f;
 
     private static List<JsonParser.JsonTable> batch = new List<JsonParser.JsonTable>();
-    private static int batchesSent;
 
     /// <summary>
     /// Sends the collected actions as one request. Does nothing when none are collected.
@@ -603,12 +605,7 @@ public static class NetworkRequests
         }
         JsonParser.JsonTable parameters = Table("requests", batch);
         batch = new List<JsonParser.JsonTable>();
-        batchesSent++;
-        NetworkManager.AddRequest("production__sendBatchedRequests", parameters, response =>
-        {
-            NetworkCallbacks.SendBatchedRequestsCallback(response);
-            batchesSent--;
-        }, CancelCheck.Nothing);
+        NetworkManager.AddRequest(BatchFunction, parameters, NetworkCallbacks.SendBatchedRequestsCallback, CancelCheck.Nothing);
     }
 
     /// <summary>

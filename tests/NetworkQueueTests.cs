@@ -130,6 +130,21 @@ public class NetworkQueueTests : IDisposable
     }
 
     [Fact]
+    public void ABatchWhoseReplyIsAnErrorIsNoLongerInProgress()
+    {
+        replies.Enqueue("{\"response\": \"error\"}");
+        NetworkRequests.GroupRequests = true;
+        NetworkRequests.PlantField(1, 1, true);
+        NetworkRequests.SendBatchedRequests();
+        NetworkRequests.GroupRequests = false;
+        Assert.True(NetworkRequests.RequestBatchInProgress);
+        Frames(4);
+
+        Assert.Equal(new[] { "production__sendBatchedRequests" }, sent);
+        Assert.False(NetworkRequests.RequestBatchInProgress);
+    }
+
+    [Fact]
     public void ABlockingWarningHoldsTheQueueAndShowsTheError()
     {
         replies.Enqueue("{\"warning\": \"maintenance\"}");

@@ -22,6 +22,7 @@ namespace GameServer
         public string Category;
         public int Money;
         [JsonProperty("harvest_xp")] public int HarvestXp;
+        [JsonProperty("thrashReward")] public float TrashReward;
         public int Amount;
         public int MinLevel;
         public int Structure;

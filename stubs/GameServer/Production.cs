@@ -49,6 +49,24 @@ namespace GameServer
             return config.Items.Where(obj => obj.IsSilo == silo).Sum(obj => player.ItemAmount(obj.ID));
         }
 
+        /// <summary>
+        /// Gives items of the stock away for experience: the item's reward per unit, the total
+        /// rounded down. Refused for none or more than there is.
+        /// </summary>
+        [Request("production__donateItem")]
+        private JObject DonateItem(Player player, JObject data)
+        {
+            ItemType item = config.Item((int)data["itemID"]);
+            int amount = (int)data["amount"];
+            if (item == null || amount <= 0 || amount > player.ItemAmount(item.ID))
+            {
+                return null;
+            }
+            player.AddItem(item.ID, -amount);
+            AddPoints(player, (int)Math.Floor(item.TrashReward * amount));
+            return WithPlayer(player, new JObject { ["itemChanges"] = new JArray { ItemChange(player, item.ID, -amount) } });
+        }
+
         #endregion
 
         #region Starting a production
@@ -75,12 +93,36 @@ namespace GameServer
             return StartReply(player, data, "stable", "feed", "feedFail");
         }
 
-        private JObject StartReply(Player player, JObject data, string kind, string done, string fail)
+        /// <summary>
+        /// The same with diamonds for what is missing: the recipe is the one the "...Fail" reply
+        /// named (its "recipeID", sent back as "uniqueID").
+        /// </summary>
+        [Request("production__plantFieldForPremium")]
+        private JObject PlantFieldForPremium(Player player, JObject data)
+        {
+            return StartReply(player, data, "field", "plantSeed", "plantSeedFail", true);
+        }
+
+        [Request("production__produceItemForPremium")]
+        private JObject ProduceItemForPremium(Player player, JObject data)
+        {
+            return StartReply(player, data, "production", "produce", "productionFail", true);
+        }
+
+        [Request("production__feedAnimalForPremium")]
+        private JObject FeedAnimalForPremium(Player player, JObject data)
+        {
+            return StartReply(player, data, "stable", "feed", "feedFail", true);
+        }
+
+        private JObject StartReply(Player player, JObject data, string kind, string done, string fail, bool premium = false)
         {
             int buildingID = (int)data["buildingID"];
-            Recipe recipe;
+            int recipeID = (int)data[premium ? "uniqueID" : "recipe"];
+            Recipe recipe = config.Recipes.Find(obj => obj.ID == recipeID);
+            Dictionary<int, int> before = recipe == null ? null : recipe.Ingredients.ToDictionary(obj => obj.ItemID, obj => player.ItemAmount(obj.ItemID));
             List<ItemAmount> missing;
-            Production production = StartProduction(player, buildingID, (int)data["recipe"], kind, out recipe, out missing);
+            Production production = StartProduction(player, buildingID, recipeID, kind, premium, out recipe, out missing);
 
             JObject reply;
             if (production != null)
@@ -88,7 +130,7 @@ namespace GameServer
                 JArray changes = new JArray();
                 foreach (ItemAmount ingredient in recipe.Ingredients)
                 {
-                    changes.Add(ItemChange(player, ingredient.ItemID, -ingredient.Amount));
+                    changes.Add(ItemChange(player, ingredient.ItemID, player.ItemAmount(ingredient.ItemID) - before[ingredient.ItemID]));
                 }
                 reply = new JObject
                 {
@@ -121,9 +163,10 @@ namespace GameServer
         /// the recipe belongs to it (a stable's to its animal), the level is reached and a slot is
         /// free (fields have 4, a building one per level, a stable one per animal). Takes the
         /// ingredients, or gives the missing ones when the stock is short; null in both failing
-        /// cases.
+        /// cases. With premium, the missing ones are paid in diamonds (refused when too few) and
+        /// what there is of them is taken.
         /// </summary>
-        private Production StartProduction(Player player, int buildingID, int recipeID, string kind, out Recipe recipe, out List<ItemAmount> missing)
+        private Production StartProduction(Player player, int buildingID, int recipeID, string kind, bool premium, out Recipe recipe, out List<ItemAmount> missing)
         {
             missing = null;
             recipe = config.Recipes.Find(obj => obj.ID == recipeID);
@@ -164,15 +207,23 @@ namespace GameServer
                     lacking.Add(new ItemAmount { ItemID = ingredient.ItemID, Amount = ingredient.Amount - have });
                 }
             }
-            if (lacking.Count > 0)
+            if (lacking.Count > 0 && !premium)
             {
                 missing = lacking;
                 return null;
             }
+            if (lacking.Count > 0)
+            {
+                if (player.Coins < CoinsFor(lacking))
+                {
+                    return null;
+                }
+                player.Coins -= CoinsFor(lacking);
+            }
 
             foreach (ItemAmount ingredient in recipe.Ingredients)
             {
-                player.AddItem(ingredient.ItemID, -ingredient.Amount);
+                player.AddItem(ingredient.ItemID, -Math.Min(ingredient.Amount, player.ItemAmount(ingredient.ItemID)));
             }
             Production production = farms.NewProduction(buildingID, recipe.ID, recipe.ItemID, recipe.Duration, now());
             player.Productions.Add(production);
@@ -212,7 +263,7 @@ namespace GameServer
                 Recipe recipe;
                 List<ItemAmount> missing;
                 Production production = kind == null ? null
-                    : StartProduction(player, (int)parameters["buildingID"], (int)parameters["recipe"], kind, out recipe, out missing);
+                    : StartProduction(player, (int)parameters["buildingID"], (int)parameters["recipe"], kind, false, out recipe, out missing);
                 if (production == null)
                 {
                     warnings.Add(function);
@@ -305,6 +356,165 @@ namespace GameServer
             }
             reply["all"] = ProductionList(player, buildingID, kind == "field");
             return WithPlayer(player, reply);
+        }
+
+        #endregion
+
+        #region Speeding up and aborting
+
+        [Request("production__getInstantFinishCostForField")]
+        private JObject GetInstantFinishCostForField(Player player, JObject data)
+        {
+            return InstantFinishCost(player, data, "field");
+        }
+
+        [Request("production__getInstantFinishCostForProduction")]
+        private JObject GetInstantFinishCostForProduction(Player player, JObject data)
+        {
+            return InstantFinishCost(player, data, "production");
+        }
+
+        [Request("production__getInstantFinishCostForAnimalProduction")]
+        private JObject GetInstantFinishCostForAnimalProduction(Player player, JObject data)
+        {
+            return InstantFinishCost(player, data, "stable");
+        }
+
+        /// <summary>
+        /// The diamonds to finish the production now ("cost") and to finish every running one of
+        /// the building ("completeInstantCost"); a field names its production "plantID".
+        /// </summary>
+        private JObject InstantFinishCost(Player player, JObject data, string kind)
+        {
+            Production production = RunningProduction(player, data, kind);
+            if (production == null)
+            {
+                return null;
+            }
+            return new JObject
+            {
+                ["uniqueID"] = production.BuildingID,
+                [kind == "field" ? "plantID" : "productionID"] = production.ID,
+                ["cost"] = InstantFinishCoins(production),
+                ["completeInstantCost"] = RunningProductions(player, production.BuildingID).Sum(obj => InstantFinishCoins(obj))
+            };
+        }
+
+        [Request("production__instantFinishField")]
+        private JObject InstantFinishField(Player player, JObject data)
+        {
+            return InstantFinish(player, data, "field", false);
+        }
+
+        [Request("production__instantFinishProduction")]
+        private JObject InstantFinishProduction(Player player, JObject data)
+        {
+            return InstantFinish(player, data, "production", false);
+        }
+
+        [Request("production__instantFinishAnimalProduction")]
+        private JObject InstantFinishAnimalProduction(Player player, JObject data)
+        {
+            return InstantFinish(player, data, "stable", false);
+        }
+
+        [Request("production__instantFinishAllFields")]
+        private JObject InstantFinishAllFields(Player player, JObject data)
+        {
+            return InstantFinish(player, data, "field", true);
+        }
+
+        [Request("production__instantFinishAllProductions")]
+        private JObject InstantFinishAllProductions(Player player, JObject data)
+        {
+            return InstantFinish(player, data, "production", true);
+        }
+
+        [Request("production__instantFinishAllAnimalProductions")]
+        private JObject InstantFinishAllAnimalProductions(Player player, JObject data)
+        {
+            return InstantFinish(player, data, "stable", true);
+        }
+
+        /// <summary>
+        /// Finishes the production, or with all every running one of its building, for the
+        /// diamonds of the time left; refused when the diamonds are too few.
+        /// </summary>
+        private JObject InstantFinish(Player player, JObject data, string kind, bool all)
+        {
+            Production production = RunningProduction(player, data, kind);
+            if (production == null)
+            {
+                return null;
+            }
+            List<Production> finished = all ? RunningProductions(player, production.BuildingID) : new List<Production> { production };
+            int cost = finished.Sum(obj => InstantFinishCoins(obj));
+            if (cost > player.Coins)
+            {
+                return null;
+            }
+            player.Coins -= cost;
+            finished.ForEach(obj => obj.Start = now() - obj.Duration);
+            return WithPlayer(player, new JObject
+            {
+                ["uniqueID"] = production.BuildingID,
+                ["all"] = ProductionList(player, production.BuildingID, kind == "field")
+            });
+        }
+
+        /// <summary>
+        /// Stops a production that has 5 seconds or more left and gives its ingredients back;
+        /// otherwise a warning and nothing changes.
+        /// </summary>
+        [Request("production__abortProduction")]
+        private JObject AbortProduction(Player player, JObject data)
+        {
+            int buildingID = (int)data["buildingID"];
+            Production production = player.Productions.Find(obj => obj.ID == (int)data["production"] && obj.BuildingID == buildingID);
+            if (production == null || production.Start + production.Duration - now() < 5)
+            {
+                return new JObject { ["warning"] = "production finished" };
+            }
+            player.Productions.Remove(production);
+            JArray changes = new JArray();
+            foreach (ItemAmount ingredient in config.Recipes.Find(obj => obj.ID == production.RecipeID).Ingredients)
+            {
+                player.AddItem(ingredient.ItemID, ingredient.Amount);
+                changes.Add(ItemChange(player, ingredient.ItemID, ingredient.Amount));
+            }
+            return new JObject
+            {
+                ["uniqueID"] = buildingID,
+                ["productionID"] = production.ID,
+                ["itemChanges"] = changes
+            };
+        }
+
+        /// <summary>The player's production of the request's building and kind that is still running.</summary>
+        private Production RunningProduction(Player player, JObject data, string kind)
+        {
+            int buildingID = (int)data["buildingID"];
+            Structure structure = player.Structure(buildingID);
+            if (structure == null || config.Building(structure.Type).Kind != kind)
+            {
+                return null;
+            }
+            return RunningProductions(player, buildingID).Find(obj => obj.ID == (int)data["production"]);
+        }
+
+        private List<Production> RunningProductions(Player player, int buildingID)
+        {
+            return player.Productions.FindAll(obj => obj.BuildingID == buildingID && obj.Start + obj.Duration > now());
+        }
+
+        /// <summary>
+        /// One diamond for each started period of the time left (the data file's
+        /// "instantFinishSecondsPerCoin").
+        /// </summary>
+        private int InstantFinishCoins(Production production)
+        {
+            long left = production.Start + production.Duration - now();
+            return (int)Math.Ceiling(left / (double)(int)config.Data["instantFinishSecondsPerCoin"]);
         }
 
         #endregion
