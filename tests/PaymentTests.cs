@@ -35,6 +35,21 @@ public class PaymentTests
         Assert.DoesNotContain("[GUIPaymentLoading]", screen);
     }
 
+    [Fact]
+    public void APaymentDuringThePaymentBonusLetsThePlayerChooseABuildingAsAGift()
+    {
+        string screen = PlayPaid("click GUIActionBar.OnClickPayment", "click GUIPaymentItem#1.OnClickPurchase", "show",
+            "click GUIPaymentSelectables.OnToggle", "click GUIPaymentSelectables.OnClickChoose", "show", "tap giftPrefab(Clone)", "show");
+
+        string[] shows = screen.Split("== windows");
+        string choice = StartTests.Window(shows[1], "GUIPaymentSelectables");
+        Assert.Contains("Icon_b_60", choice);
+        Assert.Contains("Icon_b_31", choice);
+        Assert.Contains("BuildingGift", shows[2]);
+        Assert.Contains("BuildingDecoration  id=1014 type=60 \"flowerbed\"", shows[3]);
+        Assert.DoesNotContain("BuildingGift", shows[3]);
+    }
+
     /// <summary>
     /// Runs the program in this process, in a load context of its own (its own engine, game and
     /// server), with the billing stand-in set to paid before the start.

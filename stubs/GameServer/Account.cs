@@ -23,6 +23,7 @@ namespace GameServer
             AddTavernStatus(player, reply);
             AddNightStatus(player, reply);
             reply["periodicEvents"] = Campaigns(player);
+            AddOfferStatus(player, reply);
             return WithPlayer(player, reply);
         }
 

@@ -61,7 +61,7 @@ namespace GameServer
                 ["specialCustomer"] = ShipOrder(player, "wholesale")
             };
             AddStorage(player, reply);
-            AddSpecialOffers(reply);
+            AddSpecialOffers(player, reply);
             AddStoryQuests(reply);
             return reply;
         }

@@ -15,6 +15,8 @@ namespace GameServer
         public int Money;
         public int Coins;
         public List<ItemAmount> Items = new List<ItemAmount>();
+        /// <summary>A building type the box holds (0: none); opened, it waits to be placed.</summary>
+        public int Structure;
     }
 
     /// <summary>
@@ -91,8 +93,9 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Opens a box: its items go into storage, its money and diamonds to the player, and the
-        /// box is gone. A box that is not there (opened before) is refused.
+        /// Opens a box: its items go into storage, its money and diamonds to the player, its
+        /// building onto the farm for the game to place, and the box is gone. A box that is not
+        /// there (opened before) is refused.
         /// </summary>
         [Request("shop__openGift")]
         private JObject OpenGift(Player player, JObject data)
@@ -112,7 +115,19 @@ namespace GameServer
                 player.AddItem(item.ItemID, item.Amount);
                 changes.Add(ItemChange(player, item.ItemID, item.Amount));
             }
-            return WithPlayer(player, new JObject { ["giftId"] = gift.ID, ["itemChanges"] = changes });
+            JObject reply = new JObject { ["giftId"] = gift.ID, ["itemChanges"] = changes };
+            if (gift.Structure != 0)
+            {
+                BuildingType type = config.Building(gift.Structure);
+                reply["response"] = "structureGift";
+                reply["uniqueID"] = farms.NewStructure(player, type.Type).UniqueID;
+                reply["typeID"] = type.Type;
+                reply["sizeX"] = type.SizeX;
+                reply["sizeY"] = type.SizeY;
+                reply["name"] = type.Name;
+                reply["isOutside"] = type.Outside;
+            }
+            return WithPlayer(player, reply);
         }
 
         #endregion

@@ -30,7 +30,9 @@ namespace GameServer
             }
 
             player.Coins += (int)package["bonus"];
-            return WithPlayer(player, new JObject { ["is_payment"] = 1 });
+            JObject reply = new JObject { ["is_payment"] = 1 };
+            AddPaymentBonus(player, (int)package["base"], reply);
+            return WithPlayer(player, reply);
         }
 
         /// <summary>

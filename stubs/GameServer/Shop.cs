@@ -1,4 +1,4 @@
-// Part of the stand-in for the game's server: the shop and special offers.
+// Part of the stand-in for the game's server: the shop.
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -26,23 +26,6 @@ namespace GameServer
                 entries.Add(entry);
             }
             return new JObject { ["data"] = entries };
-        }
-
-        /// <summary>
-        /// Offers and payment bonuses running for the player: none.
-        /// </summary>
-        [Request("shop__getSpecialOffers")]
-        private JObject GetSpecialOffers(Player player, JObject data)
-        {
-            JObject reply = new JObject();
-            AddSpecialOffers(reply);
-            return reply;
-        }
-
-        private void AddSpecialOffers(JObject reply)
-        {
-            reply["specialOffer"] = new JArray();
-            reply["paymentbonus"] = new JArray();
         }
     }
 }

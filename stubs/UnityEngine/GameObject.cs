@@ -143,11 +143,28 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			Component component = this.FindComponent(type);
-			if (component == null && this.isPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
+			if (component == null && this.isPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !this.IsOtherKindOf(type))
 			{
 				component = this.AddComponent(type);
 			}
 			return component;
+		}
+
+		/// <summary>
+		/// A placeholder that holds a component of one of the type's own base classes (not the
+		/// engine's) is another kind of that thing already, as a gift box is a building but no
+		/// moveable one: it grows no second kind.
+		/// </summary>
+		private bool IsOtherKindOf(Type type)
+		{
+			for (Type baseType = type.BaseType; baseType != null && baseType.Assembly != typeof(Component).Assembly; baseType = baseType.BaseType)
+			{
+				if (this.FindComponent(baseType) != null)
+				{
+					return true;
+				}
+			}
+			return false;
 		}
 
 		public Component GetComponent(string type)
