@@ -106,6 +106,64 @@ public class LayoutTests
         Assert.Contains("BuildingStorage  id=1002", screen);
     }
 
+    [Fact]
+    public void ASoldChickenLeavesTheCoopForHalfItsPrice()
+    {
+        string[] screens = Shows(Player.Play(
+            "tap Building_40(Clone)", "click GUIRingMenuProduction.OnClickSellAnimal", "show", "click GUIDeleteBuilding.OnClickDelete", "show"));
+
+        Assert.Contains("labelHead: Sell animal\n  labelDescription: Sell this animal? You get:\n  labelButton: Sell\n  labelRefundAmount: 50", StartTests.Window(screens[0], "GUIDeleteBuilding"));
+        Assert.Contains("labelMoney: 550", screens[1]);
+        Assert.Contains("\"chickencoop\" at (8,5)  animals=1", screens[1]);
+    }
+
+    [Fact]
+    public void TheLastAnimalSoldLeavesAnEmptyStable()
+    {
+        string screen = Player.Play(
+            "tap Building_40(Clone)", "click GUIRingMenuProduction.OnClickSellAnimal", "click GUIDeleteBuilding.OnClickDelete",
+            "click GUIRingMenuProduction.OnClickSellAnimal", "click GUIDeleteBuilding.OnClickDelete", "tap Building_40(Clone)", "show");
+
+        Assert.Contains("[GUIEmptyStable]", screen);
+        Assert.Contains("labelMoney: 600", screen);
+        Assert.Contains("\"chickencoop\" at (8,5)  animals=0", screen);
+    }
+
+    [Fact]
+    public void AnUpgradedFeedMillGetsASecondSlot()
+    {
+        string[] screens = Shows(Player.Play(
+            "tap Building_30(Clone)", "click GUIRingMenuProduction#1.OnClickUpgrade", "show", "click GUIUpgradeMenu.OnClickUpgrade", "show"));
+
+        Assert.Contains("labelHeader: Upgrade Feed mill\n  labelDescription: One more production slot.\n  spriteIconBuilding (sprite): Icon_b_30\n  labelUpgradeButton: Upgrade\n"
+            + "  spriteIcon (sprite): Icon_41\n  labelCost: 2/1\n  spriteIcon (sprite): upcoin\n  labelCost: 500/300", StartTests.Window(screens[0], "GUIUpgradeMenu"));
+        Assert.Contains("labelMoney: 200", screens[1]);
+        Assert.Equal(2, StartTests.Window(screens[1], "GUIRingMenu").Split("spriteEmptySlotGraphic").Length - 1);
+    }
+
+    [Fact]
+    public void AnUpgradeWithItemsMissingIsPaidInDiamonds()
+    {
+        // The second level takes the last nail; the third needs two nails, a plank and 900 money.
+        string[] screens = Shows(Player.Play(
+            "tap Building_30(Clone)", "click GUIRingMenuProduction#1.OnClickUpgrade", "click GUIUpgradeMenu.OnClickUpgrade",
+            "click GUIRingMenuProduction#2.OnClickUpgrade", "click GUIUpgradeMenu.OnClickUpgrade", "show", "click GUIProduceWithPremium.OnClickProduce", "show"));
+
+        // 700 money at 100 a diamond, a nail at least one.
+        Assert.Contains("labelDiamondAmount: 8", StartTests.Window(screens[0], "GUIProduceWithPremium"));
+        Assert.Contains("labelMoney: 0\n  labelCoins: 12", screens[1]);
+        Assert.Equal(3, StartTests.Window(screens[1], "GUIRingMenu").Split("spriteEmptySlotGraphic").Length - 1);
+    }
+
+    [Fact]
+    public void TheSilosUpgradeShowsTheRoomItAdds()
+    {
+        string screen = Player.Play("tap Building_2(Clone)", "click GUIUpgradeButton.OnClickUpgrade", "show");
+
+        Assert.Contains("labelDescription: More room in the silo.\n  spriteIconBuilding (sprite): Icon_b_2\n  labelStorageIncrease: +25\n  labelUpgradeButton: Enlarge\n"
+            + "  spriteIcon (sprite): Icon_41\n  labelCost: 2/2\n  spriteIcon (sprite): Icon_42\n  labelCost: 1/2\n  spriteIcon (sprite): upcoin\n  labelCost: 500/500", StartTests.Window(screen, "GUIUpgradeMenu"));
+    }
+
     /// <summary>Each show of a run, line ends as "\n".</summary>
     private static string[] Shows(string screen)
     {

@@ -1,4 +1,5 @@
-// Part of the stand-in for the game's server: buying from the shop, moving, demolishing and selling.
+// Part of the stand-in for the game's server: buying from the shop, moving, demolishing, selling animals, upgrading.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -273,7 +274,111 @@ namespace GameServer
 
         #endregion
 
+        #region Selling animals
+
+        /// <summary>
+        /// An animal of a stable sells for half its shop price.
+        /// </summary>
+        [Request("production__getSellAnimalInfo")]
+        private JObject GetSellAnimalInfo(Player player, JObject data)
+        {
+            ShopItem animal = StableAnimal(player, (int)data["buildingID"]);
+            return animal == null ? null : new JObject { ["refundMoney"] = animal.Cost.Money / 2 };
+        }
+
+        /// <summary>
+        /// One animal leaves the stable; the last one leaves it empty for any animal.
+        /// </summary>
+        [Request("production__sellAnimal")]
+        private JObject SellAnimal(Player player, JObject data)
+        {
+            int buildingID = (int)data["buildingID"];
+            ShopItem animal = StableAnimal(player, buildingID);
+            if (animal == null)
+            {
+                return null;
+            }
+            Structure stable = player.Structure(buildingID);
+            stable.AnimalAmount--;
+            if (stable.AnimalAmount == 0)
+            {
+                stable.AnimalID = 0;
+            }
+            player.Money += animal.Cost.Money / 2;
+            return WithPlayer(player, new JObject { ["uniqueID"] = buildingID });
+        }
+
+        /// <summary>
+        /// The shop entry of the animals the stable keeps; null without animals.
+        /// </summary>
+        private ShopItem StableAnimal(Player player, int buildingID)
+        {
+            Structure stable = player.Structure(buildingID);
+            return stable == null || stable.AnimalAmount <= 0 ? null : config.Shop.Find(obj => obj.IsAnimal && obj.TypeID == stable.AnimalID);
+        }
+
+        #endregion
+
         #region Upgrading
+
+        /// <summary>
+        /// The building's next level, paid with its items, money and diamonds: a production
+        /// building gets a slot more, a storage its new capacity. When items or money are missing
+        /// the reply names them and what they are worth in diamonds.
+        /// </summary>
+        [Request("farm__upgradeBuilding")]
+        private JObject UpgradeBuilding(Player player, JObject data)
+        {
+            return Upgrade(player, (int)data["buildingID"], false);
+        }
+
+        /// <summary>
+        /// The upgrade with what is missing paid in diamonds.
+        /// </summary>
+        [Request("farm__upgradeBuildingForCoins")]
+        private JObject UpgradeBuildingForCoins(Player player, JObject data)
+        {
+            return Upgrade(player, (int)data["uniqueID"], true);
+        }
+
+        private JObject Upgrade(Player player, int buildingID, bool forCoins)
+        {
+            Structure structure = player.Structure(buildingID);
+            BuildingLevel next = structure == null ? null : config.BuildingLevel(structure.Type, structure.Level + 1);
+            if (next == null)
+            {
+                return null;
+            }
+
+            JArray changes = new JArray();
+            if (!TakeCost(player, next.Items, next.Money, next.Coins, forCoins, changes))
+            {
+                if (forCoins || player.Coins < next.Coins)
+                {
+                    return null;
+                }
+                return WithPlayer(player, Missing(player, new JObject { ["response"] = "upgradeFail", ["uniqueID"] = buildingID }, next.Items, next.Money));
+            }
+
+            structure.Level++;
+            JObject reply = new JObject
+            {
+                ["response"] = "upgradeBuilding",
+                ["uniqueID"] = buildingID,
+                ["upgradeLevel"] = structure.Level,
+                ["itemChanges"] = changes
+            };
+            if (next.Capacity.HasValue)
+            {
+                reply["capacity"] = next.Capacity.Value;
+            }
+            JObject upgrade = UpgradeCost(structure);
+            if (upgrade != null)
+            {
+                reply["upgrade"] = upgrade;
+            }
+            return WithPlayer(player, reply);
+        }
 
         /// <summary>
         /// The cost of a building's next level, and the capacity a storage gets with it; null
@@ -297,6 +402,62 @@ namespace GameServer
                 cost["newCapacity"] = upgrade.Capacity.Value;
             }
             return cost;
+        }
+
+        #endregion
+
+        #region Costs
+
+        /// <summary>
+        /// Takes a cost of items, money and diamonds, its changes of stock into changes. forCoins
+        /// pays the items and money missing in diamonds on top. False, with nothing taken, when
+        /// it cannot be paid.
+        /// </summary>
+        private bool TakeCost(Player player, List<ItemAmount> items, int money, int coins, bool forCoins, JArray changes)
+        {
+            List<ItemAmount> lacking = Lacking(player, items);
+            int missingMoney = Math.Max(0, money - player.Money);
+            int coinsCost = coins + (forCoins ? MissingCoins(lacking, missingMoney) : 0);
+            if ((!forCoins && (lacking.Count > 0 || missingMoney > 0)) || player.Coins < coinsCost)
+            {
+                return false;
+            }
+            foreach (ItemAmount item in items)
+            {
+                int taken = Math.Min(item.Amount, player.ItemAmount(item.ItemID));
+                player.AddItem(item.ItemID, -taken);
+                changes.Add(ItemChange(player, item.ItemID, -taken));
+            }
+            player.Money -= money - missingMoney;
+            player.Coins -= coinsCost;
+            return true;
+        }
+
+        /// <summary>
+        /// Adds to a refusal what of a cost is missing ("missing": items and money) and its worth
+        /// in diamonds ("coinsCost").
+        /// </summary>
+        private JObject Missing(Player player, JObject reply, List<ItemAmount> items, int money)
+        {
+            List<ItemAmount> lacking = Lacking(player, items);
+            int missingMoney = Math.Max(0, money - player.Money);
+            reply["missing"] = new JObject { ["items"] = ItemList(lacking), ["money"] = missingMoney };
+            reply["coinsCost"] = MissingCoins(lacking, missingMoney);
+            return reply;
+        }
+
+        private static List<ItemAmount> Lacking(Player player, List<ItemAmount> items)
+        {
+            return items.Where(obj => player.ItemAmount(obj.ItemID) < obj.Amount)
+                .Select(obj => new ItemAmount { ItemID = obj.ItemID, Amount = obj.Amount - player.ItemAmount(obj.ItemID) }).ToList();
+        }
+
+        /// <summary>
+        /// Missing items at their diamond worth, missing money at the exchange rate, rounded up.
+        /// </summary>
+        private int MissingCoins(List<ItemAmount> lacking, int missingMoney)
+        {
+            return CoinsFor(lacking) + (int)Math.Ceiling(missingMoney / (double)(int)config.Data["moneyPerCoin"]);
         }
 
         #endregion
