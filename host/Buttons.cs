@@ -21,14 +21,16 @@ namespace Host
 		private static readonly Dictionary<Type, string[]> prefabButtons = new Dictionary<Type, string[]>
 		{
 			{ typeof(GUIRingMenuProduction), new[] { "OnClickCollect", "buttonProgressBar", "OnClickFinishInstant", "buttonInstantFinish", "OnClickAbort", "buttonAbortProduction" } },
+			{ typeof(GUIVideoAds), new[] { "OnClickPlayVideo", "buttonPlay" } },
 		};
 
-		public static UIButton For(MonoBehaviour target, string handler)
+		/// <summary>The button calling the handler; of several (a calendar's doors) the one at index.</summary>
+		public static UIButton For(MonoBehaviour target, string handler, int index = 0)
 		{
 			// A popup's button calls a handler of the window or manager that opened it.
 			foreach (UIButton button in target.GetComponentsInChildren<UIButton>(true).Concat(UnityEngine.Object.FindObjectsOfType<UIButton>()))
 			{
-				if (button.onClick.Exists(call => call.target == target && call.methodName == handler))
+				if (button.onClick.Exists(call => call.target == target && call.methodName == handler) && index-- == 0)
 				{
 					return button;
 				}

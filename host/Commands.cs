@@ -107,7 +107,7 @@ namespace Host
 			}
 		}
 
-		/// <summary>"Window.OnClickX" or "Window#2.OnClickX" (the third open instance).</summary>
+		/// <summary>"Window.OnClickX", "Window#2.OnClickX" (the third open instance) or "Window.OnClickX#2" (its third button calling the handler).</summary>
 		private void Click(string argument)
 		{
 			int dot = argument.LastIndexOf('.');
@@ -116,7 +116,7 @@ namespace Host
 			{
 				return;
 			}
-			string handler = argument.Substring(dot + 1);
+			string handler = Numbered(argument.Substring(dot + 1), out int buttonIndex);
 			// A toggle whose onChange calls the handler, or the toggle held in the field named, flips.
 			UIToggle toggle = target.GetComponentsInChildren<UIToggle>(true)
 				.FirstOrDefault(obj => obj.onChange.Exists(call => call.target == target && call.methodName == handler)) ?? Field(target, handler) as UIToggle;
@@ -130,7 +130,7 @@ namespace Host
 			GameObject pressed = toggle != null ? toggle.gameObject : target.gameObject;
 			if (toggle == null && handler != "OnClick")
 			{
-				UIButton button = Buttons.For(target, handler);
+				UIButton button = Buttons.For(target, handler, buttonIndex);
 				if (!button.isEnabled)
 				{
 					output.WriteLine("button " + button.name + " is disabled");
@@ -342,6 +342,13 @@ namespace Host
 			List<MonoBehaviour> open = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
 				.Where(behaviour => behaviour.GetType().Name == typeName)
 				.ToList();
+			if (open.Count == 0)
+			{
+				// An object the game names itself (the HUD's Calendar_1): its first behaviour.
+				open = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
+					.Where(behaviour => behaviour.gameObject.name == typeName && behaviour.GetComponents<MonoBehaviour>()[0] == behaviour)
+					.ToList();
+			}
 			if (index >= open.Count)
 			{
 				output.WriteLine("no open " + reference);

@@ -142,11 +142,13 @@ namespace GameServer
         #region Status
 
         /// <summary>
-        /// The status keys of the offers, events and promotions: a payment bonus choice still open.
+        /// The status keys of the offers, events and promotions: a payment bonus choice still
+        /// open, the running calendar.
         /// </summary>
         private void AddOfferStatus(Player player, JObject reply)
         {
             AddPaymentBonus(player, 0, reply);
+            AddCalendarStatus(reply);
         }
 
         #endregion

@@ -151,13 +151,13 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// A placeholder that holds a component of one of the type's own base classes (not the
-		/// engine's) is another kind of that thing already, as a gift box is a building but no
-		/// moveable one: it grows no second kind.
+		/// A placeholder that holds a component of one of the type's own base classes is another
+		/// kind of that thing already, as a gift box is a building but no moveable one: it grows no
+		/// second kind. The engine's and NGUI's classes do not count (tweens sit side by side).
 		/// </summary>
 		private bool IsOtherKindOf(Type type)
 		{
-			for (Type baseType = type.BaseType; baseType != null && baseType.Assembly != typeof(Component).Assembly; baseType = baseType.BaseType)
+			for (Type baseType = type.BaseType; baseType != null && baseType.Assembly != typeof(Component).Assembly && baseType.Assembly.GetName().Name != "NGUI"; baseType = baseType.BaseType)
 			{
 				if (this.FindComponent(baseType) != null)
 				{
