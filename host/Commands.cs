@@ -325,6 +325,15 @@ namespace Host
 				ExtensionManager.ExtensionData data = extension.Data;
 				output.WriteLine(extension.name + "  Extension" + (data == null ? string.Empty : "  id=" + data.ID + (data.Owned ? " owned" : data.Purchasable ? " for sale" : " closed")));
 			}
+			// The badges shown over the world's objects (a harvest, money waiting, a mole up), with their text.
+			foreach (UIObjectInfoDisplay badge in UnityEngine.Object.FindObjectsOfType<UIObjectInfoDisplay>())
+			{
+				if (badge.Target != null)
+				{
+					string text = string.Join(" ", badge.GetComponentsInChildren<UILabel>().Select(label => label.text).Where(label => !string.IsNullOrEmpty(label)));
+					output.WriteLine(badge.name + "  over " + badge.Target.name + (text.Length > 0 ? "  " + text : string.Empty));
+				}
+			}
 		}
 
 		/// <summary>"Name#2" names the third of that name; a plain "Name" the first.</summary>

@@ -4,7 +4,7 @@ using Alvario.Languages;
 /// <summary>
 /// The HUD over the farm: the player's money, diamonds, level and experience, name and avatar,
 /// the badges for unread messages, open friend invites and new shop items, and the buttons into
-/// the shop, profile, relations, messages, payment and coin conversion.
+/// the shop, profile, relations, messages, payment, coin conversion and the friend hearts' rewards.
 /// </summary>
 public class GUIActionBar : GUIBase
 {
@@ -45,6 +45,9 @@ public class GUIActionBar : GUIBase
 
     [SerializeField]
     private UIButton buttonCrossPromotion;
+
+    [SerializeField]
+    private UIButton buttonFriendRewards;
 
     #endregion Inspector
 
@@ -131,6 +134,19 @@ public class GUIActionBar : GUIBase
     public void OnClickCoinConvert()
     {
         CoinConvertManager.InitializeRequest();
+    }
+
+    /// <summary>
+    /// The friend hearts' rewards are there to take once the hearts reach their first level.
+    /// </summary>
+    public void UpdateFriendRewards()
+    {
+        buttonFriendRewards.gameObject.SetActive(FriendRewardManager.HasEnoughHearts);
+    }
+
+    public void OnClickFriendRewards()
+    {
+        FriendRewardManager.Initialize();
     }
 
     public void OnClickCrossPromotion()

@@ -751,7 +751,7 @@ public class GameManager : MonoBehaviour
 
 	/// <summary>
 	/// Rebuilds the HUD's buttons: one for each running offer, each event, each campaign and the
-	/// actual calendar.
+	/// actual calendar, and the friend hearts' rewards once there are enough hearts.
 	/// </summary>
 	public static void UpdateSpecialOffersDisplay()
 	{
@@ -783,6 +783,7 @@ public class GameManager : MonoBehaviour
 		{
 			NewSpecialOfferButton("Calendar_" + CalendarManager.ActualCalendar.ID).Initialize(CalendarManager.ActualCalendar);
 		}
+		GetGUIElement<GUIActionBar>().UpdateFriendRewards();
 
 		// The old buttons go at the end of the frame, so the grid is laid out after that.
 		instance.specialOfferButtonGrid.repositionNow = true;
@@ -1084,18 +1085,18 @@ public class GameManager : MonoBehaviour
 	/// </summary>
 	private static void FriendFarmBuildingClick(Building building)
 	{
-		FriendFarmPresentBuilding present = building.GetComponent<FriendFarmPresentBuilding>();
-		FriendFarmEventBuilding eventBuilding = building.GetComponent<FriendFarmEventBuilding>();
+		FriendFarmPresentBuilding present;
+		FriendFarmEventBuilding eventBuilding;
 
 		if (building is BuildingMarketplace)
 		{
 			MarketplaceManager.InitializeOverview(building.Data.ID.Value);
 		}
-		else if (present != null)
+		else if (building.TryGetComponent(out present))
 		{
 			present.OnClickPresent();
 		}
-		else if (eventBuilding != null)
+		else if (building.TryGetComponent(out eventBuilding))
 		{
 			eventBuilding.OnClickPin();
 		}

@@ -66,6 +66,14 @@ public class UIObjectInfoDisplay : MonoBehaviour
 		get { return sprite; }
 	}
 
+	/// <summary>
+	/// The world object the badge is pinned to; none for a prefab template.
+	/// </summary>
+	public Transform Target
+	{
+		get { return target; }
+	}
+
 	#endregion
 
 	/// <summary>

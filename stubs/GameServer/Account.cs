@@ -7,16 +7,18 @@ namespace GameServer
     public partial class Server
     {
         /// <summary>
-        /// The status the game polls: unread mails, open friend invites, the player's servants
-        /// (an absent key would clear them), the achievements newly reached and the player block.
+        /// The status the game polls: unread mails, open friend invites, friend hearts, the
+        /// player's servants (an absent key would clear them), the achievements newly reached and
+        /// the player block.
         /// </summary>
         [Request("user__getUserStatusUpdate")]
         private JObject GetUserStatusUpdate(Player player, JObject data)
         {
             JObject reply = new JObject
             {
-                ["mails"] = 0,
-                ["invites"] = 0,
+                ["mails"] = UnreadMails(player),
+                ["invites"] = player.InvitesFrom.Count,
+                ["friendpoints"] = player.Hearts,
                 ["vassals"] = new JArray()
             };
             AddNewAchievements(player, reply);

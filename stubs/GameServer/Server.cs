@@ -49,6 +49,9 @@ namespace GameServer
                 players[player.Ssid] = player;
             }
             AddDataPlayerOffers();
+            AddDataFriends();
+            AddDataMessages();
+            AddGiftEvent();
 
             handlers = new Dictionary<string, Func<Player, JObject, JObject>>();
             foreach (MethodInfo method in typeof(Server).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic))
@@ -130,6 +133,7 @@ namespace GameServer
                 {
                     player = farms.NewPlayer("account-" + username, username, password, now());
                     players[player.Ssid] = player;
+                    Welcome(player);
                 }
                 else if (player.Password != password)
                 {
@@ -147,6 +151,7 @@ namespace GameServer
                 {
                     player = farms.NewPlayer(ssid, null, null, now());
                     players[ssid] = player;
+                    Welcome(player);
                 }
             }
 

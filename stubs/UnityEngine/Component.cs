@@ -33,6 +33,11 @@ namespace UnityEngine
 			return this.gameObjectValue.GetComponent<T>();
 		}
 
+		public bool TryGetComponent<T>(out T component)
+		{
+			return this.gameObjectValue.TryGetComponent(out component);
+		}
+
 		public Component GetComponent(Type type)
 		{
 			return this.gameObjectValue.GetComponent(type);

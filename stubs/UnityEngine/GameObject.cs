@@ -140,6 +140,14 @@ namespace UnityEngine
 			return component == null ? default(T) : (T)component;
 		}
 
+		/// <summary>Whether the object has such a component; a question, so a placeholder grows none.</summary>
+		public bool TryGetComponent<T>(out T component)
+		{
+			object found = this.FindComponent(typeof(T));
+			component = found == null ? default(T) : (T)found;
+			return found != null;
+		}
+
 		public Component GetComponent(Type type)
 		{
 			Component component = this.FindComponent(type);
