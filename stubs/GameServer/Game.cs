@@ -62,6 +62,7 @@ namespace GameServer
             };
             AddStorage(player, reply);
             AddSpecialOffers(player, reply);
+            AddAbsenceReward(player, reply);
             AddStoryQuests(reply);
             return reply;
         }

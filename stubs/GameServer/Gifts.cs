@@ -49,16 +49,22 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The data file's players get their gifts and video shards at the start.
+        /// The data file's players get their gifts and video shards at the start; those away for
+        /// days have their login bonus due.
         /// </summary>
         private void AddDataPlayerOffers()
         {
             foreach (Player player in players.Values)
             {
-                int shards;
-                if (config.VideoAds.PlayerShards.TryGetValue(player.ID, out shards))
+                int value;
+                if (config.VideoAds.PlayerShards.TryGetValue(player.ID, out value))
                 {
-                    player.CoinShards = shards;
+                    player.CoinShards = value;
+                }
+                if (LoginBonus().AbsentDays.TryGetValue(player.ID, out value))
+                {
+                    player.AbsentDays = value;
+                    player.BonusDueDay = 0;
                 }
             }
             foreach (DataGift gift in config.Data["gifts"].ToObject<List<DataGift>>())

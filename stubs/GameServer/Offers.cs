@@ -143,12 +143,16 @@ namespace GameServer
 
         /// <summary>
         /// The status keys of the offers, events and promotions: a payment bonus choice still
-        /// open, the running calendar.
+        /// open, the running calendar, the login bonus when due.
         /// </summary>
         private void AddOfferStatus(Player player, JObject reply)
         {
             AddPaymentBonus(player, 0, reply);
             AddCalendarStatus(reply);
+            if (LoginBonusDue(player))
+            {
+                reply["loginbonus"] = true;
+            }
         }
 
         #endregion
