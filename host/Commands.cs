@@ -323,7 +323,7 @@ namespace Host
 			foreach (Extension extension in UnityEngine.Object.FindObjectsOfType<Extension>())
 			{
 				ExtensionManager.ExtensionData data = extension.Data;
-				output.WriteLine(extension.name + "  Extension" + (data == null ? string.Empty : "  id=" + data.ID + (data.Owned ? " owned" : data.Purchasable ? " for sale" : " closed")));
+				output.WriteLine(extension.name + "  Extension" + (data == null ? string.Empty : "  id=" + data.ID + (data.Owned ? " owned" : data.Purchasable && data.HasOwnedNeighbour ? " for sale" : " closed")));
 			}
 			// The badges shown over the world's objects (a harvest, money waiting, a mole up), with their text.
 			foreach (UIObjectInfoDisplay badge in UnityEngine.Object.FindObjectsOfType<UIObjectInfoDisplay>())

@@ -1249,14 +1249,17 @@ public class GameManager : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The first component of the kind on the object or its parents; each is only looked at.
+	/// </summary>
 	private static T FindInParents<T>(Transform transform) where T : Component
 	{
 		for (Transform t = transform; t != null; t = t.parent)
 		{
-			T component = t.GetComponent<T>();
-			if (component != null)
+			T[] components = t.GetComponents<T>();
+			if (components.Length > 0)
 			{
-				return component;
+				return components[0];
 			}
 		}
 		return null;

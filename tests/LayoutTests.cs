@@ -164,6 +164,35 @@ public class LayoutTests
             + "  spriteIcon (sprite): Icon_41\n  labelCost: 2/2\n  spriteIcon (sprite): Icon_42\n  labelCost: 1/2\n  spriteIcon (sprite): upcoin\n  labelCost: 500/500", StartTests.Window(screen, "GUIUpgradeMenu"));
     }
 
+    [Fact]
+    public void ABoughtPlotIsOwnedAndItsNeighbourGoesOnSale()
+    {
+        string[] screens = Shows(Player.Play("tap Extension(Clone)#4", "show", "click GUIExtensionMenu.OnClickExtend", "show"));
+
+        Assert.Contains("spriteIcon (sprite): Icon_41\n  labelCost: 2/1\n  spriteIcon (sprite): Icon_42\n  labelCost: 1/1\n  spriteIcon (sprite): upcoin\n  labelCost: 500/300",
+            StartTests.Window(screens[0], "GUIExtensionMenu"));
+        Assert.Contains("Extension  id=6 closed", screens[0]);
+        Assert.Contains("labelMoney: 200", screens[1]);
+        Assert.Contains("Extension  id=5 owned", screens[1]);
+        Assert.Contains("Extension  id=6 for sale", screens[1]);
+    }
+
+    [Fact]
+    public void TheNextPlotCostsMoreAndWhatIsMissingIsPaidInDiamonds()
+    {
+        string[] screens = Shows(Player.Play(
+            "tap Extension(Clone)#4", "click GUIExtensionMenu.OnClickExtend", "tap Extension(Clone)#5", "show",
+            "click GUIExtensionMenu.OnClickExtend", "show", "click GUIProduceWithPremium.OnClickProduce", "show"));
+
+        Assert.Contains("labelCost: 1/2\n  spriteIcon (sprite): Icon_42\n  labelCost: 0/2\n  spriteIcon (sprite): upcoin\n  labelCost: 200/600", StartTests.Window(screens[0], "GUIExtensionMenu"));
+        // A nail and two planks at a diamond at least each kind, 400 money at 100 a diamond.
+        Assert.Contains("labelDiamondAmount: 6", StartTests.Window(screens[1], "GUIProduceWithPremium"));
+        Assert.Contains("Extension  id=6 for sale", screens[1]);
+        Assert.Contains("labelMoney: 0\n  labelCoins: 14", screens[2]);
+        Assert.Contains("Extension  id=6 owned", screens[2]);
+        Assert.Contains("Extension  id=12 for sale", screens[2]);
+    }
+
     /// <summary>Each show of a run, line ends as "\n".</summary>
     private static string[] Shows(string screen)
     {

@@ -114,7 +114,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Every plot of the grid: owned, or open to buy when it borders an owned one.
+        /// Every plot of the grid: owned, or open to buy; the game offers those beside an owned one.
         /// </summary>
         private JArray Extensions(Player player)
         {
@@ -125,14 +125,13 @@ namespace GameServer
                 for (int x = 0; x < grid.PlotsX; x++)
                 {
                     bool owned = player.OwnedExtensions.Contains(farms.ExtensionID(x, y));
-                    bool open = !owned && (OwnsPlot(player, x - 1, y) || OwnsPlot(player, x + 1, y) || OwnsPlot(player, x, y - 1) || OwnsPlot(player, x, y + 1));
                     list.Add(new JObject
                     {
                         ["extensionID"] = farms.ExtensionID(x, y),
                         ["x"] = x * 4,
                         ["y"] = y * 4,
                         ["owned"] = owned,
-                        ["open"] = open ? 1 : 0,
+                        ["open"] = owned ? 0 : 1,
                         ["ruins"] = 0
                     });
                 }

@@ -1,4 +1,4 @@
-// Part of the stand-in for the game's server: buying from the shop, moving, demolishing, selling animals, upgrading.
+// Part of the stand-in for the game's server: buying from the shop, moving, demolishing, selling animals, upgrading, extending.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -402,6 +402,78 @@ namespace GameServer
                 cost["newCapacity"] = upgrade.Capacity.Value;
             }
             return cost;
+        }
+
+        #endregion
+
+        #region Extending the farm
+
+        /// <summary>
+        /// The price of the next plot: the data file's prices in the order the plots are bought,
+        /// the last one for every further plot.
+        /// </summary>
+        [Request("farm__getExtensionPrice")]
+        private JObject GetExtensionPrice(Player player, JObject data)
+        {
+            BuildingLevel price = ExtensionPrice(player);
+            return new JObject { ["next"] = new JObject { ["money"] = price.Money, ["items"] = ItemList(price.Items), ["coins"] = price.Coins } };
+        }
+
+        /// <summary>
+        /// Buys a plot beside an owned one at its price; when items or money are missing the reply
+        /// names them and their diamond worth.
+        /// </summary>
+        [Request("farm__buyExtension")]
+        private JObject BuyExtension(Player player, JObject data)
+        {
+            return Extend(player, (int)data["extensionID"], false);
+        }
+
+        /// <summary>
+        /// The plot with what is missing paid in diamonds.
+        /// </summary>
+        [Request("farm__buyExtensionForCoins")]
+        private JObject BuyExtensionForCoins(Player player, JObject data)
+        {
+            return Extend(player, (int)data["uniqueID"], true);
+        }
+
+        private JObject Extend(Player player, int extensionID, bool forCoins)
+        {
+            ExtensionGrid grid = config.Extensions;
+            int x = (extensionID - 1) % grid.PlotsX;
+            int y = (extensionID - 1) / grid.PlotsX;
+            if (extensionID < 1 || y >= grid.PlotsY || player.OwnedExtensions.Contains(extensionID)
+                || !(OwnsPlot(player, x - 1, y) || OwnsPlot(player, x + 1, y) || OwnsPlot(player, x, y - 1) || OwnsPlot(player, x, y + 1)))
+            {
+                return null;
+            }
+
+            BuildingLevel price = ExtensionPrice(player);
+            JArray changes = new JArray();
+            if (!TakeCost(player, price.Items, price.Money, price.Coins, forCoins, changes))
+            {
+                if (forCoins || player.Coins < price.Coins)
+                {
+                    return null;
+                }
+                return WithPlayer(player, Missing(player, new JObject { ["response"] = "extensionFail", ["extensionID"] = extensionID }, price.Items, price.Money));
+            }
+            player.OwnedExtensions.Add(extensionID);
+            return WithPlayer(player, new JObject
+            {
+                ["response"] = "buyExtension",
+                ["extensionID"] = extensionID,
+                ["itemChanges"] = changes,
+                ["structures"] = new JArray()
+            });
+        }
+
+        private BuildingLevel ExtensionPrice(Player player)
+        {
+            List<BuildingLevel> prices = config.Data["extensionPrices"].ToObject<List<BuildingLevel>>();
+            int bought = player.OwnedExtensions.Count - config.Extensions.OwnedX * config.Extensions.OwnedY;
+            return prices[Math.Min(bought, prices.Count - 1)];
         }
 
         #endregion
