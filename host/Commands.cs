@@ -249,7 +249,7 @@ namespace Host
 			Settle();
 		}
 
-		/// <summary>Each open window with its labels, toggles and buttons, then the world's objects.</summary>
+		/// <summary>Each open window with its labels, sprites, toggles, buttons and bars, then the world's objects.</summary>
 		private void Show()
 		{
 			output.WriteLine("== windows");
@@ -278,6 +278,10 @@ namespace Host
 					{
 						output.WriteLine("  " + button.name + " (button): " + (button.isEnabled ? "enabled" : "disabled"));
 					}
+					else if (widget is UISimpleBar bar)
+					{
+						output.WriteLine("  " + bar.name + " (bar): " + bar.CurrentValue + "/" + bar.MaxValue);
+					}
 				}
 			}
 
@@ -302,7 +306,15 @@ namespace Host
 					ProductionManager.Animal animals = building is BuildingStable ? ProductionManager.Animals?.Find(obj => obj.BuildingID == data.ID) : null;
 					if (animals != null)
 					{
-						line += "  animals=" + animals.Amount;
+						int fat = building.GetComponentsInChildren<Animal>().Count(obj => obj.IsFat);
+						line += "  animals=" + animals.Amount + (fat > 0 ? " (" + fat + " fat)" : string.Empty);
+					}
+					DecorationManager.Decoration decoration = DecorationManager.Decorations?.Find(obj => obj.BuildingID == data.ID);
+					if (decoration != null)
+					{
+						line += "  [" + (decoration.Duration > 0 ? Math.Ceiling(decoration.Duration) + "s" : "ready")
+							+ (decoration is DecorationManager.TreeDecoration tree ? ", harvests left " + tree.CyclesRemaining : string.Empty)
+							+ (decoration is DecorationManager.RefillableDecoration refillable ? ", used " + refillable.Cycles + "/" + refillable.CyclesMax : string.Empty) + "]";
 					}
 					foreach (ProductionManager.Production production in ProductionManager.Productions?.Where(obj => obj.BuildingID == data.ID) ?? Enumerable.Empty<ProductionManager.Production>())
 					{

@@ -25,8 +25,11 @@ namespace Host
 			{ 22, typeof(BuildingField) },
 			{ 30, typeof(BuildingProduction) },
 			{ 31, typeof(BuildingProduction) },
+			{ 37, typeof(BuildingDecoration) },
+			{ 38, typeof(BuildingTree) },
 			{ 40, typeof(BuildingStable) },
 			{ 60, typeof(BuildingDecoration) },
+			{ 61, typeof(BuildingDecoration) },
 			{ 186, typeof(BuildingNightTime) },
 			{ 212, typeof(BuildingTavern) },
 			{ 254, typeof(BuildingLibrary) },
@@ -116,13 +119,15 @@ namespace Host
 
 		/// <summary>
 		/// The ambient animals' prefabs: one kind each of the farm's animals, the wild ones, the
-		/// birds and the sea animals.
+		/// butterflies, the birds and the sea animals.
 		/// </summary>
 		public static void AmbientAnimals(AmbientAnimalManager manager)
 		{
 			Scenes.Set(manager, "farmAnimalPrefabs", new List<AmbientAnimal> { Prefab<AmbientAnimal>("Animals/Ambient_Farm") });
 			Scenes.Set(manager, "wildAnimalPrefabs", new List<AmbientAnimal> { Prefab<AmbientAnimalRacoon>("Animals/Ambient_Racoon") });
 			Scenes.Set(manager, "birdPrefabs", new List<AmbientAnimal> { Prefab<AmbientAnimalBird>("Animals/Ambient_Bird") });
+			// Butterflies over flower beds are a particle effect.
+			Scenes.Set(manager, "butterflyPrefabs", new List<ParticleSystem> { ((GameObject)Resources.Load("Animals/Butterflies")).AddComponent<ParticleSystem>() });
 			Scenes.Set(manager, "seaAnimalPrefabs", new List<AmbientAnimal> { Prefab<AmbientAnimalFish>("Animals/Ambient_Fish") });
 		}
 

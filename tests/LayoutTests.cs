@@ -161,7 +161,7 @@ public class LayoutTests
         string screen = Player.Play("tap Building_2(Clone)", "click GUIUpgradeButton.OnClickUpgrade", "show");
 
         Assert.Contains("labelDescription: More room in the silo.\n  spriteIconBuilding (sprite): Icon_b_2\n  labelStorageIncrease: +25\n  labelUpgradeButton: Enlarge\n"
-            + "  spriteIcon (sprite): Icon_41\n  labelCost: 2/2\n  spriteIcon (sprite): Icon_42\n  labelCost: 1/2\n  spriteIcon (sprite): upcoin\n  labelCost: 500/500", StartTests.Window(screen, "GUIUpgradeMenu"));
+            + "  barStorage (bar): 10/75\n  spriteIcon (sprite): Icon_41\n  labelCost: 2/2\n  spriteIcon (sprite): Icon_42\n  labelCost: 1/2\n  spriteIcon (sprite): upcoin\n  labelCost: 500/500", StartTests.Window(screen, "GUIUpgradeMenu"));
     }
 
     [Fact]

@@ -15,6 +15,67 @@ public class ProductionTests
     }
 
     [Fact]
+    public void TheFeedMillTurnsGrainIntoChickenFeed()
+    {
+        string screen = Player.Play(
+            "tap Building_30(Clone)", "click GUIRingMenuRecipe.OnClick", "show",
+            "wait 300", "click GUIRingMenuProduction.OnClickCollect", "tap Building_2(Clone)", "show");
+
+        Assert.Contains("\"feedmill\" at (8,1)  [chickenfeed 29", Shown(screen, 0));
+        string collected = Shown(screen, 1);
+        Assert.Contains("labelExperience: 2/10", StartTests.Window(collected, "GUIActionBar"));
+        Assert.Contains("Icon_1\n  Text: 4\n  Icon (sprite): Icon_2\n  Text: 3\n  Icon (sprite): Icon_20\n  Text: 3", StartTests.Window(collected, "GUIStorageMenu"));
+        Assert.Contains("\"feedmill\" at (8,1)\n", collected.Replace("\r", ""));
+    }
+
+    [Fact]
+    public void ABusyMillOffersItsUpgradeAndTheLastUnharvestedGrainIsWarnedFor()
+    {
+        string screen = Player.Play(
+            "tap Building_30(Clone)", "click GUIRingMenuRecipe.OnClick", "click GUIRingMenuRecipe.OnClick", "show",
+            "click GUIFullQueue.Close", "click GUIRingMenuProduction.OnClickAbort", "click GUICancelProduction.OnClickAbort",
+            "tap Building_22(Clone)", "click GUIRingMenuProduction.OnClickCollect",
+            "tap Building_2(Clone)", "click GUIStorageMenuItem.OnClickTrash", "type UINumberInput.input 6", "click GUIItemConvert.OnClickDonate",
+            "tap Building_30(Clone)", "click GUIRingMenuRecipe.OnClick", "show", "click GUILastItem.OnClickPremium", "show");
+
+        // One slot at level 1: the second order opens the full queue, which offers the upgrade.
+        Assert.Contains("spriteHeader: Queue full\n  spriteText: Upgrade this building for one more slot.", StartTests.Window(Shown(screen, 0), "GUIFullQueue"));
+        // The wheat field harvested and 6 of its 8 wheat given away: the mill would use the last 2.
+        string warned = Shown(screen, 1);
+        Assert.Contains("spriteIcon (sprite): Icon_1", StartTests.Window(warned, "GUILastItem"));
+        Assert.Contains("\"feedmill\" at (8,1)\n", warned.Replace("\r", ""));
+        Assert.Contains("\"feedmill\" at (8,1)  [chickenfeed 29", Shown(screen, 2));
+    }
+
+    [Fact]
+    public void FedChickensTurnFatAndLayAnEgg()
+    {
+        string screen = Player.Play(
+            "tap Building_30(Clone)", "click GUIRingMenuRecipe.OnClick", "wait 300", "click GUIRingMenuProduction.OnClickCollect",
+            "tap Building_40(Clone)", "click GUIRingMenuRecipe.OnClick", "show",
+            "wait 1200", "click GUIRingMenuProduction.OnClickCollect", "show");
+
+        Assert.Contains("\"chickencoop\" at (8,5)  animals=2 (1 fat)  [egg 119", Shown(screen, 0));
+        string collected = Shown(screen, 1);
+        Assert.Contains("icon (sprite): Icon_30\n  labelAmount: 1", StartTests.Window(collected, "GUIRingMenu"));
+        Assert.Contains("labelExperience: 5/10", StartTests.Window(collected, "GUIActionBar"));
+        Assert.Contains("\"chickencoop\" at (8,5)  animals=2\n", collected.Replace("\r", ""));
+    }
+
+    [Fact]
+    public void AStableWithoutAnimalsOffersTheShopsAnimals()
+    {
+        string screen = Player.Play(true,
+            "type GUIDeveloperStart.inputSSID ben-device", "click GUIDeveloperStart.OnStart",
+            "tap Building_40(Clone)#1", "show", "click GUIEmptyStable.OnClickYes", "show");
+
+        StartTests.Window(Shown(screen, 0), "GUIEmptyStable");
+        string shop = Shown(screen, 1);
+        Assert.DoesNotContain("[GUIEmptyStable]", shop);
+        Assert.Contains("labelHeader: Animals", StartTests.Window(shop, "GUIBottom"));
+    }
+
+    [Fact]
     public void FeedTheStableLacksIsPaidInDiamonds()
     {
         string screen = Player.Play(
@@ -26,7 +87,7 @@ public class ProductionTests
         Assert.Contains("(sprite): Icon_20\n  UILabel(Clone): 1", premium);
         string fed = Shown(screen, 1);
         Assert.Contains("labelCoins: 19", StartTests.Window(fed, "GUIActionBar"));
-        Assert.Contains("\"chickencoop\" at (8,5)  animals=2  [egg 119", fed);
+        Assert.Contains("\"chickencoop\" at (8,5)  animals=2 (1 fat)  [egg 119", fed);
     }
 
     [Fact]
@@ -65,10 +126,10 @@ public class ProductionTests
         Assert.Contains("labelDiamondAmount: 6\n  labelDiamondFinishAll: 12", asked);
         string one = Shown(screen, 1);
         Assert.Contains("labelCoins: 12", StartTests.Window(one, "GUIActionBar"));
-        Assert.Matches(@"""chickencoop"" at \(8,5\)  animals=2  \[egg ready\]  \[egg 3\d\ds\]", one);
+        Assert.Matches(@"""chickencoop"" at \(8,5\)  animals=2 \(2 fat\)  \[egg ready\]  \[egg 3\d\ds\]", one);
         string all = Shown(screen, 2);
         Assert.Contains("labelCoins: 6", StartTests.Window(all, "GUIActionBar"));
-        Assert.Contains("\"chickencoop\" at (8,5)  animals=2  [egg ready]  [egg ready]", all);
+        Assert.Contains("\"chickencoop\" at (8,5)  animals=2 (2 fat)  [egg ready]  [egg ready]", all);
     }
 
     [Fact]
@@ -105,7 +166,7 @@ public class ProductionTests
 
         Assert.DoesNotContain("[GUIFinishImmediately]", screen);
         Assert.Contains("labelCoins: 6", StartTests.Window(screen, "GUIActionBar"));
-        Assert.Contains("\"chickencoop\" at (8,5)  animals=2  [egg ready]  [egg ready]", screen);
+        Assert.Contains("\"chickencoop\" at (8,5)  animals=2 (2 fat)  [egg ready]  [egg ready]", screen);
     }
 
     [Fact]

@@ -124,7 +124,7 @@ namespace GameServer
 
     /// <summary>
     /// One of the other players the server holds from its start, on a starting farm with these
-    /// values; Structures are built beside the starting ones.
+    /// values; Structures are built beside the starting ones, Items added to the starting stock.
     /// </summary>
     public partial class DataPlayerEntry
     {
@@ -138,6 +138,7 @@ namespace GameServer
         public int Coins;
         public int Avatar;
         public List<StartStructure> Structures = new List<StartStructure>();
+        public List<ItemAmount> Items = new List<ItemAmount>();
     }
 
     /// <summary>

@@ -188,6 +188,10 @@ namespace GameServer
             player.Quests = entry.Quests;
             player.Tasks = entry.Tasks;
             AddStructures(player, entry.Structures, now);
+            foreach (ItemAmount item in entry.Items)
+            {
+                player.AddItem(item.ItemID, item.Amount);
+            }
 
             nextPlayerID = playerID;
             nextStructureID = structureID;

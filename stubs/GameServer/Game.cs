@@ -183,7 +183,8 @@ namespace GameServer
 
         /// <summary>
         /// Per field, production building and stable: its productions (fields as "plants",
-        /// buildings as "products", stables as "barn") and a stable's animals.
+        /// buildings as "products", stables as "barn") and a stable's animals; per tree and
+        /// decoration that drops items, its timer.
         /// </summary>
         private JArray FarmOverview(Player player)
         {
@@ -216,7 +217,7 @@ namespace GameServer
                         };
                     }
                 }
-                else
+                else if (!AddDecorationOverview(player, structure, entry))
                 {
                     continue;
                 }
