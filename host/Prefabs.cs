@@ -185,12 +185,15 @@ namespace Host
 			return extension;
 		}
 
-		/// <summary>A prefab with one part, for code that takes its first child.</summary>
-		public static GameObject WithPart(string path, string part)
+		/// <summary>
+		/// The demolition animation: a removed building goes under its first part, which has sunk
+		/// out of sight.
+		/// </summary>
+		public static GameObject DestroyAnimation()
 		{
-			GameObject prefab = (GameObject)Resources.Load(path);
-			Part(prefab.transform, part);
-			return prefab;
+			GameObject animation = (GameObject)Resources.Load("Particles/BuildingDestroy");
+			Part(animation.transform, "Rubble").gameObject.SetActive(false);
+			return animation;
 		}
 
 		/// <summary>

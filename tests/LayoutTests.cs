@@ -193,6 +193,57 @@ public class LayoutTests
         Assert.Contains("Extension  id=12 for sale", screens[2]);
     }
 
+    [Fact]
+    public void AStumpIsClearedForAnAxeAndGoesWhenItsTimeIsOver()
+    {
+        string[] screens = Shows(Player.Play(
+            "tap Building_4(Clone)", "show", "click GUIObstacles.OnClickRemove", "show", "wait 60", "tap Building_4(Clone)", "show"));
+
+        Assert.Contains("spriteIcon (sprite): upcoin\n  labelCost: 500/20\n  buttonRemove (button): enabled\n  spriteIcon (sprite): Icon_40\n  labelCost: 1/1", StartTests.Window(screens[0], "GUIObstacles"));
+        Assert.Contains("labelMoney: 480", screens[1]);
+        Assert.Contains("over Building_4(Clone)  00:00:5", screens[1]);
+        Assert.DoesNotContain("id=1011", screens[2]);
+        Assert.Contains("id=1012 type=4", screens[2]);
+    }
+
+    [Fact]
+    public void AClearingIsFinishedWithDiamondsAndAMissingAxeIsPaidInDiamonds()
+    {
+        string[] screens = Shows(Player.Play(
+            "tap Building_4(Clone)", "click GUIObstacles.OnClickRemove", "tap Building_4(Clone)", "show", "click GUIFinishObstacle.OnClickAccelerate",
+            "wait 4", "tap Building_4(Clone)", "tap Building_4(Clone)", "click GUIObstacles.OnClickRemove", "show", "click GUIProduceWithPremium.OnClickProduce", "show"));
+
+        // A diamond a minute left.
+        Assert.Contains("labelDiamondAmount: 1\n  labelDescription: Clear it right now?", StartTests.Window(screens[0], "GUIFinishObstacle"));
+        Assert.DoesNotContain("id=1011", screens[1]);
+        Assert.Contains("labelDiamondAmount: 1\n  labelDescription: Tools or money are missing to clear this. Use diamonds instead?", StartTests.Window(screens[1], "GUIProduceWithPremium"));
+        Assert.Contains("labelMoney: 460\n  labelCoins: 18", screens[2]);
+        Assert.Contains("over Building_4(Clone)  00:00:5", screens[2]);
+    }
+
+    [Fact]
+    public void ARenovatedRuinBecomesABakery()
+    {
+        string[] screens = Shows(Player.Play(true, DevLogin + "anna-device", "click GUIDeveloperStart.OnStart",
+            "tap Building_5(Clone)", "show", "click GUIRenovateRuin.OnClickRenovate", "show", "wait 600", "tap Building_5(Clone)", "show"));
+
+        Assert.Contains("labelDescription: Renovate the Old bakery?\n  buttonRenovate (button): enabled\n  labelRenovate: Renovate (level 3)", StartTests.Window(screens[0], "GUIRenovateRuin"));
+        Assert.Contains("labelMoney: 7,000", screens[1]);
+        Assert.Contains("over Building_5(Clone)  00:09:5", screens[1]);
+        Assert.Contains("BuildingProduction  id=101010 type=31", screens[2]);
+        Assert.DoesNotContain("BuildingRuin", screens[2]);
+    }
+
+    [Fact]
+    public void ARuinIsRenovatedOnlyFromItsLevel()
+    {
+        string screen = Player.Play("tap Building_5(Clone)", "click GUIRenovateRuin.OnClickRenovate", "show");
+
+        Assert.Contains("[Popup] Renovating needs level 3.", screen);
+        Assert.Contains("labelMoney: 500", screen);
+        Assert.Contains("BuildingRuin  id=1010 type=5", screen);
+    }
+
     /// <summary>Each show of a run, line ends as "\n".</summary>
     private static string[] Shows(string screen)
     {

@@ -184,7 +184,8 @@ namespace GameServer
         /// <summary>
         /// Per field, production building and stable: its productions (fields as "plants",
         /// buildings as "products", stables as "barn") and a stable's animals; per tree and
-        /// decoration that drops items, its timer.
+        /// decoration that drops items, its timer; per obstacle or ruin being cleared, its time
+        /// left.
         /// </summary>
         private JArray FarmOverview(Player player)
         {
@@ -217,7 +218,7 @@ namespace GameServer
                         };
                     }
                 }
-                else if (!AddDecorationOverview(player, structure, entry))
+                else if (!AddDecorationOverview(player, structure, entry) && !AddClearing(player, structure, entry))
                 {
                     continue;
                 }

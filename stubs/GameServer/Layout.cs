@@ -1,4 +1,5 @@
-// Part of the stand-in for the game's server: buying from the shop, moving, demolishing, selling animals, upgrading, extending.
+// Part of the stand-in for the game's server: buying from the shop, moving, demolishing, selling animals, upgrading, extending,
+// clearing obstacles and renovating ruins.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,6 +24,26 @@ namespace GameServer
         public ItemCost Cost;
 
         public bool IsAnimal => Category == 5;
+    }
+
+    /// <summary>
+    /// Clearing an obstacle type or renovating a ruin type (which becomes NewID): its price and
+    /// the seconds it takes.
+    /// </summary>
+    public class ObstacleCost
+    {
+        public int TypeID;
+        public int Money;
+        public int Coins;
+        public List<ItemAmount> Items = new List<ItemAmount>();
+        public int Duration;
+        public int NewID;
+    }
+
+    public partial class Player
+    {
+        /// <summary>Obstacles and ruins being cleared: building id, and when it is done (unix seconds).</summary>
+        public Dictionary<int, long> Clearings = new Dictionary<int, long>();
     }
 
     public class ItemCost
@@ -474,6 +495,217 @@ namespace GameServer
             List<BuildingLevel> prices = config.Data["extensionPrices"].ToObject<List<BuildingLevel>>();
             int bought = player.OwnedExtensions.Count - config.Extensions.OwnedX * config.Extensions.OwnedY;
             return prices[Math.Min(bought, prices.Count - 1)];
+        }
+
+        #endregion
+
+        #region Obstacles and ruins
+
+        /// <summary>
+        /// Clears an obstacle for its tools and money: it goes once the data file's time is over
+        /// and it is tapped. When tools or money are missing the reply names them and their
+        /// diamond worth.
+        /// </summary>
+        [Request("farm__destroyObstacle")]
+        private JObject DestroyObstacle(Player player, JObject data)
+        {
+            return StartClearing(player, (int)data["buildingID"], "obstacle", false);
+        }
+
+        [Request("farm__destroyObstacleForCoins")]
+        private JObject DestroyObstacleForCoins(Player player, JObject data)
+        {
+            return StartClearing(player, (int)data["uniqueID"], "obstacle", true);
+        }
+
+        /// <summary>
+        /// Renovates a ruin once the player has the level of the ruin's shop entry, for its tools
+        /// and money; it becomes its building once the time is over and it is tapped.
+        /// </summary>
+        [Request("farm__startRuinRenovation")]
+        private JObject StartRuinRenovation(Player player, JObject data)
+        {
+            return StartClearing(player, (int)data["buildingID"], "ruin", false);
+        }
+
+        [Request("farm__startRuinRenovationForCoins")]
+        private JObject StartRuinRenovationForCoins(Player player, JObject data)
+        {
+            return StartClearing(player, (int)data["uniqueID"], "ruin", true);
+        }
+
+        private JObject StartClearing(Player player, int buildingID, string kind, bool forCoins)
+        {
+            Structure structure = player.Structure(buildingID);
+            ObstacleCost cost = structure == null ? null : Clearing(structure.Type, kind);
+            ShopItem ruinEntry = kind == "ruin" && cost != null ? config.Shop.Find(obj => obj.TypeID == structure.Type) : null;
+            if (cost == null || player.Clearings.ContainsKey(buildingID) || (ruinEntry != null && ruinEntry.Level > player.Level))
+            {
+                return null;
+            }
+
+            JArray changes = new JArray();
+            if (!TakeCost(player, cost.Items, cost.Money, cost.Coins, forCoins, changes))
+            {
+                if (forCoins || player.Coins < cost.Coins)
+                {
+                    return null;
+                }
+                return WithPlayer(player, Missing(player, new JObject { ["response"] = kind == "ruin" ? "renovatingFail" : "destroyFail", ["uniqueID"] = buildingID }, cost.Items, cost.Money));
+            }
+            player.Clearings[buildingID] = now() + cost.Duration;
+            JObject reply = new JObject { ["itemChanges"] = changes };
+            if (kind == "ruin")
+            {
+                reply["response"] = "renovatingSuccess";
+                reply["ruinData"] = new JObject { ["unique_id"] = buildingID, ["finishtime"] = cost.Duration };
+            }
+            else
+            {
+                reply["response"] = "destroyObstacle";
+                reply["uniqueID"] = buildingID;
+                reply["end"] = cost.Duration;
+            }
+            return WithPlayer(player, reply);
+        }
+
+        /// <summary>
+        /// A cleared obstacle goes.
+        /// </summary>
+        [Request("farm__finishObstacle")]
+        private JObject FinishObstacle(Player player, JObject data)
+        {
+            int buildingID = (int)data["buildingID"];
+            if (!Cleared(player, buildingID, "obstacle"))
+            {
+                return null;
+            }
+            player.Structures.Remove(player.Structure(buildingID));
+            return WithPlayer(player, new JObject { ["uniqueID"] = buildingID });
+        }
+
+        /// <summary>
+        /// A renovated ruin becomes its building, on its first level.
+        /// </summary>
+        [Request("farm__finishRuinRenovation")]
+        private JObject FinishRuinRenovation(Player player, JObject data)
+        {
+            int buildingID = (int)data["buildingID"];
+            if (!Cleared(player, buildingID, "ruin"))
+            {
+                return null;
+            }
+            Structure structure = player.Structure(buildingID);
+            structure.Type = Clearing(structure.Type, "ruin").NewID;
+            JObject reply = new JObject { ["ruinChange"] = new JObject { ["uniqueID"] = buildingID, ["newStructureID"] = structure.Type } };
+            JObject upgrade = UpgradeCost(structure);
+            if (upgrade != null)
+            {
+                reply["upgrade"] = upgrade;
+            }
+            return WithPlayer(player, reply);
+        }
+
+        /// <summary>
+        /// The clearing's end is over: it is taken from the running ones.
+        /// </summary>
+        private bool Cleared(Player player, int buildingID, string kind)
+        {
+            Structure structure = player.Structure(buildingID);
+            long end;
+            if (structure == null || config.Building(structure.Type).Kind != kind || !player.Clearings.TryGetValue(buildingID, out end) || end > now())
+            {
+                return false;
+            }
+            player.Clearings.Remove(buildingID);
+            return true;
+        }
+
+        /// <summary>
+        /// Diamonds for the time left of a clearing, at the rate productions are finished at.
+        /// </summary>
+        [Request("farm__getInstantFinishCostForObstacle")]
+        private JObject GetInstantFinishCostForObstacle(Player player, JObject data)
+        {
+            int? price = ClearingFinishCoins(player, (int)data["buildingID"], "obstacle");
+            return price == null ? null : new JObject { ["price"] = price.Value };
+        }
+
+        [Request("farm__getInstantFinishCostForRuin")]
+        private JObject GetInstantFinishCostForRuin(Player player, JObject data)
+        {
+            int? price = ClearingFinishCoins(player, (int)data["buildingID"], "ruin");
+            return price == null ? null : new JObject { ["price"] = price.Value };
+        }
+
+        /// <summary>
+        /// Ends a clearing now for its diamonds; too few diamonds are refused.
+        /// </summary>
+        [Request("farm__instantFinishObstacle")]
+        private JObject InstantFinishObstacle(Player player, JObject data)
+        {
+            return InstantFinishClearing(player, (int)data["buildingID"], "obstacle");
+        }
+
+        [Request("farm__instantFinishRuin")]
+        private JObject InstantFinishRuin(Player player, JObject data)
+        {
+            return InstantFinishClearing(player, (int)data["buildingID"], "ruin");
+        }
+
+        private JObject InstantFinishClearing(Player player, int buildingID, string kind)
+        {
+            int? price = ClearingFinishCoins(player, buildingID, kind);
+            if (price == null || player.Coins < price.Value)
+            {
+                return null;
+            }
+            player.Coins -= price.Value;
+            player.Clearings[buildingID] = now();
+            return WithPlayer(player, new JObject { ["uniqueID"] = buildingID });
+        }
+
+        private int? ClearingFinishCoins(Player player, int buildingID, string kind)
+        {
+            Structure structure = player.Structure(buildingID);
+            long end;
+            if (structure == null || config.Building(structure.Type).Kind != kind || !player.Clearings.TryGetValue(buildingID, out end))
+            {
+                return null;
+            }
+            return (int)Math.Ceiling(Math.Max(0, end - now()) / (double)(int)config.Data["instantFinishSecondsPerCoin"]);
+        }
+
+        /// <summary>
+        /// The farm overview's part of an obstacle or ruin being cleared: its seconds left.
+        /// </summary>
+        private bool AddClearing(Player player, Structure structure, JObject entry)
+        {
+            long end;
+            if (!player.Clearings.TryGetValue(structure.UniqueID, out end))
+            {
+                return false;
+            }
+            long left = Math.Max(0, end - now());
+            if (config.Building(structure.Type).Kind == "ruin")
+            {
+                entry["ruins"] = new JArray { new JObject { ["finishtime"] = left } };
+            }
+            else
+            {
+                entry["obstacles"] = new JArray { new JObject { ["time"] = left } };
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// The data file's cost and time of clearing an obstacle type ("obstacles") or renovating
+        /// a ruin type ("ruins"); null for another kind of building.
+        /// </summary>
+        private ObstacleCost Clearing(int type, string kind)
+        {
+            return config.Building(type).Kind != kind ? null
+                : config.Data[kind == "ruin" ? "ruins" : "obstacles"].ToObject<List<ObstacleCost>>().Find(obj => obj.TypeID == type);
         }
 
         #endregion
