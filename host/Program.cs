@@ -47,6 +47,8 @@ namespace Host
 				Engine.RegisterTransport(NetworkManager.BaseGameUrl, (url, form) => server.Handle(form));
 			}
 			NetworkManager.IsDevServer = false;
+			// The pictures of the game's CDN are art: each one is blank.
+			Engine.RegisterTransport(NetworkManager.BaseCdnUrl, (url, form) => new byte[0]);
 			Scenes.Register(gameData);
 			Scenes.LoadBoot(dev);
 

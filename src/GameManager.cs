@@ -372,6 +372,7 @@ public class GameManager : MonoBehaviour
 		GUIActionBar actionBar = GetGUIElement<GUIActionBar>();
 		actionBar.Open();
 		actionBar.Initialize();
+		RemoteSettingsManager.Instance.UpdateRemoteSettings();
 		UpdateSpecialOffersDisplay();
 		CameraController.SetActive(true);
 

@@ -33,6 +33,13 @@ public static partial class NetworkCallbacks {
 			GetNewspaperCallback(data);
 		}
 
+		if (data.ContainsKey("newsIds")) {
+			var newsIds = new List<int>();
+			foreach (object id in data.GetArray("newsIds"))
+				newsIds.Add(Convert.ToInt32(id));
+			NewsManager.SetActualNewsIds(newsIds);
+		}
+
 		if (data.ContainsKey("eventsRunning"))
 			EventManager.GetEventsRequest();
 

@@ -143,12 +143,13 @@ namespace GameServer
 
         /// <summary>
         /// The status keys of the offers, events and promotions: a payment bonus choice still
-        /// open, the running calendar, the login bonus when due.
+        /// open, the running calendar, the login bonus when due, the news and the app promoted.
         /// </summary>
         private void AddOfferStatus(Player player, JObject reply)
         {
             AddPaymentBonus(player, 0, reply);
             AddCalendarStatus(reply);
+            AddNewsStatus(reply);
             if (LoginBonusDue(player))
             {
                 reply["loginbonus"] = true;
