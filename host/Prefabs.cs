@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text.Json;
 using UnityEngine;
@@ -39,6 +40,9 @@ namespace Host
 		/// <summary>The animal ids the stables hold.</summary>
 		private static readonly int[] animals = { 201 };
 
+		/// <summary>The kinds of pony the pony farms hold.</summary>
+		private static readonly int[] ponies = { 1, 2 };
+
 		public static void Register()
 		{
 			foreach (KeyValuePair<int, Type> building in buildings)
@@ -61,12 +65,34 @@ namespace Host
 				{
 					Fill(script, "AnimalSpawnPoints", 5);
 				}
+				else if (script is BuildingPonyStable)
+				{
+					Fill(script, "PonyStableSpawnPoints", 4);
+					Fill(script, "PonyStableFeedingPoint", 4);
+				}
 			}
 			// A coin package row hides its bonus banner, the bonus label's parent, for a package without bonus.
 			GUICoinConvertItem coinsRow = Prefab<GUICoinConvertItem>("Rows/GUICoinConvertItem");
 			Transform bonusLabel = Part(coinsRow, "labelBonus");
 			bonusLabel.SetParent(Part(coinsRow, "bonus"), false);
 			Scenes.Set(coinsRow, "labelBonus", bonusLabel.GetComponent<UILabel>());
+			// A pony: one sound. A pony board row shows up to three quality badges.
+			foreach (int pony in ponies)
+			{
+				Sounds(Prefab<Pony>("Animals/Pony" + pony));
+			}
+			GUIPonyCustomerElement boardRow = Prefab<GUIPonyCustomerElement>("Rows/GUIPonyCustomerElement");
+			Scenes.Set(boardRow, "spriteQualityBadge", Enumerable.Range(0, 3)
+				.Select(badge => Part(boardRow, "spriteQualityBadge" + badge).gameObject.AddComponent<UISprite>()).ToList());
+			// The pony board's customers: seven looks, a walking pace and blank cheer and sad animations.
+			for (int look = 0; look < 7; look++)
+			{
+				BuildingPonyCustomer rider = Prefab<BuildingPonyCustomer>("Character/Pony_Customer_" + look);
+				Scenes.Set(rider, "normalSpeed", 1.5f);
+				Scenes.Set(rider, "sadSpeed", 1f);
+				Scenes.Set(rider, "animationCheer", Resources.Load<AnimationClip>("Animations/Cheer"));
+				Scenes.Set(rider, "animationSad", Resources.Load<AnimationClip>("Animations/Sad"));
+			}
 			// A stable's animals: one look (skin) and one sound.
 			foreach (int animal in animals)
 			{
@@ -78,7 +104,7 @@ namespace Host
 
 		/// <summary>
 		/// The icon atlas, blank art: a sprite for each of AtlasManager's symbols and for the icon
-		/// of each item, building type and animal of the shop in the game data.
+		/// of each item, building type, kind of pony and animal of the shop in the game data.
 		/// </summary>
 		public static UIAtlas IconAtlas(string dataFile)
 		{
@@ -105,6 +131,10 @@ namespace Host
 				foreach (JsonElement building in data.RootElement.GetProperty("buildings").EnumerateArray())
 				{
 					atlas.spriteList.Add(new UISpriteData { name = AtlasManager.BuildingSymbolName + building.GetProperty("type").GetInt32() });
+				}
+				foreach (JsonElement pony in data.RootElement.GetProperty("ponies").GetProperty("types").EnumerateArray())
+				{
+					atlas.spriteList.Add(new UISpriteData { name = AtlasManager.PonySymbolName + pony.GetProperty("ponyID").GetInt32() });
 				}
 				foreach (JsonElement entry in data.RootElement.GetProperty("shop").EnumerateArray())
 				{

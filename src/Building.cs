@@ -75,6 +75,7 @@ public abstract class Building : MonoBehaviour
             {
                 NetworkRequests.GetPonyCustomers();
                 NetworkRequests.GetPonyFarmOverview();
+                NetworkRequests.GetPonySlotUpgradeCost();
             }
         }
     }

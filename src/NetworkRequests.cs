@@ -934,6 +934,11 @@ public static class NetworkRequests
         NetworkManager.AddRequest("pony__getPonyCustomers", Table(), NetworkCallbacks.GetPonyCustomersCallback);
     }
 
+    public static void GetPonySlotUpgradeCost()
+    {
+        NetworkManager.AddRequest("pony__getPonySlotUpgradeCost", Table(), NetworkCallbacks.GetPonyBoardConfigCallback);
+    }
+
     public static void AddPonyBoardSlot()
     {
         NetworkManager.AddRequest("pony__addPonyBoardSlot", Table(), NetworkCallbacks.AddPonyBoardSlotCallback);

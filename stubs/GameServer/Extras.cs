@@ -1,4 +1,4 @@
-// Part of the stand-in for the game's server: skins, pony farm, events and story quests.
+// Part of the stand-in for the game's server: skins, events and story quests.
 using System;
 using Newtonsoft.Json.Linq;
 
@@ -21,28 +21,6 @@ namespace GameServer
         private JObject GetAvailableSkinMods(Player player, JObject data)
         {
             return new JObject { ["availableSkins"] = new JArray() };
-        }
-
-        #endregion
-
-        #region Pony farm
-
-        /// <summary>
-        /// Ride customers of the pony farm: none without one.
-        /// </summary>
-        [Request("pony__getPonyCustomers")]
-        private JObject GetPonyCustomers(Player player, JObject data)
-        {
-            return new JObject { ["customerList"] = new JArray() };
-        }
-
-        /// <summary>
-        /// Ponies of the player: none yet.
-        /// </summary>
-        [Request("pony__getPonyFarmOverview")]
-        private JObject GetPonyFarmOverview(Player player, JObject data)
-        {
-            return new JObject { ["ponyList"] = new JArray() };
         }
 
         #endregion
