@@ -337,6 +337,11 @@ namespace Host
 				ExtensionManager.ExtensionData data = extension.Data;
 				output.WriteLine(extension.name + "  Extension" + (data == null ? string.Empty : "  id=" + data.ID + (data.Owned ? " owned" : data.Purchasable && data.HasOwnedNeighbour ? " for sale" : " closed")));
 			}
+			// The helpers: idle on the farm, or at work in a building.
+			foreach (ServantDisplay servant in UnityEngine.Object.FindObjectsOfType<ServantDisplay>())
+			{
+				output.WriteLine(servant.name + "  helper" + (servant.Data.IsIdle ? " idle" : " at id=" + servant.Data.BuildingID));
+			}
 			// The badges shown over the world's objects (a harvest, money waiting, a mole up), with their text.
 			foreach (UIObjectInfoDisplay badge in UnityEngine.Object.FindObjectsOfType<UIObjectInfoDisplay>())
 			{

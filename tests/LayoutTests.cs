@@ -244,6 +244,34 @@ public class LayoutTests
         Assert.Contains("BuildingRuin  id=1010 type=5", screen);
     }
 
+    [Fact]
+    public void AHiredHelperPutToWorkShortensTheFeedMillsTime()
+    {
+        string[] screens = Shows(Player.Play(
+            "tap Building_30(Clone)", "click GUIRingMenuServant.OnClickNoServant", "show", "click GUIServantNotAvailable.OnClickBuy", "show",
+            "click GUIRingMenuServant.OnClickAddServant", "click GUIServantAddToBuilding.OnClickAssign", "click GUIRingMenuRecipe.OnClick", "show"));
+
+        Assert.Contains("labelHead: No helper\n  labelDescription: Hire a helper: production here takes 20% less time.\n  buttonBuy (button): enabled\n  labelDiamondCost: 10",
+            StartTests.Window(screens[0], "GUIServantNotAvailable"));
+        Assert.Contains("labelCoins: 10", screens[1]);
+        Assert.Contains("helper idle", screens[1]);
+        Assert.Contains("helper at id=1008", screens[2]);
+        // Five minutes of chicken feed take four.
+        Assert.Contains("timeText: 00:03:59", StartTests.Window(screens[2], "GUIRingMenu"));
+    }
+
+    [Fact]
+    public void AHelpersRentRunsOutAfterTenMinutes()
+    {
+        string screen = Player.Play(
+            "tap Building_30(Clone)", "click GUIRingMenuServant.OnClickNoServant", "click GUIServantNotAvailable.OnClickBuy",
+            "click GUIRingMenuServant.OnClickAddServant", "click GUIServantAddToBuilding.OnClickAssign", "wait 605",
+            "tap Building_30(Clone)", "click GUIRingMenuRecipe.OnClick", "show");
+
+        Assert.DoesNotContain("helper", screen);
+        Assert.Contains("timeText: 00:04:59", StartTests.Window(screen, "GUIRingMenu"));
+    }
+
     /// <summary>Each show of a run, line ends as "\n".</summary>
     private static string[] Shows(string screen)
     {

@@ -19,7 +19,7 @@ namespace GameServer
                 ["mails"] = UnreadMails(player),
                 ["invites"] = player.InvitesFrom.Count,
                 ["friendpoints"] = player.Hearts,
-                ["vassals"] = new JArray()
+                ["vassals"] = VassalList(player)
             };
             AddNewAchievements(player, reply);
             AddTavernStatus(player, reply);

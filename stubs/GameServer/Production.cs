@@ -225,7 +225,7 @@ namespace GameServer
             {
                 player.AddItem(ingredient.ItemID, -Math.Min(ingredient.Amount, player.ItemAmount(ingredient.ItemID)));
             }
-            Production production = farms.NewProduction(buildingID, recipe.ID, recipe.ItemID, recipe.Duration, now());
+            Production production = farms.NewProduction(buildingID, recipe.ID, recipe.ItemID, WorkedDuration(player, buildingID, recipe.Duration), now());
             player.Productions.Add(production);
             return production;
         }
