@@ -24,6 +24,7 @@ namespace GameServer
             AddNewAchievements(player, reply);
             AddTavernStatus(player, reply);
             AddNightStatus(player, reply);
+            AddNewspaper(player, reply);
             reply["periodicEvents"] = Campaigns(player);
             AddOfferStatus(player, reply);
             return WithPlayer(player, reply);
