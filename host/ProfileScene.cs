@@ -1,13 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 namespace Host
 {
 	/// <summary>
 	/// What the prefabs of the profile and settings windows hold: the profile's tabs and the stats
-	/// tab's Google Play button are windows of their own, the settings' toggles and track rows
-	/// call their handlers, the achievement tab shows a page of five.
+	/// tab's Google Play button are windows of their own, the settings' toggles and track rows and
+	/// the rating's stars call their handlers, the achievement tab shows a page of five.
 	/// </summary>
 	public static partial class Scenes
 	{
@@ -31,9 +32,11 @@ namespace Host
 			Nest<GUIProfileMenu, GUIProfileStats>(uiRoot, "tabStats");
 			Nest<GUIProfileMenu, GUIProfileAchievement>(uiRoot, "tabAchievements");
 			Nest<GUIProfileMenu, GUIProfileHighscore>(uiRoot, "tabHighscore");
+			GUIProfileStats stats = uiRoot.GetComponentInChildren<GUIProfileStats>(true);
 			GUIGooglePlayGamesServices google = uiRoot.GetComponentInChildren<GUIGooglePlayGamesServices>(true);
-			google.transform.parent = uiRoot.GetComponentInChildren<GUIProfileStats>(true).transform;
-			Set(google.transform.parent.GetComponent<GUIProfileStats>(), "buttonGoogle", google.gameObject);
+			UnityEngine.Object.DestroyImmediate(stats.transform.Find("buttonGoogle").gameObject);
+			google.transform.parent = stats.transform;
+			Set(stats, "buttonGoogle", google.gameObject);
 			Set(uiRoot.GetComponentInChildren<GUIProfileAchievement>(true), "elementsPerPage", 5);
 
 			foreach (KeyValuePair<Type, string[]> window in toggleHandlers)
@@ -41,11 +44,14 @@ namespace Host
 				MonoBehaviour script = Array.Find(uiRoot.GetComponentsInChildren<MonoBehaviour>(true), obj => obj.GetType() == window.Key);
 				for (int i = 0; i < window.Value.Length; i += 2)
 				{
-					UIToggle toggle = new GameObject(window.Value[i]).AddComponent<UIToggle>();
-					toggle.transform.parent = script.transform;
-					toggle.onChange.Add(new EventDelegate(script, window.Value[i + 1]));
-					Set(script, window.Value[i], toggle);
+					script.transform.Find(window.Value[i]).GetComponent<UIToggle>().onChange.Add(new EventDelegate(script, window.Value[i + 1]));
 				}
+			}
+
+			GUIRating rating = uiRoot.GetComponentInChildren<GUIRating>(true);
+			foreach (UIButton star in (List<UIButton>)typeof(GUIRating).GetField("starButtons", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(rating))
+			{
+				star.onClick.Add(new EventDelegate(rating, "OnClickStar"));
 			}
 
 			// One row for each track of the playlist: its name, its toggle, play and pause.
@@ -67,7 +73,8 @@ namespace Host
 			Set(settings, "musicTrackList", new List<GUISettings.UIMusicTracklist> { track });
 		}
 
-		/// <summary>A window that the prefab of another holds in a field, as its child.</summary>
+		/// <summary>A window that the prefab of another holds in a field, as its child. (The field's
+		/// placeholder was the outer window itself, a GUIBase too.)</summary>
 		private static void Nest<TOuter, TInner>(GameObject uiRoot, string field) where TOuter : Component where TInner : Component
 		{
 			TOuter outer = uiRoot.GetComponentInChildren<TOuter>(true);

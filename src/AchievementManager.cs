@@ -67,10 +67,10 @@ public class AchievementManager : MonoBehaviour
         }
 
         // Unlocked but undelivered entries are queued for EarnAchievements. The queue is kept
-        // across calls, not rebuilt.
+        // across calls, not rebuilt; an entry already queued is not queued twice.
         foreach (Achievement a in Achievements)
         {
-            if (a.Unlocked && !a.Delivered)
+            if (a.Unlocked && !a.Delivered && !EarnedAchievements.Exists(obj => obj.ID == a.ID))
             {
                 EarnedAchievements.Add(a);
             }

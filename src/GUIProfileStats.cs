@@ -137,6 +137,12 @@ public class GUIProfileStats : GUIBase {
 
   }
 
+  public void OnClickInfo() {
+
+    GameManager.GetGUIElement<GUIInfo>().Open();
+
+  }
+
   public void OnClickChangePassword() {
 
     GameManager.GetGUIElement(typeof(GUIChangePassword)).Open();

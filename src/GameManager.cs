@@ -346,6 +346,8 @@ public class GameManager : MonoBehaviour
 		NetworkRequests.InitializeFarm();
 		NetworkRequests.RefreshGameState();
 		NetworkRequests.GetOptions();
+		// The achievements reached before come with the list; the status names those reached later.
+		AchievementManager.Initialize();
 		NetworkRequests.GetUserStatusUpdate();
 		SkinManager.GetConfig();
 		VideoAdsManager.GetStatus();
@@ -1305,6 +1307,7 @@ public class GameManager : MonoBehaviour
 
 		NetworkRequests.InitializeFarm();
 		NetworkRequests.RefreshGameState();
+		AchievementManager.Initialize();
 		NetworkRequests.GetUserStatusUpdate();
 		NetworkManager.AddWaitForRequests(new EventDelegate(instance, "OnLoadingFinished"));
 	}

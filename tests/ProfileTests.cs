@@ -1,8 +1,25 @@
 using Xunit;
 
-/// <summary>The profile: name, avatar and privacy on the stats tab.</summary>
+/// <summary>The profile: name, avatar and privacy on the stats tab, the achievements, the highscore.</summary>
 public class ProfileTests
 {
+    /// <summary>The commands after logging in on the developer start as a player of the data file.</summary>
+    public static string[] As(string device, params string[] commands)
+    {
+        string[] all = new string[commands.Length + 2];
+        all[0] = "type GUIDeveloperStart.inputSSID " + device;
+        all[1] = "click GUIDeveloperStart.OnStart";
+        commands.CopyTo(all, 2);
+        return all;
+    }
+
+    /// <summary>The screen of the nth show (from 0).</summary>
+    public static string Shown(string screen, int n)
+    {
+        string[] shows = screen.Replace("\r", "").Split("== windows");
+        return shows[n + 1];
+    }
+
     [Fact]
     public void ANewNameAvatarAndPrivacyShowOnTheStatsTabAndTheName()
     {
@@ -37,5 +54,86 @@ public class ProfileTests
         Assert.Contains("[Popup] The name is too short.", tooShort);
         Assert.Contains("labelPlayerName: Farmer1", StartTests.Window(tooShort, "GUIProfileMenu"));
         Assert.Contains("labelName: Farmer1", StartTests.Window(tooShort, "GUIActionBar"));
+    }
+
+    [Fact]
+    public void TheAchievementTabPagesThroughAllAndFiltersTheNextAndTheFinished()
+    {
+        string screen = Player.Play(true, As("anna-device",
+            "click GUIActionBar.OnClickProfile", "click GUIProfileMenu.OnClickAchievements", "show",
+            "click UINumberInput.OnClickForward", "show",
+            "click GUIProfileAchievement.toggleDisplayNextAchievements", "show",
+            "click GUIProfileAchievement.toggleDisplayFinishedAchievements", "show"));
+
+        string first = StartTests.Window(Shown(screen, 0), "GUIProfileMenu");
+        Assert.Contains("labelHeader: Climber I\n  labelDescription: 2/2 levels reached", first);
+        Assert.Contains("labelHeader: Field hand II\n  labelDescription: 4/10 fields built", first);
+        Assert.DoesNotContain("Breeder", first);
+        string second = StartTests.Window(Shown(screen, 1), "GUIProfileMenu");
+        Assert.Contains("labelHeader: Landowner II\n  labelDescription: 16/25 plots owned", second);
+        Assert.DoesNotContain("Climber", second);
+        string next = StartTests.Window(Shown(screen, 2), "GUIProfileMenu");
+        Assert.Contains("Field hand I\n", next);
+        Assert.Contains("Breeder I\n", next);
+        Assert.Contains("Landowner I\n", next);
+        Assert.DoesNotContain("Climber", next);
+        Assert.DoesNotContain(" II\n", next);
+        string finished = StartTests.Window(Shown(screen, 3), "GUIProfileMenu");
+        Assert.Contains("Climber I\n", finished);
+        Assert.Contains("Climber III\n", finished);
+        Assert.DoesNotContain("Field hand", finished);
+    }
+
+    [Fact]
+    public void TheHighscoreRanksAllPlayersPageByPageAndJumpsToTheOwnRank()
+    {
+        string screen = Player.Play(
+            "click GUIActionBar.OnClickProfile", "click GUIProfileMenu.OnClickHighscore", "show",
+            "click GUIProfileHighscore.ToggleCustomers", "show", "click GUIProfileHighscore.OnClickJump", "show");
+
+        string points = StartTests.Window(Shown(screen, 0), "GUIProfileMenu");
+        Assert.Contains("labelRank: 1\n  labelName: Dora\n  labelPoints: 11 (1,799)", points);
+        Assert.Contains("labelRank: 2\n  labelName: Anna", points);
+        Assert.Contains("labelRank: 3\n  labelName: Ben", points);
+        Assert.DoesNotContain("Clara", points);
+        string customers = StartTests.Window(Shown(screen, 1), "GUIProfileMenu");
+        Assert.Contains("labelRank: 2\n  labelName: Ben\n  labelPoints: 6 (250)\n  labelTasks: 1\n  labelQuests: 20", customers);
+        string own = StartTests.Window(Shown(screen, 2), "GUIProfileMenu");
+        Assert.Contains("labelRank: 5\n  labelName: Farmer1\n  labelPoints: 1 (0)", own);
+        Assert.Contains("labelPlayerName: Farmer1", own);
+        Assert.Contains("label: 2\n", own);
+    }
+
+    [Fact]
+    public void AClaimedAchievementPaysItsRewardAndTheBadgeGoesWithTheLast()
+    {
+        string screen = Player.Play(true, As("anna-device",
+            "show", "tap BuildingMain", "show", "click GUIAchievementPopup.Close", "tap BuildingMain", "click GUIAchievementPopup.Close",
+            "tap BuildingMain", "click GUIAchievementPopup.Close", "click GUILevelupMenu.Close", "click GUIBuyDiamondsInfo.Close",
+            "click GUIActionBar.OnClickProfile", "click GUIGooglePlayGamesServices.OnClickElement", "show"));
+
+        Assert.Contains("BuildingMain  BuildingMain  id=101001 type=1 \"mainbuilding\" at (6,10)  (badge)", Shown(screen, 0));
+        string claimed = Shown(screen, 1);
+        string popup = StartTests.Window(claimed, "GUIAchievementPopup");
+        Assert.Contains("labelHeader: Climber I\n  spriteIcon (sprite): upcoin\n  labelCount: 50\n  spriteIcon (sprite): Diamant\n  labelCount: 1", popup);
+        Assert.Contains("labelMoney: 8,050", StartTests.Window(claimed, "GUIActionBar"));
+        string last = Shown(screen, 2);
+        Assert.Contains("BuildingMain  BuildingMain  id=101001 type=1 \"mainbuilding\" at (6,10)\n", last);
+        Assert.Contains("labelStatsAchievements: 3", last);
+        Assert.Contains("spriteIcon (sprite): btn_google_play_gray", last);
+        Assert.Contains("Google Play Games sign-in failed", Player.Log);
+    }
+
+    [Fact]
+    public void AnAchievementReachedInPlayComesWithTheStatusAndShowsTheBadge()
+    {
+        string screen = Player.Play(true, As("ben-device",
+            "tap BuildingMain", "click GUIAchievementPopup.Close", "tap BuildingMain", "click GUIAchievementPopup.Close",
+            "click GUILevelupMenu.Close", "show", "wait 60", "show", "tap BuildingMain", "show"));
+
+        Assert.Contains("labelLevel: 7", Shown(screen, 0));
+        Assert.Contains("\"mainbuilding\" at (6,10)\n", Shown(screen, 0));
+        Assert.Contains("\"mainbuilding\" at (6,10)  (badge)", Shown(screen, 1));
+        Assert.Contains("labelHeader: Climber III", StartTests.Window(Shown(screen, 2), "GUIAchievementPopup"));
     }
 }

@@ -38,6 +38,8 @@ namespace GameServer
         /// <summary>The reached achievements the status has named since the login at AnnouncedAt.</summary>
         public HashSet<int> AnnouncedAchievements = new HashSet<int>();
         public long AnnouncedAt;
+        /// <summary>The level the last player block told the game; null before the first.</summary>
+        public int? LevelSeen;
     }
 
     public partial class Config
@@ -69,7 +71,7 @@ namespace GameServer
                 ["animalAmount"] = AchievementCount(player, "animals"),
                 ["extensionAmount"] = player.OwnedExtensions.Count,
                 ["decoAmount"] = player.Structures.Count(obj => config.Building(obj.Type).Kind == "decoration"),
-                ["friendAmount"] = 0
+                ["friendAmount"] = player.Friends.Count
             };
         }
 
@@ -138,11 +140,12 @@ namespace GameServer
 
         /// <summary>
         /// Every achievement with the player's count, whether it is reached and whether its reward
-        /// was claimed.
+        /// was claimed. The status then names only those reached after this list.
         /// </summary>
         [Request("user__getAchievements")]
         private JObject GetAchievements(Player player, JObject data)
         {
+            AddNewAchievements(player, new JObject());
             JArray list = new JArray();
             foreach (AchievementType achievement in config.Achievements)
             {
@@ -184,9 +187,9 @@ namespace GameServer
         }
 
         /// <summary>
-        /// For the status: the achievements reached and not claimed that it has not named since
-        /// the login. The game shows the badge whenever the key is there, so it is left out when
-        /// there are none.
+        /// For the status: the achievements reached and not claimed that neither it nor the list
+        /// has named since the login. The game shows the badge whenever the key is there, so it is
+        /// left out when there are none.
         /// </summary>
         private void AddNewAchievements(Player player, JObject reply)
         {
@@ -246,6 +249,38 @@ namespace GameServer
                 default:
                     return player.OwnedExtensions.Count;
             }
+        }
+
+        #endregion
+
+        #region Level-up
+
+        /// <summary>
+        /// For the player block: when the level has risen since the last one, what the new levels
+        /// unlock (items; the shop's buildings, and its animals in category 5) and the level's item
+        /// rewards (none in the data file).
+        /// </summary>
+        private void AddLevelUp(Player player, JObject reply)
+        {
+            int seen = player.LevelSeen ?? player.Level;
+            player.LevelSeen = player.Level;
+            if (player.Level <= seen)
+            {
+                return;
+            }
+            JArray items = new JArray();
+            foreach (ItemType item in config.Items.Where(obj => obj.MinLevel > seen && obj.MinLevel <= player.Level))
+            {
+                items.Add(new JObject { ["id"] = item.ID, ["name"] = item.Name });
+            }
+            JArray buildings = new JArray();
+            JArray animals = new JArray();
+            foreach (JToken entry in config.Data["shop"].Where(obj => (int)obj["level"] > seen && (int)obj["level"] <= player.Level))
+            {
+                ((int)entry["category"] == 5 ? animals : buildings).Add(new JObject { ["id"] = entry["typeID"], ["name"] = entry["name"] });
+            }
+            reply["unlocks"] = new JObject { ["items"] = items, ["buildings"] = buildings, ["animals"] = animals };
+            reply["levelUpItems"] = new JArray();
         }
 
         #endregion

@@ -192,8 +192,8 @@ namespace GameServer
 
         /// <summary>
         /// The player block most replies carry: money, coins, experience and level with the
-        /// experience of this level and the next, and the reward of this level (the game reads
-        /// it when the level has risen).
+        /// experience of this level and the next, and the reward of this level and its unlocks
+        /// (the game reads them when the level has risen).
         /// </summary>
         private JObject WithPlayer(Player player, JObject reply)
         {
@@ -207,6 +207,7 @@ namespace GameServer
             reply["nextLevel"] = next.Points;
             reply["levelUpMoney"] = level.Money;
             reply["levelUpCoins"] = level.Coins;
+            AddLevelUp(player, reply);
             return reply;
         }
 
