@@ -136,6 +136,21 @@ namespace Host
 				{
 					atlas.spriteList.Add(new UISpriteData { name = AtlasManager.PonySymbolName + pony.GetProperty("ponyID").GetInt32() });
 				}
+				// A skin's icon; a pony skin's also on each kind of pony.
+				foreach (JsonElement skin in data.RootElement.GetProperty("skinConfig").EnumerateArray())
+				{
+					string name = skin.GetProperty("name").GetString();
+					if (skin.GetProperty("referenceTable").GetString() != "pony")
+					{
+						atlas.spriteList.Add(new UISpriteData { name = AtlasManager.AnimalSymbolName + skin.GetProperty("referenceId").GetInt32() + "_" + name });
+						continue;
+					}
+					atlas.spriteList.Add(new UISpriteData { name = "Icon_p_" + name });
+					foreach (JsonElement pony in data.RootElement.GetProperty("ponies").GetProperty("types").EnumerateArray())
+					{
+						atlas.spriteList.Add(new UISpriteData { name = "Icon_p_" + pony.GetProperty("ponyID").GetInt32() + "_" + name });
+					}
+				}
 				foreach (JsonElement entry in data.RootElement.GetProperty("shop").EnumerateArray())
 				{
 					if (entry.GetProperty("category").GetInt32() == 5)
@@ -213,6 +228,19 @@ namespace Host
 				Fill(extension, field, 4);
 			}
 			return extension;
+		}
+
+		/// <summary>
+		/// A row of the skin list: its background in one of two colours by turns, its toggle
+		/// calling the row's OnClickToggle when it changes.
+		/// </summary>
+		public static GameObject SkinElement()
+		{
+			GameObject row = (GameObject)Resources.Load("Rows/GUISkinElement");
+			GUISkinElement element = row.GetComponent<GUISkinElement>();
+			Scenes.Set(element, "backgroundColors", new List<Color> { Color.white, Color.grey });
+			row.GetComponentInChildren<UIToggle>(true).onChange.Add(new EventDelegate(element, "OnClickToggle"));
+			return row;
 		}
 
 		/// <summary>

@@ -272,6 +272,44 @@ public class LayoutTests
         Assert.Contains("timeText: 00:04:59", StartTests.Window(screen, "GUIRingMenu"));
     }
 
+    [Fact]
+    public void ARestingPonyIsSoldAndLeavesItsSlot()
+    {
+        // Anna's pony farm: Daisy, Comet (the second kind) and Pip.
+        string[] screens = Shows(Player.Play(true, DevLogin + "anna-device", "click GUIDeveloperStart.OnStart",
+            "tap Building_262(Clone)", "click GUIRingMenuPonyProduction#1.OnClickSellAnimal", "show", "click GUIDeleteBuilding.OnClickDelete", "tap Building_262(Clone)", "show"));
+
+        Assert.Contains("spriteIcon (sprite): Icon_p_2\n  spriteRefundAmountIcon (sprite): upcoin\n  labelHead: Sell pony", StartTests.Window(screens[0], "GUIDeleteBuilding"));
+        Assert.Contains("labelRefundAmount: 300", StartTests.Window(screens[0], "GUIDeleteBuilding"));
+        Assert.Contains("labelMoney: 8,300", screens[1]);
+        Assert.DoesNotContain("Icon_p_2", StartTests.Window(screens[1], "GUIRingMenuPony"));
+    }
+
+    [Fact]
+    public void AGoldenSkinBoughtForDiamondsIsWornByTheFirstChicken()
+    {
+        string[] screens = Shows(Player.Play(
+            "tap Building_40(Clone)", "click GUIRingMenuProduction.OnClickSetSkin", "click GUISkinElement#2.OnClickPurchase", "show",
+            "click GUISkinPurchase.OnClickPurchase", "click GUISkinElement#2.OnClickToggle", "click GUIRingMenuProduction.OnClickSetSkin", "show"));
+
+        Assert.Contains("labelDescription: A chicken that shines like gold.\n  labelHeadline: Golden chicken\n  labelPurchaseButton: 10\n  spriteCurrency (sprite): Diamant",
+            StartTests.Window(screens[0], "GUISkinPurchase"));
+        Assert.Contains("labelCoins: 10", screens[1]);
+        Assert.Contains("spriteEmptySlotGraphic (sprite): Icon_a_201_golden", StartTests.Window(screens[1], "GUIRingMenu"));
+        Assert.Contains("labelActive: Worn\n  labelName: Golden chicken\n  spriteSkin (sprite): Icon_a_201_golden\n  toggleSetActive (toggle): on", StartTests.Window(screens[1], "GUISkins"));
+    }
+
+    [Fact]
+    public void APonyWearsABoughtPonySkin()
+    {
+        string screen = Player.Play(true, DevLogin + "anna-device", "click GUIDeveloperStart.OnStart",
+            "tap Building_262(Clone)", "click GUIRingMenuPonyProduction.OnClickSetSkin", "click GUISkinElement#1.OnClickPurchase",
+            "click GUISkinPurchase.OnClickPurchase", "click GUISkinElement#1.OnClickToggle", "show");
+
+        Assert.Contains("labelCoins: 135", screen);
+        Assert.Contains("spriteEmptySlotGraphic (sprite): Icon_p_1_spotted", StartTests.Window(screen, "GUIRingMenuPony"));
+    }
+
     /// <summary>Each show of a run, line ends as "\n".</summary>
     private static string[] Shows(string screen)
     {

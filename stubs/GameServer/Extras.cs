@@ -1,4 +1,4 @@
-// Part of the stand-in for the game's server: skins, events and story quests.
+// Part of the stand-in for the game's server: events and story quests.
 using System;
 using Newtonsoft.Json.Linq;
 
@@ -6,25 +6,6 @@ namespace GameServer
 {
     public partial class Server
     {
-        #region Skins
-
-        [Request("skin__getSkinModConfig")]
-        private JObject GetSkinModConfig(Player player, JObject data)
-        {
-            return new JObject { ["skinConfig"] = config.Data["skinConfig"].DeepClone() };
-        }
-
-        /// <summary>
-        /// The skins the player bought: none yet.
-        /// </summary>
-        [Request("skin__getAvailableSkinMods")]
-        private JObject GetAvailableSkinMods(Player player, JObject data)
-        {
-            return new JObject { ["availableSkins"] = new JArray() };
-        }
-
-        #endregion
-
         #region Events and quests
 
         /// <summary>

@@ -213,7 +213,7 @@ namespace GameServer
                             {
                                 ["animal_id"] = structure.AnimalID,
                                 ["animal_amount"] = structure.AnimalAmount,
-                                ["skins"] = string.Join("|", Enumerable.Repeat("0", structure.AnimalAmount))
+                                ["skins"] = AnimalSkinData(player, structure)
                             }
                         };
                     }

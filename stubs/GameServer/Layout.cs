@@ -133,7 +133,7 @@ namespace GameServer
                     ["response"] = "buyAnimal",
                     ["animalID"] = entry.TypeID,
                     ["uniqueID"] = stable.UniqueID,
-                    ["skinInfo"] = string.Join("|", Enumerable.Repeat("0", stable.AnimalAmount))
+                    ["skinInfo"] = AnimalSkinData(player, stable)
                 };
             }
             else
@@ -295,7 +295,7 @@ namespace GameServer
 
         #endregion
 
-        #region Selling animals
+        #region Selling animals and ponies
 
         /// <summary>
         /// An animal of a stable sells for half its shop price.
@@ -327,6 +327,47 @@ namespace GameServer
             }
             player.Money += animal.Cost.Money / 2;
             return WithPlayer(player, new JObject { ["uniqueID"] = buildingID });
+        }
+
+        /// <summary>
+        /// A pony sells for the data file's price of its kind; one that eats or rides is not sold
+        /// now (a warning).
+        /// </summary>
+        [Request("pony__getPonySaleMoney")]
+        private JObject GetPonySaleMoney(Player player, JObject data)
+        {
+            Pony pony = Ponies(player).Find(obj => obj.BuildingID == (int)data["buildingID"] && obj.SlotID == (int)data["slotID"]);
+            if (pony == null)
+            {
+                return null;
+            }
+            return PonyBusy(pony) ? new JObject { ["warning"] = "pony is busy" } : new JObject { ["refundMoney"] = PonySaleMoney(pony), ["slot"] = pony.SlotID };
+        }
+
+        /// <summary>
+        /// The pony leaves its slot for its price.
+        /// </summary>
+        [Request("pony__sellPony")]
+        private JObject SellPony(Player player, JObject data)
+        {
+            Pony pony = Ponies(player).Find(obj => obj.BuildingID == (int)data["buildingID"] && obj.SlotID == (int)data["slotID"]);
+            if (pony == null || PonyBusy(pony))
+            {
+                return null;
+            }
+            player.Ponies.Remove(pony);
+            player.Money += PonySaleMoney(pony);
+            return WithPlayer(player, new JObject { ["uniqueId"] = pony.BuildingID, ["slot"] = pony.SlotID });
+        }
+
+        private bool PonyBusy(Pony pony)
+        {
+            return pony.RecipeID > 0 || pony.RideEnds > now();
+        }
+
+        private int PonySaleMoney(Pony pony)
+        {
+            return (int)config.Data["ponySaleMoney"].First(obj => (int)obj["ponyID"] == pony.PonyID)["money"];
         }
 
         /// <summary>

@@ -75,6 +75,8 @@ namespace GameServer
         public int FeedDuration;
         public int CustomerID;
         public long RideEnds;
+        /// <summary>The skin it wears; 0: its own look.</summary>
+        public int Skin;
     }
 
     /// <summary>A customer of the pony board, there from ArrivesAt; on tour until Returns.</summary>
@@ -277,7 +279,7 @@ namespace GameServer
                     ["buildingId"] = pony.BuildingID,
                     ["slotId"] = pony.SlotID,
                     ["name"] = pony.Name,
-                    ["skin"] = 0,
+                    ["skin"] = pony.Skin,
                     ["energy"] = pony.Energy,
                     ["return"] = riding ? pony.RideEnds - now() : 0,
                     ["recipe"] = pony.RecipeID,
