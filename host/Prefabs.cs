@@ -65,6 +65,14 @@ namespace Host
 				{
 					Fill(script, "AnimalSpawnPoints", 5);
 				}
+				else if (script is BuildingLibrary)
+				{
+					// A sphere and the four stars for each of the three levels.
+					foreach (string field in new[] { "Spheres", "WoodStars", "BronzeStars", "SilverStars", "GoldStars" })
+					{
+						Fill(script, field, 3);
+					}
+				}
 				else if (script is BuildingPonyStable)
 				{
 					Fill(script, "PonyStableSpawnPoints", 4);

@@ -20,7 +20,8 @@ namespace GameServer
             JObject file = config.Data;
             JObject reply = new JObject();
             foreach (string key in new[] { "items", "recipes", "decorations", "truckPrices", "obstacles", "ruins",
-                "clickAllPinsCost", "moneyPerCoin", "marketFee", "paymentConfig", "coinsPackages", "vassals", "npcs" })
+                "clickAllPinsCost", "moneyPerCoin", "marketFee", "paymentConfig", "coinsPackages", "vassals", "npcs",
+                "libraryPagesConfig", "libraryItemsConfig" })
             {
                 reply[key] = file[key].DeepClone();
             }
