@@ -33,6 +33,7 @@ namespace Host
 			{ 61, typeof(BuildingDecoration) },
 			{ 186, typeof(BuildingNightTime) },
 			{ 212, typeof(BuildingTavern) },
+			{ 230, typeof(BuildingMarketplace) },
 			{ 254, typeof(BuildingLibrary) },
 			{ 262, typeof(BuildingPonyStable) },
 		};

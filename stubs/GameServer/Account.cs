@@ -8,8 +8,8 @@ namespace GameServer
     {
         /// <summary>
         /// The status the game polls: unread mails, open friend invites, friend hearts, the
-        /// player's servants (an absent key would clear them), the achievements newly reached and
-        /// the player block.
+        /// marketplaces with money or a delivered wish waiting, the player's servants (an absent
+        /// key would clear them), the achievements newly reached and the player block.
         /// </summary>
         [Request("user__getUserStatusUpdate")]
         private JObject GetUserStatusUpdate(Player player, JObject data)
@@ -21,6 +21,7 @@ namespace GameServer
                 ["friendpoints"] = player.Hearts,
                 ["vassals"] = VassalList(player)
             };
+            AddMarketStatus(player, reply);
             AddNewAchievements(player, reply);
             AddTavernStatus(player, reply);
             AddNightStatus(player, reply);

@@ -52,6 +52,7 @@ namespace GameServer
             AddDataFriends();
             AddDataMessages();
             AddGiftEvent();
+            AddDataMarkets();
 
             handlers = new Dictionary<string, Func<Player, JObject, JObject>>();
             foreach (MethodInfo method in typeof(Server).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic))
