@@ -87,9 +87,14 @@ public class TavernTests
     }
 
     [Fact]
-    public void TheTavernsLotOffersItFromItsLevelOn()
+    public void TheTavernsLotSellsItFromItsLevelOn()
     {
         Assert.Contains("[GUITavernLevelTooLow]", Player.Play("tap BuildingLot_212", "show"));
-        Assert.Contains("labelCost: 1,000", StartTests.Window(As("ben-device", "tap BuildingLot_212", "show"), "GUITavernBuy"));
+        string screen = As("ben-device", "tap BuildingLot_212", "show", "click GUITavernBuy.Buy", "tap Building_212(Clone)", "show");
+        Assert.Contains("labelCost: 1,000", StartTests.Window(Shown(screen, 2), "GUITavernBuy"));
+        // Bought, the tavern stands on its lot and its guests come.
+        Assert.Contains("labelMoney: 200", StartTests.Window(Shown(screen), "GUIActionBar"));
+        Assert.Contains("icon (sprite): Icon_50", StartTests.Window(Shown(screen), "GUIRingMenuTavern"));
+        Assert.DoesNotContain("BuildingLot_212", Shown(screen));
     }
 }
