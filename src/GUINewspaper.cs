@@ -103,7 +103,7 @@ public class GUINewspaper : GUIBase {
             maxPages = 1;
             StartCoroutine(RefreshPage(null));
 		}
-		inputPage.Initialize(new EventDelegate(this, "OnChangePage"), currentPage, maxPages);
+		inputPage.Initialize(new EventDelegate(this, "OnChangePage"), currentPage, maxPages, 1);
 	}
 
 	/// <summary>
@@ -302,7 +302,7 @@ public class GUINewspaper : GUIBase {
         if (NewspaperManager.Instance.News != null && NewspaperManager.Instance.News[currentPage - 1] != null) {
 			currentPage = (currentPage == maxPages ? 1 : currentPage + 1);
 			// Re-initialized so the page input shows the advanced page.
-			inputPage.Initialize(new EventDelegate(this, "OnChangePage"), currentPage, maxPages);
+			inputPage.Initialize(new EventDelegate(this, "OnChangePage"), currentPage, maxPages, 1);
             StartCoroutine(RefreshPage(NewspaperManager.Instance.News[(currentPage - 1)]));
         } else {
             StartCoroutine(RefreshPage(null));

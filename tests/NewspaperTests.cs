@@ -13,6 +13,8 @@ public class NewspaperTests
         Assert.Contains("BuildingNewspaper  BuildingNewspaper  (badge)", TavernTests.Shown(screen, 4));
         string first = StartTests.Window(TavernTests.Shown(screen, 3), "GUINewspaper");
         Assert.Contains("header01: [434343]Harvest festival[-]", first);
+        // Pages count from 1: there is none before the first.
+        Assert.Contains("buttonBackwards (button): disabled", first);
         Assert.Contains("labelRewardAmount: 100", first);
         // Collected, the paper turns to its next page.
         string second = TavernTests.Shown(screen, 2);
