@@ -148,6 +148,14 @@ public static class NetworkRequests
         NetworkManager.AddRequest("user__claimDailyLoginBonus", Table(), NetworkCallbacks.ClaimDailyLoginBonusCallback);
     }
 
+    /// <summary>
+    /// The tutorial step the player has read; the reply names the next one (0 once the tutorial is over).
+    /// </summary>
+    public static void FinishTutorialStep(int step)
+    {
+        NetworkManager.AddRequest("user__finishTutorialStep", Table("step", step), NetworkCallbacks.GetTutorialStepCallback);
+    }
+
     public static void GetAchievements()
     {
         NetworkManager.AddRequest("user__getAchievements", Table(), NetworkCallbacks.GetAchievementsCallback);

@@ -1,7 +1,7 @@
 /// <summary>
 /// Follows the tutorial step the server sends. Step 0 means no tutorial is running. Every other
 /// step opens its popup, where the tutorial character explains the step; after Continue a short
-/// hint for the step stays on screen until the server sends the next step.
+/// hint for the step stays on screen until the server, told the step is read, sends the next one.
 /// </summary>
 public static class TutorialManager
 {
@@ -41,11 +41,12 @@ public static class TutorialManager
     }
 
     /// <summary>
-    /// Closes the step's popup and leaves its hint on screen.
+    /// Closes the step's popup, leaves its hint on screen and moves the tutorial on.
     /// </summary>
     public static void ClosePopup()
     {
         GameManager.GetGUIElement<GUITutorialScreen>().Close();
         GameManager.GetGUIElement<GUITutorialInfo>().Initialize(TranslationManager.GetTranslation("tutorial_" + tutorialStep + "_info"));
+        NetworkRequests.FinishTutorialStep(tutorialStep);
     }
 }

@@ -187,6 +187,7 @@ namespace GameServer
             player.Avatar = entry.Avatar;
             player.Quests = entry.Quests;
             player.Tasks = entry.Tasks;
+            player.Tutorial = entry.Tutorial;
             AddStructures(player, entry.Structures, now);
             foreach (ItemAmount item in entry.Items)
             {

@@ -1,5 +1,5 @@
 // Part of the stand-in for the game's server: the profile (stats, name, avatar, privacy), the
-// achievements, the highscore and the tutorial.
+// achievements, the level-up's unlocks, the tutorial and the highscore.
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -25,6 +25,8 @@ namespace GameServer
     {
         public int Quests;
         public int Tasks;
+        /// <summary>The tutorial step; 0 (done) unless the entry names one.</summary>
+        public int Tutorial;
     }
 
     public partial class Player
@@ -281,6 +283,24 @@ namespace GameServer
             }
             reply["unlocks"] = new JObject { ["items"] = items, ["buildings"] = buildings, ["animals"] = animals };
             reply["levelUpItems"] = new JArray();
+        }
+
+        #endregion
+
+        #region Tutorial
+
+        /// <summary>
+        /// The step the game has shown is done: the player keeps the next one, or 0 after the last
+        /// of the data file's steps. Another step than the kept one changes nothing.
+        /// </summary>
+        [Request("user__finishTutorialStep")]
+        private JObject FinishTutorialStep(Player player, JObject data)
+        {
+            if ((int)data["step"] == player.Tutorial && player.Tutorial > 0)
+            {
+                player.Tutorial = player.Tutorial < (int)config.Data["tutorialSteps"] ? player.Tutorial + 1 : 0;
+            }
+            return new JObject { ["tutorial"] = player.Tutorial };
         }
 
         #endregion
