@@ -85,11 +85,13 @@ public class ProfileTests
     }
 
     [Fact]
-    public void TheHighscoreRanksAllPlayersPageByPageAndJumpsToTheOwnRank()
+    public void TheHighscoreRanksAllPlayersPageByPageAndFindsTheOwnRankAndASearchedName()
     {
         string screen = Player.Play(
             "click GUIActionBar.OnClickProfile", "click GUIProfileMenu.OnClickHighscore", "show",
-            "click GUIProfileHighscore.ToggleCustomers", "show", "click GUIProfileHighscore.OnClickJump", "show");
+            "click GUIProfileHighscore.ToggleCustomers", "show", "click GUIProfileHighscore.OnClickJump", "show",
+            "click GUIProfileHighscore.TogglePoints", "click GUIProfileHighscore.OnClickSearch", "type GUISearchMenu.InputField Ben",
+            "click GUISearchMenu.SearchPlayer", "click GUISearchMenuItem.OnClick", "show");
 
         string points = StartTests.Window(Shown(screen, 0), "GUIProfileMenu");
         Assert.Contains("labelRank: 1\n  labelName: Dora\n  labelPoints: 11 (1,799)", points);
@@ -102,6 +104,10 @@ public class ProfileTests
         Assert.Contains("labelRank: 5\n  labelName: Farmer1\n  labelPoints: 1 (0)", own);
         Assert.Contains("labelPlayerName: Farmer1", own);
         Assert.Contains("label: 2\n", own);
+        string searched = StartTests.Window(Shown(screen, 3), "GUIProfileMenu");
+        Assert.Contains("labelRank: 3\n  labelName: Ben", searched);
+        Assert.Contains("labelPlayerName: Ben", searched);
+        Assert.Contains("togglePoints (toggle): on", searched);
     }
 
     [Fact]
