@@ -34,9 +34,14 @@ public static class TutorialManager
                 TranslationManager.GetTranslation("tutorial_" + tutorialStep + "_desc"),
                 TranslationManager.GetTranslation("tutorial_head"));
         }
-        else if (wasActive)
+        else
         {
-            MobileAppTrackingManager.TriggerEventTutorialFinished();
+            // A player without a tutorial (one switched to) sees no step's popup.
+            GameManager.GetGUIElement<GUITutorialScreen>().Close();
+            if (wasActive)
+            {
+                MobileAppTrackingManager.TriggerEventTutorialFinished();
+            }
         }
     }
 

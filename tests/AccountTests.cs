@@ -18,6 +18,7 @@ public class AccountTests
         Assert.Contains("labelMoney: 8,000", anna);
         Assert.Contains("labelName: Anna", anna);
         Assert.DoesNotContain("[GUIChangeAccount]", screen);
+        Assert.DoesNotContain("[GUITutorialScreen]", screen.Substring(0, screen.LastIndexOf("== windows")));
         string back = StartTests.Window(screen.Substring(screen.LastIndexOf("== windows")), "GUIActionBar");
         Assert.Contains("labelMoney: 500", back);
         Assert.Contains("labelName: Farmer1", back);
