@@ -33,6 +33,7 @@ namespace Host
 			{ 61, typeof(BuildingDecoration) },
 			{ 186, typeof(BuildingNightTime) },
 			{ 212, typeof(BuildingTavern) },
+			{ 219, typeof(BuildingGuild) },
 			{ 230, typeof(BuildingMarketplace) },
 			{ 254, typeof(BuildingLibrary) },
 			{ 262, typeof(BuildingPonyStable) },
@@ -216,6 +217,72 @@ namespace Host
 					}
 				}
 			}
+		}
+
+		/// <summary>
+		/// The guild windows' nesting: each tab's view of the guild window sits in the container the
+		/// tab shows, and the tab row holds a tab sprite and its icon for each view; the language
+		/// list of founding and settings sits in its drop-down.
+		/// </summary>
+		public static void GuildWindow(Component window)
+		{
+			if (!(window is GUIGuild))
+			{
+				Nest(window, "spriteDropDownMenu", "scrollviewLanguages", "gridLanguages");
+				return;
+			}
+			string[][] tabs =
+			{
+				new[] { "containerMain", "main", "TabMain" }, new[] { "containerContests", "contests", "TabContest" },
+				new[] { "containerRanks", "ranks", "TabRanks" }, new[] { "containerMessages", "messages", "TabMessages" },
+				new[] { "containerStoreRoom", "storageRoom", "TabStoreRoom" }, new[] { "containerRewards", "rewards", "TabRewards" },
+				new[] { "containerCreateGuild", "createGuild", null },
+			};
+			foreach (string[] tab in tabs)
+			{
+				Nest(window, tab[0], tab[1]);
+				if (tab[2] != null)
+				{
+					UISprite sprite = new GameObject(tab[2]).AddComponent<UISprite>();
+					sprite.transform.SetParent(window.transform, false);
+					((List<UISprite>)Field(window, "tabContainer")).Add(sprite);
+					UISprite icon = new GameObject(tab[2] + "Icon").AddComponent<UISprite>();
+					icon.transform.SetParent(sprite.transform, false);
+					((List<UISprite>)Field(window, "tabIcon")).Add(icon);
+				}
+			}
+			// The main view's panels: a member's info, the target choice, the running target, the running buff.
+			Component main = (Component)Field(window, "main");
+			Nest(main, "containerMemberInfo", "labelMemberName", "labelMemberLevel", "labelMemberKudos", "labelMemberRole",
+				"labelActivity", "labelContestItemAmount", "spriteMemberPortrait", "spriteContestIcon", "spriteForbiddenIcon",
+				"spriteMemberRank", "buttonChangeRank", "buttonVisit", "buttonWriteMessage");
+			Nest(main, "containerDonationTargetsSetup", "scrollViewDonationTarget", "gridDonationTargets", "labelTimeBonusSelectedTarget",
+				"labelTimeSelectedTargetTime", "labelDonationsSelectedTargetBonus", "spriteDonationBonus", "buttonStartDonationTarget",
+				"donationTargetScrollViewCenterHelper");
+			Nest(main, "containerDonationEvent", "labelCurrentDonationTarget", "labelTimeBonusProgressTarget", "labelTimeProgressTargetTimeA",
+				"labelTimeProgressTargetTimeB", "labelCurrentDonationEventBonus", "spriteDonationProgressBonus", "spriteDonationTargetCurrency",
+				"spriteDonationProgressbar", "labelDonationProgress", "labelTimerCurrentDonationEvent", "buttonAbortDonationTarget", "buttonStartBuff");
+			Nest(main, "containerDonationCurrentBonus", "labelCurrentBuff", "spriteCurrentDonationBonus", "labelTimerCurrentGuildBuff");
+		}
+
+		/// <summary>Puts the parts held in some fields of the window into the part held in another.</summary>
+		private static void Nest(Component window, string parentField, params string[] childFields)
+		{
+			foreach (string childField in childFields)
+			{
+				FieldPart(window, childField).SetParent(FieldPart(window, parentField), false);
+			}
+		}
+
+		private static Transform FieldPart(Component window, string field)
+		{
+			object part = Field(window, field);
+			return part is GameObject gameObject ? gameObject.transform : ((Component)part).transform;
+		}
+
+		private static object Field(Component component, string name)
+		{
+			return component.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(component);
 		}
 
 		/// <summary>An ambient animal turns toward where it goes and has a sound for a tap.</summary>

@@ -387,6 +387,7 @@ public class GameManager : MonoBehaviour
 		}
 
 		MobileAppTrackingManager.Initialize();
+		GuildManager.SendGuildUpdateRequests();
 		GuildManager.OnFinishedLoading();
 	}
 

@@ -307,8 +307,9 @@ public class GuildManager : MonoBehaviour
 		}
 		NetworkRequests.GetGuildCreationCost();
 		NetworkRequests.GetGuildDonationKudosRate();
-		NetworkRequests.GetGuildInfo(false);
+		// The targets come before the guild: the guild's reply shows its target from them.
 		NetworkRequests.GetGuildDonationTargets();
+		NetworkRequests.GetGuildInfo(false);
 		NetworkRequests.GetGuildAchievements();
 		if (GuildManager.Instance.guildFeatureEnabled && BuildingManager.Buildings.Find((Building obj) => obj.Data.Name == "guild") != null)
 		{
