@@ -28,6 +28,7 @@ namespace GameServer
             AddNewspaper(player, reply);
             reply["periodicEvents"] = Campaigns(player);
             AddOfferStatus(player, reply);
+            reply["tasks"] = TaskList(player);
             return WithPlayer(player, reply);
         }
 

@@ -55,7 +55,7 @@ namespace GameServer
             {
                 ["lt"] = player.LoginTime,
                 ["data"] = FarmOverview(player),
-                ["tasks"] = new JArray(),
+                ["tasks"] = TaskList(player),
                 ["trucks"] = Trucks(player),
                 ["quests"] = Quests(player),
                 ["nextSlotPrice"] = player.NextCustomerSlotPrice,

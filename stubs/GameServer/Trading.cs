@@ -146,6 +146,7 @@ namespace GameServer
                 changes.Add(ItemChange(player, item.ItemID, -item.Amount));
             }
             truck.Money += customer.Money;
+            player.Quests++;
             truck.TripTime = config.Trading.TruckTime;
             truck.ReturnsAt = now() + truck.TripTime;
             ReplaceCustomer(player, customer);
