@@ -82,6 +82,7 @@ public class TaskManager : MonoBehaviour
         else
         {
             Tasks = null;
+            Characters?.ForEach(obj => { if (obj != null) Destroy(obj.gameObject); });
             Characters = null;
             instance.interfaceTaskElements.ForEach(obj => obj.Initialize(null));
         }
