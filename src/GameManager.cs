@@ -492,6 +492,10 @@ public class GameManager : MonoBehaviour
 	{
 		int difference = coins - Player.Coins;
 		Player.Coins = coins;
+		if (difference < 0)
+		{
+			EventManager.CheckForCashbackEvent(-difference);
+		}
 		ShowFlyingDisplay(LastSelectedTransform, difference, "Diamant", ObjectInfoDisplayManager.FlyingDisplayType.Diamonds);
 		UpdateUserStatus();
 	}

@@ -1,4 +1,4 @@
-// Part of the stand-in for the game's server: events and story quests.
+// Part of the stand-in for the game's server: story quests.
 using System;
 using Newtonsoft.Json.Linq;
 
@@ -6,16 +6,7 @@ namespace GameServer
 {
     public partial class Server
     {
-        #region Events and quests
-
-        /// <summary>
-        /// Events running: none.
-        /// </summary>
-        [Request("event__getEvents")]
-        private JObject GetEvents(Player player, JObject data)
-        {
-            return new JObject { ["events"] = new JArray() };
-        }
+        #region Quests
 
         [Request("quest__getStoryQuestOverview")]
         private JObject GetStoryQuestOverview(Player player, JObject data)

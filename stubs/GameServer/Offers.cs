@@ -143,13 +143,15 @@ namespace GameServer
 
         /// <summary>
         /// The status keys of the offers, events and promotions: a payment bonus choice still
-        /// open, the running calendar, the login bonus when due, the news and the app promoted.
+        /// open, the running calendar, the login bonus when due, the news and the app promoted,
+        /// the events.
         /// </summary>
         private void AddOfferStatus(Player player, JObject reply)
         {
             AddPaymentBonus(player, 0, reply);
             AddCalendarStatus(reply);
             AddNewsStatus(reply);
+            AddEventStatus(player, reply);
             if (LoginBonusDue(player))
             {
                 reply["loginbonus"] = true;

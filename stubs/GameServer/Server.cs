@@ -85,7 +85,9 @@ namespace GameServer
             }
             else if (handlers.TryGetValue(function, out handler) && player != null)
             {
+                int coins = player.Coins;
                 reply = handler(player, data);
+                CountDiamondsSpent(player, coins);
             }
             return Compress((reply ?? Error()).ToString(Formatting.None));
         }
