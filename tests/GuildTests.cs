@@ -3,9 +3,9 @@ using Xunit;
 
 /// <summary>
 /// Guilds: Anna and the other players of the data file tap their guild building. The data file's
-/// guilds: Green Valley (Ben leads, Clara deputy; full), Night Owls (Dora; invite-only, has invited
-/// Anna, Finn applied) and Sunflower Club (Emil; open, with a storeroom, a board and a log), all
-/// three in the running contest season.
+/// guilds: Green Valley (Ben leads, Emil deputy; full; has invited Finn), Night Owls (Dora;
+/// invite-only; has invited Finn, and Finn applied) and Sunflower Club (Clara; open, with a
+/// storeroom, a board and a log), all three in the running contest season.
 /// </summary>
 public class GuildTests
 {
@@ -58,5 +58,145 @@ public class GuildTests
         Assert.Contains("[GUINotEnoughCurrency]", finn[2]);
         Assert.Contains("labelMoney: 1,000", StartTests.Window(finn[2], "GUIActionBar"));
         Assert.DoesNotContain("createGuild_success", finn[2]);
+    }
+
+    [Fact]
+    public void AnnaPagesThroughTheGuildsAndJoinsAnOpenOne()
+    {
+        string[] shows = Player.Play(true, Guild("anna-device",
+            "click GUIGuildCreateGuild.OnClickPageForward", "show", "click GUIGuildCreateGuild.OnClickPageBackward",
+            "type GUIGuildCreateGuild.inputSearch su", "click GUIGuildCreateGuild.OnClickSearch", "show", "click PopupManager.ClosePopup",
+            "type GUIGuildCreateGuild.inputSearch sun", "click GUIGuildCreateGuild.OnClickSearch", "click GUIGuildCreateGuildElement.OnClick",
+            "click GUIGuildCreateGuild.OnClickJoinGuild", "show", "click GUIGuildApplyInvite.OnClickInviteApply", "show")).Split("== windows");
+
+        // Two guilds a page, the most guild points first: Night Owls (40) on the second page.
+        string second = StartTests.Window(shows[1], "GUIGuild");
+        Assert.Contains("labelName: Night Owls\n  labelRank: 3\n  spriteLocked (sprite): Locked", second);
+        Assert.Contains("label: 2/2", second);
+        Assert.DoesNotContain("Sunflower Club", second);
+        Assert.Contains("[Popup] guildSearch_toShort", shows[2]);
+        Assert.Contains("labelButtonInviteApply: JoinGuild", StartTests.Window(shows[3], "GUIGuildApplyInvite"));
+        string joined = StartTests.Window(shows[4], "GUIGuild");
+        Assert.Contains("labelHeader: Sunflower Club", joined);
+        Assert.Contains("labelHeadline: Anna\n  labelLevel: 10\n  labelRole: windowGuild_memberRoleJunior", joined);
+        Assert.Contains("[Popup] createGuild_memberSuccess", shows[4]);
+    }
+
+    [Fact]
+    public void AnInviteOnlyGuildTakesAnApplicationByMailAndAnInvitationFromTheMailJoinsAGuildWithRoom()
+    {
+        string applied = Last(Player.Play(true, Guild("anna-device",
+            "click GUIGuildCreateGuild.OnClickPageForward", "click GUIGuildCreateGuildElement.OnClick", "click GUIGuildCreateGuild.OnClickJoinGuild",
+            "click GUIGuildApplyInvite.OnClickInviteApply", "show")));
+        Assert.Contains("MessageLabelPlayerName: Dora", StartTests.Window(applied, "GUIMessageMenu"));
+        Assert.DoesNotContain("[GUIGuild]", applied);
+
+        // Finn's mail: Green Valley's invitation (full by now), then Night Owls'.
+        string[] shows = Player.Play(true, "type GUIDeveloperStart.inputSSID finn-device", "click GUIDeveloperStart.OnStart",
+            "click GUIActionBar.OnClickMessages", "click GUIMessageMenuElement#1.OnClick", "show", "click GUIPlayerMessage.OnClickAcceptInvitation", "show",
+            "click PopupManager.ClosePopup", "click GUIMessageMenuElement.OnClick", "show", "click GUIPlayerMessage.OnClickAcceptInvitation",
+            "click PopupManager.ClosePopup", "tap Building_219(Clone)", "click GUIGuildIntroduction.StartGuild", "show").Split("== windows");
+        Assert.Contains("labelSubject: Invitation to Green Valley", StartTests.Window(shows[1], "GUIPlayerMessage"));
+        Assert.Contains("[Popup] joinGuild_invitationErrorMemberLimit", shows[2]);
+        string invitation = StartTests.Window(shows[3], "GUIPlayerMessage");
+        Assert.Contains("labelSubject: Invitation to Night Owls", invitation);
+        Assert.Contains("buttonAcceptInvitation (button): enabled", invitation);
+        string guild = StartTests.Window(shows[4], "GUIGuild");
+        Assert.Contains("labelHeader: Night Owls", guild);
+        Assert.Contains("labelHeadline: Finn\n  labelLevel: 1\n  labelRole: windowGuild_memberRoleJunior", guild);
+    }
+
+    [Fact]
+    public void BenMakesHisDeputyAMemberAndThenFiresHim()
+    {
+        string[] shows = Player.Play(true, Guild("ben-device",
+            "click GUIGuildMemberElement#1.OnClickElement", "click GUIGuildMain.OnClickChangeMemberState", "click GUIGuildChangeMemberState.OnClickMember", "show",
+            "click GUIGuildChangeMemberState.ConfirmRoleChange", "show",
+            "click GUIGuildMemberElement#1.OnClickElement", "click GUIGuildMain.OnClickChangeMemberState", "click GUIGuildChangeMemberState.OnClickFireMember",
+            "click GUIGuildChangeMemberState.ConfirmFireMember", "show")).Split("== windows");
+
+        Assert.Contains("[Popup] windowGuild_confirmChangeState", shows[1]);
+        Assert.Contains("labelHeadline: Emil\n  labelLevel: 1\n  labelRole: windowGuild_memberRoleMember", StartTests.Window(shows[2], "GUIGuild"));
+        string fired = StartTests.Window(shows[3], "GUIGuild");
+        Assert.DoesNotContain("Emil", fired);
+        Assert.Contains("labelHeadline: windowGuild_memberSearchHeadline", fired);
+    }
+
+    [Fact]
+    public void OnlyTheLeaderChangesADeputyAndAJuniorSeesNoSettingsNorInvitations()
+    {
+        string deputy = StartTests.Window(Last(Player.Play(true, Guild("emil-device",
+            "click GUIGuildMemberElement.OnClickElement", "click GUIGuildMain.OnClickChangeMemberState", "show"))), "GUIGuildChangeMemberState");
+        Assert.Contains("labelFireMember: windowGuild_fireMember", deputy);
+        foreach (string role in new[] { "Leader", "Deputy", "Member", "Junior" })
+        {
+            Assert.Contains("button" + role + " (button): disabled", deputy);
+        }
+        Assert.DoesNotContain("buttonFireMember", deputy);
+
+        string junior = StartTests.Window(Last(Player.Play(true, Guild("anna-device",
+            "type GUIGuildCreateGuild.inputSearch sun", "click GUIGuildCreateGuild.OnClickSearch", "click GUIGuildCreateGuildElement.OnClick",
+            "click GUIGuildCreateGuild.OnClickJoinGuild", "click GUIGuildApplyInvite.OnClickInviteApply", "show"))), "GUIGuild");
+        Assert.Contains("labelHeader: Sunflower Club", junior);
+        Assert.DoesNotContain("buttonSettings", junior);
+        Assert.DoesNotContain("windowGuild_memberSearchHeadline", junior);
+    }
+
+    [Fact]
+    public void TheLeaderSavesTheSettingsAndBuysAMemberSlotFromTheGuildsCash()
+    {
+        string[] shows = Player.Play(true, Guild("ben-device",
+            "click GUIGuildMain.OnClickSettings", "type GUIGuildSlogan.inputGuildSlogan Sun and seeds", "type GUIGuildSlogan.inputLevel 4",
+            "click GUIGuildSlogan.toggleInviteOnly", "click GUIGuildSlogan.OnClickSelectLanguage", "click GUICreateGuildLanguageElement#7.OnClickElement",
+            "click GUIGuildSlogan.OnClickSave", "click GUIGuildMain.OnClickSettings", "show", "click GUIGuildSlogan.Close",
+            "click GUIGuildMemberElement#2.OnClickElement", "click GUIAddGuildMemberSlot.OnClickBuy", "show",
+            "click PopupManager.ClosePopup", "click GUIGuildMemberElement#3.OnClickElement", "click GUIAddGuildMemberSlot.OnClickBuy", "show")).Split("== windows");
+
+        string settings = StartTests.Window(shows[1], "GUIGuildSlogan");
+        Assert.Contains("label: Sun and seeds", settings);
+        Assert.Contains("label: 4", settings);
+        Assert.Contains("labelLanguage: German", settings);
+        Assert.Contains("toggleInviteOnly (toggle): on", settings);
+        // Green Valley has 1,200 money and 10 diamonds: the diamond slot (20) is too dear, the money slot (500) is bought.
+        Assert.Contains("[Popup] guild_outOfPremium", shows[2]);
+        string bought = StartTests.Window(shows[3], "GUIGuild");
+        Assert.Contains("labelGuildMoney: 700", bought);
+        Assert.Contains("labelHeadline: windowGuild_memberSearchHeadline", bought);
+        Assert.Contains("labelValue: 1,500", bought);
+    }
+
+    [Fact]
+    public void AFoundedGuildInvitesAPlayerWithoutGuildAndTheLeaderAloneDeletesIt()
+    {
+        string[] shows = Player.Play(true, Guild("anna-device",
+            "click GUIGuildCreateGuild.OnClickCreateGuild", "type GUICreateGuild.inputGuildName Acorn Farmers", "click GUICreateGuild.OnClickFoundForMoney",
+            "click GUICreateGuild.Close", "click PopupManager.ClosePopup",
+            "click GUIGuildMemberElement#1.OnClickElement", "type GUISearchMenu.InputField Ben", "click GUISearchMenu.SearchPlayer",
+            "click GUISearchMenuItem.OnClick", "click GUIGuildApplyInvite.OnClickInviteApply", "show", "click PopupManager.ClosePopup",
+            "type GUISearchMenu.InputField Finn", "click GUISearchMenu.SearchPlayer", "click GUISearchMenuItem.OnClick",
+            "click GUIGuildApplyInvite.OnClickInviteApply", "show", "click PopupManager.ClosePopup", "click GUISearchMenu.OnClickClose",
+            "tap Building_219(Clone)", "click GUIGuildMemberElement.OnClickElement", "click GUIGuildMain.OnClickChangeMemberState",
+            "click GUIGuildChangeMemberState.OnClickFireMember", "show", "click GUIGuildChangeMemberState.ConfirmFireMember", "show")).Split("== windows");
+
+        Assert.Contains("[Popup] invitToGuild_errorPlayerAlreadyInGuild", shows[1]);
+        Assert.Contains("[Popup] inviteToGuild_success", shows[2]);
+        Assert.Contains("[Popup] windowGuild_confirmDeleteGuild", shows[3]);
+        Assert.Contains("[Popup] deleteGuild_success", shows[4]);
+    }
+
+    [Fact]
+    public void ALeaderTakesInAnApplicantFromHisMailUntilTheGuildIsFull()
+    {
+        string[] shows = Player.Play(true, "type GUIDeveloperStart.inputSSID dora-device", "click GUIDeveloperStart.OnStart",
+            "click GUIActionBar.OnClickMessages", "click GUIMessageMenuElement.OnClick", "show", "click GUIPlayerMessage.OnClickAcceptApplication",
+            "click PopupManager.ClosePopup", "tap Building_219(Clone)", "click GUIGuildIntroduction.StartGuild", "show").Split("== windows");
+
+        string application = StartTests.Window(shows[1], "GUIPlayerMessage");
+        Assert.Contains("labelPlayer: Finn", application);
+        Assert.Contains("labelSubject: Application to Night Owls", application);
+        string guild = StartTests.Window(shows[2], "GUIGuild");
+        Assert.Contains("labelHeadline: Finn\n  labelLevel: 1\n  labelRole: windowGuild_memberRoleJunior", guild);
+        // Night Owls holds two: no place is left to invite to.
+        Assert.DoesNotContain("windowGuild_memberSearchHeadline", guild);
     }
 }

@@ -11,18 +11,47 @@ namespace GameServer
     {
         private Guilds guildData;
 
-        /// <summary>The guilds, made from the data file at the first guild request; a season that is over ends first.</summary>
+        /// <summary>The guilds; a season that is over ends first.</summary>
         private Guilds Guilds
         {
             get
             {
-                if (guildData == null)
-                {
-                    guildData = new Guilds(config, now);
-                }
                 guildData.EndSeasons();
                 return guildData;
             }
+        }
+
+        /// <summary>The guilds of the data file; their applications and invitations arrive by mail.</summary>
+        private void AddDataGuilds()
+        {
+            guildData = new Guilds(config, now);
+            foreach (DataGuildEntry entry in config.Data["guilds"].ToObject<List<DataGuildEntry>>())
+            {
+                Guild guild = guildData.Find(entry.ID);
+                entry.Applicants.ForEach(userID => Apply(guild, PlayerByID(userID)));
+                entry.Invited.ForEach(userID => Invite(guild, PlayerByID(guild.Members.Find(obj => obj.Role == 1).UserID), PlayerByID(userID)));
+            }
+        }
+
+        /// <summary>An application goes by mail from the applicant to the guild's leader and deputies.</summary>
+        private void Apply(Guild guild, Player applicant)
+        {
+            GuildRequest application = new GuildRequest { GuildID = guild.ID, UserID = applicant.ID };
+            foreach (GuildMember leader in guild.Members.Where(obj => obj.Role <= 2))
+            {
+                Post(applicant, PlayerByID(leader.UserID), "new_guild_application_header|" + guild.Name, config.Guild.ApplicationText);
+                application.MailIDs.Add(mails[mails.Count - 1].ID);
+            }
+            application.ID = application.MailIDs[0];
+            guildData.Applications.Add(application);
+        }
+
+        /// <summary>An invitation goes by mail from the inviting member to the player.</summary>
+        private void Invite(Guild guild, Player from, Player invited)
+        {
+            Post(from, invited, "new_guild_invitation_header|" + guild.Name, config.Guild.InvitationText);
+            int mailID = mails[mails.Count - 1].ID;
+            guildData.Invitations.Add(new GuildRequest { ID = mailID, GuildID = guild.ID, UserID = invited.ID, MailIDs = { mailID } });
         }
 
         private static JObject Warning(string warning)
@@ -241,7 +270,7 @@ namespace GameServer
                 {
                     return Warning("invite already exists");
                 }
-                Guilds.Applications.Add(new GuildRequest { ID = Guilds.NextID(), GuildID = guild.ID, UserID = player.ID });
+                Apply(guild, player);
                 JArray leaders = new JArray();
                 foreach (GuildMember leader in guild.Members.Where(obj => obj.Role <= 2))
                 {
@@ -262,11 +291,14 @@ namespace GameServer
             return guild.Members.Count;
         }
 
-        /// <summary>The invited player joins; refused when the guild is full or the invitation is gone.</summary>
+        /// <summary>
+        /// The invited player joins, and the invitation's mail is gone; refused when the guild is full
+        /// or the invitation is gone.
+        /// </summary>
         [Request("guild__acceptGuildInvitation")]
         private JObject AcceptGuildInvitation(Player player, JObject data)
         {
-            GuildRequest invitation = Guilds.Invitations.Find(obj => obj.ID == (int)data["invitationID"] && obj.UserID == player.ID);
+            GuildRequest invitation = Guilds.Invitations.Find(obj => obj.MailIDs.Contains((int)data["invitationID"]) && obj.UserID == player.ID);
             Guild guild = invitation == null ? null : Guilds.Find(invitation.GuildID);
             if (guild == null)
             {
@@ -280,6 +312,7 @@ namespace GameServer
             {
                 return Warning("member limit reached");
             }
+            Delete(player, (int)data["messageID"]);
             return new JObject { ["members"] = Join(guild, player) };
         }
 
@@ -295,7 +328,7 @@ namespace GameServer
             {
                 return NoGuild();
             }
-            GuildRequest application = Guilds.Applications.Find(obj => obj.ID == (int)data["applicationID"] && obj.GuildID == guild.ID);
+            GuildRequest application = Guilds.Applications.Find(obj => obj.MailIDs.Contains((int)data["applicationID"]) && obj.GuildID == guild.ID);
             Player applicant = application == null ? null : PlayerByID(application.UserID);
             if (applicant == null || guild.Member(player.ID).Role > 2 || Guilds.Of(applicant) != null)
             {
@@ -305,6 +338,7 @@ namespace GameServer
             {
                 return Warning("member limit reached");
             }
+            Delete(player, (int)data["applicationID"]);
             return new JObject { ["members"] = Join(guild, applicant) };
         }
 
@@ -341,7 +375,7 @@ namespace GameServer
             {
                 return Warning("invitation limit reached");
             }
-            Guilds.Invitations.Add(new GuildRequest { ID = Guilds.NextID(), GuildID = guild.ID, UserID = invited.ID });
+            Invite(guild, player, invited);
             return new JObject { ["invited"] = invited.ID };
         }
 

@@ -109,6 +109,9 @@ namespace GameServer
 
     public class GuildConfig
     {
+        /// <summary>The text of the mails that bring an invitation and an application.</summary>
+        public string InvitationText;
+        public string ApplicationText;
         public int CreationMoney;
         public int CreationCoins;
         /// <summary>Kudos for each unit of money and coins donated.</summary>
@@ -209,12 +212,16 @@ namespace GameServer
         public int Rank;
     }
 
-    /// <summary>An application to an invite-only guild, or an invitation of a guild to a player.</summary>
+    /// <summary>
+    /// An application to an invite-only guild, or an invitation of a guild to a player. Each comes
+    /// by mail; the request is known by its first mail's id.
+    /// </summary>
     public class GuildRequest
     {
         public int ID;
         public int GuildID;
         public int UserID;
+        public List<int> MailIDs = new List<int>();
     }
 
     public class Guild
@@ -289,7 +296,7 @@ namespace GameServer
         public List<GuildLog> Logs = new List<GuildLog>();
         /// <summary>The contest of the running season the guild takes part in, and its items given.</summary>
         public GuildContestEntry Contest;
-        /// <summary>Players who applied to it, and players it invited.</summary>
+        /// <summary>Players who applied to it, and players its leader invited (Server.AddDataGuilds mails them).</summary>
         public List<int> Applicants = new List<int>();
         public List<int> Invited = new List<int>();
     }
@@ -352,8 +359,6 @@ namespace GameServer
                     entry.Contest.Season = Season;
                     guild.Contests.Add(entry.Contest);
                 }
-                entry.Applicants.ForEach(userID => Applications.Add(new GuildRequest { ID = NextID(), GuildID = guild.ID, UserID = userID }));
-                entry.Invited.ForEach(userID => Invitations.Add(new GuildRequest { ID = NextID(), GuildID = guild.ID, UserID = userID }));
             }
             nextGuildID = Math.Max(nextGuildID, 100);
         }

@@ -53,6 +53,7 @@ namespace GameServer
             AddDataMessages();
             AddGiftEvent();
             AddDataMarkets();
+            AddDataGuilds();
 
             handlers = new Dictionary<string, Func<Player, JObject, JObject>>();
             foreach (MethodInfo method in typeof(Server).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic))

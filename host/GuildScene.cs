@@ -1,0 +1,79 @@
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+namespace Host
+{
+	/// <summary>
+	/// What the prefabs of the guild windows hold beyond their fields: the nesting of their views and
+	/// panels, and the guild window's tab row.
+	/// </summary>
+	public static partial class Scenes
+	{
+		/// <summary>
+		/// The guild windows' nesting: each tab's view of the guild window sits in the container the
+		/// tab shows, and the tab row holds a tab sprite and its icon for each view; the language
+		/// list of founding and settings sits in its drop-down.
+		/// </summary>
+		private static void GuildWindow(Component window)
+		{
+			if (!(window is GUIGuild))
+			{
+				GuildNest(window, "spriteDropDownMenu", "scrollviewLanguages", "gridLanguages");
+				return;
+			}
+			string[][] tabs =
+			{
+				new[] { "containerMain", "main", "TabMain" }, new[] { "containerContests", "contests", "TabContest" },
+				new[] { "containerRanks", "ranks", "TabRanks" }, new[] { "containerMessages", "messages", "TabMessages" },
+				new[] { "containerStoreRoom", "storageRoom", "TabStoreRoom" }, new[] { "containerRewards", "rewards", "TabRewards" },
+				new[] { "containerCreateGuild", "createGuild", null },
+			};
+			foreach (string[] tab in tabs)
+			{
+				GuildNest(window, tab[0], tab[1]);
+				if (tab[2] != null)
+				{
+					UISprite sprite = new GameObject(tab[2]).AddComponent<UISprite>();
+					sprite.transform.SetParent(window.transform, false);
+					((List<UISprite>)GuildField(window, "tabContainer")).Add(sprite);
+					UISprite icon = new GameObject(tab[2] + "Icon").AddComponent<UISprite>();
+					icon.transform.SetParent(sprite.transform, false);
+					((List<UISprite>)GuildField(window, "tabIcon")).Add(icon);
+				}
+			}
+			// The main view's panels: a member's info, the target choice, the running target, the running buff.
+			Component main = (Component)GuildField(window, "main");
+			GuildNest(main, "containerMemberInfo", "labelMemberName", "labelMemberLevel", "labelMemberKudos", "labelMemberRole",
+				"labelActivity", "labelContestItemAmount", "spriteMemberPortrait", "spriteContestIcon", "spriteForbiddenIcon",
+				"spriteMemberRank", "buttonChangeRank", "buttonVisit", "buttonWriteMessage");
+			GuildNest(main, "containerDonationTargetsSetup", "scrollViewDonationTarget", "gridDonationTargets", "labelTimeBonusSelectedTarget",
+				"labelTimeSelectedTargetTime", "labelDonationsSelectedTargetBonus", "spriteDonationBonus", "buttonStartDonationTarget",
+				"donationTargetScrollViewCenterHelper");
+			GuildNest(main, "containerDonationEvent", "labelCurrentDonationTarget", "labelTimeBonusProgressTarget", "labelTimeProgressTargetTimeA",
+				"labelTimeProgressTargetTimeB", "labelCurrentDonationEventBonus", "spriteDonationProgressBonus", "spriteDonationTargetCurrency",
+				"spriteDonationProgressbar", "labelDonationProgress", "labelTimerCurrentDonationEvent", "buttonAbortDonationTarget", "buttonStartBuff");
+			GuildNest(main, "containerDonationCurrentBonus", "labelCurrentBuff", "spriteCurrentDonationBonus", "labelTimerCurrentGuildBuff");
+		}
+
+		/// <summary>Puts the parts held in some fields of the window into the part held in another.</summary>
+		private static void GuildNest(Component window, string parentField, params string[] childFields)
+		{
+			foreach (string childField in childFields)
+			{
+				GuildPart(window, childField).SetParent(GuildPart(window, parentField), false);
+			}
+		}
+
+		private static Transform GuildPart(Component window, string field)
+		{
+			object part = GuildField(window, field);
+			return part is GameObject gameObject ? gameObject.transform : ((Component)part).transform;
+		}
+
+		private static object GuildField(Component component, string name)
+		{
+			return component.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(component);
+		}
+	}
+}
