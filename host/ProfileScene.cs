@@ -25,6 +25,7 @@ namespace Host
 			{ typeof(GUIProfileHighscore), new[] { "togglePoints", "TogglePoints", "toggleCustomers", "ToggleCustomers", "toggleTasks", "ToggleTasks" } },
 			{ typeof(GUIProfileAchievement), new[] { "toggleDisplayNextAchievements", "OnClickToggleDisplay", "toggleDisplayFinishedAchievements", "OnClickToggleDisplay" } },
 			{ typeof(GUIFinishImmediately), new[] { "toggleInstantFinishAll", "ToggleAllowInstantFinishAll" } },
+			{ typeof(GUIStoryQuest), new[] { "toggleActiveQuests", "OnClickToggleActiveQuests" } },
 		};
 
 		private static void ProfileWindows(GameObject uiRoot)

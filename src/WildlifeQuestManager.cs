@@ -250,7 +250,10 @@ public class WildlifeQuestManager : MonoBehaviour {
 		// Pets match on the pair of type and ID, so the same ID may appear under different types.
 		var index = ActualPets.FindIndex( obj => obj.PetType == pet.PetType && obj.ID == pet.ID );
 		if ( index >= 0 && index < ActualPets.Count ) {
-			ActualPets[ index ] = pet;
+			// The pet already in the list is not written again: the callers loop over ActualPets.
+			if ( ActualPets[ index ] != pet ) {
+				ActualPets[ index ] = pet;
+			}
 		} else {
 			ActualPets.Add( pet );
 		}

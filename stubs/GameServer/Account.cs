@@ -26,9 +26,8 @@ namespace GameServer
             AddTavernStatus(player, reply);
             AddNightStatus(player, reply);
             AddNewspaper(player, reply);
-            reply["periodicEvents"] = Campaigns(player);
+            AddQuestStatus(player, reply);
             AddOfferStatus(player, reply);
-            reply["tasks"] = TaskList(player);
             return WithPlayer(player, reply);
         }
 

@@ -46,7 +46,7 @@ namespace GameServer
 
         /// <summary>
         /// The running state of the own farm: productions and animals, storage, tasks, trucks and
-        /// customers, the ship's customer, offers and story quests.
+        /// customers, the ship's customer, offers, story quests and the wildlife quest.
         /// </summary>
         [Request("game__refreshGameState")]
         private JObject RefreshGameState(Player player, JObject data)
@@ -64,7 +64,8 @@ namespace GameServer
             AddStorage(player, reply);
             AddSpecialOffers(player, reply);
             AddAbsenceReward(player, reply);
-            AddStoryQuests(reply);
+            AddStoryQuests(player, reply);
+            AddWildlife(player, reply);
             return reply;
         }
 

@@ -200,6 +200,18 @@ namespace GameServer
             return list;
         }
 
+        /// <summary>
+        /// What the status carries of the customers and quests: the campaigns, the tasks, a story
+        /// quest newly finished and the pets.
+        /// </summary>
+        private void AddQuestStatus(Player player, JObject reply)
+        {
+            reply["periodicEvents"] = Campaigns(player);
+            reply["tasks"] = TaskList(player);
+            AddStoryStatus(player, reply);
+            AddPets(player, reply);
+        }
+
         #endregion
     }
 }
