@@ -1647,9 +1647,13 @@ public static class NetworkRequests
             NetworkCallbacks.UnPinGuildMessageCallback, CancelCheck.Precise);
     }
 
+    /// <summary>
+    /// A page of the guild's log, without the actions the log filter leaves out.
+    /// </summary>
     public static void GetGuildLogs(int page)
     {
-        NetworkManager.AddRequest("guild__getGuildLogs", Table("page", page), NetworkCallbacks.GetGuildLogsCallback);
+        NetworkManager.AddRequest("guild__getGuildLogs", Table("page", page, "filter", GuildManager.LogMessagesFilter),
+            NetworkCallbacks.GetGuildLogsCallback);
     }
 
     public static void GetGuildAchievements()

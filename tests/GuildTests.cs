@@ -199,4 +199,87 @@ public class GuildTests
         // Night Owls holds two: no place is left to invite to.
         Assert.DoesNotContain("windowGuild_memberSearchHeadline", guild);
     }
+
+    [Fact]
+    public void BenSetsADonationTargetReachesItWithADonationAndStartsTheBonus()
+    {
+        string[] shows = Player.Play(true, Guild("ben-device",
+            "click GUIGuildMain.OnClickStartDonationTarget", "show", "click GUIGuildMain.OnClickDonate", "type GUIGuildDonate.inputMoney 1000",
+            "click GUIGuildDonate.OnClickDonate", "show", "click PopupManager.ClosePopup", "click GUIGuildMain.OnClickStartGuildBonus", "show",
+            "wait 60", "show")).Split("== windows");
+
+        string target = StartTests.Window(shows[1], "GUIGuild");
+        Assert.Contains("labelCurrentDonationTarget: Target: 1,000", target);
+        Assert.Contains("labelDonationProgress: 0 / 1,000", target);
+        Assert.Contains("labelTimerCurrentDonationEvent: 00:23:59 left", target);
+        string reached = StartTests.Window(shows[2], "GUIGuild");
+        Assert.Contains("labelDonationProgress: 1,000 / 1,000", reached);
+        Assert.Contains("buttonStartBuff (button): enabled", reached);
+        Assert.Contains("labelGuildMoney: 2,200", reached);
+        Assert.Contains("labelMoney: 200", StartTests.Window(shows[2], "GUIActionBar"));
+        string bonus = StartTests.Window(shows[3], "GUIGuild");
+        Assert.Contains("labelCurrentBuff: +10 % money", bonus);
+        Assert.Contains("labelTimerCurrentGuildBuff: Bonus for 00:01:59", bonus);
+        Assert.DoesNotContain("labelCurrentDonationTarget", bonus);
+        Assert.Contains("labelTimerCurrentGuildBuff: Bonus for 00:01:58", StartTests.Window(shows[4], "GUIGuild"));
+    }
+
+    [Fact]
+    public void DonationsEarnTheKudosRateTooMuchMoneyIsRefusedAndATargetCanBeAborted()
+    {
+        string[] shows = Player.Play(true, Guild("ben-device",
+            "click GUIGuildMain.OnClickDonate", "type GUIGuildDonate.inputMoney 150", "type GUIGuildDonate.inputPremium 3", "show",
+            "type GUIGuildDonate.inputMoney 5000", "type GUIGuildDonate.inputPremium 0", "click GUIGuildDonate.OnClickDonate", "show",
+            "click GUICoinConvertMenu.Close", "tap Building_219(Clone)", "click GUIGuildMain.OnClickStartDonationTarget",
+            "click GUIGuildMain.OnClickAbortDonationTargetEvent", "click GuildManager.ConfirmAbortGuildDonationTarget", "show")).Split("== windows");
+
+        // One kudo a coin, ten a diamond.
+        Assert.Contains("labelKudos: 180", StartTests.Window(shows[1], "GUIGuildDonate"));
+        Assert.Contains("[GUICoinConvertMenu]", shows[2]);
+        Assert.Contains("labelMoney: 1,200", StartTests.Window(shows[2], "GUIActionBar"));
+        string aborted = StartTests.Window(shows[3], "GUIGuild");
+        Assert.Contains("labelGuildMoney: 1,200", aborted);
+        Assert.Contains("buttonStartDonationTarget (button): enabled", aborted);
+        Assert.DoesNotContain("labelCurrentDonationTarget", aborted);
+    }
+
+    [Fact]
+    public void BenWritesOnTheBoardPinsAMessageAndDeletesAnother()
+    {
+        string[] shows = Player.Play(true, Guild("ben-device",
+            "click GUIGuild.OnClickTabMessages", "click GUIGuildMessages.OnClickWriteMessage", "type GUIGuildSendMessage.inputMessage Bring wheat",
+            "click GUIGuildSendMessage.OnClickSendMessage", "click GUIGuildMessages.OnClickWriteMessage", "type GUIGuildSendMessage.inputMessage Second note",
+            "click GUIGuildSendMessage.OnClickSendMessage", "show", "click GUIGuildMessageElement#1.OnClickElement", "click GUIGuildMessages.OnClickPinMessage", "show",
+            "click GUIGuildMessageElement#1.OnClickElement", "click GUIGuildMessages.OnClickDeleteMessage", "click GUIGuildMessages.ConfirmDeleteMessage", "show")).Split("== windows");
+
+        Assert.Contains("labelMessage: Ben: Second note\n  buttonMain (button): enabled\n  labelMessage: Ben: Bring wheat", StartTests.Window(shows[1], "GUIGuild"));
+        Assert.Contains("labelMessage: Ben: Bring wheat\n  buttonMain (button): enabled\n  labelMessage: Ben: Second note", StartTests.Window(shows[2], "GUIGuild"));
+        string deleted = StartTests.Window(shows[3], "GUIGuild");
+        Assert.Contains("labelMessage: Ben: Bring wheat", deleted);
+        Assert.DoesNotContain("Second note", deleted);
+    }
+
+    [Fact]
+    public void AJuniorReadsTheBoardAndTheLogPageByPageAndFiltersTheDonationsOut()
+    {
+        string[] shows = Player.Play(true, Guild("anna-device",
+            "type GUIGuildCreateGuild.inputSearch sun", "click GUIGuildCreateGuild.OnClickSearch", "click GUIGuildCreateGuildElement.OnClick",
+            "click GUIGuildCreateGuild.OnClickJoinGuild", "click GUIGuildApplyInvite.OnClickInviteApply", "click PopupManager.ClosePopup",
+            "click GUIGuild.OnClickTabMessages", "show", "click GUIGuildMessages.OnClickNextLogPage", "show",
+            "click GUIGuildMessages.OnClickFilter", "click GUIGuildMessageFilter.toggleFilterC", "click GUIGuildMessageFilter.OnClickSave", "show")).Split("== windows");
+
+        string first = StartTests.Window(shows[1], "GUIGuild");
+        Assert.Contains("labelLog: Anna joined\n", first);
+        Assert.Contains("labelLog: Clara gave 20 Wheat\n  labelLog: Clara gave 500 money", first);
+        Assert.Contains("label: 1/2", first);
+        Assert.Contains("labelMessage: Clara: Welcome! Wheat goes to the storeroom.\n  buttonMain (button): enabled\n  labelMessage: Clara: New contest this week.", first);
+        Assert.DoesNotContain("buttonSendMessage", first);
+        string second = StartTests.Window(shows[2], "GUIGuild");
+        Assert.Contains("labelLog: Clara gave 200 money", second);
+        Assert.Contains("label: 2/2", second);
+        string filtered = StartTests.Window(shows[3], "GUIGuild");
+        Assert.Contains("labelLog: Anna joined", filtered);
+        Assert.DoesNotContain("Clara gave", filtered);
+        Assert.Contains("label: 1/1", filtered);
+    }
 }
