@@ -15,7 +15,7 @@ namespace Host
 	/// counts on (the four plots of a field, the animals' places in a stable). Everything else is a
 	/// blank placeholder.
 	/// </summary>
-	public static class Prefabs
+	public static partial class Prefabs
 	{
 		private static readonly Dictionary<int, Type> buildings = new Dictionary<int, Type>
 		{
@@ -44,9 +44,6 @@ namespace Host
 
 		/// <summary>The kinds of pony the pony farms hold.</summary>
 		private static readonly int[] ponies = { 1, 2 };
-
-		/// <summary>The characters who bring tasks.</summary>
-		private static readonly int[] characters = { 1, 2, 3 };
 
 		public static void Register()
 		{
@@ -106,18 +103,7 @@ namespace Host
 				Scenes.Set(rider, "animationCheer", Resources.Load<AnimationClip>("Animations/Cheer"));
 				Scenes.Set(rider, "animationSad", Resources.Load<AnimationClip>("Animations/Sad"));
 			}
-			// A task character walks at its speeds, has a blank sad animation and no badge until its
-			// task is done.
-			foreach (int character in characters)
-			{
-				BuildingCharacter prefab = Prefab<BuildingCharacter>("Character/Character_" + character);
-				Scenes.Set(prefab, "normalSpeed", 2f);
-				Scenes.Set(prefab, "sadSpeed", 1f);
-				Scenes.Set(prefab, "animationSad", Resources.Load<AnimationClip>("Animations/Sad"));
-				UnityEngine.Object.DestroyImmediate(prefab.finishedDisplay.gameObject, true);
-				prefab.finishedDisplay = null;
-				Sounds(prefab);
-			}
+			QuestPrefabs();
 			// A stable's animals: one look (skin) and one sound.
 			foreach (int animal in animals)
 			{

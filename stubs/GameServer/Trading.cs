@@ -68,6 +68,7 @@ namespace GameServer
         /// <summary>The ship's ("wholesale") and the plane's ("periodic") customer.</summary>
         public Dictionary<string, ShipCustomer> ShipOrders = new Dictionary<string, ShipCustomer>();
         public int ShipOrdersDrawn;
+        public int CustomersDrawn;
     }
 
     public partial class Config
@@ -85,12 +86,12 @@ namespace GameServer
     {
         /// <summary>
         /// A customer whose order is drawn from the items the player can make at his level: one or
-        /// two kinds, one to three of each, paid at twice their worth. The draw follows the
-        /// customer's id, so a farm sees the same customers each time it is played.
+        /// two kinds, one to three of each, paid at twice their worth. The draw follows the count
+        /// of customers the player had, so a farm sees the same customers each time it is played.
         /// </summary>
         public Customer DrawCustomer(Player player, long arrivesAt)
         {
-            Random random = new Random(nextCustomerID);
+            Random random = new Random(player.ID * 1000 + player.CustomersDrawn++);
             List<ItemType> unlocked = config.Items
                 .Where(item => config.Recipes.Exists(recipe => recipe.ItemID == item.ID && recipe.Level <= player.Level))
                 .OrderBy(item => random.Next())
