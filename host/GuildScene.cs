@@ -6,7 +6,7 @@ namespace Host
 {
 	/// <summary>
 	/// What the prefabs of the guild windows hold beyond their fields: the nesting of their views and
-	/// panels, and the guild window's tab row.
+	/// panels, the guild window's tab row and the storeroom's slot.
 	/// </summary>
 	public static partial class Scenes
 	{
@@ -54,6 +54,18 @@ namespace Host
 				"labelTimeProgressTargetTimeB", "labelCurrentDonationEventBonus", "spriteDonationProgressBonus", "spriteDonationTargetCurrency",
 				"spriteDonationProgressbar", "labelDonationProgress", "labelTimerCurrentDonationEvent", "buttonAbortDonationTarget", "buttonStartBuff");
 			GuildNest(main, "containerDonationCurrentBonus", "labelCurrentBuff", "spriteCurrentDonationBonus", "labelTimerCurrentGuildBuff");
+			// A storeroom slot: what an open one shows, what a locked one shows, and the price of one to buy.
+			GameObject slotPrefab = (GameObject)GuildField((Component)GuildField(window, "storageRoom"), "prefabStorageSlot");
+			Component slot = slotPrefab.AddComponent<GUIGuildStorageRoomElement>();
+			GuildNest(slot, "containerUnlocked", "buttonDestroyItems", "buttonUpgrade", "labelItemCount", "spriteAddItems", "spriteEmpty",
+				"spriteFilled", "spriteItem");
+			GuildNest(slot, "containerLocked", "labelLocked", "spriteLocked");
+			UILabel cost = new GameObject("labelSlotCost").AddComponent<UILabel>();
+			cost.transform.SetParent(GuildPart(slot, "containerReadyToPurchase"), false);
+			((List<UILabel>)GuildField(slot, "labelSlotCost")).Add(cost);
+			UISprite currency = new GameObject("spriteSlotCostCurrency").AddComponent<UISprite>();
+			currency.transform.SetParent(GuildPart(slot, "containerReadyToPurchase"), false);
+			((List<UISprite>)GuildField(slot, "spriteSlotCostCurrency")).Add(currency);
 		}
 
 		/// <summary>Puts the parts held in some fields of the window into the part held in another.</summary>

@@ -282,4 +282,41 @@ public class GuildTests
         Assert.DoesNotContain("Clara gave", filtered);
         Assert.Contains("label: 1/1", filtered);
     }
+
+    [Fact]
+    public void BenFillsTheStoreroomFromHisSiloUpgradesTheSlotAndTrashesSomeForGuildPoints()
+    {
+        string[] shows = Player.Play(true, Guild("ben-device",
+            "click GUIGuild.OnClickTabStoreRoom", "show", "click GUIGuildStorageRoomElement.OnClickSlot", "click GUIStorageMenuItem.OnClickTrash",
+            "type UINumberInput.input 10", "click GUIGuildStorageProductInsert.OnClickInsert", "show",
+            "click GUIGuildStorageRoomElement.OnClickUpgradeSlot", "click GUIGuildStorageRoomUpgradeSlot.OnClickUpgrade",
+            "click GUIGuildStorageRoomElement.OnClickDestroy", "type UINumberInput.input 4", "click GUIGuildStorageProductInsert.OnClickInsert",
+            "click GUIGuildStorageRoomElement#2.OnClickSlot", "click GuildStorageRoomBuySlot.OnClickBuy", "show",
+            "click GUIGuild.OnClickTabMessages", "show")).Split("== windows");
+
+        // Two open slots, one for 800 money and one for 20 diamonds.
+        Assert.Contains("labelItemCount: 0/50\n  buttonUpgrade (button): enabled\n  labelItemCount: 0/50\n  labelSlotCost: 800", StartTests.Window(shows[1], "GUIGuild"));
+        Assert.Contains("labelItemCount: 10/50\n  spriteItem (sprite): Icon_1", StartTests.Window(shows[2], "GUIGuild"));
+        string after = StartTests.Window(shows[3], "GUIGuild");
+        Assert.Contains("labelItemCount: 6/100", after);
+        Assert.Contains("labelItemCount: 0/50\n  buttonUpgrade (button): enabled\n  labelItemCount: 0/50\n  labelSlotCost: 20", after);
+        Assert.Contains("labelLog: Ben bought a slot for 800 money\n  labelLog: Ben trashed 4 Wheat\n  labelLog: Ben upgraded a slot for 300 money\n  labelLog: Ben gave 10 Wheat",
+            StartTests.Window(shows[4], "GUIGuild"));
+    }
+
+    [Fact]
+    public void TheStoreroomRefusesASlotTheGuildCannotPayAndAMemberWhoJoinedDuringTheContest()
+    {
+        string ben = Last(Player.Play(true, Guild("ben-device",
+            "click GUIGuild.OnClickTabStoreRoom", "click GUIGuildStorageRoomElement#3.OnClickSlot", "click GuildStorageRoomBuySlot.OnClickBuy", "show")));
+        Assert.Contains("[Popup] guildStorageBuySlot_error", ben);
+        Assert.Contains("labelSlotCost: 20", StartTests.Window(ben, "GUIGuild"));
+
+        string anna = StartTests.Window(Last(Player.Play(true, Guild("anna-device",
+            "type GUIGuildCreateGuild.inputSearch sun", "click GUIGuildCreateGuild.OnClickSearch", "click GUIGuildCreateGuildElement.OnClick",
+            "click GUIGuildCreateGuild.OnClickJoinGuild", "click GUIGuildApplyInvite.OnClickInviteApply", "click PopupManager.ClosePopup",
+            "click GUIGuild.OnClickTabStoreRoom", "show"))), "GUIGuild");
+        Assert.Contains("labelLoading: guildStorage_noPermission", anna);
+        Assert.DoesNotContain("labelItemCount", anna);
+    }
 }
