@@ -321,7 +321,7 @@ public class ShopManager : MonoBehaviour
         {
             if(shopEntry.PurchaseableWithMoney)
             {
-                CoinConvertManager.InitializeRequest(instance.actualShopEntry);
+                CoinConvertManager.InitializeRequest(shopEntry);
             }
             else
             {

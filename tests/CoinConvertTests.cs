@@ -17,6 +17,19 @@ public class CoinConvertTests
     }
 
     [Fact]
+    public void MoneyTooShortInTheShopConvertsAndTheEntryOpensAgain()
+    {
+        // Ben (level 6, 1,200 money, 30 diamonds) and the bakery (1,500).
+        string screen = Player.Play(true, "type GUIDeveloperStart.inputSSID ben-device", "click GUIDeveloperStart.OnStart", "click GUINews.Close",
+            "click GUIActionBar.OnClickShop", "click GUIShop.OnClickTabBuildings", "click GUIShopElement#2.OnClickBuy",
+            "click GUICoinConvertItem#1.OnClickPurchase", "click GUICoinConvertMenu.OnClickClose", "show");
+
+        Assert.Contains("labelMoney: 3,400", StartTests.Window(screen, "GUIActionBar"));
+        Assert.Contains("labelHead: Bakery", StartTests.Window(screen, "GUIShopInfo"));
+        Assert.DoesNotContain("[GUICoinConvertMenu]", screen);
+    }
+
+    [Fact]
     public void TooFewDiamondsOpenTheNoticeAndConvertNothing()
     {
         string screen = Player.Play("click GUIActionBar.OnClickCoinConvert", "click GUICoinConvertItem.OnClickPurchase",

@@ -28,6 +28,21 @@ public class OfferTests
     }
 
     [Fact]
+    public void TheCampaignButtonShowsTheItemChangesWhichAHarvestGets()
+    {
+        string screen = Player.Play(true, "type GUIDeveloperStart.inputSSID anna-device", "click GUIDeveloperStart.OnStart", "click GUINews.Close",
+            "click Campaign_ItemModifier.OnClickButton", "show", "tap Building_22(Clone)", "click GUIRingMenuProduction.OnClickCollect", "show");
+
+        string[] shows = screen.Split("== windows");
+        string campaign = StartTests.Window(shows[1], "GUICampaignItemModifier");
+        Assert.Contains("labelTime: 2d 23h 59m", campaign);
+        Assert.Contains("labelCount: Wheat / +100% experience / +50% harvest", campaign);
+        // Three wheat for two, two experience for one.
+        Assert.Contains("icon (sprite): Icon_1\n  labelAmount: 9", StartTests.Window(shows[2], "GUIRingMenu"));
+        Assert.Contains("labelExperience: 1,052/1,400", StartTests.Window(shows[2], "GUIActionBar"));
+    }
+
+    [Fact]
     public void AnOfferNeedsItsDiamonds()
     {
         string screen = Player.Play("click GUIActionBar.OnClickCoinConvert", "click GUICoinConvertItem#1.OnClickPurchase", "click GUICoinConvertMenu.OnClickClose",

@@ -40,6 +40,27 @@ namespace GameServer
         public int? Cashback;
     }
 
+    /// <summary>
+    /// A campaign's change to an item (1: none): production time, worth, experience and amount.
+    /// </summary>
+    public class CampaignModifier
+    {
+        public int ItemID;
+        public double Time = 1;
+        public double Worth = 1;
+        public double Xp = 1;
+        public double Amount = 1;
+
+        public JObject Entry()
+        {
+            return new JObject
+            {
+                ["itemID"] = ItemID,
+                ["modifiers"] = new JObject { ["time"] = Time, ["worth"] = Worth, ["xp"] = Xp, ["amount"] = Amount }
+            };
+        }
+    }
+
     /// <summary>Type is money, coins, points or item.</summary>
     public class EventCard
     {
@@ -181,10 +202,21 @@ namespace GameServer
         #region Collect event
 
         /// <summary>
-        /// A field harvest brings one item of each collect event running for the player.
+        /// What a collection brings beside its items: more of them and more experience while a
+        /// campaign changes the item, and, from a field, one item of each collect event running
+        /// for the player.
         /// </summary>
-        private void AddEventItems(Player player, string kind, JArray itemChanges)
+        private void AddHarvestBonus(Player player, ItemType item, int amount, string kind, JArray itemChanges)
         {
+            CampaignModifier modifier = config.Campaigns.Where(obj => player.Level >= obj.MinLevel && campaignsStart + obj.Duration > now())
+                .SelectMany(obj => obj.Modifiers).FirstOrDefault(obj => obj.ItemID == item.ID);
+            if (modifier != null)
+            {
+                int more = (int)Math.Round(amount * modifier.Amount, MidpointRounding.ToEven) - amount;
+                player.AddItem(item.ID, more);
+                itemChanges.Add(ItemChange(player, item.ID, more));
+                AddPoints(player, (int)Math.Round(item.HarvestXp * modifier.Xp, MidpointRounding.ToEven) - item.HarvestXp);
+            }
             foreach (EventData e in PlayerEvents(player).Where(e => e.Type == "collect" && now() < EventEnd(e) && kind == "field"))
             {
                 player.AddItem(e.ItemID, 1);

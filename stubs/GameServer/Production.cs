@@ -344,7 +344,7 @@ namespace GameServer
                     player.AddItem(item.ID, recipe.Amount);
                     AddPoints(player, item.HarvestXp);
                     reply["itemChanges"] = new JArray { ItemChange(player, item.ID, recipe.Amount) };
-                    AddEventItems(player, kind, (JArray)reply["itemChanges"]);
+                    AddHarvestBonus(player, item, recipe.Amount, kind, (JArray)reply["itemChanges"]);
                 }
                 else
                 {

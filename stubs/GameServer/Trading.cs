@@ -52,6 +52,7 @@ namespace GameServer
         public bool Customer;
         public int Duration;
         public int MinLevel;
+        public List<CampaignModifier> Modifiers = new List<CampaignModifier>();
     }
 
     /// <summary>The ship's or plane's customer; he is there from ArrivesAt until LeavesAt.</summary>
@@ -540,7 +541,12 @@ namespace GameServer
             JArray list = new JArray();
             foreach (CampaignEntry campaign in config.Campaigns.Where(obj => player.Level >= obj.MinLevel && campaignsStart + obj.Duration > now()))
             {
-                list.Add(new JObject { ["garrara"] = campaign.Customer ? 1 : 0, ["end"] = campaignsStart + campaign.Duration - now() });
+                JObject entry = new JObject { ["garrara"] = campaign.Customer ? 1 : 0, ["end"] = campaignsStart + campaign.Duration - now() };
+                if (campaign.Modifiers.Count > 0)
+                {
+                    entry["eventdata"] = new JArray(campaign.Modifiers.Select(modifier => modifier.Entry()));
+                }
+                list.Add(entry);
             }
             return list;
         }
