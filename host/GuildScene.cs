@@ -6,7 +6,7 @@ namespace Host
 {
 	/// <summary>
 	/// What the prefabs of the guild windows hold beyond their fields: the nesting of their views and
-	/// panels, the guild window's tab row and the storeroom's slot.
+	/// panels, the guild window's tab row, the storeroom's slot and the kudos reward's buttons.
 	/// </summary>
 	public static partial class Scenes
 	{
@@ -54,6 +54,22 @@ namespace Host
 				"labelTimeProgressTargetTimeB", "labelCurrentDonationEventBonus", "spriteDonationProgressBonus", "spriteDonationTargetCurrency",
 				"spriteDonationProgressbar", "labelDonationProgress", "labelTimerCurrentDonationEvent", "buttonAbortDonationTarget", "buttonStartBuff");
 			GuildNest(main, "containerDonationCurrentBonus", "labelCurrentBuff", "spriteCurrentDonationBonus", "labelTimerCurrentGuildBuff");
+			// The contests view: the season's contests to choose from, the chosen one, and the running contest with its ranking.
+			Component contests = (Component)GuildField(window, "contests");
+			GuildNest(contests, "containerAllContests", "scrollViewAllContest", "gridAllContests", "labelAllContestsLoading", "labelAllContestDesc",
+				"spriteAllContestDescBG", "buttonParticipate");
+			GuildNest(contests, "containerAllContestsInfo", "labelAllContestsHeader", "spriteAllContestsItem", "labelAllContestsTimer");
+			GuildNest(contests, "containerCurrentContest", "scrollViewGuildRanking", "gridGuildRanking", "labelContestRanksLoading", "labelContestSelection",
+				"labelCurrentContestItemsDonated", "labelCurrentContestItemsInStock", "labelCurrentContestRanksPage", "labelCurrentContestTimer",
+				"labelcurrentContestDesc", "spriteCurrentContestDescBG", "buttonDonateToContest", "buttonDonateToGuild", "buttonLastContest",
+				"inputCurrentContestSearch", "dropDownContestSelection");
+			// A kudos reward: its locked button and its pick-up button both call OnClickPickUp.
+			GameObject rewardPrefab = (GameObject)GuildField((Component)GuildField(window, "rewards"), "prefabRewardElement");
+			MonoBehaviour reward = rewardPrefab.AddComponent<GUIGuildKudosRewardsElement>();
+			foreach (string button in new[] { "buttonLocked", "buttonPickup" })
+			{
+				((UIButton)GuildField(reward, button)).onClick.Add(new EventDelegate(reward, "OnClickPickUp"));
+			}
 			// A storeroom slot: what an open one shows, what a locked one shows, and the price of one to buy.
 			GameObject slotPrefab = (GameObject)GuildField((Component)GuildField(window, "storageRoom"), "prefabStorageSlot");
 			Component slot = slotPrefab.AddComponent<GUIGuildStorageRoomElement>();

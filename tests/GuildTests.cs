@@ -319,4 +319,71 @@ public class GuildTests
         Assert.Contains("labelLoading: guildStorage_noPermission", anna);
         Assert.DoesNotContain("labelItemCount", anna);
     }
+
+    [Fact]
+    public void AnnasNewGuildEntersTheNextSeasonsContestGivesWheatAndSeesItsRankWhenItEnds()
+    {
+        string[] shows = Player.Play(true, Guild("anna-device",
+            "click GUIGuildCreateGuild.OnClickCreateGuild", "type GUICreateGuild.inputGuildName Acorn Farmers", "click GUICreateGuild.OnClickFoundForMoney",
+            "click GUICreateGuild.Close", "click PopupManager.ClosePopup", "click GUIGuild.OnClickTabContest", "show",
+            "wait 220", "click GUIGuild.OnClickTabContest", "click GUIGuildContests.OnClickParticipate", "click GUIGuildContesBonusElement.OnClickSelect", "show",
+            "click PopupManager.ClosePopup", "click GUIGuildContesBonusElement#2.OnClickSelect", "click GUIGuildContesBonusElement#2.ConfirmContestParticipation",
+            "click GUIGuild.OnClickTabStoreRoom", "click GUIGuildStorageRoomElement.OnClickSlot", "click GUIStorageMenuItem.OnClickTrash",
+            "type UINumberInput.input 5", "click GUIGuildStorageProductInsert.OnClickInsert", "click GUIGuild.OnClickTabContest",
+            "click GUIGuildContests.OnClickDonateToContest", "type UINumberInput.input 4", "click GUIGuildStorageProductInsert.OnClickInsert", "show",
+            "wait 300", "show")).Split("== windows");
+
+        // Founded after the season began, the guild waits for the next one.
+        string waiting = StartTests.Window(shows[1], "GUIGuild");
+        Assert.Contains("labelAllContestDesc: guild_noContest", waiting);
+        Assert.DoesNotContain("buttonParticipate", waiting);
+        Assert.Contains("[Popup] guild_outOfMoney", shows[2]);
+        string running = StartTests.Window(shows[3], "GUIGuild");
+        Assert.Contains("labelName: Acorn Farmers\n  labelProductsDonated: 4\n  labelRank: 1", running);
+        Assert.Contains("labelCurrentContestItemsInStock: 1", running);
+        string end = StartTests.Window(shows[4], "GUIGuildContestEnd");
+        Assert.Contains("labelItemsDonated: 4 items given", end);
+        Assert.Contains("labelRank: Rank 1", end);
+        Assert.Contains("labelXP: 100 guild points", end);
+        Assert.Contains("labelBonus: 50 kudos (+0 %)", end);
+    }
+
+    [Fact]
+    public void TheContestRanksTheGuildsByTheItemsGivenAndASearchNeedsTheWholeName()
+    {
+        string[] shows = Player.Play(true, Guild("dora-device",
+            "click GUIGuild.OnClickTabContest", "show", "click GUIGuildContests.OnClickDonateToContest", "type UINumberInput.input 20",
+            "click GUIGuildStorageProductInsert.OnClickInsert", "show", "type GUIGuildContests.inputCurrentContestSearch night",
+            "click GUIGuildContests.OnClickSearch", "show")).Split("== windows");
+
+        Assert.Contains("labelName: Green Valley\n  labelProductsDonated: 40\n  labelRank: 1", StartTests.Window(shows[1], "GUIGuild"));
+        Assert.Contains("labelName: Night Owls\n  labelProductsDonated: 25\n  labelRank: 2", StartTests.Window(shows[1], "GUIGuild"));
+        string overtaken = StartTests.Window(shows[2], "GUIGuild");
+        Assert.Contains("labelName: Night Owls\n  labelProductsDonated: 45\n  labelRank: 1", overtaken);
+        Assert.Contains("labelName: Green Valley\n  labelProductsDonated: 40\n  labelRank: 2", overtaken);
+        Assert.Contains("labelCurrentContestItemsInStock: 10", overtaken);
+        Assert.Contains("[Popup] guildNotFoundExact", shows[3]);
+    }
+
+    [Fact]
+    public void KudosFromADonationPickAGuildRewardThatArrivesAsAGiftBox()
+    {
+        string[] shows = Player.Play(true, Guild("anna-device",
+            "type GUIGuildCreateGuild.inputSearch sun", "click GUIGuildCreateGuild.OnClickSearch", "click GUIGuildCreateGuildElement.OnClick",
+            "click GUIGuildCreateGuild.OnClickJoinGuild", "click GUIGuildApplyInvite.OnClickInviteApply", "click PopupManager.ClosePopup",
+            "click GUIGuildMain.OnClickDonate", "type GUIGuildDonate.inputMoney 150", "click GUIGuildDonate.OnClickDonate", "click PopupManager.ClosePopup",
+            "click GUIGuild.OnClickTabRewards", "show", "click GUIGuildKudosRewardsElement#1.OnClickPickUp", "show", "click PopupManager.ClosePopup",
+            "click GUIGuildKudosRewardsElement.OnClickPickUp#1", "show", "click PopupManager.ClosePopup", "click GUIGuild.OnClickClose",
+            "tap giftPrefab(Clone)#2", "show")).Split("== windows");
+
+        string rewards = StartTests.Window(shows[1], "GUIGuild");
+        Assert.Contains("buttonPickup (button): enabled\n  labelAmount: 300\n  labelKudos: 100\n  labelName: Money", rewards);
+        Assert.Contains("buttonLocked (button): enabled\n  labelAmount: 3\n  labelKudos: 400\n  labelName: Nail", rewards);
+        Assert.Contains("labelKudos: 150\n  labelHeader: windowGuild_rewards", rewards);
+        Assert.Contains("[Popup] guildRewards_insufficientKudos", shows[2]);
+        Assert.Contains("[Popup] guildRewards_rewardReady", shows[3]);
+        Assert.Contains("giftPrefab(Clone)  BuildingGift  from Sunflower Club", shows[3]);
+        Assert.Contains("labelMoney: 8,150", StartTests.Window(shows[4], "GUIActionBar"));
+        Assert.DoesNotContain("from Sunflower Club", shows[4]);
+    }
 }
