@@ -125,8 +125,13 @@ public class GuildTests
     [Fact]
     public void OnlyTheLeaderChangesADeputyAndAJuniorSeesNoSettingsNorInvitations()
     {
-        string deputy = StartTests.Window(Last(Player.Play(true, Guild("emil-device",
-            "click GUIGuildMemberElement.OnClickElement", "click GUIGuildMain.OnClickChangeMemberState", "show"))), "GUIGuildChangeMemberState");
+        string[] shows = Player.Play(true, Guild("emil-device",
+            "click GUIGuildMemberElement.OnClickElement", "click GUIGuildMain.OnClickChangeMemberState", "show",
+            "click GUIGuildChangeMemberState.OnClickCloseWindow", "click GUIGuildMemberElement#1.OnClickElement", "click GUIGuildMain.OnClickChangeMemberState",
+            "click GUIGuildChangeMemberState.OnClickFireMember", "click GUIGuildChangeMemberState.ConfirmFireMember", "show")).Split("== windows");
+        // The deputy may change nobody above him, but leaves the guild himself.
+        string deputy = StartTests.Window(shows[1], "GUIGuildChangeMemberState");
+        Assert.Contains("[Popup] guildLeave_success", shows[2]);
         Assert.Contains("labelFireMember: windowGuild_fireMember", deputy);
         foreach (string role in new[] { "Leader", "Deputy", "Member", "Junior" })
         {
@@ -385,5 +390,20 @@ public class GuildTests
         Assert.Contains("giftPrefab(Clone)  BuildingGift  from Sunflower Club", shows[3]);
         Assert.Contains("labelMoney: 8,150", StartTests.Window(shows[4], "GUIActionBar"));
         Assert.DoesNotContain("from Sunflower Club", shows[4]);
+    }
+
+    [Fact]
+    public void TheRanksCountTheGuildsAchievementsAndFindTheOwnGuildsPage()
+    {
+        string[] shows = Player.Play(true, Guild("dora-device",
+            "click GUIGuild.OnClickTabRanks", "show", "click GUIGuildRanks.OnClickWhereAreWe", "show")).Split("== windows");
+
+        string ranks = StartTests.Window(shows[1], "GUIGuild");
+        Assert.Contains("labelDescription: 1/3 Achievement_desc_members", ranks);
+        Assert.Contains("labelAchievementsAchieved: 2\n  labelContestsWon: 1\n  labelLevel: 150 / (Level 2)\n  labelMembers: 1\n  labelName: Sunflower Club\n  labelRank: 1", ranks);
+        Assert.Contains("label: 1/2", ranks);
+        string own = StartTests.Window(shows[2], "GUIGuild");
+        Assert.Contains("labelName: Night Owls\n  labelRank: 3", own);
+        Assert.Contains("label: 2/2", own);
     }
 }
