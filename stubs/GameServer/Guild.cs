@@ -9,6 +9,9 @@ namespace GameServer
 {
     public partial class Server
     {
+        /// <summary>The guild building's type, as the game names it (GuildManager.GuildBuildingID).</summary>
+        private const int GuildBuildingType = 219;
+
         private Guilds guildData;
 
         /// <summary>The guilds; a season that is over ends first.</summary>
@@ -80,7 +83,7 @@ namespace GameServer
         [Request("guild__createGuild")]
         private JObject CreateGuild(Player player, JObject data)
         {
-            string name = ((string)data["name"]).Trim();
+            string name = (string)data["name"];
             bool coins = (string)data["payType"] == "coins";
             if (Guilds.Of(player) != null)
             {
@@ -89,10 +92,6 @@ namespace GameServer
             if (Guilds.List.Exists(obj => string.Equals(obj.Name, name, StringComparison.OrdinalIgnoreCase)))
             {
                 return Warning("name already in use");
-            }
-            if (name.Length < 4)
-            {
-                return Warning("name too short");
             }
             if (coins ? player.Coins < config.Guild.CreationCoins : player.Money < config.Guild.CreationMoney)
             {
@@ -378,9 +377,6 @@ namespace GameServer
             Invite(guild, player, invited);
             return new JObject { ["invited"] = invited.ID };
         }
-
-        /// <summary>The guild building's type, as the game names it.</summary>
-        private const int GuildBuildingType = 219;
 
         /// <summary>Players whose name holds the text, for an invitation ("list", as the player search).</summary>
         [Request("guild__searchNewGuildMembers")]
