@@ -28,7 +28,7 @@ namespace Host
 			{ 31, typeof(BuildingProduction) },
 			{ 37, typeof(BuildingDecoration) },
 			{ 38, typeof(BuildingTree) },
-			{ 40, typeof(BuildingStable) },
+			{ 41, typeof(BuildingStable) },
 			{ 60, typeof(BuildingDecoration) },
 			{ 61, typeof(BuildingDecoration) },
 			{ 186, typeof(BuildingNightTime) },

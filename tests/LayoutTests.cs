@@ -110,7 +110,7 @@ public class LayoutTests
     public void ASoldChickenLeavesTheCoopForHalfItsPrice()
     {
         string[] screens = Shows(Player.Play(
-            "tap Building_40(Clone)", "click GUIRingMenuProduction.OnClickSellAnimal", "show", "click GUIDeleteBuilding.OnClickDelete", "show"));
+            "tap Building_41(Clone)", "click GUIRingMenuProduction.OnClickSellAnimal", "show", "click GUIDeleteBuilding.OnClickDelete", "show"));
 
         Assert.Contains("labelHead: Sell animal\n  labelDescription: Sell this animal? You get:\n  labelButton: Sell\n  labelRefundAmount: 50", StartTests.Window(screens[0], "GUIDeleteBuilding"));
         Assert.Contains("labelMoney: 550", screens[1]);
@@ -121,8 +121,8 @@ public class LayoutTests
     public void TheLastAnimalSoldLeavesAnEmptyStable()
     {
         string screen = Player.Play(
-            "tap Building_40(Clone)", "click GUIRingMenuProduction.OnClickSellAnimal", "click GUIDeleteBuilding.OnClickDelete",
-            "click GUIRingMenuProduction.OnClickSellAnimal", "click GUIDeleteBuilding.OnClickDelete", "tap Building_40(Clone)", "show");
+            "tap Building_41(Clone)", "click GUIRingMenuProduction.OnClickSellAnimal", "click GUIDeleteBuilding.OnClickDelete",
+            "click GUIRingMenuProduction.OnClickSellAnimal", "click GUIDeleteBuilding.OnClickDelete", "tap Building_41(Clone)", "show");
 
         Assert.Contains("[GUIEmptyStable]", screen);
         Assert.Contains("labelMoney: 600", screen);
@@ -289,7 +289,7 @@ public class LayoutTests
     public void AGoldenSkinBoughtForDiamondsIsWornByTheFirstChicken()
     {
         string[] screens = Shows(Player.Play(
-            "tap Building_40(Clone)", "click GUIRingMenuProduction.OnClickSetSkin", "click GUISkinElement#2.OnClickPurchase", "show",
+            "tap Building_41(Clone)", "click GUIRingMenuProduction.OnClickSetSkin", "click GUISkinElement#2.OnClickPurchase", "show",
             "click GUISkinPurchase.OnClickPurchase", "click GUISkinElement#2.OnClickToggle", "click GUIRingMenuProduction.OnClickSetSkin", "show"));
 
         Assert.Contains("labelDescription: A chicken that shines like gold.\n  labelHeadline: Golden chicken\n  labelPurchaseButton: 10\n  spriteCurrency (sprite): Diamant",

@@ -52,7 +52,7 @@ public class ProductionTests
     {
         string screen = Player.Play(
             "tap Building_30(Clone)", "click GUIRingMenuRecipe.OnClick", "wait 300", "click GUIRingMenuProduction.OnClickCollect",
-            "tap Building_40(Clone)", "click GUIRingMenuRecipe.OnClick", "show",
+            "tap Building_41(Clone)", "click GUIRingMenuRecipe.OnClick", "show",
             "wait 1200", "click GUIRingMenuProduction.OnClickCollect", "show");
 
         Assert.Contains("\"chickencoop\" at (8,5)  animals=2 (1 fat)  [egg 119", Shown(screen, 0));
@@ -67,7 +67,7 @@ public class ProductionTests
     {
         string screen = Player.Play(true,
             "type GUIDeveloperStart.inputSSID ben-device", "click GUIDeveloperStart.OnStart",
-            "tap Building_40(Clone)#1", "show", "click GUIEmptyStable.OnClickYes", "show");
+            "tap Building_41(Clone)#1", "show", "click GUIEmptyStable.OnClickYes", "show");
 
         StartTests.Window(Shown(screen, 0), "GUIEmptyStable");
         string shop = Shown(screen, 1);
@@ -79,7 +79,7 @@ public class ProductionTests
     public void FeedTheStableLacksIsPaidInDiamonds()
     {
         string screen = Player.Play(
-            "tap Building_40(Clone)", "click GUIRingMenuRecipe.OnClick", "show",
+            "tap Building_41(Clone)", "click GUIRingMenuRecipe.OnClick", "show",
             "click GUIProduceWithPremium.OnClickProduce", "show");
 
         string premium = StartTests.Window(Shown(screen, 0), "GUIProduceWithPremium");
@@ -115,7 +115,7 @@ public class ProductionTests
     public void ARunningProductionFinishesAtOnceForADiamondAStartedMinute()
     {
         string screen = Player.Play(
-            "tap Building_40(Clone)", "click GUIRingMenuRecipe.OnClick", "click GUIProduceWithPremium.OnClickProduce",
+            "tap Building_41(Clone)", "click GUIRingMenuRecipe.OnClick", "click GUIProduceWithPremium.OnClickProduce",
             "click GUIRingMenuRecipe.OnClick", "click GUIProduceWithPremium.OnClickProduce",
             "wait 870", "click GUIRingMenuProduction.OnClickFinishInstant", "show",
             "click GUIFinishImmediately.OnClickFinish", "show",
@@ -136,7 +136,7 @@ public class ProductionTests
     public void WithTooFewDiamondsFinishingAndPayingMissingItemsAreRefused()
     {
         string screen = Player.Play(
-            "tap Building_40(Clone)", "click GUIRingMenuRecipe.OnClick", "click GUIProduceWithPremium.OnClickProduce",
+            "tap Building_41(Clone)", "click GUIRingMenuRecipe.OnClick", "click GUIProduceWithPremium.OnClickProduce",
             "click GUIRingMenuRecipe.OnClick", "click GUIProduceWithPremium.OnClickProduce",
             "wait 120", "click GUIRingMenuProduction.OnClickFinishInstant", "click GUIFinishImmediately.OnClickFinish",
             "click GUIRingMenuProduction#1.OnClickFinishInstant", "click GUIFinishImmediately.OnClickFinish", "show",
@@ -158,7 +158,7 @@ public class ProductionTests
     public void WithFinishAllSwitchedOnTheBuildingsQueueFinishesWithoutAsking()
     {
         string screen = Player.Play(
-            "tap Building_40(Clone)", "click GUIRingMenuRecipe.OnClick", "click GUIProduceWithPremium.OnClickProduce",
+            "tap Building_41(Clone)", "click GUIRingMenuRecipe.OnClick", "click GUIProduceWithPremium.OnClickProduce",
             "click GUIRingMenuRecipe.OnClick", "click GUIProduceWithPremium.OnClickProduce",
             "click GUIRingMenuProduction.OnClickFinishInstant", "click GUIFinishImmediately.ToggleAllowInstantFinishAll",
             "click GUINoteInstantFinishAll.OnClickYes", "click GUIFinishImmediately.Close",
