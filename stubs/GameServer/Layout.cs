@@ -767,12 +767,7 @@ namespace GameServer
             {
                 return false;
             }
-            foreach (ItemAmount item in items)
-            {
-                int taken = Math.Min(item.Amount, player.ItemAmount(item.ItemID));
-                player.AddItem(item.ItemID, -taken);
-                changes.Add(ItemChange(player, item.ItemID, -taken));
-            }
+            TakeItems(player, items, changes);
             player.Money -= money - missingMoney;
             player.Coins -= coinsCost;
             return true;

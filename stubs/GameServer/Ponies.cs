@@ -170,12 +170,7 @@ namespace GameServer
 
             player.Coins -= coins;
             JArray changes = new JArray();
-            foreach (ItemAmount ingredient in recipe.Ingredients)
-            {
-                int taken = Math.Min(ingredient.Amount, player.ItemAmount(ingredient.ItemID));
-                player.AddItem(ingredient.ItemID, -taken);
-                changes.Add(ItemChange(player, ingredient.ItemID, -taken));
-            }
+            TakeItems(player, recipe.Ingredients, changes);
             pony.RecipeID = recipe.ID;
             pony.FeedDuration = recipe.Duration;
             pony.FeedEnds = now() + recipe.Duration;

@@ -249,6 +249,20 @@ namespace GameServer
             return new JObject { ["itemID"] = itemID, ["amount"] = amount, ["totalAmount"] = player.ItemAmount(itemID) };
         }
 
+        /// <summary>
+        /// Takes the items from the stock, as many of each as there are (what is missing was paid in
+        /// diamonds), and adds each change to changes.
+        /// </summary>
+        private static void TakeItems(Player player, List<ItemAmount> items, JArray changes)
+        {
+            foreach (ItemAmount item in items)
+            {
+                int taken = Math.Min(item.Amount, player.ItemAmount(item.ItemID));
+                player.AddItem(item.ItemID, -taken);
+                changes.Add(ItemChange(player, item.ItemID, -taken));
+            }
+        }
+
         #endregion
     }
 }

@@ -131,12 +131,7 @@ namespace GameServer
 
             player.Coins -= coins;
             JArray changes = new JArray();
-            foreach (ItemAmount ingredient in recipe.Ingredients)
-            {
-                int taken = Math.Min(ingredient.Amount, player.ItemAmount(ingredient.ItemID));
-                player.AddItem(ingredient.ItemID, -taken);
-                changes.Add(ItemChange(player, ingredient.ItemID, -taken));
-            }
+            TakeItems(player, recipe.Ingredients, changes);
             guest.Dish = farms.NewProduction(tavern.UniqueID, recipe.ID, recipe.ItemID, recipe.Duration, now());
             return WithPlayer(player, TavernOverview(player, new JObject { ["response"] = "produce", ["itemChanges"] = changes }));
         }

@@ -160,12 +160,7 @@ namespace GameServer
 
             player.Coins -= missing.Count > 0 ? CoinsFor(missing) : 0;
             JArray changes = new JArray();
-            foreach (ItemAmount item in deer.Items)
-            {
-                int taken = Math.Min(item.Amount, player.ItemAmount(item.ItemID));
-                player.AddItem(item.ItemID, -taken);
-                changes.Add(ItemChange(player, item.ItemID, -taken));
-            }
+            TakeItems(player, deer.Items, changes);
             quest.FeedingsLeft--;
             quest.NextFeeding = now() + deer.Interval;
             quest.FeedingFail = quest.NextFeeding + deer.Window;
