@@ -20,6 +20,22 @@ public class PonyTests
     }
 
     [Fact]
+    public void APonyFromTheShopTakesTheFreeSlotUntilTheFarmHoldsItsLimit()
+    {
+        string screen = TavernTests.As("anna-device",
+            "click GUIActionBar.OnClickShop", "click GUIShop.OnClickTabAnimals", "click GUIShopElement#1.OnClickBuy", "tap Building_262(Clone)", "show",
+            "click GUIRingMenuPony.OnClickClose", "click GUIActionBar.OnClickShop", "click GUIShop.OnClickTabAnimals", "click GUIShopElement#1.OnClickBuy", "show");
+
+        string bought = TavernTests.Shown(screen, 2);
+        Assert.Contains("labelMoney: 6,000", StartTests.Window(bought, "GUIActionBar"));
+        Assert.Contains("QualityLevel_1\n  buttonSellAnimal (button): enabled\n  buttonSetSkin (button): enabled\n  spriteEmptySlotGraphic (sprite): Icon_p_1\n  buttonProgressBar (button): disabled\n  spriteEmptySlotGraphic (sprite): Icon_b_262",
+            StartTests.Window(bought, "GUIRingMenuPony"));
+        string refused = TavernTests.Shown(screen);
+        Assert.Contains("[GUINotEnoughLevel]", refused);
+        Assert.Contains("labelMoney: 6,000", StartTests.Window(refused, "GUIActionBar"));
+    }
+
+    [Fact]
     public void AMealIsStoppedWithTheFoodBackOrHurriedForDiamonds()
     {
         string screen = TavernTests.As("anna-device",

@@ -119,7 +119,11 @@ namespace GameServer
             }
 
             JObject reply;
-            if (entry.IsAnimal)
+            if (entry.IsAnimal && entry.Required == PonyFarmType)
+            {
+                reply = BuyPony(player, entry);
+            }
+            else if (entry.IsAnimal)
             {
                 Structure stable = player.Structures.Find(obj => obj.Type == entry.Required && (obj.AnimalID == entry.TypeID || obj.AnimalAmount == 0));
                 if (stable == null)
@@ -165,12 +169,13 @@ namespace GameServer
         }
 
         /// <summary>
-        /// How many of a shop entry the farm has: animals counted in their stables.
+        /// How many of a shop entry the farm has: animals counted in their stables, ponies in the
+        /// pony farm.
         /// </summary>
-        private static int ShopCount(Player player, ShopItem entry)
+        private int ShopCount(Player player, ShopItem entry)
         {
-            return entry.IsAnimal
-                ? player.Structures.Where(obj => obj.AnimalID == entry.TypeID).Sum(obj => obj.AnimalAmount)
+            return entry.IsAnimal && entry.Required == PonyFarmType ? Ponies(player).Count
+                : entry.IsAnimal ? player.Structures.Where(obj => obj.AnimalID == entry.TypeID).Sum(obj => obj.AnimalAmount)
                 : player.Structures.Count(obj => obj.Type == entry.TypeID);
         }
 

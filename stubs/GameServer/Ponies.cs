@@ -260,6 +260,30 @@ namespace GameServer
             return player.Ponies;
         }
 
+        /// <summary>
+        /// A pony of the shop moves into the first free slot of the pony farm.
+        /// </summary>
+        private JObject BuyPony(Player player, ShopItem entry)
+        {
+            Structure farm = player.Structures.Find(obj => obj.Type == PonyFarmType);
+            List<Pony> ponies = Ponies(player);
+            int slot = 1;
+            while (ponies.Exists(obj => obj.BuildingID == farm.UniqueID && obj.SlotID == slot))
+            {
+                slot++;
+            }
+            Pony pony = new Pony
+            {
+                ID = ponies.Count == 0 ? farm.UniqueID * 10 + 1 : ponies.Max(obj => obj.ID) + 1,
+                PonyID = entry.TypeID,
+                BuildingID = farm.UniqueID,
+                SlotID = slot,
+                Name = entry.Name
+            };
+            ponies.Add(pony);
+            return new JObject { ["response"] = "buyPony", ["uniqueId"] = farm.UniqueID, ["uniquePonyId"] = pony.ID, ["slot"] = slot, ["ponyID"] = pony.PonyID, ["skinInfo"] = pony.Skin };
+        }
+
         private JArray PonyList(IEnumerable<Pony> ponies)
         {
             JArray list = new JArray();

@@ -8,7 +8,7 @@ namespace GameServer
     {
         /// <summary>
         /// The shop entries of the data file, each with how many of it the farm has ("current",
-        /// animals counted in their stables) and the level at which more may be built ("next",
+        /// animals counted in their stables, ponies in the pony farm) and the level at which more may be built ("next",
         /// 0: the limit does not grow).
         /// </summary>
         [Request("shop__getShopInventory")]
@@ -18,10 +18,7 @@ namespace GameServer
             foreach (JObject shopEntry in (JArray)config.Data["shop"])
             {
                 JObject entry = (JObject)shopEntry.DeepClone();
-                int type = (int)entry["typeID"];
-                entry["current"] = (int)entry["category"] == 5
-                    ? player.Structures.Where(obj => obj.AnimalID == type).Sum(obj => obj.AnimalAmount)
-                    : player.Structures.Count(obj => obj.Type == type);
+                entry["current"] = ShopCount(player, config.Shop.Find(obj => obj.ShopID == (string)entry["shopID"]));
                 entry["next"] = 0;
                 entries.Add(entry);
             }
