@@ -22,6 +22,7 @@ namespace Host
 		{
 			{ typeof(GUIRingMenuProduction), new[] { "OnClickCollect", "buttonProgressBar", "OnClickFinishInstant", "buttonInstantFinish", "OnClickAbort", "buttonAbortProduction" } },
 			{ typeof(GUIVideoAds), new[] { "OnClickPlayVideo", "buttonPlay" } },
+			{ typeof(GUIMessageMenu), new[] { "OnClickDeleteMessages", "ScrollViewButtonDeleteMessages" } },
 		};
 
 		/// <summary>The button calling the handler; of several (a calendar's doors) the one at index.</summary>

@@ -41,6 +41,7 @@ namespace Host
 			GUIMessageMenu messageMenu = uiRoot.GetComponentInChildren<GUIMessageMenu>(true);
 			UnityEngine.Object.DestroyImmediate(messageMenu.MessageMenuElement.gameObject);
 			messageMenu.MessageMenuElement = ((GameObject)Resources.Load("Rows/GUIMessageMenuElement")).GetComponent<GUIMessageMenuElement>();
+			messageMenu.MessageMenuElement.ToggleSelect.onChange.Add(new EventDelegate(messageMenu.MessageMenuElement, "OnClickSelect"));
 
 			GUIMarketplaceOverview marketplace = uiRoot.GetComponentInChildren<GUIMarketplaceOverview>(true);
 			foreach (UISprite tab in Get<List<UISprite>>(marketplace, "marketTabs"))

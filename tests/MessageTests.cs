@@ -57,6 +57,17 @@ public class MessageTests
     }
 
     [Fact]
+    public void DeleteWaitsForASelectedRowAndTakesTheSelectedMessages()
+    {
+        string screen = Player.Play(true, "type GUIDeveloperStart.inputSSID anna-device", "click GUIDeveloperStart.OnStart", "click GUIActionBar.OnClickMessages",
+            "click GUIMessageMenu.OnClickDeleteMessages", "show", "click GUIMessageMenuElement.ToggleSelect", "click GUIMessageMenu.OnClickDeleteMessages", "show");
+
+        string[] shows = FriendTests.Shows(screen);
+        Assert.Contains("LabelPlayer: Ben\n  LabelSubject: Eggs", StartTests.Window(shows[0], "GUIMessageMenu"));
+        Assert.DoesNotContain("LabelPlayer:", StartTests.Window(shows[1], "GUIMessageMenu"));
+    }
+
+    [Fact]
     public void APlayerWhoBlocksTheSendersMessagesGetsNone()
     {
         string screen = Player.Play(true, GiftTests.Concat(FriendTests.AsAnna,
