@@ -150,7 +150,7 @@ public class ProductionTests
         Assert.Matches(@"\[egg ready\]  \[egg 10\d\ds\]", finishRefused);
         string premiumRefused = Shown(screen, 1);
         StartTests.Window(premiumRefused, "GUINotEnoughCurrency");
-        Assert.Single(premiumRefused.Split('\n').Where(line => line.Contains("\"chickencoop\"") && line.Contains("[egg 10")));
+        Assert.Single(premiumRefused.Split('\n'), line => line.Contains("\"chickencoop\"") && line.Contains("[egg 10"));
         Assert.DoesNotContain("[egg ready]", premiumRefused);
     }
 
