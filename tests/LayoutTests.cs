@@ -167,7 +167,7 @@ public class LayoutTests
     [Fact]
     public void ABoughtPlotIsOwnedAndItsNeighbourGoesOnSale()
     {
-        string[] screens = Shows(Player.Play("tap Extension(Clone)#4", "show", "click GUIExtensionMenu.OnClickExtend", "show"));
+        string[] screens = Shows(Player.Play("tap Extension(Clone)#4", "show", "click GUIExtensionMenu.OnClickExtend", "show", "tap Extension(Clone)#4", "show"));
 
         Assert.Contains("spriteIcon (sprite): Icon_41\n  labelCost: 2/1\n  spriteIcon (sprite): Icon_42\n  labelCost: 1/1\n  spriteIcon (sprite): upcoin\n  labelCost: 500/300",
             StartTests.Window(screens[0], "GUIExtensionMenu"));
@@ -175,6 +175,8 @@ public class LayoutTests
         Assert.Contains("labelMoney: 200", screens[1]);
         Assert.Contains("Extension  id=5 owned", screens[1]);
         Assert.Contains("Extension  id=6 for sale", screens[1]);
+        // An owned plot is no longer a tap for purchase.
+        Assert.DoesNotContain("[GUIExtensionMenu]", screens[2]);
     }
 
     [Fact]

@@ -4,8 +4,9 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	/// <summary>
-	/// While a tap lasts, a raycast whose layer mask takes the tapped object's layer hits it. Any
-	/// other raycast is tested against the active box colliders (a ground or floor the scene has).
+	/// While a tap lasts, a raycast whose layer mask takes the tapped object's layer hits it, unless
+	/// its collider is off. Any other raycast is tested against the active box colliders (a ground
+	/// or floor the scene has).
 	/// </summary>
 	public static class Physics
 	{
@@ -21,7 +22,7 @@ namespace UnityEngine
 			hitInfo = default(RaycastHit);
 			direction = direction.normalized;
 			Collider tapped = TappedCollider();
-			if (tapped != null && (layerMask & (1 << tapped.gameObject.layer)) != 0)
+			if (tapped != null && tapped.enabled && (layerMask & (1 << tapped.gameObject.layer)) != 0)
 			{
 				Vector3 point = tapped.transform.position;
 				hitInfo = new RaycastHit { point = point, collider = tapped, distance = Vector3.Distance(origin, point), normal = -direction };
