@@ -106,7 +106,7 @@ public class GUIWildlifeQuestPetInfo : GUIBase
 			else
 			{
 				labelProduction.gameObject.SetActive(true);
-				float amountPerHour = (petSleep * config.MoneyAmount) / intervalMinutes;
+				float amountPerHour = (petSleep * config.MoneyAmount * 60) / intervalMinutes;
 				labelProduction.text = TranslationManager.GetTranslation("popup_petInfo_production").Replace("%%VARIABLE%%", amountPerHour.ToString());
 			}
 

@@ -72,6 +72,21 @@ public class EventTests
     }
 
     [Fact]
+    public void CollectingWithAnEarnedCardUnturnedAsksFirst()
+    {
+        string screen = Player.Play(true, GiftTests.Concat(AsAnna, "click GUIActionBar.OnClickRelations", "click GUIRelationsElement.OnClickVisitFriend",
+            "click GUIVisitFriendStart.Close", "tap Building_60(Clone)", "click GUIVisitFriendBar.OnClickHome", "click GUIActionBar.OnClickRelations",
+            "click GUIRelationsElement#1.OnClickVisitFriend", "click GUIVisitFriendStart.Close", "tap Building_60(Clone)", "click GUIVisitFriendBar.OnClickHome",
+            "click Event_90.OnClickButton", "click GUIEventFriendRewardsInfo.Close", "click GUIEventFriendRewardCardElement.OnClick",
+            "click GUIEventFriendRewards.OnClickCollect", "show", "click GUIEventFriendRewards.AcceptEventFriendRewards", "show"));
+
+        string[] shows = screen.Split("== windows");
+        Assert.Contains("labelPoints: 2", StartTests.Window(shows[1], "GUIEventFriendRewards"));
+        Assert.Contains("[Popup] You may still turn cards. Collect anyway?", shows[1]);
+        Assert.Contains("labelMoney: 8,300", StartTests.Window(shows[2], "GUIActionBar"));
+    }
+
+    [Fact]
     public void ACardBeyondThePointsCostsDiamonds()
     {
         string screen = Player.Play(true, GiftTests.Concat(AsAnna, "click Event_90.OnClickButton", "click GUIEventFriendRewardsInfo.Close",
