@@ -58,6 +58,7 @@ public class WildlifeTests
         Assert.Contains("labelCoins: 20", StartTests.Window(shows[2], "GUIActionBar"));
         Assert.Contains("nameDisplayPrefab(Clone)  over catPrefab(Clone)  Tom", shows[2]);
         Assert.Contains("labelRenameDesc: Rename Cat Tom for 5 diamonds.", StartTests.Window(shows[3], "GUIWildlifeQuestPetInfo"));
+        Assert.Contains("labelProduction: 10 money an hour", StartTests.Window(shows[3], "GUIWildlifeQuestPetInfo"));
         Assert.Contains("labelCoins: 15", StartTests.Window(shows[4], "GUIActionBar"));
         Assert.Contains("nameDisplayPrefab(Clone)  over catPrefab(Clone)  Felix", shows[4]);
         Assert.Contains("sleepDisplayPrefab(Clone)  over catPrefab(Clone)", shows[5]);
