@@ -33,6 +33,16 @@ public class GiftTests
         Assert.DoesNotContain("BuildingGift", screen);
     }
 
+    [Fact]
+    public void AGiftHoldingAHelperAndASkinAnnouncesBoth()
+    {
+        string screen = Player.Play(true, "type GUIDeveloperStart.inputSSID emil-device", "click GUIDeveloperStart.OnStart", "tap giftPrefab(Clone)", "show");
+
+        Assert.Contains("[Popup] A helper came with the gift.", screen);
+        Assert.Contains("[Popup] A new skin came with the gift.", screen);
+        Assert.DoesNotContain("BuildingGift", screen);
+    }
+
     public static string[] Concat(string[] first, params string[] rest)
     {
         string[] all = new string[first.Length + rest.Length];

@@ -17,6 +17,10 @@ namespace GameServer
         public List<ItemAmount> Items = new List<ItemAmount>();
         /// <summary>A building type the box holds (0: none); opened, it waits to be placed.</summary>
         public int Structure;
+        /// <summary>A helper type the box holds (0: none); opened, the helper waits idle.</summary>
+        public int Vassal;
+        /// <summary>A skin the box holds (0: none); opened, the player owns it.</summary>
+        public int Skin;
     }
 
     /// <summary>
@@ -100,8 +104,8 @@ namespace GameServer
 
         /// <summary>
         /// Opens a box: its items go into storage, its money and diamonds to the player, its
-        /// building onto the farm for the game to place, and the box is gone. A box that is not
-        /// there (opened before) is refused.
+        /// building onto the farm for the game to place, its helper and skin to the player, and
+        /// the box is gone. A box that is not there (opened before) is refused.
         /// </summary>
         [Request("shop__openGift")]
         private JObject OpenGift(Player player, JObject data)
@@ -132,6 +136,15 @@ namespace GameServer
                 reply["sizeY"] = type.SizeY;
                 reply["name"] = type.Name;
                 reply["isOutside"] = type.Outside;
+            }
+            if (gift.Vassal != 0)
+            {
+                reply["newVassal"] = new JArray { VassalEntry(NewVassal(player, gift.Vassal)) };
+            }
+            if (gift.Skin != 0 && !player.Skins.Contains(gift.Skin))
+            {
+                player.Skins.Add(gift.Skin);
+                reply["availableSkins"] = new JArray(player.Skins);
             }
             return WithPlayer(player, reply);
         }

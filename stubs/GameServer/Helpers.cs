@@ -58,9 +58,15 @@ namespace GameServer
                 return null;
             }
             player.Coins -= type.Coins;
-            Vassal vassal = new Vassal { ID = player.Vassals.Count == 0 ? 1 : player.Vassals[player.Vassals.Count - 1].ID + 1, Type = type.ID };
+            return WithPlayer(player, new JObject { ["newVassal"] = new JArray { VassalEntry(NewVassal(player, type.ID)) } });
+        }
+
+        /// <summary>A new idle helper of the type.</summary>
+        private static Vassal NewVassal(Player player, int type)
+        {
+            Vassal vassal = new Vassal { ID = player.Vassals.Count == 0 ? 1 : player.Vassals[player.Vassals.Count - 1].ID + 1, Type = type };
             player.Vassals.Add(vassal);
-            return WithPlayer(player, new JObject { ["newVassal"] = new JArray { VassalEntry(vassal) } });
+            return vassal;
         }
 
         /// <summary>
