@@ -86,8 +86,8 @@ namespace GameServer
     public partial class Farms
     {
         /// <summary>
-        /// A customer whose order is drawn from the items the player can make at his level: one or
-        /// two kinds, one to three of each, paid at twice their worth. The draw follows the count
+        /// A customer whose order is drawn from the items the player can make at his level: one
+        /// kind (the customer's card shows one), one to three of it, paid at twice its worth. The draw follows the count
         /// of customers the player had, so a farm sees the same customers each time it is played.
         /// </summary>
         public Customer DrawCustomer(Player player, long arrivesAt)
@@ -96,7 +96,7 @@ namespace GameServer
             List<ItemType> unlocked = config.Items
                 .Where(item => config.Recipes.Exists(recipe => recipe.ItemID == item.ID && recipe.Level <= player.Level))
                 .OrderBy(item => random.Next())
-                .Take(random.Next(1, 3))
+                .Take(1)
                 .ToList();
             List<ItemAmount> task = unlocked.Select(item => new ItemAmount { ItemID = item.ID, Amount = random.Next(1, 4) }).ToList();
             CustomerOrder order = new CustomerOrder
