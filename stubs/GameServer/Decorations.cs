@@ -198,8 +198,7 @@ namespace GameServer
 
         private int TreeFinishCoins(Player player, Structure structure)
         {
-            long left = StateOf(player, structure).Started + Fruit(structure.Type).Duration - now();
-            return (int)Math.Ceiling(left / (double)(int)config.Data["instantFinishSecondsPerCoin"]);
+            return FinishCoins(StateOf(player, structure).Started + Fruit(structure.Type).Duration - now());
         }
 
         #endregion

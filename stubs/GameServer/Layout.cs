@@ -719,7 +719,7 @@ namespace GameServer
             {
                 return null;
             }
-            return (int)Math.Ceiling(Math.Max(0, end - now()) / (double)(int)config.Data["instantFinishSecondsPerCoin"]);
+            return FinishCoins(Math.Max(0, end - now()));
         }
 
         /// <summary>
@@ -789,12 +789,6 @@ namespace GameServer
             reply["missing"] = new JObject { ["items"] = ItemList(lacking), ["money"] = missingMoney };
             reply["coinsCost"] = MissingCoins(lacking, missingMoney);
             return reply;
-        }
-
-        private static List<ItemAmount> Lacking(Player player, List<ItemAmount> items)
-        {
-            return items.Where(obj => player.ItemAmount(obj.ItemID) < obj.Amount)
-                .Select(obj => new ItemAmount { ItemID = obj.ItemID, Amount = obj.Amount - player.ItemAmount(obj.ItemID) }).ToList();
         }
 
         /// <summary>

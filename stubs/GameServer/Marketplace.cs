@@ -434,10 +434,9 @@ namespace GameServer
                 return null;
             }
             SlotUpgrade upgrade = marketplaceData.Upgrades[slot.Upgrades];
-            List<ItemAmount> missing = upgrade.Items.Where(obj => player.ItemAmount(obj.ItemID) < obj.Amount)
-                .Select(obj => new ItemAmount { ItemID = obj.ItemID, Amount = obj.Amount - player.ItemAmount(obj.ItemID) }).ToList();
+            List<ItemAmount> missing = Lacking(player, upgrade.Items);
             int missingMoney = Math.Max(0, upgrade.Money - player.Money);
-            int coinsCost = CoinsFor(missing) + (int)Math.Ceiling(missingMoney / (double)(int)config.Data["moneyPerCoin"]);
+            int coinsCost = MissingCoins(missing, missingMoney);
             if ((missing.Count > 0 || missingMoney > 0) && !forCoins)
             {
                 return new JObject
@@ -458,12 +457,7 @@ namespace GameServer
             player.Coins -= coins;
             player.Money -= upgrade.Money - missingMoney;
             JArray changes = new JArray();
-            foreach (ItemAmount item in upgrade.Items)
-            {
-                int paid = Math.Min(item.Amount, player.ItemAmount(item.ItemID));
-                player.AddItem(item.ItemID, -paid);
-                changes.Add(ItemChange(player, item.ItemID, -paid));
-            }
+            TakeItems(player, upgrade.Items, changes);
             slot.Upgrades++;
             slot.Size = upgrade.Size;
             return WithPlayer(player, MarketReply(market, new JObject { ["itemChanges"] = changes }));

@@ -198,15 +198,7 @@ namespace GameServer
                 return null;
             }
 
-            List<ItemAmount> lacking = new List<ItemAmount>();
-            foreach (ItemAmount ingredient in recipe.Ingredients)
-            {
-                int have = player.ItemAmount(ingredient.ItemID);
-                if (have < ingredient.Amount)
-                {
-                    lacking.Add(new ItemAmount { ItemID = ingredient.ItemID, Amount = ingredient.Amount - have });
-                }
-            }
+            List<ItemAmount> lacking = Lacking(player, recipe.Ingredients);
             if (lacking.Count > 0 && !premium)
             {
                 missing = lacking;
@@ -509,13 +501,20 @@ namespace GameServer
         }
 
         /// <summary>
-        /// One diamond for each started period of the time left (the data file's
-        /// "instantFinishSecondsPerCoin").
+        /// The diamonds to finish a production now.
         /// </summary>
         private int InstantFinishCoins(Production production)
         {
-            long left = production.Start + production.Duration - now();
-            return (int)Math.Ceiling(left / (double)(int)config.Data["instantFinishSecondsPerCoin"]);
+            return FinishCoins(production.Start + production.Duration - now());
+        }
+
+        /// <summary>
+        /// One diamond for each started period of the seconds left (the data file's
+        /// "instantFinishSecondsPerCoin").
+        /// </summary>
+        private int FinishCoins(long secondsLeft)
+        {
+            return (int)Math.Ceiling(secondsLeft / (double)(int)config.Data["instantFinishSecondsPerCoin"]);
         }
 
         #endregion

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using Newtonsoft.Json;
@@ -247,6 +248,15 @@ namespace GameServer
         private static JObject ItemChange(Player player, int itemID, int amount)
         {
             return new JObject { ["itemID"] = itemID, ["amount"] = amount, ["totalAmount"] = player.ItemAmount(itemID) };
+        }
+
+        /// <summary>
+        /// What the stock lacks of the items: each short item with the amount missing.
+        /// </summary>
+        private static List<ItemAmount> Lacking(Player player, List<ItemAmount> items)
+        {
+            return items.Where(obj => player.ItemAmount(obj.ItemID) < obj.Amount)
+                .Select(obj => new ItemAmount { ItemID = obj.ItemID, Amount = obj.Amount - player.ItemAmount(obj.ItemID) }).ToList();
         }
 
         /// <summary>

@@ -109,10 +109,7 @@ namespace GameServer
                 return null;
             }
 
-            List<ItemAmount> missing = recipe.Ingredients
-                .Where(obj => player.ItemAmount(obj.ItemID) < obj.Amount)
-                .Select(obj => new ItemAmount { ItemID = obj.ItemID, Amount = obj.Amount - player.ItemAmount(obj.ItemID) })
-                .ToList();
+            List<ItemAmount> missing = Lacking(player, recipe.Ingredients);
             int coins = missing.Count > 0 ? CoinsFor(missing) : 0;
             if (missing.Count > 0 && !forCoins)
             {

@@ -146,8 +146,7 @@ namespace GameServer
                 return null;
             }
 
-            List<ItemAmount> missing = deer.Items.Where(item => player.ItemAmount(item.ItemID) < item.Amount)
-                .Select(item => new ItemAmount { ItemID = item.ItemID, Amount = item.Amount - player.ItemAmount(item.ItemID) }).ToList();
+            List<ItemAmount> missing = Lacking(player, deer.Items);
             bool withPremium = (bool)data["withPremium"];
             if (missing.Count > 0 && !withPremium)
             {
