@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 namespace Host
@@ -36,14 +35,14 @@ namespace Host
 				{
 					UISprite sprite = new GameObject(tab[2]).AddComponent<UISprite>();
 					sprite.transform.SetParent(window.transform, false);
-					((List<UISprite>)GuildField(window, "tabContainer")).Add(sprite);
+					Get<List<UISprite>>(window, "tabContainer").Add(sprite);
 					UISprite icon = new GameObject(tab[2] + "Icon").AddComponent<UISprite>();
 					icon.transform.SetParent(sprite.transform, false);
-					((List<UISprite>)GuildField(window, "tabIcon")).Add(icon);
+					Get<List<UISprite>>(window, "tabIcon").Add(icon);
 				}
 			}
 			// The main view's panels: a member's info, the target choice, the running target, the running buff.
-			Component main = (Component)GuildField(window, "main");
+			Component main = Get<Component>(window, "main");
 			GuildNest(main, "containerMemberInfo", "labelMemberName", "labelMemberLevel", "labelMemberKudos", "labelMemberRole",
 				"labelActivity", "labelContestItemAmount", "spriteMemberPortrait", "spriteContestIcon", "spriteForbiddenIcon",
 				"spriteMemberRank", "buttonChangeRank", "buttonVisit", "buttonWriteMessage");
@@ -55,7 +54,7 @@ namespace Host
 				"spriteDonationProgressbar", "labelDonationProgress", "labelTimerCurrentDonationEvent", "buttonAbortDonationTarget", "buttonStartBuff");
 			GuildNest(main, "containerDonationCurrentBonus", "labelCurrentBuff", "spriteCurrentDonationBonus", "labelTimerCurrentGuildBuff");
 			// The contests view: the season's contests to choose from, the chosen one, and the running contest with its ranking.
-			Component contests = (Component)GuildField(window, "contests");
+			Component contests = Get<Component>(window, "contests");
 			GuildNest(contests, "containerAllContests", "scrollViewAllContest", "gridAllContests", "labelAllContestsLoading", "labelAllContestDesc",
 				"spriteAllContestDescBG", "buttonParticipate");
 			GuildNest(contests, "containerAllContestsInfo", "labelAllContestsHeader", "spriteAllContestsItem", "labelAllContestsTimer");
@@ -64,24 +63,24 @@ namespace Host
 				"labelcurrentContestDesc", "spriteCurrentContestDescBG", "buttonDonateToContest", "buttonDonateToGuild", "buttonLastContest",
 				"inputCurrentContestSearch", "dropDownContestSelection");
 			// A kudos reward: its locked button and its pick-up button both call OnClickPickUp.
-			GameObject rewardPrefab = (GameObject)GuildField((Component)GuildField(window, "rewards"), "prefabRewardElement");
+			GameObject rewardPrefab = Get<GameObject>(Get<Component>(window, "rewards"), "prefabRewardElement");
 			MonoBehaviour reward = rewardPrefab.AddComponent<GUIGuildKudosRewardsElement>();
 			foreach (string button in new[] { "buttonLocked", "buttonPickup" })
 			{
-				((UIButton)GuildField(reward, button)).onClick.Add(new EventDelegate(reward, "OnClickPickUp"));
+				Get<UIButton>(reward, button).onClick.Add(new EventDelegate(reward, "OnClickPickUp"));
 			}
 			// A storeroom slot: what an open one shows, what a locked one shows, and the price of one to buy.
-			GameObject slotPrefab = (GameObject)GuildField((Component)GuildField(window, "storageRoom"), "prefabStorageSlot");
+			GameObject slotPrefab = Get<GameObject>(Get<Component>(window, "storageRoom"), "prefabStorageSlot");
 			Component slot = slotPrefab.AddComponent<GUIGuildStorageRoomElement>();
 			GuildNest(slot, "containerUnlocked", "buttonDestroyItems", "buttonUpgrade", "labelItemCount", "spriteAddItems", "spriteEmpty",
 				"spriteFilled", "spriteItem");
 			GuildNest(slot, "containerLocked", "labelLocked", "spriteLocked");
 			UILabel cost = new GameObject("labelSlotCost").AddComponent<UILabel>();
 			cost.transform.SetParent(GuildPart(slot, "containerReadyToPurchase"), false);
-			((List<UILabel>)GuildField(slot, "labelSlotCost")).Add(cost);
+			Get<List<UILabel>>(slot, "labelSlotCost").Add(cost);
 			UISprite currency = new GameObject("spriteSlotCostCurrency").AddComponent<UISprite>();
 			currency.transform.SetParent(GuildPart(slot, "containerReadyToPurchase"), false);
-			((List<UISprite>)GuildField(slot, "spriteSlotCostCurrency")).Add(currency);
+			Get<List<UISprite>>(slot, "spriteSlotCostCurrency").Add(currency);
 		}
 
 		/// <summary>Puts the parts held in some fields of the window into the part held in another.</summary>
@@ -95,13 +94,8 @@ namespace Host
 
 		private static Transform GuildPart(Component window, string field)
 		{
-			object part = GuildField(window, field);
+			object part = Get<object>(window, field);
 			return part is GameObject gameObject ? gameObject.transform : ((Component)part).transform;
-		}
-
-		private static object GuildField(Component component, string name)
-		{
-			return component.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(component);
 		}
 	}
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 namespace Host
@@ -50,7 +49,7 @@ namespace Host
 			}
 
 			GUIRating rating = uiRoot.GetComponentInChildren<GUIRating>(true);
-			foreach (UIButton star in (List<UIButton>)typeof(GUIRating).GetField("starButtons", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(rating))
+			foreach (UIButton star in Get<List<UIButton>>(rating, "starButtons"))
 			{
 				star.onClick.Add(new EventDelegate(rating, "OnClickStar"));
 			}

@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 
 namespace Host
@@ -39,14 +38,9 @@ namespace Host
 			{
 				for (int i = 1; i < display.Length; i++)
 				{
-					Field(customerRow, display[i]).transform.SetParent(Field(customerRow, display[0]).transform, false);
+					Scenes.Get<Component>(customerRow, display[i]).transform.SetParent(Scenes.Get<Component>(customerRow, display[0]).transform, false);
 				}
 			}
-		}
-
-		private static Component Field(Component prefab, string field)
-		{
-			return (Component)prefab.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(prefab);
 		}
 	}
 }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 
 namespace Host
@@ -32,7 +31,7 @@ namespace Host
 		private static void QuestWindows(GameObject uiRoot)
 		{
 			GUIStoryQuest storyQuest = uiRoot.GetComponentInChildren<GUIStoryQuest>(true);
-			GameObject reward = ((UIImageButton)typeof(GUIStoryQuest).GetField("buttonReward", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(storyQuest)).gameObject;
+			GameObject reward = Get<UIImageButton>(storyQuest, "buttonReward").gameObject;
 			reward.AddComponent<BoxCollider>();
 			reward.AddComponent<UIButton>().onClick.Add(new EventDelegate(storyQuest, "OnClickGetReward"));
 		}

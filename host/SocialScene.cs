@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 namespace Host
@@ -66,13 +65,6 @@ namespace Host
 
 			GUIMarketplaceProductInsert insert = uiRoot.GetComponentInChildren<GUIMarketplaceProductInsert>(true);
 			Get<List<UIToggle>>(insert, "togglePrices")[2].startsActive = true;
-		}
-
-		/// <summary>A serialized field as the scene or prefab set it.</summary>
-		private static T Get<T>(object target, string field)
-		{
-			object value = target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
-			return value is T typed ? typed : default(T);
 		}
 	}
 }
