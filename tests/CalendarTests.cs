@@ -6,12 +6,10 @@ using Xunit;
 /// </summary>
 public class CalendarTests
 {
-    private static readonly string[] AsAnna = { "type GUIDeveloperStart.inputSSID anna-device", "click GUIDeveloperStart.OnStart" };
-
     [Fact]
     public void TodaysDoorOpensWithItsReward()
     {
-        string screen = Player.Play(true, GiftTests.Concat(AsAnna, "click Calendar_1.OnClickButton", "show", "click GUICalendar.OnClickDoor#2", "show"));
+        string screen = Player.Play(true, GiftTests.Concat(FriendTests.AsAnna, "click Calendar_1.OnClickButton", "show", "click GUICalendar.OnClickDoor#2", "show"));
 
         string[] shows = screen.Split("== windows");
         string calendar = StartTests.Window(shows[1], "GUICalendar");
@@ -25,7 +23,7 @@ public class CalendarTests
     [Fact]
     public void TodaysDoorOpensOnceAPastDoorForDiamondsAFutureDoorNot()
     {
-        string screen = Player.Play(true, GiftTests.Concat(AsAnna, "click Calendar_1.OnClickButton", "click GUICalendar.OnClickDoor#2",
+        string screen = Player.Play(true, GiftTests.Concat(FriendTests.AsAnna, "click Calendar_1.OnClickButton", "click GUICalendar.OnClickDoor#2",
             "click GUICalendar.OnClickDoor#2", "click GUICalendar.OnClickDoor#3", "click GUICalendar.OnClickDoor", "show",
             "click GUICalendarPremiumOpen.OnClickOpen", "show"));
 

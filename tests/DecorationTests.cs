@@ -7,11 +7,7 @@ public class DecorationTests
 {
     private static string[] AsClara(params string[] commands)
     {
-        string[] all = new string[commands.Length + 2];
-        all[0] = "type GUIDeveloperStart.inputSSID clara-device";
-        all[1] = "click GUIDeveloperStart.OnStart";
-        commands.CopyTo(all, 2);
-        return all;
+        return ProfileTests.As("clara-device", commands);
     }
 
     [Fact]

@@ -3,12 +3,10 @@ using Xunit;
 /// <summary>Gifts: the boxes waiting on Anna's farm (data file) open into her storage and money.</summary>
 public class GiftTests
 {
-    private static readonly string[] AsAnna = { "type GUIDeveloperStart.inputSSID anna-device", "click GUIDeveloperStart.OnStart" };
-
     [Fact]
     public void ATappedGiftBoxGoesAndItsContentsArrive()
     {
-        string screen = Player.Play(true, Concat(AsAnna, "show", "tap giftPrefab(Clone)", "tap Building_2(Clone)", "show"));
+        string screen = Player.Play(true, Concat(FriendTests.AsAnna, "show", "tap giftPrefab(Clone)", "tap Building_2(Clone)", "show"));
 
         string before = screen.Substring(0, screen.LastIndexOf("== windows"));
         Assert.Contains("giftPrefab(Clone)  BuildingGift  from Ben", before);
@@ -24,7 +22,7 @@ public class GiftTests
     [Fact]
     public void EachGiftOpensOnceAndThenNoBoxIsLeft()
     {
-        string screen = Player.Play(true, Concat(AsAnna, "tap giftPrefab(Clone)", "tap giftPrefab(Clone)", "tap giftPrefab(Clone)", "wait 70", "show"));
+        string screen = Player.Play(true, Concat(FriendTests.AsAnna, "tap giftPrefab(Clone)", "tap giftPrefab(Clone)", "tap giftPrefab(Clone)", "wait 70", "show"));
 
         Assert.Contains("nothing named giftPrefab(Clone) on the screen", screen);
         string hud = StartTests.Window(screen, "GUIActionBar");
@@ -45,9 +43,6 @@ public class GiftTests
 
     public static string[] Concat(string[] first, params string[] rest)
     {
-        string[] all = new string[first.Length + rest.Length];
-        first.CopyTo(all, 0);
-        rest.CopyTo(all, first.Length);
-        return all;
+        return Player.Join(first, rest);
     }
 }

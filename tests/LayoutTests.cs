@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using Xunit;
 
@@ -13,7 +12,7 @@ public class LayoutTests
     [Fact]
     public void AFieldBoughtInTheShopStandsInBuildModeAndAChickenJoinsTheCoop()
     {
-        string[] screens = Shows(Player.Play(
+        string[] screens = FriendTests.Shows(Player.Play(
             "click GUIActionBar.OnClickShop", "show", "click GUIShopElement.OnClickBuy", "show",
             "click GUIBuildMenu.OnClickDone", "click GUIActionBar.OnClickShop", "click GUIShop.OnClickTabAnimals", "click GUIShopElement.OnClickBuy", "show"));
 
@@ -65,7 +64,7 @@ public class LayoutTests
     [Fact]
     public void AHeldBuildingIsDraggedAndTurnedInBuildMode()
     {
-        string[] screens = Shows(Player.Play(
+        string[] screens = FriendTests.Shows(Player.Play(
             "hold Building_30(Clone)", "show", "drag Building_30(Clone) 2.5 9.5", "click GUIBuildMenu.OnClickRotate", "click GUIBuildMenu.OnClickDone", "show"));
 
         Assert.Contains("[GUIBuildMenu]", screens[0]);
@@ -76,7 +75,7 @@ public class LayoutTests
     [Fact]
     public void ABuildingDraggedOntoOthersGoesBackAndATapOnAStumpEntersNoBuildMode()
     {
-        string[] screens = Shows(Player.Play(
+        string[] screens = FriendTests.Shows(Player.Play(
             "hold Building_30(Clone)", "drag Building_30(Clone) 2.5 2.5", "show", "click GUIBuildMenu.OnClickDone", "show",
             "hold Building_4(Clone)", "show"));
 
@@ -88,7 +87,7 @@ public class LayoutTests
     [Fact]
     public void ADemolishedFieldGoesAndHalfItsPriceComesBack()
     {
-        string[] screens = Shows(Player.Play(
+        string[] screens = FriendTests.Shows(Player.Play(
             "hold Building_22(Clone)#3", "click GUIBuildMenu.OnClickDemolish", "show", "click GUIDeleteBuilding.OnClickDelete", "show"));
 
         Assert.Contains("labelRefundAmount: 25", StartTests.Window(screens[0], "GUIDeleteBuilding"));
@@ -109,7 +108,7 @@ public class LayoutTests
     [Fact]
     public void ASoldChickenLeavesTheCoopForHalfItsPrice()
     {
-        string[] screens = Shows(Player.Play(
+        string[] screens = FriendTests.Shows(Player.Play(
             "tap Building_41(Clone)", "click GUIRingMenuProduction.OnClickSellAnimal", "show", "click GUIDeleteBuilding.OnClickDelete", "show"));
 
         Assert.Contains("labelHead: Sell animal\n  labelDescription: Sell this animal? You get:\n  labelButton: Sell\n  labelRefundAmount: 50", StartTests.Window(screens[0], "GUIDeleteBuilding"));
@@ -132,7 +131,7 @@ public class LayoutTests
     [Fact]
     public void AnUpgradedFeedMillGetsASecondSlot()
     {
-        string[] screens = Shows(Player.Play(
+        string[] screens = FriendTests.Shows(Player.Play(
             "tap Building_30(Clone)", "click GUIRingMenuProduction#1.OnClickUpgrade", "show", "click GUIUpgradeMenu.OnClickUpgrade", "show"));
 
         Assert.Contains("labelHeader: Upgrade Feed mill\n  labelDescription: One more production slot.\n  spriteIconBuilding (sprite): Icon_b_30\n  labelUpgradeButton: Upgrade\n"
@@ -145,7 +144,7 @@ public class LayoutTests
     public void AnUpgradeWithItemsMissingIsPaidInDiamonds()
     {
         // The second level takes the last nail; the third needs two nails, a plank and 900 money.
-        string[] screens = Shows(Player.Play(
+        string[] screens = FriendTests.Shows(Player.Play(
             "tap Building_30(Clone)", "click GUIRingMenuProduction#1.OnClickUpgrade", "click GUIUpgradeMenu.OnClickUpgrade",
             "click GUIRingMenuProduction#2.OnClickUpgrade", "click GUIUpgradeMenu.OnClickUpgrade", "show", "click GUIProduceWithPremium.OnClickProduce", "show"));
 
@@ -167,7 +166,7 @@ public class LayoutTests
     [Fact]
     public void ABoughtPlotIsOwnedAndItsNeighbourGoesOnSale()
     {
-        string[] screens = Shows(Player.Play("tap Extension(Clone)#4", "show", "click GUIExtensionMenu.OnClickExtend", "show", "tap Extension(Clone)#4", "show"));
+        string[] screens = FriendTests.Shows(Player.Play("tap Extension(Clone)#4", "show", "click GUIExtensionMenu.OnClickExtend", "show", "tap Extension(Clone)#4", "show"));
 
         Assert.Contains("spriteIcon (sprite): Icon_41\n  labelCost: 2/1\n  spriteIcon (sprite): Icon_42\n  labelCost: 1/1\n  spriteIcon (sprite): upcoin\n  labelCost: 500/300",
             StartTests.Window(screens[0], "GUIExtensionMenu"));
@@ -182,7 +181,7 @@ public class LayoutTests
     [Fact]
     public void TheNextPlotCostsMoreAndWhatIsMissingIsPaidInDiamonds()
     {
-        string[] screens = Shows(Player.Play(
+        string[] screens = FriendTests.Shows(Player.Play(
             "tap Extension(Clone)#4", "click GUIExtensionMenu.OnClickExtend", "tap Extension(Clone)#5", "show",
             "click GUIExtensionMenu.OnClickExtend", "show", "click GUIProduceWithPremium.OnClickProduce", "show"));
 
@@ -198,7 +197,7 @@ public class LayoutTests
     [Fact]
     public void AStumpIsClearedForAnAxeAndGoesWhenItsTimeIsOver()
     {
-        string[] screens = Shows(Player.Play(
+        string[] screens = FriendTests.Shows(Player.Play(
             "tap Building_4(Clone)", "show", "click GUIObstacles.OnClickRemove", "show", "wait 60", "tap Building_4(Clone)", "show"));
 
         Assert.Contains("spriteIcon (sprite): upcoin\n  labelCost: 500/20\n  buttonRemove (button): enabled\n  spriteIcon (sprite): Icon_40\n  labelCost: 1/1", StartTests.Window(screens[0], "GUIObstacles"));
@@ -211,7 +210,7 @@ public class LayoutTests
     [Fact]
     public void AClearingIsFinishedWithDiamondsAndAMissingAxeIsPaidInDiamonds()
     {
-        string[] screens = Shows(Player.Play(
+        string[] screens = FriendTests.Shows(Player.Play(
             "tap Building_4(Clone)", "click GUIObstacles.OnClickRemove", "tap Building_4(Clone)", "show", "click GUIFinishObstacle.OnClickAccelerate",
             "wait 4", "tap Building_4(Clone)", "tap Building_4(Clone)", "click GUIObstacles.OnClickRemove", "show", "click GUIProduceWithPremium.OnClickProduce", "show"));
 
@@ -226,7 +225,7 @@ public class LayoutTests
     [Fact]
     public void ARenovatedRuinBecomesABakery()
     {
-        string[] screens = Shows(Player.Play(true, DevLogin + "anna-device", "click GUIDeveloperStart.OnStart",
+        string[] screens = FriendTests.Shows(Player.Play(true, DevLogin + "anna-device", "click GUIDeveloperStart.OnStart",
             "tap Building_5(Clone)", "show", "click GUIRenovateRuin.OnClickRenovate", "show", "wait 600", "tap Building_5(Clone)", "show"));
 
         Assert.Contains("labelDescription: Renovate the Old bakery?\n  buttonRenovate (button): enabled\n  labelRenovate: Renovate (level 3)", StartTests.Window(screens[0], "GUIRenovateRuin"));
@@ -249,7 +248,7 @@ public class LayoutTests
     [Fact]
     public void AHiredHelperPutToWorkShortensTheFeedMillsTime()
     {
-        string[] screens = Shows(Player.Play(
+        string[] screens = FriendTests.Shows(Player.Play(
             "tap Building_30(Clone)", "click GUIRingMenuServant.OnClickNoServant", "show", "click GUIServantNotAvailable.OnClickBuy", "show",
             "click GUIRingMenuServant.OnClickAddServant", "click GUIServantAddToBuilding.OnClickAssign", "click GUIRingMenuRecipe.OnClick", "show"));
 
@@ -278,7 +277,7 @@ public class LayoutTests
     public void ARestingPonyIsSoldAndLeavesItsSlot()
     {
         // Anna's pony farm: Daisy, Comet (the second kind) and Pip.
-        string[] screens = Shows(Player.Play(true, DevLogin + "anna-device", "click GUIDeveloperStart.OnStart",
+        string[] screens = FriendTests.Shows(Player.Play(true, DevLogin + "anna-device", "click GUIDeveloperStart.OnStart",
             "tap Building_262(Clone)", "click GUIRingMenuPonyProduction#1.OnClickSellAnimal", "show", "click GUIDeleteBuilding.OnClickDelete", "tap Building_262(Clone)", "show"));
 
         Assert.Contains("spriteIcon (sprite): Icon_p_2\n  spriteRefundAmountIcon (sprite): upcoin\n  labelHead: Sell pony", StartTests.Window(screens[0], "GUIDeleteBuilding"));
@@ -290,7 +289,7 @@ public class LayoutTests
     [Fact]
     public void AGoldenSkinBoughtForDiamondsIsWornByTheFirstChicken()
     {
-        string[] screens = Shows(Player.Play(
+        string[] screens = FriendTests.Shows(Player.Play(
             "tap Building_41(Clone)", "click GUIRingMenuProduction.OnClickSetSkin", "click GUISkinElement#2.OnClickPurchase", "show",
             "click GUISkinPurchase.OnClickPurchase", "click GUISkinElement#2.OnClickToggle", "click GUIRingMenuProduction.OnClickSetSkin", "show"));
 
@@ -310,11 +309,5 @@ public class LayoutTests
 
         Assert.Contains("labelCoins: 135", screen);
         Assert.Contains("spriteEmptySlotGraphic (sprite): Icon_p_1_spotted", StartTests.Window(screen, "GUIRingMenuPony"));
-    }
-
-    /// <summary>Each show of a run, line ends as "\n".</summary>
-    private static string[] Shows(string screen)
-    {
-        return screen.Replace("\r", "").Split("== windows", StringSplitOptions.RemoveEmptyEntries);
     }
 }

@@ -23,7 +23,7 @@ public class MarketplaceTests
     [Fact]
     public void AnOfferPaysItsFeeSellsAndItsMoneyIsCollectedFromTheBadge()
     {
-        string screen = Player.Play(true, Join(FriendTests.AsAnna, OfferThreeWheat, new[]
+        string screen = Player.Play(true, Player.Join(FriendTests.AsAnna, OfferThreeWheat, new[]
         {
             "show", "click GUIMarketplaceProductInsert.OnClickInsert", "show", "click GUIMarketplaceOverview.OnClickClose",
             "wait 360", "show", "click BuildingMarketplace.Action", "show"
@@ -43,7 +43,7 @@ public class MarketplaceTests
     [Fact]
     public void AnOfferTakenBackReturnsItsItemsAndASoldOneWarns()
     {
-        string screen = Player.Play(true, Join(FriendTests.AsAnna, OfferThreeWheat, new[]
+        string screen = Player.Play(true, Player.Join(FriendTests.AsAnna, OfferThreeWheat, new[]
         {
             "click GUIMarketplaceProductInsert.OnClickInsert", "click GUIMarketplaceSlotElement.OnClickActiveSlot",
             "click GUIMarketplaceProductRemove.OnClickRemove", "show",
@@ -62,7 +62,7 @@ public class MarketplaceTests
     [Fact]
     public void SlotsAreBoughtAndEnlargedForDiamondsAndMissingItemsCostDiamondsToo()
     {
-        string screen = Player.Play(true, Join(FriendTests.AsAnna, new[]
+        string screen = Player.Play(true, Player.Join(FriendTests.AsAnna, new[]
         {
             "tap Building_230(Clone)", "click GUIMarketplaceSlotElement#2.OnClickInactiveSlot", "click GUIMarketplaceBuySlot.OnClickBuy",
             "type GUIMarketplaceOverview.inputMessage Carrots soon", "click GUIMarketplaceOverview.OnClickClose",
@@ -92,7 +92,7 @@ public class MarketplaceTests
     [Fact]
     public void AWishIsPaidAtOnceDeliveredLaterAndItsItemsReceived()
     {
-        string screen = Player.Play(true, Join(FriendTests.AsAnna, new[]
+        string screen = Player.Play(true, Player.Join(FriendTests.AsAnna, new[]
         {
             "tap Building_230(Clone)", "click GUIMarketplaceOverview.OnClickTabWishMarket", "click GUIMarketplaceSlotElement.OnClickActiveSlot", "show",
             "click GUIStorageMenuItem#2.OnClickTrash", "click GUIMarketplaceProductInsert.OnClickInsert", "show",
@@ -115,7 +115,7 @@ public class MarketplaceTests
     [Fact]
     public void AWishTakenBackReturnsItsPriceButNotTheFee()
     {
-        string screen = Player.Play(true, Join(FriendTests.AsAnna, new[]
+        string screen = Player.Play(true, Player.Join(FriendTests.AsAnna, new[]
         {
             "tap Building_230(Clone)", "click GUIMarketplaceOverview.OnClickTabWishMarket", "click GUIMarketplaceSlotElement.OnClickActiveSlot",
             "click GUIStorageMenuItem#2.OnClickTrash", "click GUIMarketplaceProductInsert.OnClickInsert",
@@ -131,7 +131,7 @@ public class MarketplaceTests
     [Fact]
     public void AFriendsWishDeliveredPaysAndFillsTheFriendsSlot()
     {
-        string screen = Player.Play(true, Join(FriendTests.AsAnna, new[]
+        string screen = Player.Play(true, Player.Join(FriendTests.AsAnna, new[]
         {
             "tap Building_230(Clone)", "click GUIMarketplaceOverview.OnClickTabWishMarket", "show",
             "click GUIMarketplaceFriendSlot.OnClickFriend", "click GUIMarketplaceSlotElement.OnClickActiveSlot", "show",
@@ -152,7 +152,7 @@ public class MarketplaceTests
     public void AWishNeedsTheWholeAmountInStorage()
     {
         // Anna has 4 corn; offering 2 leaves too few for Ben's wish of 3.
-        string screen = Player.Play(true, Join(FriendTests.AsAnna, new[]
+        string screen = Player.Play(true, Player.Join(FriendTests.AsAnna, new[]
         {
             "tap Building_230(Clone)", "click GUIMarketplaceSlotElement.OnClickActiveSlot", "click GUIStorageMenuItem#1.OnClickTrash",
             "click UINumberInput.OnClickForward", "click GUIMarketplaceProductInsert.OnClickInsert",
@@ -168,7 +168,7 @@ public class MarketplaceTests
     [Fact]
     public void AFriendsOfferBoughtOnTheirFarmWaitsAsMoneyForThemAndASoldOneWarns()
     {
-        string screen = Player.Play(true, Join(FriendTests.AsAnna, new[]
+        string screen = Player.Play(true, Player.Join(FriendTests.AsAnna, new[]
         {
             "click GUIActionBar.OnClickRelations", "click GUIRelationsElement.OnClickVisitFriend", "click GUIVisitFriendStart.Close",
             "tap Building_230(Clone)", "show", "click GUIMarketplaceFriendFarmSlotElement.OnClickBuy", "show",
@@ -194,8 +194,4 @@ public class MarketplaceTests
         Assert.Contains("labelMoney: 1,257", StartTests.Window(shows[5], "GUIActionBar"));
     }
 
-    private static string[] Join(params string[][] parts)
-    {
-        return parts.SelectMany(part => part).ToArray();
-    }
 }

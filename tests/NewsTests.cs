@@ -6,12 +6,10 @@ using Xunit;
 /// </summary>
 public class NewsTests
 {
-    private static readonly string[] AsAnna = { "type GUIDeveloperStart.inputSSID anna-device", "click GUIDeveloperStart.OnStart" };
-
     [Fact]
     public void TheNewsShowsOnceAndLeadsToThePayment()
     {
-        string screen = Player.Play(true, GiftTests.Concat(AsAnna, "wait 2", "show", "click GUINews.OnClickPayment", "show", "click GUIPayment.Close", "wait 70", "show"));
+        string screen = Player.Play(true, GiftTests.Concat(FriendTests.AsAnna, "wait 2", "show", "click GUINews.OnClickPayment", "show", "click GUIPayment.Close", "wait 70", "show"));
 
         string[] shows = screen.Split("== windows");
         string news = StartTests.Window(shows[1], "GUINews");
@@ -36,7 +34,7 @@ public class NewsTests
     [Fact]
     public void TheCrossPromotionOpensOnceADayAndItsAdClosesIt()
     {
-        string screen = Player.Play(true, GiftTests.Concat(AsAnna, "click GUINews.Close", "click GUIActionBar.OnClickCrossPromotion", "show",
+        string screen = Player.Play(true, GiftTests.Concat(FriendTests.AsAnna, "click GUINews.Close", "click GUIActionBar.OnClickCrossPromotion", "show",
             "click GUICrossPromotion.OnClickAd", "show", "click GUIActionBar.OnClickCrossPromotion", "show"));
 
         string[] shows = screen.Split("== windows");

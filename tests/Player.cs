@@ -14,6 +14,12 @@ public static class Player
     /// <summary>The game's log (standard error) of the last program.</summary>
     public static string Log { get; private set; }
 
+    /// <summary>The commands of the parts, one after the other.</summary>
+    public static string[] Join(params string[][] parts)
+    {
+        return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.SelectMany(parts, part => part));
+    }
+
     public static string Play(params string[] commands)
     {
         return Play(false, commands);

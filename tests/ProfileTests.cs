@@ -16,8 +16,7 @@ public class ProfileTests
     /// <summary>The screen of the nth show (from 0).</summary>
     public static string Shown(string screen, int n)
     {
-        string[] shows = screen.Replace("\r", "").Split("== windows");
-        return shows[n + 1];
+        return FriendTests.Shows(screen)[n];
     }
 
     [Fact]

@@ -9,7 +9,7 @@ public class StoryQuestTests
     [Fact]
     public void AQuestFinishedOnTheFarmIsAnnouncedOnTheButtonAndPaysItsReward()
     {
-        string screen = Player.Play(Join(
+        string screen = Player.Play(Player.Join(
             new[] { "click GUIStoryQuestButton.OnClickOpen", "show", "click GUIStoryQuest.OnClickGetReward" },
             HarvestWheatAndWaitForTheStatus,
             new[] { "show", "click GUIStoryQuestButton.OnClickOpen", "show", "click GUIStoryQuest.OnClickGetReward", "show" }));
@@ -33,7 +33,7 @@ public class StoryQuestTests
     [Fact]
     public void TheRewardOpensTheNextQuestAndTheActiveFilterHidesTheRewardedOnes()
     {
-        string screen = Player.Play(Join(HarvestWheatAndWaitForTheStatus,
+        string screen = Player.Play(Player.Join(HarvestWheatAndWaitForTheStatus,
             new[] { "click GUIStoryQuestButton.OnClickOpen", "click GUIStoryQuest.OnClickGetReward", "click GUIStoryQuest.OnClickClose",
                 "click GUIStoryQuestButton.OnClickOpen", "show", "click GUIStoryQuest.toggleActiveQuests", "show" }));
         string[] shows = screen.Split("== windows");
@@ -48,8 +48,4 @@ public class StoryQuestTests
         Assert.Contains("labelHead: Quest 2 / Mill and hens", active);
     }
 
-    private static string[] Join(params string[][] parts)
-    {
-        return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.SelectMany(parts, part => part));
-    }
 }

@@ -6,11 +6,7 @@ public class TavernTests
     /// <summary>Plays as a player of the data file, logged in through the developer start.</summary>
     public static string As(string ssid, params string[] commands)
     {
-        string[] all = new string[commands.Length + 2];
-        all[0] = "type GUIDeveloperStart.inputSSID " + ssid;
-        all[1] = "click GUIDeveloperStart.OnStart";
-        commands.CopyTo(all, 2);
-        return Player.Play(true, all);
+        return Player.Play(true, ProfileTests.As(ssid, commands));
     }
 
     /// <summary>The lines after the last "show" but one (n = 1 the last).</summary>

@@ -7,12 +7,10 @@ using Xunit;
 /// </summary>
 public class VideoAdsTests
 {
-    private static readonly string[] AsAnna = { "type GUIDeveloperStart.inputSSID anna-device", "click GUIDeveloperStart.OnStart" };
-
     [Fact]
     public void AWatchedVideoBringsItsRewardAndTheNextWaitsForTheCooldown()
     {
-        string screen = Player.Play(true, GiftTests.Concat(AsAnna, "tap BuildingVideoAdsTV", "click GUIVideoAds.OnClickPlayVideo",
+        string screen = Player.Play(true, GiftTests.Concat(FriendTests.AsAnna, "tap BuildingVideoAdsTV", "click GUIVideoAds.OnClickPlayVideo",
             "show", "click AlvarioVideoAdHandler.OnClickedActivate", "show", "wait 300", "show"));
 
         string[] shows = screen.Split("== windows");
@@ -28,7 +26,7 @@ public class VideoAdsTests
     [Fact]
     public void ShardsAssembleIntoDiamondsOnlyOnceThereAreFifteen()
     {
-        string screen = Player.Play(true, GiftTests.Concat(AsAnna, "tap BuildingVideoAdsTV", "click GUIVideoAds.OnClickAssemble",
+        string screen = Player.Play(true, GiftTests.Concat(FriendTests.AsAnna, "tap BuildingVideoAdsTV", "click GUIVideoAds.OnClickAssemble",
             "click GUIVideoAds.OnClickPlayVideo", "click AlvarioVideoAdHandler.OnClickedActivate", "click GUIVideoAds.OnClickAssemble",
             "tap BuildingVideoAdsTV", "show"));
 

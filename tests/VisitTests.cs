@@ -16,7 +16,7 @@ public class VisitTests
     [Fact]
     public void TheMolesOnAFriendsFarmGiveRewardsAndHomeIsTheOwnFarmAgain()
     {
-        string screen = Player.Play(true, Join(FriendTests.AsAnna, new[] { "show" }, VisitBen, new[] { "show" }, CatchAllMoles,
+        string screen = Player.Play(true, Player.Join(FriendTests.AsAnna, new[] { "show" }, VisitBen, new[] { "show" }, CatchAllMoles,
             new[] { "show", "click GUIVisitFriendBar.OnClickHome", "show" }));
 
         string[] shows = FriendTests.Shows(screen);
@@ -37,7 +37,7 @@ public class VisitTests
     [Fact]
     public void PinsCountOncePerDayAndFinishingAllVisitsPaysTheFriendsNotYetVisited()
     {
-        string screen = Player.Play(true, Join(FriendTests.AsAnna, VisitBen, CatchAllMoles,
+        string screen = Player.Play(true, Player.Join(FriendTests.AsAnna, VisitBen, CatchAllMoles,
             new[] { "click GUIVisitFriendBar.OnClickChangeFarmForward", "click GUIVisitFriendBar.OnClickChangeFarmBackwards", "show",
                 "click GUIVisitFriendBar.OnClickRelations", "click GUIRelations.OnClickFinishAllVisits", "click GUIFinishAllVisits.OnClickConfirm", "show",
                 "click GUIRelations.OnClickFinishAllVisits", "click GUIFinishAllVisits.OnClickConfirm", "show" }));
@@ -62,7 +62,7 @@ public class VisitTests
     [Fact]
     public void HeartsFromAVisitOpenTheRewardCardsWhichPayOutAndStartTheHeartsAgain()
     {
-        string screen = Player.Play(true, Join(FriendTests.AsAnna, new[] { "show" }, VisitBen, CatchAllMoles,
+        string screen = Player.Play(true, Player.Join(FriendTests.AsAnna, new[] { "show" }, VisitBen, CatchAllMoles,
             new[] { "click GUIVisitFriendBar.OnClickHome", "show", "click GUIActionBar.OnClickFriendRewards", "click GUIFriendRewardCardElement.OnClick",
                 "click GUIFriendRewardCardElement#1.OnClick", "show", "click GUIBuyFriendReward.OnClickBuy", "show",
                 "click GUIFriendRewards.OnClickAccept", "show" }));
@@ -85,7 +85,7 @@ public class VisitTests
     [Fact]
     public void APresentForAFriendArrivesOnTheirFarmAndTheEventBuildingWaitsForItsCooldown()
     {
-        string screen = Player.Play(true, Join(FriendTests.AsAnna, VisitBen, new[]
+        string screen = Player.Play(true, Player.Join(FriendTests.AsAnna, VisitBen, new[]
         {
             "click GUIVisitFriendStart.Close", "tap BuildingMain", "show", "click GUIEventGiftOverviewElement.OnClickBuy",
             "click GUIEventGiftOverviewElement.BuyPresent", "show", "tap BuildingMain", "show",
@@ -108,10 +108,6 @@ public class VisitTests
         Assert.Contains("giftPrefab(Clone)  BuildingGift  from Anna", shows[4]);
     }
 
-    private static string[] Join(params string[][] parts)
-    {
-        return parts.SelectMany(part => part).ToArray();
-    }
 
     /// <summary>The world part of a screen in order, with the seconds of growing crops left out.</summary>
     private static string World(string show)

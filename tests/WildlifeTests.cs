@@ -44,7 +44,7 @@ public class WildlifeTests
     [Fact]
     public void AKeptCatRoamsByItsNameIsRenamedAndWokenForTheMoneyItFound()
     {
-        string screen = Player.Play(true, Join(AsBen, new[] {
+        string screen = Player.Play(true, Player.Join(AsBen, new[] {
             "tap catPrefab(Clone)", "show", "click GUIWildlifeQuestPetFinish.OnClickKeepAnimal",
             "type GUIWildlifeQuestPetName.inputName Tom", "click GUIWildlifeQuestPetName.OnClickConfirm", "show",
             "tap catPrefab(Clone)", "show", "click GUIWildlifeQuestPetInfo.OnClickRename", "type GUIWildlifeQuestPetName.inputName",
@@ -69,7 +69,7 @@ public class WildlifeTests
     [Fact]
     public void AStrayLetGoPaysItsRewardAndTheNextAnimalComesAfterTheWait()
     {
-        string screen = Player.Play(true, Join(AsBen, new[] {
+        string screen = Player.Play(true, Player.Join(AsBen, new[] {
             "tap catPrefab(Clone)", "click GUIWildlifeQuestPetFinish.OnClickReward", "show", "wait 580", "show", "wait 30", "show" }));
         string[] shows = screen.Split("== windows");
 
@@ -79,8 +79,4 @@ public class WildlifeTests
         Assert.Contains("taskFinishedDisplayPrefab(Clone)  over dogPrefab(Clone)", shows[3]);
     }
 
-    private static string[] Join(params string[][] parts)
-    {
-        return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.SelectMany(parts, part => part));
-    }
 }
