@@ -464,6 +464,12 @@ public class GameManager : MonoBehaviour
 		LeaveFriendFarm();
 		GameInitialized = false;
 		NetworkRequests.SSID = null;
+		// The next player keeps nothing of the last: guild, queued achievements, tavern, ads, skins.
+		GuildManager.MyGuild = null;
+		AchievementManager.EarnedAchievements = new List<AchievementManager.Achievement>();
+		TavernManager.ResetTavernManager();
+		VideoAdsManager.ResetVideoAdsManager();
+		SkinManager.ResetSkinManager();
 		GetGUIElement<GUILoading>().Restart();
 
 		StartLogin(languageCode);

@@ -29,9 +29,9 @@ public static partial class NetworkCallbacks
             {
                 AchievementManager.EarnedAchievements = new List<AchievementManager.Achievement>();
             }
-            // Achievements are appended, never merged, so an achievement sent in two replies
-            // appears twice in the list.
-            AchievementManager.EarnedAchievements.AddRange(earnedAchievements);
+            // An achievement already queued is not queued twice: the status reply comes through
+            // here twice (GetUserStatusUpdateCallback and GetPetStatusCallback).
+            AchievementManager.EarnedAchievements.AddRange(earnedAchievements.FindAll(a => !AchievementManager.EarnedAchievements.Exists(obj => obj.ID == a.ID)));
             //if this is main building set finished display
             Building mainBuilding = BuildingManager.Buildings.Find(obj => obj.Data.Type == 1);
 

@@ -26,6 +26,18 @@ public class AccountTests
     }
 
     [Fact]
+    public void TheNextPlayerKeepsNeitherTheGuildNorTheAchievementsOfTheLast()
+    {
+        string screen = Player.Play(true, ProfileTests.As("ben-device",
+            "click GUIActionBar.OnClickProfile", "click GUIProfileStats.OnClickChangeAccount", "type GUIChangeAccount.inputName Finn",
+            "type GUIChangeAccount.inputPassword barley", "click GUIChangeAccount.OnClickChangeAccount", "wait 5", "show"));
+
+        Assert.Contains("labelName: Finn", StartTests.Window(screen, "GUIActionBar"));
+        Assert.DoesNotContain("[Popup]", screen);
+        Assert.DoesNotContain("achievementDisplayPrefab", screen);
+    }
+
+    [Fact]
     public void AWrongPasswordIsRefusedAndThePlayerStays()
     {
         string screen = Player.Play(

@@ -134,11 +134,16 @@ public class ProfileTests
     {
         string screen = Player.Play(true, As("ben-device",
             "tap BuildingMain", "click GUIAchievementPopup.Close", "tap BuildingMain", "click GUIAchievementPopup.Close",
-            "click GUILevelupMenu.Close", "show", "wait 60", "show", "tap BuildingMain", "show"));
+            "click GUILevelupMenu.Close", "show", "wait 60", "show", "tap BuildingMain", "show",
+            "click GUIAchievementPopup.Close", "tap BuildingMain", "show"));
 
         Assert.Contains("labelLevel: 7", Shown(screen, 0));
         Assert.Contains("\"mainbuilding\" at (6,10)\n", Shown(screen, 0));
         Assert.Contains("\"mainbuilding\" at (6,10)  (badge)", Shown(screen, 1));
         Assert.Contains("labelHeader: Climber III", StartTests.Window(Shown(screen, 2), "GUIAchievementPopup"));
+        // Read twice from the status reply, it was queued once: claimed, the badge goes and no tap is refused.
+        Assert.Contains("\"mainbuilding\" at (6,10)\n", Shown(screen, 3));
+        Assert.DoesNotContain("[GUIAchievementPopup]", Shown(screen, 3));
+        Assert.DoesNotContain("tried to earn achievement", Player.Log);
     }
 }
