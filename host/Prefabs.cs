@@ -115,7 +115,7 @@ namespace Host
 
 		/// <summary>
 		/// The icon atlas, blank art: a sprite for each of AtlasManager's symbols and for the icon
-		/// of each item, building type, kind of pony and animal of the shop in the game data.
+		/// of each item, building type, kind of pony and animal and toolbox of the shop in the game data.
 		/// </summary>
 		public static UIAtlas IconAtlas(string dataFile)
 		{
@@ -164,9 +164,10 @@ namespace Host
 				}
 				foreach (JsonElement entry in data.RootElement.GetProperty("shop").EnumerateArray())
 				{
-					if (entry.GetProperty("category").GetInt32() == 5)
+					int category = entry.GetProperty("category").GetInt32();
+					if (category == 5 || category == 6)
 					{
-						atlas.spriteList.Add(new UISpriteData { name = AtlasManager.AnimalSymbolName + entry.GetProperty("typeID").GetInt32() });
+						atlas.spriteList.Add(new UISpriteData { name = (category == 5 ? AtlasManager.AnimalSymbolName : AtlasManager.ToolboxSymbolName) + entry.GetProperty("typeID").GetInt32() });
 					}
 				}
 			}

@@ -87,6 +87,17 @@ public class EventTests
     }
 
     [Fact]
+    public void TheEventsShopTabSellsItsFlowerBed()
+    {
+        string[] shows = Player.Play(true, GiftTests.Concat(AsAnna, "click Event_90.OnClickButton", "click GUIEventFriendRewardsInfo.OnClickShop", "show",
+            "click GUIShopElement.OnClickBuy", "click GUIBuildMenu.OnClickDone", "show")).Split("== windows");
+
+        Assert.Contains("labelHeader: Event\n  labelName: Flower bed\n  spriteIcon (sprite): Icon_b_60\n  labelCost: 30", StartTests.Window(shows[1], "GUIBottom"));
+        Assert.Contains("labelMoney: 7,970", StartTests.Window(shows[2], "GUIActionBar"));
+        Assert.Contains("BuildingDecoration  id=1001 type=60 \"flowerbed\"", shows[2]);
+    }
+
+    [Fact]
     public void ACardBeyondThePointsCostsDiamonds()
     {
         string screen = Player.Play(true, GiftTests.Concat(AsAnna, "click Event_90.OnClickButton", "click GUIEventFriendRewardsInfo.Close",

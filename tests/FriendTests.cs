@@ -19,7 +19,7 @@ public class FriendTests
         Assert.Contains("labelOpenFriendInvites: 1", StartTests.Window(shows[0], "GUIActionBar"));
         Assert.Contains("LabelName: Anna\n  LabelLevel: 10", StartTests.Window(shows[1], "GUIBottom"));
         Assert.Contains("labelDescription: Anna is your friend now.", StartTests.Window(shows[2], "GUIFriendRequestAccepted"));
-        Assert.Contains("labelWarning: relations_noInbox", StartTests.Window(shows[2], "GUIBottom"));
+        Assert.Contains("labelWarning: No requests.", StartTests.Window(shows[2], "GUIBottom"));
         Assert.DoesNotContain("labelOpenFriendInvites", StartTests.Window(shows[2], "GUIActionBar"));
         Assert.Contains("LabelName: Anna\n  LabelLevel: 10", StartTests.Window(shows[3], "GUIBottom"));
     }
@@ -36,7 +36,7 @@ public class FriendTests
         string[] shows = Shows(screen);
         // Ben visited Anna today, she has not visited him this week.
         Assert.Contains("playerName: Ben", StartTests.Window(shows[0], "GUIFriendInfo"));
-        Assert.Contains("labelDate: friendInfo_today\n  spriteYourVisit (sprite): heart0\n  spriteFriendsVisit (sprite): heart3",
+        Assert.Contains("labelDate: Today\n  spriteYourVisit (sprite): heart0\n  spriteFriendsVisit (sprite): heart3",
             StartTests.Window(shows[0], "GUIFriendInfo"));
         Assert.Contains("Ben is no longer your friend.", shows[1]);
         Assert.DoesNotContain("LabelName: Ben", StartTests.Window(shows[1], "GUIBottom"));
@@ -57,9 +57,9 @@ public class FriendTests
 
         string[] shows = Shows(screen);
         Assert.Contains("labelCoins: 0", StartTests.Window(shows[0], "GUIActionBar"));
-        Assert.Equal(7, Count(StartTests.Window(shows[0], "GUIBottom"), "LabelName: relations_addNewFriend"));
+        Assert.Equal(7, Count(StartTests.Window(shows[0], "GUIBottom"), "LabelName: Add a friend"));
         Assert.Contains("[GUINotEnoughCurrency]", shows[1]);
-        Assert.Equal(7, Count(StartTests.Window(shows[1], "GUIBottom"), "LabelName: relations_addNewFriend"));
+        Assert.Equal(7, Count(StartTests.Window(shows[1], "GUIBottom"), "LabelName: Add a friend"));
     }
 
     [Fact]

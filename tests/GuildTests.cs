@@ -30,13 +30,13 @@ public class GuildTests
             "click PopupManager.ClosePopup", "type GUICreateGuild.inputGuildName Acorn Farmers", "click GUICreateGuild.OnClickFoundForMoney", "show"));
 
         string[] shows = screen.Split("== windows");
-        Assert.Contains("[Popup] createGuild_errorName", shows[1]);
-        Assert.Contains("[Popup] createGuild_errorGuildExists", shows[2]);
+        Assert.Contains("[Popup] The name needs four letters or more.", shows[1]);
+        Assert.Contains("[Popup] A guild of this name exists already.", shows[2]);
         string guild = StartTests.Window(shows[3], "GUIGuild");
         Assert.Contains("labelHeader: Acorn Farmers", guild);
         Assert.Contains("TabMain (sprite): window_tab_activ", guild);
-        Assert.Contains("labelHeadline: Anna\n  labelLevel: 10\n  labelRole: windowGuild_memberRoleLeader", guild);
-        Assert.Contains("[Popup] createGuild_success", shows[3]);
+        Assert.Contains("labelHeadline: Anna\n  labelLevel: 10\n  labelRole: Leader", guild);
+        Assert.Contains("[Popup] Your guild is founded!", shows[3]);
         Assert.Contains("labelMoney: 6,000", StartTests.Window(shows[3], "GUIActionBar"));
     }
 
@@ -57,7 +57,7 @@ public class GuildTests
         Assert.Contains("[GUICoinConvertMenu]", finn[1]);
         Assert.Contains("[GUINotEnoughCurrency]", finn[2]);
         Assert.Contains("labelMoney: 1,000", StartTests.Window(finn[2], "GUIActionBar"));
-        Assert.DoesNotContain("createGuild_success", finn[2]);
+        Assert.DoesNotContain("Your guild is founded!", finn[2]);
     }
 
     [Fact]
@@ -66,6 +66,7 @@ public class GuildTests
         string[] shows = Player.Play(true, Guild("anna-device",
             "click GUIGuildCreateGuild.OnClickPageForward", "show", "click GUIGuildCreateGuild.OnClickPageBackward",
             "type GUIGuildCreateGuild.inputSearch su", "click GUIGuildCreateGuild.OnClickSearch", "show", "click PopupManager.ClosePopup",
+            "type GUIGuildCreateGuild.inputSearch barn", "click GUIGuildCreateGuild.OnClickSearch", "show", "click PopupManager.ClosePopup",
             "type GUIGuildCreateGuild.inputSearch sun", "click GUIGuildCreateGuild.OnClickSearch", "click GUIGuildCreateGuildElement.OnClick",
             "click GUIGuildCreateGuild.OnClickJoinGuild", "show", "click GUIGuildApplyInvite.OnClickInviteApply", "show")).Split("== windows");
 
@@ -74,12 +75,15 @@ public class GuildTests
         Assert.Contains("labelName: Night Owls\n  labelRank: 3\n  spriteLocked (sprite): Locked", second);
         Assert.Contains("label: 2/2", second);
         Assert.DoesNotContain("Sunflower Club", second);
-        Assert.Contains("[Popup] guildSearch_toShort", shows[2]);
-        Assert.Contains("labelButtonInviteApply: JoinGuild", StartTests.Window(shows[3], "GUIGuildApplyInvite"));
-        string joined = StartTests.Window(shows[4], "GUIGuild");
+        Assert.Contains("[Popup] Type three letters or more.", shows[2]);
+        // A search that finds nothing keeps the list shown, and the next search runs.
+        Assert.Contains("[Popup] No guild of that name.", shows[3]);
+        Assert.Contains("labelName: Green Valley", StartTests.Window(shows[3], "GUIGuild"));
+        Assert.Contains("labelButtonInviteApply: Join", StartTests.Window(shows[4], "GUIGuildApplyInvite"));
+        string joined = StartTests.Window(shows[5], "GUIGuild");
         Assert.Contains("labelHeader: Sunflower Club", joined);
-        Assert.Contains("labelHeadline: Anna\n  labelLevel: 10\n  labelRole: windowGuild_memberRoleJunior", joined);
-        Assert.Contains("[Popup] createGuild_memberSuccess", shows[4]);
+        Assert.Contains("labelHeadline: Anna\n  labelLevel: 10\n  labelRole: Junior", joined);
+        Assert.Contains("[Popup] Welcome to the guild!", shows[5]);
     }
 
     [Fact]
@@ -97,13 +101,13 @@ public class GuildTests
             "click PopupManager.ClosePopup", "click GUIMessageMenuElement.OnClick", "show", "click GUIPlayerMessage.OnClickAcceptInvitation",
             "click PopupManager.ClosePopup", "tap Building_219(Clone)", "click GUIGuildIntroduction.StartGuild", "show").Split("== windows");
         Assert.Contains("labelSubject: Invitation to Green Valley", StartTests.Window(shows[1], "GUIPlayerMessage"));
-        Assert.Contains("[Popup] joinGuild_invitationErrorMemberLimit", shows[2]);
+        Assert.Contains("[Popup] The guild is full.", shows[2]);
         string invitation = StartTests.Window(shows[3], "GUIPlayerMessage");
         Assert.Contains("labelSubject: Invitation to Night Owls", invitation);
         Assert.Contains("buttonAcceptInvitation (button): enabled", invitation);
         string guild = StartTests.Window(shows[4], "GUIGuild");
         Assert.Contains("labelHeader: Night Owls", guild);
-        Assert.Contains("labelHeadline: Finn\n  labelLevel: 1\n  labelRole: windowGuild_memberRoleJunior", guild);
+        Assert.Contains("labelHeadline: Finn\n  labelLevel: 1\n  labelRole: Junior", guild);
     }
 
     [Fact]
@@ -115,11 +119,11 @@ public class GuildTests
             "click GUIGuildMemberElement#1.OnClickElement", "click GUIGuildMain.OnClickChangeMemberState", "click GUIGuildChangeMemberState.OnClickFireMember",
             "click GUIGuildChangeMemberState.ConfirmFireMember", "show")).Split("== windows");
 
-        Assert.Contains("[Popup] windowGuild_confirmChangeState", shows[1]);
-        Assert.Contains("labelHeadline: Emil\n  labelLevel: 1\n  labelRole: windowGuild_memberRoleMember", StartTests.Window(shows[2], "GUIGuild"));
+        Assert.Contains("[Popup] Make Emil Member?", shows[1]);
+        Assert.Contains("labelHeadline: Emil\n  labelLevel: 1\n  labelRole: Member", StartTests.Window(shows[2], "GUIGuild"));
         string fired = StartTests.Window(shows[3], "GUIGuild");
         Assert.DoesNotContain("Emil", fired);
-        Assert.Contains("labelHeadline: windowGuild_memberSearchHeadline", fired);
+        Assert.Contains("labelHeadline: Invite a player", fired);
     }
 
     [Fact]
@@ -131,8 +135,8 @@ public class GuildTests
             "click GUIGuildChangeMemberState.OnClickFireMember", "click GUIGuildChangeMemberState.ConfirmFireMember", "show")).Split("== windows");
         // The deputy may change nobody above him, but leaves the guild himself.
         string deputy = StartTests.Window(shows[1], "GUIGuildChangeMemberState");
-        Assert.Contains("[Popup] guildLeave_success", shows[2]);
-        Assert.Contains("labelFireMember: windowGuild_fireMember", deputy);
+        Assert.Contains("[Popup] You left the guild.", shows[2]);
+        Assert.Contains("labelFireMember: Dismiss", deputy);
         foreach (string role in new[] { "Leader", "Deputy", "Member", "Junior" })
         {
             Assert.Contains("button" + role + " (button): disabled", deputy);
@@ -144,7 +148,7 @@ public class GuildTests
             "click GUIGuildCreateGuild.OnClickJoinGuild", "click GUIGuildApplyInvite.OnClickInviteApply", "show"))), "GUIGuild");
         Assert.Contains("labelHeader: Sunflower Club", junior);
         Assert.DoesNotContain("buttonSettings", junior);
-        Assert.DoesNotContain("windowGuild_memberSearchHeadline", junior);
+        Assert.DoesNotContain("Invite a player", junior);
     }
 
     [Fact]
@@ -163,10 +167,10 @@ public class GuildTests
         Assert.Contains("labelLanguage: German", settings);
         Assert.Contains("toggleInviteOnly (toggle): on", settings);
         // Green Valley has 1,200 money and 10 diamonds: the diamond slot (20) is too dear, the money slot (500) is bought.
-        Assert.Contains("[Popup] guild_outOfPremium", shows[2]);
+        Assert.Contains("[Popup] The guild lacks the diamonds for this.", shows[2]);
         string bought = StartTests.Window(shows[3], "GUIGuild");
         Assert.Contains("labelGuildMoney: 700", bought);
-        Assert.Contains("labelHeadline: windowGuild_memberSearchHeadline", bought);
+        Assert.Contains("labelHeadline: Invite a player", bought);
         Assert.Contains("labelValue: 1,500", bought);
     }
 
@@ -183,10 +187,10 @@ public class GuildTests
             "tap Building_219(Clone)", "click GUIGuildMemberElement.OnClickElement", "click GUIGuildMain.OnClickChangeMemberState",
             "click GUIGuildChangeMemberState.OnClickFireMember", "show", "click GUIGuildChangeMemberState.ConfirmFireMember", "show")).Split("== windows");
 
-        Assert.Contains("[Popup] invitToGuild_errorPlayerAlreadyInGuild", shows[1]);
-        Assert.Contains("[Popup] inviteToGuild_success", shows[2]);
-        Assert.Contains("[Popup] windowGuild_confirmDeleteGuild", shows[3]);
-        Assert.Contains("[Popup] deleteGuild_success", shows[4]);
+        Assert.Contains("[Popup] This player is in a guild already.", shows[1]);
+        Assert.Contains("[Popup] Your invitation is sent.", shows[2]);
+        Assert.Contains("[Popup] Close the guild for good?", shows[3]);
+        Assert.Contains("[Popup] The guild is closed.", shows[4]);
     }
 
     [Fact]
@@ -200,9 +204,9 @@ public class GuildTests
         Assert.Contains("labelPlayer: Finn", application);
         Assert.Contains("labelSubject: Application to Night Owls", application);
         string guild = StartTests.Window(shows[2], "GUIGuild");
-        Assert.Contains("labelHeadline: Finn\n  labelLevel: 1\n  labelRole: windowGuild_memberRoleJunior", guild);
+        Assert.Contains("labelHeadline: Finn\n  labelLevel: 1\n  labelRole: Junior", guild);
         // Night Owls holds two: no place is left to invite to.
-        Assert.DoesNotContain("windowGuild_memberSearchHeadline", guild);
+        Assert.DoesNotContain("Invite a player", guild);
     }
 
     [Fact]
@@ -314,14 +318,14 @@ public class GuildTests
     {
         string ben = Last(Player.Play(true, Guild("ben-device",
             "click GUIGuild.OnClickTabStoreRoom", "click GUIGuildStorageRoomElement#3.OnClickSlot", "click GuildStorageRoomBuySlot.OnClickBuy", "show")));
-        Assert.Contains("[Popup] guildStorageBuySlot_error", ben);
+        Assert.Contains("[Popup] The guild lacks the money for this slot.", ben);
         Assert.Contains("labelSlotCost: 20", StartTests.Window(ben, "GUIGuild"));
 
         string anna = StartTests.Window(Last(Player.Play(true, Guild("anna-device",
             "type GUIGuildCreateGuild.inputSearch sun", "click GUIGuildCreateGuild.OnClickSearch", "click GUIGuildCreateGuildElement.OnClick",
             "click GUIGuildCreateGuild.OnClickJoinGuild", "click GUIGuildApplyInvite.OnClickInviteApply", "click PopupManager.ClosePopup",
             "click GUIGuild.OnClickTabStoreRoom", "show"))), "GUIGuild");
-        Assert.Contains("labelLoading: guildStorage_noPermission", anna);
+        Assert.Contains("labelLoading: You may not use the storeroom now.", anna);
         Assert.DoesNotContain("labelItemCount", anna);
     }
 
@@ -340,9 +344,9 @@ public class GuildTests
 
         // Founded after the season began, the guild waits for the next one.
         string waiting = StartTests.Window(shows[1], "GUIGuild");
-        Assert.Contains("labelAllContestDesc: guild_noContest", waiting);
+        Assert.Contains("labelAllContestDesc: Your guild is in no contest.", waiting);
         Assert.DoesNotContain("buttonParticipate", waiting);
-        Assert.Contains("[Popup] guild_outOfMoney", shows[2]);
+        Assert.Contains("[Popup] The guild lacks the money for this.", shows[2]);
         string running = StartTests.Window(shows[3], "GUIGuild");
         Assert.Contains("labelName: Acorn Farmers\n  labelProductsDonated: 4\n  labelRank: 1", running);
         Assert.Contains("labelCurrentContestItemsInStock: 1", running);
@@ -367,7 +371,7 @@ public class GuildTests
         Assert.Contains("labelName: Night Owls\n  labelProductsDonated: 45\n  labelRank: 1", overtaken);
         Assert.Contains("labelName: Green Valley\n  labelProductsDonated: 40\n  labelRank: 2", overtaken);
         Assert.Contains("labelCurrentContestItemsInStock: 10", overtaken);
-        Assert.Contains("[Popup] guildNotFoundExact", shows[3]);
+        Assert.Contains("[Popup] No guild of that name in this contest.", shows[3]);
     }
 
     [Fact]
@@ -384,9 +388,9 @@ public class GuildTests
         string rewards = StartTests.Window(shows[1], "GUIGuild");
         Assert.Contains("buttonPickup (button): enabled\n  labelAmount: 300\n  labelKudos: 100\n  labelName: Money", rewards);
         Assert.Contains("buttonLocked (button): enabled\n  labelAmount: 3\n  labelKudos: 400\n  labelName: Nail", rewards);
-        Assert.Contains("labelKudos: 150\n  labelHeader: windowGuild_rewards", rewards);
-        Assert.Contains("[Popup] guildRewards_insufficientKudos", shows[2]);
-        Assert.Contains("[Popup] guildRewards_rewardReady", shows[3]);
+        Assert.Contains("labelKudos: 150\n  labelHeader: Rewards", rewards);
+        Assert.Contains("[Popup] You need 250 kudos more.", shows[2]);
+        Assert.Contains("[Popup] Your reward waits in a gift.", shows[3]);
         Assert.Contains("giftPrefab(Clone)  BuildingGift  from Sunflower Club", shows[3]);
         Assert.Contains("labelMoney: 8,150", StartTests.Window(shows[4], "GUIActionBar"));
         Assert.DoesNotContain("from Sunflower Club", shows[4]);
@@ -399,7 +403,7 @@ public class GuildTests
             "click GUIGuild.OnClickTabRanks", "show", "click GUIGuildRanks.OnClickWhereAreWe", "show")).Split("== windows");
 
         string ranks = StartTests.Window(shows[1], "GUIGuild");
-        Assert.Contains("labelDescription: 1/3 Achievement_desc_members", ranks);
+        Assert.Contains("labelDescription: 1/3 members", ranks);
         Assert.Contains("labelAchievementsAchieved: 2\n  labelContestsWon: 1\n  labelLevel: 150 / (Level 2)\n  labelMembers: 1\n  labelName: Sunflower Club\n  labelRank: 1", ranks);
         Assert.Contains("label: 1/2", ranks);
         string own = StartTests.Window(shows[2], "GUIGuild");

@@ -27,6 +27,30 @@ public class LayoutTests
     }
 
     [Fact]
+    public void AToolboxFromTheShelterPutsItsToolsInTheShelter()
+    {
+        string[] screens = FriendTests.Shows(Player.Play(
+            "tap Building_3(Clone)", "click GUIStorageMenu.OnClickBuyTools", "show", "click GUIShopElement#1.OnClickBuy", "tap Building_3(Clone)", "show"));
+
+        string tools = StartTests.Window(screens[0], "GUIBottom");
+        Assert.Contains("labelHeader: Tools\n  labelName: Box of axes\n  spriteIcon (sprite): Icon_t_502\n  labelCost: 60", tools);
+        Assert.Contains("labelName: Builder's box\n  spriteIcon (sprite): Icon_t_501\n  labelCost: 100", tools);
+        Assert.Contains("labelMoney: 400", screens[1]);
+        Assert.Contains("Icon (sprite): Icon_41\n  Text: 6\n  Icon (sprite): Icon_42\n  Text: 5", StartTests.Window(screens[1], "GUIStorageMenu"));
+    }
+
+    [Fact]
+    public void AChickenBoughtForAnEmptyCoopGoesIntoIt()
+    {
+        // Ben's coop at (8,5) keeps two chickens, the one at (1,8) none.
+        string screen = Player.Play(true, DevLogin + "ben-device", "click GUIDeveloperStart.OnStart",
+            "tap Building_41(Clone)#1", "click GUIEmptyStable.OnClickYes", "click GUIShopElement.OnClickBuy", "show");
+
+        Assert.Contains("\"chickencoop\" at (1,8)  animals=1", screen);
+        Assert.Contains("\"chickencoop\" at (8,5)  animals=2", screen);
+    }
+
+    [Fact]
     public void TheShopLocksEntriesAboveTheLevelAndRefusesOneAtItsLimit()
     {
         string screen = Player.Play("click GUIActionBar.OnClickShop", "click GUIShop.OnClickTabBuildings", "click GUIShopElement.OnClickBuy", "show");

@@ -19,6 +19,20 @@ public class TradingTests
     }
 
     [Fact]
+    public void ALeasedTruckCarriesTheNextOrderWhileTheOwnIsAway()
+    {
+        string screen = Player.Play(true, "type GUIDeveloperStart.inputSSID ben-device", "click GUIDeveloperStart.OnStart",
+            "tap BuildingTradingPost", "click GUICustomer.OnClickLeaseTruck", "click GUILeaseTruck.OnClickLease",
+            "click GUICustomerElement.OnClickActiveSlot", "click GUICustomer.OnClickDeliver",
+            "tap BuildingTradingPost", "click GUICustomerElement#1.OnClickActiveSlot", "click GUICustomer.OnClickDeliver", "tap BuildingTradingPost", "show");
+
+        Assert.DoesNotContain("[GUITruckAccelerate]", screen);
+        Assert.Contains("labelCoins: 15", StartTests.Window(screen, "GUIActionBar"));
+        // Both customers served: their slots wait for the next.
+        Assert.Equal(2, StartTests.Window(screen, "GUICustomer").Split("labelCustomerTime: Next customer in").Length - 1);
+    }
+
+    [Fact]
     public void AnOrderNotInStockCannotBeDeliveredAndABusyTruckIsHurriedForADiamond()
     {
         string screen = Player.Play(

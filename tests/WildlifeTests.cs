@@ -67,6 +67,20 @@ public class WildlifeTests
     }
 
     [Fact]
+    public void AKeptUnicornWokenBringsTheItemsItFound()
+    {
+        // Ben's cat and the dog after it are let go; the unicorn comes next.
+        string[] shows = Player.Play(true, Player.Join(AsBen, new[] {
+            "tap catPrefab(Clone)", "click GUIWildlifeQuestPetFinish.OnClickReward", "wait 610", "tap dogPrefab(Clone)",
+            "click GUIWildlifeQuestPetFinish.OnClickReward", "wait 610", "tap wildlifePigPrefab(Clone)", "click GUIWildlifeQuestPetFinish.OnClickKeepAnimal",
+            "type GUIWildlifeQuestPetName.inputName Luna", "click GUIWildlifeQuestPetName.OnClickConfirm", "wait 1810", "tap pigPrefab(Clone)", "wait 61",
+            "tap pigPrefab(Clone)", "tap Building_2(Clone)", "show" })).Split("== windows");
+
+        Assert.Contains("labelDesc: Your Unicorn finds 3 carrots every 30 minutes.", StartTests.Window(shows[1], "GUIWildlifeQuestPetInfo"));
+        Assert.Contains("Icon (sprite): Icon_3\n  Text: 3", StartTests.Window(shows[1], "GUIStorageMenu"));
+    }
+
+    [Fact]
     public void AStrayLetGoPaysItsRewardAndTheNextAnimalComesAfterTheWait()
     {
         string screen = Player.Play(true, Player.Join(AsBen, new[] {

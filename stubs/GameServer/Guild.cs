@@ -121,18 +121,13 @@ namespace GameServer
             return GuildPage(Ranking(), (int)data["page"]);
         }
 
-        /// <summary>The guilds whose name holds the keyword; none found is a warning beside the empty list.</summary>
+        /// <summary>The guilds whose name holds the keyword; none found is a warning alone, so the list shown stays.</summary>
         [Request("guild__findGuildByKeyword")]
         private JObject FindGuildByKeyword(Player player, JObject data)
         {
             string keyword = (string)data["keyword"];
             List<Guild> found = Ranking().Where(obj => obj.Name.IndexOf(keyword, StringComparison.OrdinalIgnoreCase) >= 0).ToList();
-            JObject reply = GuildPage(found, (int)data["page"]);
-            if (found.Count == 0)
-            {
-                reply["warning"] = "no guild found";
-            }
-            return reply;
+            return found.Count == 0 ? Warning("no guild found") : GuildPage(found, (int)data["page"]);
         }
 
         /// <summary>The page of the list that holds the player's guild.</summary>

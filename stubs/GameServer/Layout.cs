@@ -8,8 +8,9 @@ using Newtonsoft.Json.Linq;
 namespace GameServer
 {
     /// <summary>
-    /// An entry of the shop: a building type, or an animal (category 5) kept in the stable type
-    /// Required. Limit is how many the farm may have, Shop 0 an entry the shop does not sell.
+    /// An entry of the shop: a building type, an animal (category 5) kept in the stable type
+    /// Required, or a toolbox (category 6) holding Tools. Limit is how many the farm may have,
+    /// Shop 0 an entry the shop does not sell.
     /// </summary>
     public class ShopItem
     {
@@ -22,6 +23,7 @@ namespace GameServer
         public int? Limit;
         public int Shop = 1;
         public ItemCost Cost;
+        public List<ItemAmount> Tools;
 
         public bool IsAnimal => Category == 5;
     }
@@ -89,8 +91,12 @@ namespace GameServer
                 return null;
             }
             JObject reply = new JObject();
-            string kind = entry.IsAnimal ? null : config.Building(entry.TypeID).Kind;
-            if (kind == "stable")
+            string kind = entry.IsAnimal || entry.Tools != null ? null : config.Building(entry.TypeID).Kind;
+            if (entry.Tools != null)
+            {
+                reply["info"] = new JObject { ["tools"] = ItemList(entry.Tools) };
+            }
+            else if (kind == "stable")
             {
                 reply["info"] = new JObject { ["animals"] = new JArray(config.Shop.Where(obj => obj.IsAnimal && obj.Required == entry.TypeID).Select(obj => obj.TypeID.ToString())) };
             }
@@ -104,8 +110,9 @@ namespace GameServer
         /// <summary>
         /// Buys a shop entry when the level is reached, the building it needs stands, the farm
         /// has fewer than its limit and the money (or the coins, when it costs coins) are there.
-        /// An animal joins a stable of the type it needs that keeps no other animal; a building
-        /// waits unplaced until the game moves it to a free spot.
+        /// An animal joins the stable of the type it needs, keeping no other animal, that holds the
+        /// fewest; a toolbox's
+        /// tools go into the shelter; a building waits unplaced until the game moves it to a free spot.
         /// </summary>
         [Request("shop__buyBuilding")]
         private JObject BuyBuilding(Player player, JObject data)
@@ -123,9 +130,19 @@ namespace GameServer
             {
                 reply = BuyPony(player, entry);
             }
+            else if (entry.Tools != null)
+            {
+                entry.Tools.ForEach(tool => player.AddItem(tool.ItemID, tool.Amount));
+                reply = new JObject
+                {
+                    ["response"] = "buyToolbox",
+                    ["itemChanges"] = new JArray(entry.Tools.Select(tool => ItemChange(player, tool.ItemID, tool.Amount)))
+                };
+            }
             else if (entry.IsAnimal)
             {
-                Structure stable = player.Structures.Find(obj => obj.Type == entry.Required && (obj.AnimalID == entry.TypeID || obj.AnimalAmount == 0));
+                Structure stable = player.Structures.Where(obj => obj.Type == entry.Required && (obj.AnimalID == entry.TypeID || obj.AnimalAmount == 0))
+                    .OrderBy(obj => obj.AnimalAmount).FirstOrDefault();
                 if (stable == null)
                 {
                     return null;

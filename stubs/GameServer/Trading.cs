@@ -274,14 +274,14 @@ namespace GameServer
 
         /// <summary>
         /// Each truck with its money on board, the seconds until it is back and its trip time,
-        /// and the seconds left on its lease. A leased truck whose lease has run out goes once it
-        /// is back and empty.
+        /// and the seconds left on its lease; a truck at home first, as the game sends the first
+        /// listed. A leased truck whose lease has run out goes once it is back and empty.
         /// </summary>
         private JArray Trucks(Player player)
         {
             player.Trucks.RemoveAll(obj => obj.LeaseEnds != 0 && obj.LeaseEnds <= now() && obj.ReturnsAt <= now() && obj.Money == 0);
             JArray list = new JArray();
-            foreach (Truck truck in player.Trucks)
+            foreach (Truck truck in player.Trucks.OrderBy(obj => obj.ReturnsAt <= now() && (obj.LeaseEnds == 0 || obj.LeaseEnds > now()) ? 0 : 1))
             {
                 list.Add(new JObject
                 {

@@ -400,7 +400,7 @@ namespace GameServer
 
         /// <summary>
         /// A sleeping pet woken pays what it earned while awake (a cat's or dog's money of one
-        /// interval) and is awake for the next interval.
+        /// interval, a unicorn's inventory of its item) and is awake for the next interval.
         /// </summary>
         private JObject WakeUpPet(Player player, JObject data, string type, string key)
         {
@@ -410,12 +410,20 @@ namespace GameServer
                 return null;
             }
             JObject pets = (JObject)config.Data["pets"];
+            JObject reply = new JObject();
             if (type != "unicorn")
             {
                 player.Money += (int)(double)pets[type + "MoneyAmount"];
             }
+            else
+            {
+                JToken unicorn = pets["unicorns"][0];
+                player.AddItem((int)unicorn["item"], (int)unicorn["inventory"]);
+                reply["itemChanges"] = new JArray { ItemChange(player, (int)unicorn["item"], (int)unicorn["inventory"]) };
+            }
             pet.AwakeUntil = now() + PetInterval(type);
-            return new JObject { [key] = PetEntry(pet) };
+            reply[key] = PetEntry(pet);
+            return reply;
         }
 
         private Pet RenamedPet(Player player, string type, int petID, string name)
