@@ -144,11 +144,10 @@ namespace GameServer
             player.Coins += door.Coins - cost;
             player.Money += door.Money;
             AddPoints(player, door.Points);
-            door.Items.ForEach(item => player.AddItem(item.ItemID, item.Amount));
             return WithPlayer(player, new JObject
             {
                 ["currentNumber"] = number,
-                ["itemChanges"] = new JArray(door.Items.Select(item => ItemChange(player, item.ItemID, item.Amount)))
+                ["itemChanges"] = GiveItems(player, door.Items)
             });
         }
 

@@ -119,13 +119,7 @@ namespace GameServer
             player.Gifts.Remove(gift);
             player.Money += gift.Money;
             player.Coins += gift.Coins;
-            JArray changes = new JArray();
-            foreach (ItemAmount item in gift.Items)
-            {
-                player.AddItem(item.ItemID, item.Amount);
-                changes.Add(ItemChange(player, item.ItemID, item.Amount));
-            }
-            JObject reply = new JObject { ["giftId"] = gift.ID, ["itemChanges"] = changes };
+            JObject reply = new JObject { ["giftId"] = gift.ID, ["itemChanges"] = GiveItems(player, gift.Items) };
             if (gift.Structure != 0)
             {
                 BuildingType type = config.Building(gift.Structure);

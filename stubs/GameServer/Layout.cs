@@ -111,8 +111,8 @@ namespace GameServer
         /// Buys a shop entry when the level is reached, the building it needs stands, the farm
         /// has fewer than its limit and the money (or the coins, when it costs coins) are there.
         /// An animal joins the stable of the type it needs, keeping no other animal, that holds the
-        /// fewest; a toolbox's
-        /// tools go into the shelter; a building waits unplaced until the game moves it to a free spot.
+        /// fewest; a toolbox's tools go into the shelter; a building waits unplaced until the game
+        /// moves it to a free spot.
         /// </summary>
         [Request("shop__buyBuilding")]
         private JObject BuyBuilding(Player player, JObject data)
@@ -132,12 +132,7 @@ namespace GameServer
             }
             else if (entry.Tools != null)
             {
-                entry.Tools.ForEach(tool => player.AddItem(tool.ItemID, tool.Amount));
-                reply = new JObject
-                {
-                    ["response"] = "buyToolbox",
-                    ["itemChanges"] = new JArray(entry.Tools.Select(tool => ItemChange(player, tool.ItemID, tool.Amount)))
-                };
+                reply = new JObject { ["response"] = "buyToolbox", ["itemChanges"] = GiveItems(player, entry.Tools) };
             }
             else if (entry.IsAnimal)
             {

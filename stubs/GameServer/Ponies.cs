@@ -208,12 +208,7 @@ namespace GameServer
             {
                 return null;
             }
-            JArray changes = new JArray();
-            foreach (ItemAmount ingredient in config.Recipes.Find(obj => obj.ID == pony.RecipeID).Ingredients)
-            {
-                player.AddItem(ingredient.ItemID, ingredient.Amount);
-                changes.Add(ItemChange(player, ingredient.ItemID, ingredient.Amount));
-            }
+            JArray changes = GiveItems(player, config.Recipes.Find(obj => obj.ID == pony.RecipeID).Ingredients);
             pony.RecipeID = 0;
             pony.FeedEnds = 0;
             return WithPlayer(player, new JObject { ["itemChanges"] = changes, ["ponyList"] = PonyList(new[] { pony }) });

@@ -469,17 +469,11 @@ namespace GameServer
                 return new JObject { ["warning"] = "production finished" };
             }
             player.Productions.Remove(production);
-            JArray changes = new JArray();
-            foreach (ItemAmount ingredient in config.Recipes.Find(obj => obj.ID == production.RecipeID).Ingredients)
-            {
-                player.AddItem(ingredient.ItemID, ingredient.Amount);
-                changes.Add(ItemChange(player, ingredient.ItemID, ingredient.Amount));
-            }
             return new JObject
             {
                 ["uniqueID"] = buildingID,
                 ["productionID"] = production.ID,
-                ["itemChanges"] = changes
+                ["itemChanges"] = GiveItems(player, config.Recipes.Find(obj => obj.ID == production.RecipeID).Ingredients)
             };
         }
 

@@ -273,6 +273,20 @@ namespace GameServer
             }
         }
 
+        /// <summary>
+        /// Puts the items into the stock and gives back each change, as "itemChanges".
+        /// </summary>
+        private static JArray GiveItems(Player player, IEnumerable<ItemAmount> items)
+        {
+            JArray changes = new JArray();
+            foreach (ItemAmount item in items)
+            {
+                player.AddItem(item.ItemID, item.Amount);
+                changes.Add(ItemChange(player, item.ItemID, item.Amount));
+            }
+            return changes;
+        }
+
         #endregion
     }
 }

@@ -68,12 +68,7 @@ namespace GameServer
                 return null;
             }
 
-            JArray changes = new JArray();
-            foreach (ItemAmount item in quest.Reward.Items ?? new List<ItemAmount>())
-            {
-                player.AddItem(item.ItemID, item.Amount);
-                changes.Add(ItemChange(player, item.ItemID, item.Amount));
-            }
+            JArray changes = GiveItems(player, quest.Reward.Items ?? new List<ItemAmount>());
             player.Money += quest.Reward.Money;
             player.Coins += quest.Reward.Coins;
             AddPoints(player, quest.Reward.Points);

@@ -135,7 +135,7 @@ namespace GameServer
         private JObject ServeCustomer(Player player, JObject data)
         {
             Customer customer = player.Customers.Find(obj => obj.ID == (int)data["questID"]);
-            Truck truck = player.Trucks.Find(obj => obj.ReturnsAt <= now() && (obj.LeaseEnds == 0 || obj.LeaseEnds > now()));
+            Truck truck = player.Trucks.Find(AtHome);
             if (customer == null || customer.ArrivesAt > now() || truck == null || customer.Task.Exists(item => player.ItemAmount(item.ItemID) < item.Amount))
             {
                 return null;
@@ -272,6 +272,12 @@ namespace GameServer
             return (int)Math.Floor(Math.Pow(seconds / 60.0, 0.25));
         }
 
+        /// <summary>A truck that is back and may drive: the own one, or a leased one whose lease runs.</summary>
+        private bool AtHome(Truck truck)
+        {
+            return truck.ReturnsAt <= now() && (truck.LeaseEnds == 0 || truck.LeaseEnds > now());
+        }
+
         /// <summary>
         /// Each truck with its money on board, the seconds until it is back and its trip time,
         /// and the seconds left on its lease; a truck at home first, as the game sends the first
@@ -281,7 +287,7 @@ namespace GameServer
         {
             player.Trucks.RemoveAll(obj => obj.LeaseEnds != 0 && obj.LeaseEnds <= now() && obj.ReturnsAt <= now() && obj.Money == 0);
             JArray list = new JArray();
-            foreach (Truck truck in player.Trucks.OrderBy(obj => obj.ReturnsAt <= now() && (obj.LeaseEnds == 0 || obj.LeaseEnds > now()) ? 0 : 1))
+            foreach (Truck truck in player.Trucks.OrderBy(obj => AtHome(obj) ? 0 : 1))
             {
                 list.Add(new JObject
                 {

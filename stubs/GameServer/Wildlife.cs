@@ -418,8 +418,7 @@ namespace GameServer
             else
             {
                 JToken unicorn = pets["unicorns"][0];
-                player.AddItem((int)unicorn["item"], (int)unicorn["inventory"]);
-                reply["itemChanges"] = new JArray { ItemChange(player, (int)unicorn["item"], (int)unicorn["inventory"]) };
+                reply["itemChanges"] = GiveItems(player, new[] { new ItemAmount { ItemID = (int)unicorn["item"], Amount = (int)unicorn["inventory"] } });
             }
             pet.AwakeUntil = now() + PetInterval(type);
             reply[key] = PetEntry(pet);
