@@ -24,6 +24,7 @@ namespace Alvario.Modules.CrossPromotion2
         private CrossPromotionInstalls _installs = new CrossPromotionInstalls();
         private CrossPromotionGameData _gameData;
         private bool _isOpen;
+        private HashSet<string> _pendingRegistrations = new HashSet<string>();
 
         public void Open()
         {
@@ -377,7 +378,7 @@ namespace Alvario.Modules.CrossPromotion2
                 string preHash = _gameData.UserId.ToString() + _gameData.GameId.ToString() + installData.GameId.ToString() + CrossPromotionStatic.Secret;
                 string expectedHash = CrossPromotionStatic.CalculateHash(preHash);
 
-                if (installData.Hash == expectedHash)
+                if (installData.Hash == expectedHash && _pendingRegistrations.Add(installData.Hash))
                 {
                     StartCoroutine(RegisterInstall(installData));
                 }
@@ -448,6 +449,8 @@ namespace Alvario.Modules.CrossPromotion2
             WWW request = new WWW(CrossPromotionStatic.ApiUrl + CrossPromotionStatic.ApiController + "/", form);
 
             yield return request;
+
+            _pendingRegistrations.Remove(installData.Hash);
 
             bool success = request.text == "{\"status\":\"OK\"}" || request.text == "{\"status\":\"ALREADY_INSTALLED\"}";
 
