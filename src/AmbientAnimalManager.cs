@@ -31,24 +31,22 @@ public class AmbientAnimalManager : MonoBehaviour
         instance.instantiatedAnimals = new List<GameObject>();
 
         List<Extension> unownedExtensions = ExtensionManager.Extensions.FindAll(obj => !obj.Data.Owned);
-        // With no unowned extensions, nothing spawns at all: no butterflies, birds or sea animals
-        // either.
-        if (unownedExtensions.Count == 0)
+        // With no unowned extensions, no wild animals spawn; butterflies, birds and sea animals
+        // still do.
+        if (unownedExtensions.Count > 0)
         {
-            return;
-        }
+            // One wild animal per five unowned extensions, rounded: 12 gives 2, and 3 gives 1.
+            // Extensions are picked with repetition.
+            int animalSpawns = Mathf.RoundToInt(unownedExtensions.Count * 0.2f);
+            for(int i = 0; i < animalSpawns; i++)
+            {
+                int extensionNumber = Random.Range(0, unownedExtensions.Count);
 
-        // One wild animal per five unowned extensions, rounded: 12 gives 2, and 3 gives 1.
-        // Extensions are picked with repetition.
-        int animalSpawns = Mathf.RoundToInt(unownedExtensions.Count * 0.2f);
-        for(int i = 0; i < animalSpawns; i++)
-        {
-            int extensionNumber = Random.Range(0, unownedExtensions.Count);
-
-            GameObject animal = (GameObject)Instantiate(instance.wildAnimalPrefabs[Random.Range(0, instance.wildAnimalPrefabs.Count)].gameObject, unownedExtensions[extensionNumber].transform.position, Quaternion.identity);
-            animal.transform.parent = animalTransformParent;
-            animal.GetComponent<AmbientAnimal>().InitializeAmbientAnimal(unownedExtensions[extensionNumber].transform.position);
-            instance.instantiatedAnimals.Add(animal);
+                GameObject animal = (GameObject)Instantiate(instance.wildAnimalPrefabs[Random.Range(0, instance.wildAnimalPrefabs.Count)].gameObject, unownedExtensions[extensionNumber].transform.position, Quaternion.identity);
+                animal.transform.parent = animalTransformParent;
+                animal.GetComponent<AmbientAnimal>().InitializeAmbientAnimal(unownedExtensions[extensionNumber].transform.position);
+                instance.instantiatedAnimals.Add(animal);
+            }
         }
 
         // Each building of these types gets a butterfly with a one-in-two chance, 0.75 above its
