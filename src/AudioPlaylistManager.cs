@@ -62,9 +62,10 @@ public class AudioPlaylistManager : MonoBehaviour
     private void GetNewClip()
     {
         int nextClipIndex = ActualPlayedClipIndex + 1;
+        bool clipFound = false;
         // Walks forward with wrap-around. SetNewClip moves ActualPlayedClipIndex to the found
         // index, which ends the loop. If every other clip is off, the walk stops back at the
-        // current index without a change.
+        // current index: if it is on, it starts when no clip is set yet, else it plays on.
         while (nextClipIndex != ActualPlayedClipIndex)
         {
             if (nextClipIndex >= musicNames.Count)
@@ -74,10 +75,22 @@ public class AudioPlaylistManager : MonoBehaviour
             else if (PlayerPrefs.GetInt(playerPrefsPlaylistIndex + musicNames[nextClipIndex], 1) == 1)
             {
                 SetNewClip(nextClipIndex);
+                clipFound = true;
             }
             else
             {
                 nextClipIndex++;
+            }
+        }
+        if (!clipFound && PlayerPrefs.GetInt(playerPrefsPlaylistIndex + musicNames[ActualPlayedClipIndex], 1) == 1)
+        {
+            if (ActualPlayedClip == null)
+            {
+                SetNewClip(ActualPlayedClipIndex);
+            }
+            else
+            {
+                ActualPlayedClipTimer = ActualPlayedClip.length;
             }
         }
         // Update and IsPlayingClip turn off while no clip has been set.
@@ -138,7 +151,7 @@ public class AudioPlaylistManager : MonoBehaviour
         PlayerPrefs.SetInt(instance.playerPrefsPlaylistIndex + musicName, active ? 1 : 0);
 
         // If the current Clip is switched off, then play a new one
-        if (!active && musicName == ActualPlayedClip.name)
+        if (!active && ActualPlayedClip != null && musicName == ActualPlayedClip.name)
         {
             // Compares against the clip asset name, so musicNames entries must equal their
             // AudioClip names for this to trigger.
