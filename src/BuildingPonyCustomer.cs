@@ -215,7 +215,7 @@ public class BuildingPonyCustomer : MonoBehaviour
                     {
                         data = customer;
                     }
-                    if (ponyData.Name == null)
+                    if (ponyData != null && ponyData.Name == null)
                     {
                         UnityEngine.Object.Instantiate(BuildingMain.Instance.SpawnParticle, base.transform.position, BuildingMain.Instance.SpawnParticle.transform.rotation);
                     }
