@@ -57,6 +57,7 @@ public class BuildingPonyStable : BuildingMoveable
         {
             foreach (Pony pony in Ponys)
             {
+                PonyManager.Ponys.Remove(pony);
                 UnityEngine.Object.Destroy(pony.gameObject);
             }
             Ponys.Clear();
