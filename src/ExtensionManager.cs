@@ -64,6 +64,16 @@ public class ExtensionManager : MonoBehaviour
 		// number of plots changes.
 		if (Extensions == null || Extensions.Count != extensionData.Count)
 		{
+			if (Extensions != null)
+			{
+				Extensions.ForEach(delegate(Extension obj)
+				{
+					if (obj != null)
+					{
+						UnityEngine.Object.Destroy(obj.gameObject);
+					}
+				});
+			}
 			Extensions = InstantiateNewExtensions(extensionData.Count);
 		}
 		for (int i = 0; i < extensionData.Count; i++)
