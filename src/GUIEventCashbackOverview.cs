@@ -90,8 +90,8 @@ public class GUIEventCashbackOverview : GUIBase
         int milestoneAmountNext = milestoneIndexNext >= 0 ? cashbackEvent.Milestones[milestoneIndexNext].Amount : cashbackEvent.Milestones[cashbackEvent.Milestones.Count - 1].Amount * 10;
         int milestoneAmountCurrent = milestoneIndexCurrent >= 0 ? cashbackEvent.Milestones[milestoneIndexCurrent].Amount : 0;
         // For example, with step 100, current index 1 at 500, next at 1,000 and 750 collected: 100
-        // + 250 / 500 * 100 = 150.
-        int heightFillerCurrent = (int)(heightAtCurrentLevel + (float)(cashbackEvent.AmountCollected - milestoneAmountCurrent) / (milestoneAmountNext - milestoneAmountCurrent) * distanceBetweenMilestones);
+        // + 250 / 500 * 100 = 150. Below the lowest tier the two amounts are equal and the filler is 0.
+        int heightFillerCurrent = milestoneAmountNext > milestoneAmountCurrent ? (int)(heightAtCurrentLevel + (float)(cashbackEvent.AmountCollected - milestoneAmountCurrent) / (milestoneAmountNext - milestoneAmountCurrent) * distanceBetweenMilestones) : 0;
         // The 20-unit base keeps the filler visible at zero. The height is capped at the bar size.
         spriteFiller.height = Mathf.Min(20 + heightFillerCurrent, (int)fillbarMaxSize);
 
