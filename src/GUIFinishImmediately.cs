@@ -168,7 +168,7 @@ public class GUIFinishImmediately : GUIBase
     {
         if (tavernProduction != null)
         {
-            TavernManager.InstantFinishAllTavernProductions(diamondCost);
+            TavernManager.InstantFinishAllTavernProductions(diamondFinishAllCost);
         }
         else
         {
