@@ -107,9 +107,9 @@ public class GUIGuildContesBonusElement : MonoBehaviour {
             // icon.
             AtlasManager.SetIconAtlas(bonus.Currency == "money" ? "upcoin" : "Diamant", ref spriteCurrency);
 
-            // GuildXPBonus is a multiplier, and the cast truncates. For example, 1.25 gives 25 and
+            // GuildXPBonus is a multiplier, rounded to the nearest percent. For example, 1.25 gives 25 and
             // 1.5 gives 50.
-            var bonusInPercentage = (int)((bonus.GuildXPBonus - 1.0f) * 100f);
+            var bonusInPercentage = Mathf.RoundToInt((bonus.GuildXPBonus - 1.0f) * 100f);
 
             labelBonus.text = bonusInPercentage + "%";
             labelDescription.text = TranslationManager.GetTranslation("guildContestBuff_info").Replace("%%BONUS%%", bonusInPercentage.ToString());
