@@ -279,6 +279,10 @@ public class GUIGuildContests: MonoBehaviour
     /// <param name="currentMaxGuilds"></param>
 	public static void UpdateGuildsList(List<GuildManager.Guild> guilds, int currentGuildsPerPage = 0, int currentMaxGuilds = 0)
     {
+        if (guilds == null)
+        {
+            return;
+        }
         // The first call sets up the lists and defaults the order to rank ascending. Later calls
         // keep the user's chosen column and direction.
         if (instance.guildElementsList == null)
@@ -635,7 +639,7 @@ public class GUIGuildContests: MonoBehaviour
 
         ProductionManager.Item prodItem = ProductionManager.GetItem(currentContest.ItemID);
 
-        int amountInProd = prodItem.Amount;
+        int amountInProd = prodItem != null ? prodItem.Amount : 0;
 
         //Nicht den letzte Getreideertrag spenden, wenn Erträge gelagert sind.
         if (amountInProd > 0 && ProductionManager.IsLastAgricultureItem(prodItem))
@@ -724,7 +728,7 @@ public class GUIGuildContests: MonoBehaviour
     public void OnClickSearch()
     {
         //Falls die Suche nach einem neuen MasterReset ausgeführt wird kann es passieren, dass die Guildlist noch keine Werte enthält (0). In dem Fall gibt es auch nichts zu durchsuchen.
-        if (guildList.Count == 0)
+        if (guildList == null || guildList.Count == 0)
         {
             return;
         }
