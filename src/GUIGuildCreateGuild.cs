@@ -254,10 +254,10 @@ public class GUIGuildCreateGuild : MonoBehaviour
     public void OnClickPageBackward()
     {
         // if we are in search mode
-        if (inputSearch.value.Length > 3)
+        if (inputSearch.value.Length >= 3)
         {
             GuildManager.CurrentGuildPage--;
-            NetworkRequests.FindGuildByKeyword(inputSearch.value, 1);
+            NetworkRequests.FindGuildByKeyword(inputSearch.value, GuildManager.CurrentGuildPage);
         }
         else
         {
@@ -270,10 +270,10 @@ public class GUIGuildCreateGuild : MonoBehaviour
     public void OnClickPageForward()
     {
         // if we are in search mode
-        if (inputSearch.value.Length > 3)
+        if (inputSearch.value.Length >= 3)
         {
             GuildManager.CurrentGuildPage++;
-            NetworkRequests.FindGuildByKeyword(inputSearch.value, 1);
+            NetworkRequests.FindGuildByKeyword(inputSearch.value, GuildManager.CurrentGuildPage);
         }
         else
         {
