@@ -142,6 +142,7 @@ public class GUIGuildMessages : MonoBehaviour
         {
             instance.labelNoMessages.gameObject.SetActive(true);
             instance.labelNoMessages.text = TranslationManager.GetTranslation("guildMessages_noMessages");
+            instance.ClearMessages();
         }
         else
         {

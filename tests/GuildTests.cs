@@ -253,19 +253,23 @@ public class GuildTests
     }
 
     [Fact]
-    public void BenWritesOnTheBoardPinsAMessageAndDeletesAnother()
+    public void BenWritesOnTheBoardPinsAMessageAndDeletesAnotherAndThenTheLast()
     {
         string[] shows = Player.Play(true, Guild("ben-device",
             "click GUIGuild.OnClickTabMessages", "click GUIGuildMessages.OnClickWriteMessage", "type GUIGuildSendMessage.inputMessage Bring wheat",
             "click GUIGuildSendMessage.OnClickSendMessage", "click GUIGuildMessages.OnClickWriteMessage", "type GUIGuildSendMessage.inputMessage Second note",
             "click GUIGuildSendMessage.OnClickSendMessage", "show", "click GUIGuildMessageElement#1.OnClickElement", "click GUIGuildMessages.OnClickPinMessage", "show",
-            "click GUIGuildMessageElement#1.OnClickElement", "click GUIGuildMessages.OnClickDeleteMessage", "click GUIGuildMessages.ConfirmDeleteMessage", "show")).Split("== windows");
+            "click GUIGuildMessageElement#1.OnClickElement", "click GUIGuildMessages.OnClickDeleteMessage", "click GUIGuildMessages.ConfirmDeleteMessage", "show",
+            "click GUIGuildMessageElement.OnClickElement", "click GUIGuildMessages.OnClickDeleteMessage", "click GUIGuildMessages.ConfirmDeleteMessage", "show")).Split("== windows");
 
         Assert.Contains("labelMessage: Ben: Second note\n  buttonMain (button): enabled\n  labelMessage: Ben: Bring wheat", StartTests.Window(shows[1], "GUIGuild"));
         Assert.Contains("labelMessage: Ben: Bring wheat\n  buttonMain (button): enabled\n  labelMessage: Ben: Second note", StartTests.Window(shows[2], "GUIGuild"));
         string deleted = StartTests.Window(shows[3], "GUIGuild");
         Assert.Contains("labelMessage: Ben: Bring wheat", deleted);
         Assert.DoesNotContain("Second note", deleted);
+        string empty = StartTests.Window(shows[4], "GUIGuild");
+        Assert.Contains("labelNoMessages: No messages yet.", empty);
+        Assert.DoesNotContain("Bring wheat", empty);
     }
 
     [Fact]
