@@ -312,10 +312,10 @@ public class GUIGuildRanks : MonoBehaviour
 
 	public void OnClickPageBackward()
 	{
-		if (inputSearch.value.Length > 3)
+		if (inputSearch.value.Length >= 3)
 		{
-			GuildManager.CurrentGuildPage--;
-			NetworkRequests.FindGuildByKeyword(inputSearch.value, 1);
+			int page = --GuildManager.CurrentGuildPage;
+			NetworkRequests.FindGuildByKeyword(inputSearch.value, (page <= 0) ? 1 : page);
 		}
 		else
 		{
@@ -326,10 +326,10 @@ public class GUIGuildRanks : MonoBehaviour
 
 	public void OnClickPageForward()
 	{
-		if (inputSearch.value.Length > 3)
+		if (inputSearch.value.Length >= 3)
 		{
 			GuildManager.CurrentGuildPage++;
-			NetworkRequests.FindGuildByKeyword(inputSearch.value, 1);
+			NetworkRequests.FindGuildByKeyword(inputSearch.value, GuildManager.CurrentGuildPage);
 		}
 		else
 		{
