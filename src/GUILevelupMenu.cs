@@ -85,6 +85,7 @@ public class GUILevelupMenu : GUIBase
 		else
 		{
 			this.levelupInfosObject.SetActive(false);
+			this.itemRewardDisplays.ForEach(obj => obj.gameObject.SetActive(false));
 		}
 
 		// Show levelup rewards
