@@ -135,10 +135,10 @@ public class GUILibraryDonate : GUIBase {
 					this.inputItemAmount.Initialize(new EventDelegate(this, "OnChangeValue"), 1, this.maxInputItemAmount, 1);
 				}
 			} else {
-				this.inputItemAmount.Initialize(new EventDelegate(this, "OnChangeValue"), 1, this.maxInputItemAmount, 1);
+				this.inputItemAmount.Initialize(new EventDelegate(this, "OnChangeValue"), Mathf.Min(1, this.maxInputItemAmount), this.maxInputItemAmount, Mathf.Min(1, this.maxInputItemAmount));
 			}
 		} else {
-			this.inputItemAmount.Initialize(new EventDelegate(this, "OnChangeValue"), 1, this.maxInputItemAmount, 1);
+			this.inputItemAmount.Initialize(new EventDelegate(this, "OnChangeValue"), Mathf.Min(1, this.maxInputItemAmount), this.maxInputItemAmount, Mathf.Min(1, this.maxInputItemAmount));
 		}
 
 		OnChangeValue();
