@@ -59,6 +59,7 @@ public class GUIMarketplaceOverview : GUIBase
 			{
 				// An empty message shows the translated placeholder. OnClickClose compares against
 				// the same text so the placeholder is not saved.
+				this.inputMessage.value = string.Empty;
 				this.inputMessage.label.text = TranslationManager.GetTranslation("marketplace_overview_noMessage");
 			}
 			else
