@@ -94,7 +94,7 @@ public class GUINewspaper : GUIBase {
 		base.Open();
 		// Every open starts again at page 1.
 		currentPage = 1;
-		if (NewspaperManager.Instance.News != null && NewspaperManager.Instance.News[0] != null)
+		if (NewspaperManager.Instance.News != null && NewspaperManager.Instance.News.Count > 0 && NewspaperManager.Instance.News[0] != null)
         {
             maxPages = NewspaperManager.Instance.News.Count;
             StartCoroutine(RefreshPage(NewspaperManager.Instance.News[0]));
