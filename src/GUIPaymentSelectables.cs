@@ -64,7 +64,7 @@ public class GUIPaymentSelectables : GUIBase
 
         for (int i = 0; i < toggleSelectables.Count; i++)
         {
-            for (int j = 0; j < paymentItemsNPCs.Count; j++)
+            for (int j = 0; j < paymentItemsNPCs[i].spriteNPCs.Count; j++)
             {
                 paymentItemsNPCs[i].spriteNPCs[j].gameObject.SetActive(false);
             }
@@ -100,7 +100,7 @@ public class GUIPaymentSelectables : GUIBase
 
         for (int i = 0; i < toggleSelectables.Count; i++)
         {
-            for (int j = 0; j < paymentItemsNPCs.Count; j++)
+            for (int j = 0; j < paymentItemsNPCs[i].spriteNPCs.Count; j++)
             {
                 paymentItemsNPCs[i].spriteNPCs[j].gameObject.SetActive(false);
             }
