@@ -68,6 +68,8 @@ public class GUIProfileStats : GUIBase {
 
     // The toggles mean "allow" while the settings store "block", so each value is inverted here
     // and again in the toggle handlers.
+    EventDelegate.Remove(toggleAllowFriendInvites.onChange, ToggleAllowFriendInvite);
+    EventDelegate.Remove(toggleAllowMessages.onChange, ToggleAllowMessages);
     toggleAllowFriendInvites.value = !StatsManager.PlayerSettings.BlockFriendRequests;
     toggleAllowMessages.value = !StatsManager.PlayerSettings.BlockMessages;
 

@@ -169,6 +169,12 @@ public class EventDelegate
         return true;
     }
 
+    /// <summary>Takes out of the list every delegate that calls the callback's method on its target.</summary>
+    public static void Remove(List<EventDelegate> list, Callback callback)
+    {
+        list?.RemoveAll(del => del != null && del.mTarget == callback.Target as MonoBehaviour && del.mMethodName == callback.Method.Name);
+    }
+
     /// <summary>
     /// Executes every valid delegate of the list in order. A delegate may change the list while
     /// it runs.
