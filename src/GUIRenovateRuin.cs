@@ -33,6 +33,7 @@ public class GUIRenovateRuin : GUIBase
         bool containsMoney = false;
         bool containsCoins = false;
         bool itemsCheaperThanCoins = true;
+        openNotEnoughCoinsWindow = false;
 
         // Slots fill in a fixed order: one per required item, then at most one money slot, then at
         // most one coin slot. Leftover slots are hidden. Every slot is reactivated first so slots
