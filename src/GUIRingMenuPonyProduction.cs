@@ -354,7 +354,7 @@ public class GUIRingMenuPonyProduction : MonoBehaviour
             {
                 this.spriteEmptySlotGraphic.gameObject.SetActive(true);
                 AtlasManager.SetIconAtlas("Icon_p_" + pony.PonyID, ref this.spriteEmptySlotGraphic);
-                if (pony.Skin > 0 && pony.Skin - 1 >= this.slotID && SkinManager.Config.Find((SkinManager.SkinConfigElement obj) => obj.ID == pony.Skin) != null)
+                if (pony.Skin > 0 && SkinManager.Config.Find((SkinManager.SkinConfigElement obj) => obj.ID == pony.Skin) != null)
                 {
                     AtlasManager.SetIconAtlas(string.Concat(new object[]
                     {
