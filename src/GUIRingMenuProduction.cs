@@ -589,8 +589,8 @@ public class GUIRingMenuProduction : MonoBehaviour
 				List<ProductionManager.Recipe> recipes = ProductionManager.Recipes;
 				int itemID = this.dataProduction.ItemID;
 				ProductionManager.Recipe recipe = recipes.Find((ProductionManager.Recipe obj) => obj.Item.ItemID == itemID);
-				CampaignManager.ItemModifier itemModifierForItem = CampaignManager.GetItemModifierForItem(recipe.Item.ItemID);
-				if ((recipe != null && (double)recipe.Duration > this.dataProduction.Duration && ServantManager.Servants.Exists((ServantManager.Servant obj) => obj.BuildingID == this.dataProduction.BuildingID)) || (BuildingManager.Buildings.Exists((Building obj) => obj.Data.Name == "library") && LibraryManager.ItemsLevel3.Exists((LibraryManager.LibraryItem obj) => obj.ItemID == this.dataProduction.ItemID)) || (GuildManager.MyGuild != null && GuildManager.MyGuild.GuildBuffType == "productiontime" && GuildManager.MyGuild.GuildBuffEnd > 0.0) || (itemModifierForItem != null && itemModifierForItem.ModifierTime < 1f))
+				CampaignManager.ItemModifier itemModifierForItem = CampaignManager.GetItemModifierForItem(itemID);
+				if (recipe != null && (((double)recipe.Duration > this.dataProduction.Duration && ServantManager.Servants.Exists((ServantManager.Servant obj) => obj.BuildingID == this.dataProduction.BuildingID)) || (BuildingManager.Buildings.Exists((Building obj) => obj.Data.Name == "library") && LibraryManager.ItemsLevel3.Exists((LibraryManager.LibraryItem obj) => obj.ItemID == this.dataProduction.ItemID)) || (GuildManager.MyGuild != null && GuildManager.MyGuild.GuildBuffType == "productiontime" && GuildManager.MyGuild.GuildBuffEnd > 0.0) || (itemModifierForItem != null && itemModifierForItem.ModifierTime < 1f)))
 				{
 					UIChangeTimerOverTime component = this.timeText.GetComponent<UIChangeTimerOverTime>();
 					component.Initialize((float)recipe.Duration, (int)this.dataProduction.Duration, 0.75f, TimeAddon.TimeFormatOptions.HoursMinutesSeconds);
