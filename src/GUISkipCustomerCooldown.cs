@@ -40,6 +40,7 @@ public class GUISkipCustomerCooldown : GUIBase
     public void InitializeSkipPony(int slotID, int skipCost)
     {
         this.slotID = slotID;
+        this.data = null;
 
         this.spriteTrading.gameObject.SetActive(false);
         this.spritePony.gameObject.SetActive(true);

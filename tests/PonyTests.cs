@@ -70,6 +70,19 @@ public class PonyTests
     }
 
     [Fact]
+    public void ACustomerFetchedEarlyAfterOneOfTheTradingPostComesToTheBoard()
+    {
+        string screen = TavernTests.As("anna-device",
+            "tap BuildingTradingPost", "click GUICustomerElement.OnClickActiveSlot", "click GUICustomer.OnClickDismiss",
+            "click GUIDeleteQuest.OnClickDelete", "click GUICustomerElement.OnClickInactiveSlot", "click GUISkipCustomerCooldown.OnClickAddQuestSlot",
+            "tap BuildingPonyQuestboard", "click GUIPonyCustomerElement#1.OnClickActiveSlot", "click GUIPonyCustomer.OnClickDismiss",
+            "click GUIDeleteQuest.OnClickDelete", "click GUIPonyCustomerElement#1.OnClickSkipCooldown", "click GUISkipCustomerCooldown.OnClickAddQuestSlot",
+            "tap BuildingPonyQuestboard", "show");
+
+        Assert.DoesNotContain("buttonDisplayInactiveSlot", StartTests.Window(TavernTests.Shown(screen), "GUIPonyCustomer"));
+    }
+
+    [Fact]
     public void CustomersAreSentAwayFetchedEarlyAndGivenMoreSlotsAndRidesCutShortForDiamonds()
     {
         string screen = TavernTests.As("anna-device",
