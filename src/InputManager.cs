@@ -172,6 +172,7 @@ public class InputManager : MonoBehaviour
 			// With no fingers, or with three or more, the turn count and gesture state reset.
 			this.fullRotations = 0;
 			this.touchState = InputManager.TouchState.None;
+			this.singleTouchDistance = null;
 		}
 		yield return null;
 	}
