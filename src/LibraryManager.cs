@@ -247,7 +247,7 @@ public class LibraryManager : MonoBehaviour
     public static void DisplayStars()
     {
         // checks if player or friend is online and if library building exists
-        if (GameManager.ActualVisitedFriendID == null && Instance == null && BuildingManager.Buildings != null && LibraryBuilding == null)
+        if (GameManager.ActualVisitedFriendID == null && BuildingManager.Buildings != null && LibraryBuilding == null)
         {
             return;
         }
