@@ -145,7 +145,7 @@ public static partial class NetworkCallbacks
                 {
                     var pony = new ProductionManager.Pony
                     {
-                        BuildingID = jsonStructure.GetInt("uniqueID").Value,
+                        BuildingID = building.ID.Value,
                         SlotID = jsonItem.GetInt("slot").Value,
                         PonyID = jsonItem.GetInt("ponyId").Value,
                         Skin = jsonItem.GetInt("skin").Value,
