@@ -210,11 +210,12 @@ public class NetworkManager : MonoBehaviour {
   }
 
   private void RemoveRequest(bool removeFromQueue) {
-    // False when the request was not taken from the queue head, so only the in-progress flag is
-    // cleared.
+    // False when the request was not taken from the queue head, so only the in-progress flag and
+    // the retry count are cleared.
     if (removeFromQueue) {
       requestQueue.RemoveAt(0);
     }
+    serverRequestRetries = 0;
     requestInProgress = false;
   }
 

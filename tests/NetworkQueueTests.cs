@@ -183,15 +183,18 @@ public class NetworkQueueTests : IDisposable
     }
 
     [Fact]
-    public void ARetryThatGetsThroughRunsTheCallbackOnce()
+    public void ARetryThatGetsThroughRunsTheCallbackOnceAndTheNextRequestHasItsOwnRetries()
     {
         replies.Enqueue(null);
         replies.Enqueue(null);
         Add("farm__first");
         Frames(10);
+        replies.Enqueue(null);
+        Add("farm__second");
+        Frames(10);
 
-        Assert.Equal(3, sent.Count);
-        Assert.Equal(new[] { "farm__first" }, called);
+        Assert.Equal(5, sent.Count);
+        Assert.Equal(new[] { "farm__first", "farm__second" }, called);
         Assert.False(GameManager.GetGUIElement(typeof(GUIError)).gameObject.activeSelf);
     }
 }
