@@ -516,6 +516,7 @@ public class PonyManager : MonoBehaviour
 					{
 					    Destroy(PonyCustomers[i].gameObject);
 		           		PonyCustomers.Remove(PonyCustomers[i]);
+		           		i--;
 					}
             }
         }
