@@ -311,7 +311,7 @@ public class PopupManager : MonoBehaviour {
         popup.transform.localPosition = new Vector3(regularPosition.x - 10 * (activePopups.Count-1), regularPosition.y - 10 * (activePopups.Count - 1), 0);
         
         // Change the depth values to match the position within all other popups
-        int depth = Depth + activePopups.Count * 2;
+        int depth = Depth + activePopups.Count * 3;
         popup.BackgroundSprite.depth = depth;
         popup.Label.depth = depth + 1;
         
