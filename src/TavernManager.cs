@@ -422,6 +422,23 @@ public class TavernManager : MonoBehaviour
                 return;
             }
             updateCustomerTimer = 1.0f;
+            if (currentCustomers != null)
+            {
+                List<TavernCustomer> charactersToRemove = new List<TavernCustomer>();
+                // Characters of customers that are no longer in Customers are sent away.
+                foreach (TavernCustomer guest in currentCustomers)
+                {
+                    if (guest != null && guest.Character != null && Customers.Find(obj => obj.CustomerID == guest.CustomerID) == null)
+                    {
+                        charactersToRemove.Add(guest);
+                        guest.Character.Leave();
+                    }
+                }
+                foreach (TavernCustomer characterToRemove in charactersToRemove)
+                {
+                    currentCustomers.Remove(characterToRemove);
+                }
+            }
             foreach (TavernCustomer customer in Customers)
             {
                 if (customer == null)
@@ -430,20 +447,6 @@ public class TavernManager : MonoBehaviour
                 }
                 if (currentCustomers != null)
                 {
-                    TavernCustomer characterToRemove = null;
-                    // Characters of customers that are no longer in Customers are sent away.
-                    foreach (TavernCustomer guest in currentCustomers)
-                    {
-                        if (guest != null && guest.Character != null && Customers.Find(obj => obj.CustomerID == guest.CustomerID) == null)
-                        {
-                            characterToRemove = guest;
-                            guest.Character.Leave();
-                        }
-                    }
-                    if (characterToRemove != null)
-                    {
-                        currentCustomers.Remove(characterToRemove);
-                    }
                     if (customer.SpawnTime <= 0.0f && currentCustomers.Find(obj => obj.CustomerID == customer.CustomerID) == null)
                     {
                         // Seeding with CustomerID gives a customer the same character type every
