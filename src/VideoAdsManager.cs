@@ -223,6 +223,8 @@ public class VideoAdsManager : MonoBehaviour
         s = "YOUR_ADMOB_REWARDED_AD_UNIT_ID";
         Instance.googleAdMobVideo = new RewardedAd(s);
         Instance.googleAdMobVideo.OnAdLoaded += HandleRewardedAdLoaded;
+        Instance.googleAdMobVideo.OnAdFailedToLoad += HandleRewardedAdFailedToLoad;
+        Instance.googleAdMobVideo.OnAdFailedToShow += HandleRewardedAdFailedToShow;
         Instance.googleAdMobVideo.OnUserEarnedReward += HandleUserEarnedReward;
         Instance.googleAdMobVideo.OnAdClosed += HandleRewardedAdClosed;
 

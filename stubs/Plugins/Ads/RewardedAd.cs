@@ -21,6 +21,10 @@ namespace GoogleMobileAds.Api
 
         public event EventHandler<EventArgs> OnAdLoaded;
 
+        public event EventHandler<AdErrorEventArgs> OnAdFailedToLoad;
+
+        public event EventHandler<AdErrorEventArgs> OnAdFailedToShow;
+
         public event EventHandler<Reward> OnUserEarnedReward;
 
         public event EventHandler<EventArgs> OnAdClosed;
