@@ -124,6 +124,8 @@ public class VisitFriendManager : MonoBehaviour
                 foreach (FriendFarmPresentObject friendFarmPresentObject in instance.friendFarmPresentObjects)
                 {
                     Building building = BuildingManager.Buildings.Find(obj => obj.Data.ID.Value == friendFarmPresentObject.ID);
+                    if (building == null)
+                        continue;
 
                     FriendFarmPresentBuilding friendFarmPresentBuilding = building.gameObject.AddComponent<FriendFarmPresentBuilding>();
                     friendFarmPresentBuilding.Initialize(friendFarmPresentObject);
