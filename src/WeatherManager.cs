@@ -245,7 +245,8 @@ public class WeatherManager : MonoBehaviour
     /// </summary>
     private IEnumerator StartRain()
     {
-        StartCoroutine(SetLightIntensity(rainLightIntensity, 10f, 0f));
+        if (!isNight)
+            StartCoroutine(SetLightIntensity(rainLightIntensity, 10f, 0f));
 
         rainDropsEmission.enabled = true;
         rainGroundEmission.enabled = true;
@@ -277,7 +278,8 @@ public class WeatherManager : MonoBehaviour
 
     private IEnumerator StopRain()
     {
-        StartCoroutine(SetLightIntensity(standardLightIntensity, 10f, 0f));
+        if (!isNight)
+            StartCoroutine(SetLightIntensity(standardLightIntensity, 10f, 0f));
 
         rainDropsEmission.rateOverTime = new ParticleSystem.MinMaxCurve(200f);
         rainGroundEmission.rateOverTime = new ParticleSystem.MinMaxCurve(200f);
