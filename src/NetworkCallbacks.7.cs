@@ -85,7 +85,7 @@ public static partial class NetworkCallbacks
                     TargetType = item.GetString("targetType"),
                     BuffTime = item.GetInt("buffTime").Value,
                     BuffType = item.GetString("buffType"),
-                    BuffAmountInPercent = (item.GetString("buffType") == "productiontime") ? (int)(((float)item.GetDouble("buffAmount").Value - 1f) * 100f * -1) : (int)(((float)item.GetDouble("buffAmount").Value - 1f) * 100)
+                    BuffAmountInPercent = (item.GetString("buffType") == "productiontime") ? Mathf.RoundToInt(((float)item.GetDouble("buffAmount").Value - 1f) * 100f * -1) : Mathf.RoundToInt(((float)item.GetDouble("buffAmount").Value - 1f) * 100)
                 };
                 GuildManager.DonationTargets.Add(donationTarget);
             }
@@ -321,9 +321,9 @@ public static partial class NetworkCallbacks
             var guildBuffData = data.GetObject("guildBuff");
 
             GuildManager.MyGuild.GuildBuffEnd = guildBuffData.GetInt("buffEnd").Value;
-            // Same multiplier-to-percent rule as for donation targets: 1.25 gives 25, and
+            // Same multiplier-to-percent rule as for donation targets, rounded: 1.25 gives 25, and
             // productiontime 0.75 gives 25.
-            GuildManager.MyGuild.GuildBuffAmountInPercent = guildBuffData.GetString("buffType") == "productiontime" ? (int)(((float)guildBuffData.GetDouble("buffAmount").Value - 1f) * 100f * -1) : (int)(((float)guildBuffData.GetDouble("buffAmount").Value - 1f) * 100f);
+            GuildManager.MyGuild.GuildBuffAmountInPercent = guildBuffData.GetString("buffType") == "productiontime" ? Mathf.RoundToInt(((float)guildBuffData.GetDouble("buffAmount").Value - 1f) * 100f * -1) : Mathf.RoundToInt(((float)guildBuffData.GetDouble("buffAmount").Value - 1f) * 100f);
             GuildManager.MyGuild.GuildBuffType = guildBuffData.GetString("buffType");
         }
 
