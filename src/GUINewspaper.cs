@@ -268,7 +268,7 @@ public class GUINewspaper : GUIBase {
 	public void OnChangePage() {
 		if (gameObject.activeInHierarchy) {
 			currentPage = inputPage.ActualValue;
-			if (NewspaperManager.Instance.News != null && NewspaperManager.Instance.News[currentPage - 1] != null) {
+			if (NewspaperManager.Instance.News != null && NewspaperManager.Instance.News.Count >= currentPage && NewspaperManager.Instance.News[currentPage - 1] != null) {
 				StartCoroutine(RefreshPage(NewspaperManager.Instance.News[(currentPage - 1)]));
 			} else {
 				StartCoroutine(RefreshPage(null));
@@ -299,7 +299,7 @@ public class GUINewspaper : GUIBase {
 		NetworkRequests.GetNewspaper();
         yield return new WaitForSeconds(1F);
         
-        if (NewspaperManager.Instance.News != null && NewspaperManager.Instance.News[currentPage - 1] != null) {
+        if (NewspaperManager.Instance.News != null && NewspaperManager.Instance.News.Count >= currentPage && NewspaperManager.Instance.News[currentPage - 1] != null) {
 			currentPage = (currentPage == maxPages ? 1 : currentPage + 1);
 			// Re-initialized so the page input shows the advanced page.
 			inputPage.Initialize(new EventDelegate(this, "OnChangePage"), currentPage, maxPages, 1);
