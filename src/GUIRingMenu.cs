@@ -154,9 +154,7 @@ public class GUIRingMenu : GUIBase
                 }
             else if (GameManager.SelectedBuilding.Data.ID.HasValue)
                 {
-                UpgradeManager.Upgrade upgrade = UpgradeManager.GetUpgrade(GameManager.SelectedBuilding.Data.ID.Value);
-
-                if (upgrade != null && containsUpgrade == false)
+                if (UpgradeManager.GetUpgrade(GameManager.SelectedBuilding.Data.ID.Value) != null && containsUpgrade == false)
                     {
                     ringMenuProductions[i].Initialize(GUIRingMenuProduction.GUIRingMenuProductionState.Upgrade, i);
                     containsUpgrade = true;

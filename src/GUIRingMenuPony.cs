@@ -188,10 +188,8 @@ public class GUIRingMenuPony : GUIBase
                 }
             else
                 {
-                UpgradeManager.Upgrade upgrade = UpgradeManager.GetUpgrade(GameManager.SelectedBuilding.Data.ID.Value);
-
                 // Only the first slot without a pony offers the upgrade. The rest show nothing.
-                if (upgrade != null && containsUpgrade == false)
+                if (UpgradeManager.GetUpgrade(GameManager.SelectedBuilding.Data.ID.Value) != null && containsUpgrade == false)
                     {
                     ringMenuProductions[i].Initialize(null, GUIRingMenuPonyProduction.GUIRingMenuPonyProductionState.Upgrade, i);
                     containsUpgrade = true;

@@ -148,28 +148,27 @@ public class GUIRingMenuProduction : MonoBehaviour
 		}
 		else
 		{
-			bool flag;
+			bool hasJob;
 			// A job counts as present for a production ID of 0 or more, for any tree, or for a
 			// tavern ProductionID above 0. Without a job the slot shows the bar and icon, but the
 			// timer and every action stay off.
 			if ((this.dataProduction != null && this.dataProduction.ID >= 0) || (this.dataTree != null || (this.dataTavernProduction != null && this.dataTavernProduction.ProductionID > 0)))
 			{
-				flag = true;
+				hasJob = true;
 			}
 			else
 			{
-				flag = false;
+				hasJob = false;
 			}
-			bool flag2 = flag;
 			this.progressBar.gameObject.SetActive(true);
-			this.timeDisplay.gameObject.SetActive(flag2);
+			this.timeDisplay.gameObject.SetActive(hasJob);
 			this.icon.gameObject.SetActive(true);
 			this.particleFinish.gameObject.SetActive(true);
-			this.buttonInstantFinish.gameObject.SetActive(flag2);
+			this.buttonInstantFinish.gameObject.SetActive(hasJob);
 			// Buttons are usable only when the slot is enabled and a job exists.
-			this.buttonProgressBar.isEnabled = (this.isEnabled && flag2);
-			this.buttonInstantFinish.isEnabled = (this.isEnabled && flag2);
-			this.buttonAbortProduction.isEnabled = (this.isEnabled && flag2);
+			this.buttonProgressBar.isEnabled = (this.isEnabled && hasJob);
+			this.buttonInstantFinish.isEnabled = (this.isEnabled && hasJob);
+			this.buttonAbortProduction.isEnabled = (this.isEnabled && hasJob);
 		}
 	}
 
@@ -234,10 +233,9 @@ public class GUIRingMenuProduction : MonoBehaviour
 
 	public void OnClickAbort()
 	{
-		GUICancelProduction uielement = (GUICancelProduction)GameManager.GetGUIElement(typeof(GUICancelProduction));
 		// This uses dataProduction, because the abort button only ever becomes visible in Product
 		// state.
-		uielement.Initialize(this.dataProduction);
+		((GUICancelProduction)GameManager.GetGUIElement(typeof(GUICancelProduction))).Initialize(this.dataProduction);
 	}
 
 	public void OnClickSellAnimal()
@@ -255,8 +253,7 @@ public class GUIRingMenuProduction : MonoBehaviour
 
 	public void OnClickSetSkin()
 	{
-		GUISkins guielement = GameManager.GetGUIElement<GUISkins>();
-		guielement.Initialize(this.skinBuildingID, this.skinReferenceID, this.slotID, this, this.skinType);
+		GameManager.GetGUIElement<GUISkins>().Initialize(this.skinBuildingID, this.skinReferenceID, this.slotID, this, this.skinType);
 	}
 
 	/// <summary>
@@ -305,37 +302,37 @@ public class GUIRingMenuProduction : MonoBehaviour
 		if (this.dataTree != null || (this.dataProduction != null && this.dataProduction.ID >= 0) || this.dataTavernProduction != null)
 		{
 			double duration = this.GetDuration();
-			// flag2 means time is still left. flag3 means more than 10 s are left, which is needed
-			// for instant finish and, in Product state, abort.
-			bool flag2 = duration > 0.0;
-			bool flag3 = duration > 10.0;
+			// timeLeft means time is still left. overTenSecondsLeft means more than 10 s are left, which
+			// is needed for instant finish and, in Product state, abort.
+			bool timeLeft = duration > 0.0;
+			bool overTenSecondsLeft = duration > 10.0;
 			// Each toggle is compared with the current value first, so the once-per-second refresh
 			// only touches widgets whose state actually changed.
-			if (this.timeDisplay.gameObject.activeSelf != flag2)
+			if (this.timeDisplay.gameObject.activeSelf != timeLeft)
 			{
-				this.timeDisplay.gameObject.SetActive(flag2);
+				this.timeDisplay.gameObject.SetActive(timeLeft);
 			}
-			if (this.buttonInstantFinish.isEnabled != flag3)
+			if (this.buttonInstantFinish.isEnabled != overTenSecondsLeft)
 			{
-				this.buttonInstantFinish.isEnabled = flag3;
+				this.buttonInstantFinish.isEnabled = overTenSecondsLeft;
 			}
-			if (flag2)
+			if (timeLeft)
 			{
 				this.timeText.text = TimeAddon.ConvertSecondsToTimeString((int)duration, TimeAddon.TimeFormatOptions.HoursMinutesSeconds, false);
 			}
 			// The finish particles are shown only once no time is left.
-			if (this.particleFinish.gameObject.activeSelf == flag2)
+			if (this.particleFinish.gameObject.activeSelf == timeLeft)
 			{
-				this.particleFinish.gameObject.SetActive(!flag2);
+				this.particleFinish.gameObject.SetActive(!timeLeft);
 			}
 			// Progress is the share of Started in (remaining + Started). For example, 30 s
 			// remaining with Started at 90 gives 1 - 30/120 = 0.75.
 			this.progressBar.value = (float)(1.0 - duration / (duration + this.GetStarted()));
-			if (this.buttonProgressBar.isEnabled == flag2)
+			if (this.buttonProgressBar.isEnabled == timeLeft)
 			{
-				this.buttonProgressBar.isEnabled = !flag2;
+				this.buttonProgressBar.isEnabled = !timeLeft;
 			}
-			this.buttonAbortProduction.gameObject.SetActive(this.state == GUIRingMenuProduction.GUIRingMenuProductionState.Product && flag3);
+			this.buttonAbortProduction.gameObject.SetActive(this.state == GUIRingMenuProduction.GUIRingMenuProductionState.Product && overTenSecondsLeft);
 			// This must run after the toggles above, because a disabled slot overrides all three
 			// buttons whatever time is left.
 			if (!this.isEnabled)
@@ -401,48 +398,42 @@ public class GUIRingMenuProduction : MonoBehaviour
 				// preview or calling Initialize sets the scale back to one.
 				base.transform.localScale = Vector3.one * 1.4f;
 			}
-			string text = TimeAddon.ConvertSecondsToTimeString(GUIRingMenuRecipe.ActualChosenRecipe.Duration, TimeAddon.TimeFormatOptions.HoursMinutesSeconds, false);
-			string text2 = GUIRingMenuRecipe.ActualChosenRecipe.Item.HarvestExp.ToString();
-			string text3 = GUIRingMenuRecipe.ActualChosenRecipe.Item.Amount.ToString();
-			int num = GUIRingMenuRecipe.ActualChosenRecipe.Item.HarvestExp;
-			int num2 = GUIRingMenuRecipe.ActualChosenRecipe.Duration;
+			string durationText = TimeAddon.ConvertSecondsToTimeString(GUIRingMenuRecipe.ActualChosenRecipe.Duration, TimeAddon.TimeFormatOptions.HoursMinutesSeconds, false);
+			string expText = GUIRingMenuRecipe.ActualChosenRecipe.Item.HarvestExp.ToString();
+			string amountText = GUIRingMenuRecipe.ActualChosenRecipe.Item.Amount.ToString();
+			int harvestExp = GUIRingMenuRecipe.ActualChosenRecipe.Item.HarvestExp;
+			int duration = GUIRingMenuRecipe.ActualChosenRecipe.Duration;
 			// Time reductions stack one after another, and each result is truncated to whole
 			// seconds. For example, 100 s becomes 90 after the library, 72 after a 20% guild buff,
 			// and 57 after a servant (57.6 truncated). Any reduced value is shown wrapped in the
 			// green colour tag.
 			if (BuildingManager.Buildings != null && BuildingManager.Buildings.Count > 0)
 			{
-				List<Building> buildings = BuildingManager.Buildings;
-				if (buildings.Exists((Building obj) => obj.Data.Name == "library") && LibraryManager.ItemsLevel3 != null && LibraryManager.ItemsLevel3.Count > 0)
+				if (BuildingManager.Buildings.Exists((Building obj) => obj.Data.Name == "library") && LibraryManager.ItemsLevel3 != null && LibraryManager.ItemsLevel3.Count > 0)
 				{
-					List<LibraryManager.LibraryItem> itemsLevel = LibraryManager.ItemsLevel3;
-					if (itemsLevel.Exists((LibraryManager.LibraryItem obj) => obj.ItemID == GUIRingMenuRecipe.ActualChosenRecipe.Item.ItemID))
+					if (LibraryManager.ItemsLevel3.Exists((LibraryManager.LibraryItem obj) => obj.ItemID == GUIRingMenuRecipe.ActualChosenRecipe.Item.ItemID))
 					{
 						// The 10% library cut applies only if a library building exists and the
 						// item is in ItemsLevel3.
-						num2 = (int)((double)num2 * 0.9);
-						string timeString = TimeAddon.ConvertSecondsToTimeString(num2, TimeAddon.TimeFormatOptions.HoursMinutesSeconds, false);
-						text = "[00ff00]" + timeString + "[-]";
+						duration = (int)((double)duration * 0.9);
+						durationText = "[00ff00]" + TimeAddon.ConvertSecondsToTimeString(duration, TimeAddon.TimeFormatOptions.HoursMinutesSeconds, false) + "[-]";
 					}
 				}
 			}
 			// The guild cut applies only for a productiontime buff whose GuildBuffEnd is above 0.
 			if (GuildManager.MyGuild != null && GuildManager.MyGuild.GuildBuffType == "productiontime" && GuildManager.MyGuild.GuildBuffEnd > 0.0)
 			{
-				num2 = (int)((double)num2 * (1.0 - (double)GuildManager.MyGuild.GuildBuffAmountInPercent * 0.01));
-				string timeString = TimeAddon.ConvertSecondsToTimeString(num2, TimeAddon.TimeFormatOptions.HoursMinutesSeconds, false);
-				text = "[00ff00]" + timeString + "[-]";
+				duration = (int)((double)duration * (1.0 - (double)GuildManager.MyGuild.GuildBuffAmountInPercent * 0.01));
+				durationText = "[00ff00]" + TimeAddon.ConvertSecondsToTimeString(duration, TimeAddon.TimeFormatOptions.HoursMinutesSeconds, false) + "[-]";
 			}
 			if (ServantManager.Servants != null && ServantManager.Servants.Count > 0)
 			{
-				List<ServantManager.Servant> servants = ServantManager.Servants;
 				// The servant cut applies when any servant is assigned to the selected building.
 				// This requires SelectedBuilding to be non-null.
-				if (servants.Exists((ServantManager.Servant obj) => GameManager.SelectedBuilding.Data.ID.HasValue && obj.BuildingID == GameManager.SelectedBuilding.Data.ID.Value))
+				if (ServantManager.Servants.Exists((ServantManager.Servant obj) => GameManager.SelectedBuilding.Data.ID.HasValue && obj.BuildingID == GameManager.SelectedBuilding.Data.ID.Value))
 				{
-					num2 = (int)((double)num2 * 0.8);
-					string timeString = TimeAddon.ConvertSecondsToTimeString(num2, TimeAddon.TimeFormatOptions.HoursMinutesSeconds, false);
-					text = "[00ff00]" + timeString + "[-]";
+					duration = (int)((double)duration * 0.8);
+					durationText = "[00ff00]" + TimeAddon.ConvertSecondsToTimeString(duration, TimeAddon.TimeFormatOptions.HoursMinutesSeconds, false) + "[-]";
 				}
 			}
 			CampaignManager.ItemModifier itemModifierForItem = CampaignManager.GetItemModifierForItem(GUIRingMenuRecipe.ActualChosenRecipe.Item.ItemID);
@@ -452,40 +443,37 @@ public class GUIRingMenuProduction : MonoBehaviour
 				// experience and amount above 1. Other values leave the base figures unchanged.
 				if (itemModifierForItem.ModifierTime < 1f)
 				{
-					num2 = Mathf.RoundToInt((float)num2 * itemModifierForItem.ModifierTime);
-					string timeString = TimeAddon.ConvertSecondsToTimeString(num2, TimeAddon.TimeFormatOptions.HoursMinutesSeconds, false);
-					text = "[00ff00]" + timeString + "[-]";
+					duration = Mathf.RoundToInt((float)duration * itemModifierForItem.ModifierTime);
+					durationText = "[00ff00]" + TimeAddon.ConvertSecondsToTimeString(duration, TimeAddon.TimeFormatOptions.HoursMinutesSeconds, false) + "[-]";
 				}
 				if (itemModifierForItem.ModifierExperience > 1f)
 				{
-					num = Mathf.RoundToInt((float)num * itemModifierForItem.ModifierExperience);
-					text2 = "[00ff00]" + num + "[-]";
+					harvestExp = Mathf.RoundToInt((float)harvestExp * itemModifierForItem.ModifierExperience);
+					expText = "[00ff00]" + harvestExp + "[-]";
 				}
 				if (itemModifierForItem.ModifierAmount > 1f)
 				{
 					// The yield is computed from the recipe's base Amount and is not affected by
 					// the time or experience changes above.
-					text3 = "[00ff00]" + Mathf.RoundToInt((float)GUIRingMenuRecipe.ActualChosenRecipe.Item.Amount * itemModifierForItem.ModifierAmount) + "[-]";
+					amountText = "[00ff00]" + Mathf.RoundToInt((float)GUIRingMenuRecipe.ActualChosenRecipe.Item.Amount * itemModifierForItem.ModifierAmount) + "[-]";
 				}
 			}
 			if (GameManager.ActualGameState == GameManager.GameState.Tavern)
 			{
-				List<TavernManager.TavernCustomer> customers = TavernManager.Customers;
-				TavernManager.TavernCustomer tavernCustomer = customers.Find((TavernManager.TavernCustomer obj) => obj.RecipeID == GUIRingMenuRecipe.ActualChosenRecipe.ID);
+				TavernManager.TavernCustomer tavernCustomer = TavernManager.Customers.Find((TavernManager.TavernCustomer obj) => obj.RecipeID == GUIRingMenuRecipe.ActualChosenRecipe.ID);
 				if (tavernCustomer != null)
 				{
 					// The tip is the floor of Money times the tip percent. For example, 50 at 0.1
 					// gives a tip of 5, shown as a green 55. A tip that floors to 0 shows the
 					// plain Money in white.
-					int num3 = Mathf.FloorToInt(tavernCustomer.Money * TavernManager.TavernCustomerTipPercent);
-					if (num3 <= 0)
+					int tip = Mathf.FloorToInt(tavernCustomer.Money * TavernManager.TavernCustomerTipPercent);
+					if (tip <= 0)
 					{
-						text3 = tavernCustomer.Money.ToString();
+						amountText = tavernCustomer.Money.ToString();
 					}
 					else
 					{
-						int num4 = tavernCustomer.Money + num3;
-						text3 = "[00ff00]" + num4 + "[-]";
+						amountText = "[00ff00]" + (tavernCustomer.Money + tip) + "[-]";
 					}
 					// In the tavern the preview icon becomes a coin, but only when a customer
 					// wants this recipe. Otherwise the sprite keeps whatever it showed before.
@@ -496,9 +484,9 @@ public class GUIRingMenuProduction : MonoBehaviour
 			{
 				AtlasManager.SetIconAtlas("Icon_" + GUIRingMenuRecipe.ActualChosenRecipe.Item.ItemID, ref this.spriteNextProductionItem);
 			}
-			this.labelNextProductionTime.text = text;
-			this.labelNextProductionExp.text = text2;
-			this.labelNextProductionItem.text = text3;
+			this.labelNextProductionTime.text = durationText;
+			this.labelNextProductionExp.text = expText;
+			this.labelNextProductionItem.text = amountText;
 			return;
 		}
 		if (this.containerNextProduction.activeSelf)
@@ -518,9 +506,8 @@ public class GUIRingMenuProduction : MonoBehaviour
 		{
 			if (GameManager.SelectedBuilding is BuildingStable)
 			{
-				List<ProductionManager.Animal> animals = ProductionManager.Animals;
 				// Value throws if the selected stable has no ID.
-				ProductionManager.Animal animal = animals.Find((ProductionManager.Animal obj) => obj.BuildingID == GameManager.SelectedBuilding.Data.ID.Value);
+				ProductionManager.Animal animal = ProductionManager.Animals.Find((ProductionManager.Animal obj) => obj.BuildingID == GameManager.SelectedBuilding.Data.ID.Value);
 				if (animal != null)
 				{
 					this.spriteEmptySlotGraphic.gameObject.SetActive(true);
@@ -531,11 +518,9 @@ public class GUIRingMenuProduction : MonoBehaviour
 					// stays.
 					if (animal.Skins != null && animal.Skins.Count - 1 >= this.slotID)
 					{
-						List<SkinManager.SkinConfigElement> config = SkinManager.Config;
-						if (config.Find((SkinManager.SkinConfigElement obj) => obj.ID == animal.Skins[this.slotID]) != null)
+						if (SkinManager.Config.Find((SkinManager.SkinConfigElement obj) => obj.ID == animal.Skins[this.slotID]) != null)
 						{
-							List<SkinManager.SkinConfigElement> config2 = SkinManager.Config;
-							SkinManager.SkinConfigElement skinConfig = config2.Find((SkinManager.SkinConfigElement obj) => obj.ID == animal.Skins[this.slotID]);
+							SkinManager.SkinConfigElement skinConfig = SkinManager.Config.Find((SkinManager.SkinConfigElement obj) => obj.ID == animal.Skins[this.slotID]);
 							AtlasManager.SetIconAtlas("Icon_a_" + animal.ID + "_" + skinConfig.Name, ref this.spriteEmptySlotGraphic);
 						}
 					}
@@ -561,8 +546,7 @@ public class GUIRingMenuProduction : MonoBehaviour
 		this.buttonSetSkin.gameObject.SetActive(false);
 		if (GameManager.SelectedBuilding != null && GameManager.SelectedBuilding is BuildingStable)
 		{
-			List<ProductionManager.Animal> animals = ProductionManager.Animals;
-			ProductionManager.Animal animal = animals.Find((ProductionManager.Animal obj) => obj.BuildingID == GameManager.SelectedBuilding.Data.ID.Value);
+			ProductionManager.Animal animal = ProductionManager.Animals.Find((ProductionManager.Animal obj) => obj.BuildingID == GameManager.SelectedBuilding.Data.ID.Value);
 			if (animal != null && SkinManager.GetSkinConfigForAnimal(animal.ID) != null && SkinManager.GetSkinConfigForAnimal(animal.ID).Count > 0)
 			{
 				// These fields are read by OnClickSetSkin. They are updated only when the button
@@ -580,20 +564,17 @@ public class GUIRingMenuProduction : MonoBehaviour
 		if (this.dataProduction != null && this.dataProduction.Started.HasValue)
 		{
 			double? started = this.dataProduction.Started;
-			double num = 0.0;
 			// The timer animation runs only for a production with an ID above 0 whose Started is
 			// not positive. It animates from the recipe's base Duration down to the reduced
 			// Duration over 0.75 s.
-			if (started.GetValueOrDefault() <= num && started.HasValue && this.dataProduction.ID > 0)
+			if (started.GetValueOrDefault() <= 0.0 && started.HasValue && this.dataProduction.ID > 0)
 			{
-				List<ProductionManager.Recipe> recipes = ProductionManager.Recipes;
 				int itemID = this.dataProduction.ItemID;
-				ProductionManager.Recipe recipe = recipes.Find((ProductionManager.Recipe obj) => obj.Item.ItemID == itemID);
+				ProductionManager.Recipe recipe = ProductionManager.Recipes.Find((ProductionManager.Recipe obj) => obj.Item.ItemID == itemID);
 				CampaignManager.ItemModifier itemModifierForItem = CampaignManager.GetItemModifierForItem(itemID);
 				if (recipe != null && (((double)recipe.Duration > this.dataProduction.Duration && ServantManager.Servants.Exists((ServantManager.Servant obj) => obj.BuildingID == this.dataProduction.BuildingID)) || (BuildingManager.Buildings.Exists((Building obj) => obj.Data.Name == "library") && LibraryManager.ItemsLevel3.Exists((LibraryManager.LibraryItem obj) => obj.ItemID == this.dataProduction.ItemID)) || (GuildManager.MyGuild != null && GuildManager.MyGuild.GuildBuffType == "productiontime" && GuildManager.MyGuild.GuildBuffEnd > 0.0) || (itemModifierForItem != null && itemModifierForItem.ModifierTime < 1f)))
 				{
-					UIChangeTimerOverTime component = this.timeText.GetComponent<UIChangeTimerOverTime>();
-					component.Initialize((float)recipe.Duration, (int)this.dataProduction.Duration, 0.75f, TimeAddon.TimeFormatOptions.HoursMinutesSeconds);
+					this.timeText.GetComponent<UIChangeTimerOverTime>().Initialize((float)recipe.Duration, (int)this.dataProduction.Duration, 0.75f, TimeAddon.TimeFormatOptions.HoursMinutesSeconds);
 					this.tweenServantAccelerated.ResetToBeginning();
 					this.tweenServantAccelerated.PlayForward();
 				}

@@ -106,11 +106,10 @@ public class GUIRingMenuRecipe : UIDragDropItem
 		{
 			return Data.Ingredients.TrueForAll(delegate(ProductionManager.Item obj)
 			{
-				ProductionManager.Item localItem = ProductionManager.Items.Find(delegate(ProductionManager.Item obj2)
+				return ProductionManager.Items.Find(delegate(ProductionManager.Item obj2)
 				{
 					return obj2.ItemID == obj.ItemID && obj2.Amount > 0;
-				});
-				return localItem != null;
+				}) != null;
 			});
 		}
 	}
@@ -137,10 +136,9 @@ public class GUIRingMenuRecipe : UIDragDropItem
 		{
 			actualDraggingRecipe.Clear();
 			
-			ProductionManager.Recipe recipe = ProductionManager.Recipes.Find(obj => obj.ID == customer.RecipeID && obj.BuildingID == TavernManager.TavernTypeID);
 			// The recipe overload resets collider, labels and CustomerData, so every
 			// customer-specific setting below has to come after this call.
-			Initialize(recipe, dropArea, false);
+			Initialize(ProductionManager.Recipes.Find(obj => obj.ID == customer.RecipeID && obj.BuildingID == TavernManager.TavernTypeID), dropArea, false);
 			
 			labelAmount.text = TimeAddon.ConvertSecondsToTimeString((int)customer.LeaveTime, TimeAddon.TimeFormatOptions.HoursMinutesSeconds);
 
@@ -498,8 +496,7 @@ public class GUIRingMenuRecipe : UIDragDropItem
 		
 		actualDraggingRecipe.Clear();
 		
-		GUIRingMenuRecipe[] tempRecipes = FindObjectsOfType<GUIRingMenuRecipe>();
-		foreach (GUIRingMenuRecipe recipe in tempRecipes)
+		foreach (GUIRingMenuRecipe recipe in FindObjectsOfType<GUIRingMenuRecipe>())
 		{
 			if (recipe != null && recipe.gameObject != null && recipe.name.Equals("RecipeIcon(Clone)"))
 				DestroyImmediate(recipe.gameObject);
