@@ -10,12 +10,6 @@ public class AmbientAnimalFish : AmbientAnimal
     protected override void SetNewAction()
     {
         this.Speed = 0.6f + UnityEngine.Random.value * 0.2f;
-        UnityEngine.Vector3 vector;
-        UnityEngine.Vector3 vector2;
-        UnityEngine.Vector3 vector3;
-        UnityEngine.Vector3 vector4;
-        UnityEngine.Vector3 vector5;
-        UnityEngine.Vector3 vector6;
         do
         {
             do
@@ -24,23 +18,17 @@ public class AmbientAnimalFish : AmbientAnimal
                 {
                     do
                     {
-                        vector = this.Trans.position;
-                        float num = vector.x - 5f + 10f * UnityEngine.Random.value;
+                        float x = this.Trans.position.x - 5f + 10f * UnityEngine.Random.value;
                         float y = -0.7f;
-                        vector2 = this.Trans.position;
-                        this.TargetPosition = new UnityEngine.Vector3(num, y, vector2.z - 5f + 10f * UnityEngine.Random.value);
-                        vector3 = this.TargetPosition;
+                        this.TargetPosition = new UnityEngine.Vector3(x, y, this.Trans.position.z - 5f + 10f * UnityEngine.Random.value);
                     }
-                    while (vector3.x < -10f);
-                    vector4 = this.TargetPosition;
+                    while (this.TargetPosition.x < -10f);
                 }
-                while (vector4.x > 35f);
-                vector5 = this.TargetPosition;
+                while (this.TargetPosition.x > 35f);
             }
-            while (vector5.z < -17f);
-            vector6 = this.TargetPosition;
+            while (this.TargetPosition.z < -17f);
         }
-        while (vector6.z > -5f);
+        while (this.TargetPosition.z > -5f);
 
         // Timer is the travel time, e.g. 4.2 units at 0.7 gives 6 s.
         this.Timer = UnityEngine.Vector3.Distance(this.Trans.position, this.TargetPosition) / this.Speed;

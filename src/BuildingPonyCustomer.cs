@@ -124,10 +124,10 @@ public class BuildingPonyCustomer : MonoBehaviour
         {
             if (CurrentMovementState != MovementState.Ride)
             {
-                Quaternion b = Quaternion.LookRotation(ActualoccupiedPosition.position - trans.position);
-                if (Quaternion.Angle(trans.rotation, b) > 0.1f)
+                Quaternion targetRotation = Quaternion.LookRotation(ActualoccupiedPosition.position - trans.position);
+                if (Quaternion.Angle(trans.rotation, targetRotation) > 0.1f)
                 {
-                    trans.rotation = Quaternion.Slerp(trans.rotation, b, Time.deltaTime * 4f);
+                    trans.rotation = Quaternion.Slerp(trans.rotation, targetRotation, Time.deltaTime * 4f);
                 }
             }
             else if (data.OnTour && data.Ponytour.Return <= data.Ponytour.Duration * 0.5)
@@ -150,14 +150,14 @@ public class BuildingPonyCustomer : MonoBehaviour
                 // Range(1, 11) yields 1 to 10. Rolls 1 to 4 play IdleSpecial1 to IdleSpecial4 and
                 // hold for 5 to 10 s, and rolls 5 to 7 hold for 2.5 to 7.5 s. Rolls 8 to 10 leave
                 // the timer at or below zero, so a new roll happens on the next frame.
-                int num = UnityEngine.Random.Range(1, 11);
-                if (num <= 4)
+                int roll = UnityEngine.Random.Range(1, 11);
+                if (roll <= 4)
                 {
-                    animator.SetTrigger("IdleSpecial" + num);
+                    animator.SetTrigger("IdleSpecial" + roll);
                     speed = 0.0001f;
                     timer = 5f + UnityEngine.Random.value * 5f;
                 }
-                else if (num <= 7)
+                else if (roll <= 7)
                 {
                     speed = 0.0001f;
                     timer = 2.5f + UnityEngine.Random.value * 5f;

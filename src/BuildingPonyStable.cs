@@ -102,155 +102,155 @@ public class BuildingPonyStable : BuildingMoveable
         {
             for (int i = 0; i < Ponys.Count; i++)
             {
-                ProductionManager.Pony pony2 = null;
-                pony2 = list.Find((ProductionManager.Pony obj) => obj.ID == Ponys[i].ID);
-                if (pony2 == null)
+                ProductionManager.Pony ponyData = null;
+                ponyData = list.Find((ProductionManager.Pony obj) => obj.ID == Ponys[i].ID);
+                if (ponyData == null)
                 {
                     continue;
                 }
-                SkinManager.SkinConfigElement skin = SkinManager.Config.Find((SkinManager.SkinConfigElement obj) => obj.ID == pony2.Skin);
-                if (pony2.TransitDuration > 0.0)
+                SkinManager.SkinConfigElement skin = SkinManager.Config.Find((SkinManager.SkinConfigElement obj) => obj.ID == ponyData.Skin);
+                if (ponyData.TransitDuration > 0.0)
                 {
-                    Pony pony3 = Ponys.Find((Pony obj) => obj.ID == pony2.ID);
-                    if (pony3.CurrentMovementState != Pony.MovementState.Trotting)
+                    Pony transitPony = Ponys.Find((Pony obj) => obj.ID == ponyData.ID);
+                    if (transitPony.CurrentMovementState != Pony.MovementState.Trotting)
                     {
-                        pony3.SetIdleAnimation(false);
-                        pony3.SetSpeed(0.5f);
-                        PonyManager.Customer customer = PonyManager.Customers.Find((PonyManager.Customer obj) => obj.ID == pony2.CustomerID);
+                        transitPony.SetIdleAnimation(false);
+                        transitPony.SetSpeed(0.5f);
+                        PonyManager.Customer customer = PonyManager.Customers.Find((PonyManager.Customer obj) => obj.ID == ponyData.CustomerID);
                         PonyManager.Instance.StartPonyRide(customer);
-                        pony3.gameObject.GetComponent<PonyDisplay>().Initialize(pony2);
+                        transitPony.gameObject.GetComponent<PonyDisplay>().Initialize(ponyData);
                         if (skin != null)
                         {
-                            pony3.SetSkin(skin.Name);
+                            transitPony.SetSkin(skin.Name);
                         }
                     }
-                    list.Remove(pony2);
+                    list.Remove(ponyData);
                     continue;
                 }
-                if (pony2.FeedEnd > 0.0)
+                if (ponyData.FeedEnd > 0.0)
                 {
-                    Pony pony4 = Ponys.Find((Pony obj) => obj.ID == pony2.ID);
-                    if (pony4 != null && pony4.CurrentMovementState != Pony.MovementState.Eating)
+                    Pony feedingPony = Ponys.Find((Pony obj) => obj.ID == ponyData.ID);
+                    if (feedingPony != null && feedingPony.CurrentMovementState != Pony.MovementState.Eating)
                     {
-                        pony4.SetAnimationState(Pony.MovementState.Eating);
-                        pony4.gameObject.GetComponent<PonyDisplay>().StartTransition = false;
+                        feedingPony.SetAnimationState(Pony.MovementState.Eating);
+                        feedingPony.gameObject.GetComponent<PonyDisplay>().StartTransition = false;
                         // SlotID is 1-based into both PonyStableFeedingPoint and
                         // PonyStableSpawnPoints.
-                        pony4.transform.parent = PonyStableFeedingPoint[pony2.SlotID - 1];
-                        pony4.transform.localPosition = Vector3.zero;
-                        pony4.gameObject.GetComponent<PonyDisplay>().TurnPony(0f);
+                        feedingPony.transform.parent = PonyStableFeedingPoint[ponyData.SlotID - 1];
+                        feedingPony.transform.localPosition = Vector3.zero;
+                        feedingPony.gameObject.GetComponent<PonyDisplay>().TurnPony(0f);
                         if (skin != null)
                         {
-                            pony4.SetSkin(skin.Name);
+                            feedingPony.SetSkin(skin.Name);
                         }
                     }
-                    list.Remove(pony2);
+                    list.Remove(ponyData);
                     continue;
                 }
-                Pony pony5 = Ponys.Find((Pony obj) => obj.ID == pony2.ID);
+                Pony restingPony = Ponys.Find((Pony obj) => obj.ID == ponyData.ID);
                 // Every existing resting pony is re-parented to its slot and given a new random
                 // heading on each call.
-                if (pony5 != null && (pony5.CurrentMovementState != Pony.MovementState.Idle || pony5.CurrentMovementState != Pony.MovementState.Exhausted))
+                if (restingPony != null && (restingPony.CurrentMovementState != Pony.MovementState.Idle || restingPony.CurrentMovementState != Pony.MovementState.Exhausted))
                 {
                     // A pony counts as exhausted only when its Energy is below zero. Zero energy
                     // still counts as idle.
-                    if (pony2.Energy < 0 && pony2.TransitDuration <= 0.0)
+                    if (ponyData.Energy < 0 && ponyData.TransitDuration <= 0.0)
                     {
-                        pony5.SetAnimationState(Pony.MovementState.Exhausted);
+                        restingPony.SetAnimationState(Pony.MovementState.Exhausted);
                     }
                     else
                     {
-                        pony5.SetAnimationState(Pony.MovementState.Idle);
+                        restingPony.SetAnimationState(Pony.MovementState.Idle);
                     }
-                    pony5.gameObject.GetComponent<PonyDisplay>().StartTransition = false;
-                    pony5.gameObject.GetComponent<PonyDisplay>().ResetPonyLocalPosition();
-                    pony5.transform.parent = PonyStableSpawnPoints[pony2.SlotID - 1];
-                    pony5.transform.localPosition = Vector3.zero;
-                    pony5.gameObject.GetComponent<PonyDisplay>().TurnPony(UnityEngine.Random.value * 360f);
+                    restingPony.gameObject.GetComponent<PonyDisplay>().StartTransition = false;
+                    restingPony.gameObject.GetComponent<PonyDisplay>().ResetPonyLocalPosition();
+                    restingPony.transform.parent = PonyStableSpawnPoints[ponyData.SlotID - 1];
+                    restingPony.transform.localPosition = Vector3.zero;
+                    restingPony.gameObject.GetComponent<PonyDisplay>().TurnPony(UnityEngine.Random.value * 360f);
                     if (skin != null)
                     {
-                        pony5.SetSkin(skin.Name);
+                        restingPony.SetSkin(skin.Name);
                     }
                 }
-                list.Remove(pony2);
+                list.Remove(ponyData);
             }
             int count = list.Count;
             for (int j = 0; j < count; j++)
             {
-                SkinManager.SkinConfigElement skin2 = SkinManager.Config.Find((SkinManager.SkinConfigElement obj) => obj.ID == list[j].Skin);
+                SkinManager.SkinConfigElement skin = SkinManager.Config.Find((SkinManager.SkinConfigElement obj) => obj.ID == list[j].Skin);
                 // The prefab path is built as "Animals/Pony" plus PonyID. If nothing loads, a
                 // warning is logged and that entry is skipped.
                 GameObject original = (GameObject)Resources.Load("Animals/Pony" + list[j].PonyID);
                 if (original != null)
                 {
-                    Pony pony6 = UnityEngine.Object.Instantiate(original).GetComponent<Pony>();
-                    pony6.ID = list[j].ID;
-                    pony6.PonyData = list[j];
+                    Pony newPony = UnityEngine.Object.Instantiate(original).GetComponent<Pony>();
+                    newPony.ID = list[j].ID;
+                    newPony.PonyData = list[j];
                     if (list[j].FeedEnd > 0.0)
                     {
-                        pony6.SetAnimationState(Pony.MovementState.Eating);
+                        newPony.SetAnimationState(Pony.MovementState.Eating);
                         // If the slot is already occupied, the new object is destroyed and the
                         // whole method returns. Any remaining list entries wait for a later call.
                         if (PonyStableFeedingPoint[list[j].SlotID - 1].childCount > 0)
                         {
-                            UnityEngine.Object.Destroy(pony6.gameObject);
+                            UnityEngine.Object.Destroy(newPony.gameObject);
                             return;
                         }
-                        pony6.transform.parent = PonyStableFeedingPoint[list[j].SlotID - 1];
-                        pony6.gameObject.GetComponent<PonyDisplay>().TurnPony(0f);
-                        pony6.transform.localPosition = Vector3.zero;
+                        newPony.transform.parent = PonyStableFeedingPoint[list[j].SlotID - 1];
+                        newPony.gameObject.GetComponent<PonyDisplay>().TurnPony(0f);
+                        newPony.transform.localPosition = Vector3.zero;
                     }
                     else if (list[j].TransitDuration <= 0.0)
                     {
                         if (PonyStableSpawnPoints[list[j].SlotID - 1].childCount > 0)
                         {
-                            UnityEngine.Object.Destroy(pony6.gameObject);
+                            UnityEngine.Object.Destroy(newPony.gameObject);
                             return;
                         }
-                        pony6.transform.parent = PonyStableSpawnPoints[list[j].SlotID - 1];
-                        pony6.transform.localPosition = Vector3.zero;
+                        newPony.transform.parent = PonyStableSpawnPoints[list[j].SlotID - 1];
+                        newPony.transform.localPosition = Vector3.zero;
                         if (list[j].Energy < 0)
                         {
-                            pony6.SetAnimationState(Pony.MovementState.Exhausted);
+                            newPony.SetAnimationState(Pony.MovementState.Exhausted);
                         }
                         else
                         {
-                            pony6.SetAnimationState(Pony.MovementState.Idle);
+                            newPony.SetAnimationState(Pony.MovementState.Idle);
                         }
-                        pony6.gameObject.GetComponent<PonyDisplay>().TurnPony(UnityEngine.Random.value * 360f);
-                        pony6.transform.localPosition = Vector3.zero;
+                        newPony.gameObject.GetComponent<PonyDisplay>().TurnPony(UnityEngine.Random.value * 360f);
+                        newPony.transform.localPosition = Vector3.zero;
                     }
                     else
                     {
-                        PonyManager.Customer customer2 = PonyManager.Customers.Find((PonyManager.Customer obj) => obj.ID == list[j].CustomerID);
+                        PonyManager.Customer customer = PonyManager.Customers.Find((PonyManager.Customer obj) => obj.ID == list[j].CustomerID);
                         // Customer slots are 1-based. When no customer is found, waiting point 0
                         // is used.
-                        int num = ((customer2 != null) ? (customer2.Slot - 1) : 0);
-                        if (BuildingMain.Instance.PonyWaitingPoint[num].childCount > 1)
+                        int waitingPointIndex = ((customer != null) ? (customer.Slot - 1) : 0);
+                        if (BuildingMain.Instance.PonyWaitingPoint[waitingPointIndex].childCount > 1)
                         {
-                            UnityEngine.Object.Destroy(pony6.gameObject);
+                            UnityEngine.Object.Destroy(newPony.gameObject);
                             return;
                         }
-                        pony6.transform.parent = BuildingMain.Instance.PonyStartRidePoint;
-                        pony6.gameObject.GetComponent<PonyDisplay>().TurnPony(90f);
-                        pony6.SetAnimationState(Pony.MovementState.Trotting);
-                        pony6.gameObject.GetComponent<PonyDisplay>().StartTransition = true;
-                        PonyManager.Instance.ContinuePonyRide(customer2);
+                        newPony.transform.parent = BuildingMain.Instance.PonyStartRidePoint;
+                        newPony.gameObject.GetComponent<PonyDisplay>().TurnPony(90f);
+                        newPony.SetAnimationState(Pony.MovementState.Trotting);
+                        newPony.gameObject.GetComponent<PonyDisplay>().StartTransition = true;
+                        PonyManager.Instance.ContinuePonyRide(customer);
                         // A riding pony sits 0.225 units behind the start ride point along z.
-                        pony6.transform.localPosition = new Vector3(0f, 0f, -0.225f);
+                        newPony.transform.localPosition = new Vector3(0f, 0f, -0.225f);
                     }
-                    pony6.gameObject.GetComponent<PonyDisplay>().Initialize(list[j]);
-                    if (skin2 != null)
+                    newPony.gameObject.GetComponent<PonyDisplay>().Initialize(list[j]);
+                    if (skin != null)
                     {
-                        pony6.SetSkin(skin2.Name);
+                        newPony.SetSkin(skin.Name);
                     }
-                    Ponys.Add(pony6);
-                    PonyManager.Ponys.Add(pony6);
+                    Ponys.Add(newPony);
+                    PonyManager.Ponys.Add(newPony);
                     // The bought-pony camera show runs only outside game start and only when no
                     // friend's farm is being visited.
                     if (!gameStart && !GameManager.ActualVisitedFriendID.HasValue)
                     {
-                        StartCoroutine(ShowBoughtPonyAnimation(pony6));
+                        StartCoroutine(ShowBoughtPonyAnimation(newPony));
                     }
                 }
                 else
@@ -264,10 +264,10 @@ public class BuildingPonyStable : BuildingMoveable
             // Only the last pony is removed, so each call shrinks the list by at most one.
             if (!gameStart && (list == null || Ponys.Count > list.Count))
             {
-                Pony pony7 = Ponys[Ponys.Count - 1];
-                Ponys.Remove(pony7);
-                PonyManager.Ponys.Remove(pony7);
-                UnityEngine.Object.Destroy(pony7.gameObject);
+                Pony lastPony = Ponys[Ponys.Count - 1];
+                Ponys.Remove(lastPony);
+                PonyManager.Ponys.Remove(lastPony);
+                UnityEngine.Object.Destroy(lastPony.gameObject);
             }
         }
     }

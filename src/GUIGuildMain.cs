@@ -633,17 +633,17 @@ public class GUIGuildMain : MonoBehaviour
         }
         listDonationTargetElements.Clear();
 
-        GUIGuildDonationTargetElement g2;
+        GUIGuildDonationTargetElement targetElement;
 
         foreach (GuildManager.DonationTarget g in GuildManager.DonationTargets)
         {
-            g2 = Instantiate(prefabDonationTargetElement).GetComponent<GUIGuildDonationTargetElement>();
+            targetElement = Instantiate(prefabDonationTargetElement).GetComponent<GUIGuildDonationTargetElement>();
             // Setting transform.parent keeps world scale, so local scale is set back afterwards.
-            g2.gameObject.transform.parent = gridDonationTargets.transform;
-            g2.gameObject.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
-            g2.gameObject.SetActive(true);
-            g2.Initialize(g);
-            listDonationTargetElements.Add(g2);
+            targetElement.gameObject.transform.parent = gridDonationTargets.transform;
+            targetElement.gameObject.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+            targetElement.gameObject.SetActive(true);
+            targetElement.Initialize(g);
+            listDonationTargetElements.Add(targetElement);
         }
 
         // Only leaders and deputies may start a target.
@@ -702,19 +702,19 @@ public class GUIGuildMain : MonoBehaviour
         }
         listMemberElements.Clear();
 
-        GUIGuildMemberElement g2;
+        GUIGuildMemberElement memberElement;
 
         // LINQ OrderBy is stable, so sorting by name and then by role gives role order (leader
         // first) with names alphabetical inside each role.
         foreach (GuildManager.GuildMember m in GuildManager.MyGuild.Members.OrderBy(obj => obj.Name).OrderBy(obj => obj.Role).ToList())
         {
-            g2 = Instantiate(prefabGuildMemberElement).GetComponent<GUIGuildMemberElement>();
-            g2.gameObject.transform.parent = gridMembers.transform;
+            memberElement = Instantiate(prefabGuildMemberElement).GetComponent<GUIGuildMemberElement>();
+            memberElement.gameObject.transform.parent = gridMembers.transform;
             // Member tiles are drawn at 0.9 scale, and the extra tiles below use the same scale.
-            g2.gameObject.transform.localScale = new Vector3(0.9f, 0.9f, 1.0f);
-            g2.gameObject.SetActive(true);
-            g2.Initialize(m);
-            listMemberElements.Add(g2);
+            memberElement.gameObject.transform.localScale = new Vector3(0.9f, 0.9f, 1.0f);
+            memberElement.gameObject.SetActive(true);
+            memberElement.Initialize(m);
+            listMemberElements.Add(memberElement);
         }
 
         // Everyone except role 4 gets one invite tile per free slot. For example, a maximum of 20
@@ -727,12 +727,12 @@ public class GUIGuildMain : MonoBehaviour
             {
                 if (GuildManager.MyGuild.MemberAmount < GuildManager.MyGuild.MemberMaximum)
                 {
-                    g2 = Instantiate(prefabGuildMemberElement).GetComponent<GUIGuildMemberElement>();
-                    g2.gameObject.transform.parent = gridMembers.transform;
-                    g2.gameObject.transform.localScale = new Vector3(0.9f, 0.9f, 1.0f);
-                    g2.gameObject.SetActive(true);
-                    g2.InitializeMemberSearch();
-                    listMemberElements.Add(g2);
+                    memberElement = Instantiate(prefabGuildMemberElement).GetComponent<GUIGuildMemberElement>();
+                    memberElement.gameObject.transform.parent = gridMembers.transform;
+                    memberElement.gameObject.transform.localScale = new Vector3(0.9f, 0.9f, 1.0f);
+                    memberElement.gameObject.SetActive(true);
+                    memberElement.InitializeMemberSearch();
+                    listMemberElements.Add(memberElement);
                 }
             }
         }
@@ -744,22 +744,22 @@ public class GUIGuildMain : MonoBehaviour
         {
             if (GuildManager.MyGuild.NextSlotHCPrice > 0 && GuildManager.MyGuild.SlotsHCBought < GuildManager.MyGuild.PossibleHCSlots)
             {
-                g2 = Instantiate(prefabGuildMemberElement).GetComponent<GUIGuildMemberElement>();
-                g2.gameObject.transform.parent = gridMembers.transform;
-                g2.gameObject.transform.localScale = new Vector3(0.9f, 0.9f, 1.0f);
-                g2.gameObject.SetActive(true);
-                g2.InitializeSlotUnlock(true);
-                listMemberElements.Add(g2);
+                memberElement = Instantiate(prefabGuildMemberElement).GetComponent<GUIGuildMemberElement>();
+                memberElement.gameObject.transform.parent = gridMembers.transform;
+                memberElement.gameObject.transform.localScale = new Vector3(0.9f, 0.9f, 1.0f);
+                memberElement.gameObject.SetActive(true);
+                memberElement.InitializeSlotUnlock(true);
+                listMemberElements.Add(memberElement);
             }
 
             if (GuildManager.MyGuild.NextSlotVCPrice > 0 && GuildManager.MyGuild.SlotsVCBought < GuildManager.MyGuild.PossibleVCSlots)
             {
-                g2 = Instantiate(prefabGuildMemberElement).GetComponent<GUIGuildMemberElement>();
-                g2.gameObject.transform.parent = gridMembers.transform;
-                g2.gameObject.transform.localScale = new Vector3(0.9f, 0.9f, 1.0f);
-                g2.gameObject.SetActive(true);
-                g2.InitializeSlotUnlock(false);
-                listMemberElements.Add(g2);
+                memberElement = Instantiate(prefabGuildMemberElement).GetComponent<GUIGuildMemberElement>();
+                memberElement.gameObject.transform.parent = gridMembers.transform;
+                memberElement.gameObject.transform.localScale = new Vector3(0.9f, 0.9f, 1.0f);
+                memberElement.gameObject.SetActive(true);
+                memberElement.InitializeSlotUnlock(false);
+                listMemberElements.Add(memberElement);
             }
         }
 

@@ -113,15 +113,15 @@ public class GUIGuildMessages : MonoBehaviour
             instance.maxLogPages = maxPages;
             instance.labelNoLogs.gameObject.SetActive(false);
             instance.ClearLogs();
-            int num = 0;
+            int index = 0;
             foreach (GuildManager.LogEntry log in logs)
             {
-                GUIGuildLogElement component = Object.Instantiate(instance.prefabLogEntry).GetComponent<GUIGuildLogElement>();
-                component.gameObject.transform.parent = instance.gridLogs.transform;
-                component.gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+                GUIGuildLogElement logElement = Object.Instantiate(instance.prefabLogEntry).GetComponent<GUIGuildLogElement>();
+                logElement.gameObject.transform.parent = instance.gridLogs.transform;
+                logElement.gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
                 // The running index only sets the row's stripe. Rows appear in server order.
-                component.Initialize(log, num++);
-                instance.currentLogs.Add(component);
+                logElement.Initialize(log, index++);
+                instance.currentLogs.Add(logElement);
             }
             instance.labelLogPages.value = instance.currentLogPage + "/" + maxPages;
             // Next shows only below maxPages and Previous only above page 1. For example, page 3
@@ -148,14 +148,14 @@ public class GUIGuildMessages : MonoBehaviour
         {
             instance.labelNoMessages.gameObject.SetActive(false);
             instance.ClearMessages();
-            int num = 0;
+            int index = 0;
             foreach (GuildManager.MessageEntry message in messages)
             {
-                GUIGuildMessageElement component = Object.Instantiate(instance.prefabMessageEntry).GetComponent<GUIGuildMessageElement>();
-                component.gameObject.transform.parent = instance.gridMessages.transform;
-                component.gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
-                component.Initialize(message, num++, selected: false);
-                instance.currentMessages.Add(component);
+                GUIGuildMessageElement messageElement = Object.Instantiate(instance.prefabMessageEntry).GetComponent<GUIGuildMessageElement>();
+                messageElement.gameObject.transform.parent = instance.gridMessages.transform;
+                messageElement.gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+                messageElement.Initialize(message, index++, selected: false);
+                instance.currentMessages.Add(messageElement);
             }
             instance.gridMessages.Reposition();
             instance.scrollMessages.ResetPosition();
@@ -277,13 +277,13 @@ public class GUIGuildMessages : MonoBehaviour
     /// </summary>
     public void OnEnterPageNumber()
     {
-        bool flag = true;
+        bool restorePageText = true;
         if (labelLogPages.value.Length > 0)
         {
             int result = 1;
             if (int.TryParse(labelLogPages.value, out result) && result >= 1 && result <= maxLogPages)
             {
-                flag = false;
+                restorePageText = false;
                 labelNoLogs.gameObject.SetActive(true);
                 labelNoLogs.text = TranslationManager.GetTranslation("guildMessages_loadingLogs");
                 ClearLogs();
@@ -291,7 +291,7 @@ public class GUIGuildMessages : MonoBehaviour
                 NetworkRequests.GetGuildLogs(currentLogPage);
             }
         }
-        if (flag)
+        if (restorePageText)
         {
             labelLogPages.value = currentLogPage + "/" + maxLogPages;
         }

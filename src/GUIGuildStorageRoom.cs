@@ -93,29 +93,29 @@ public class GUIGuildStorageRoom : MonoBehaviour
         // on across both groups: "0", "1", and so on.
         foreach(GuildManager.StorageSlot slot in slots.FindAll(obj => { return obj.Unlocked == true; }))
         {
-            GUIGuildStorageRoomElement temp = Instantiate(instance.prefabStorageSlot).GetComponent<GUIGuildStorageRoomElement>();
-            temp.gameObject.SetActive(true);
-            temp.InitializeUnlockedSlot(slot);
-            temp.name = (index++).ToString();
+            GUIGuildStorageRoomElement slotElement = Instantiate(instance.prefabStorageSlot).GetComponent<GUIGuildStorageRoomElement>();
+            slotElement.gameObject.SetActive(true);
+            slotElement.InitializeUnlockedSlot(slot);
+            slotElement.name = (index++).ToString();
 
-            instance.currentSlots.Add(temp);
+            instance.currentSlots.Add(slotElement);
         }
 
         if(GuildManager.Me.Role <= 2)
         {
             foreach(GuildManager.StorageSlot slot in slots.FindAll(obj => { return obj.Unlocked == false; }))
             {
-                GUIGuildStorageRoomElement temp = Instantiate(instance.prefabStorageSlot).GetComponent<GUIGuildStorageRoomElement>();
-                temp.gameObject.SetActive(true);
+                GUIGuildStorageRoomElement slotElement = Instantiate(instance.prefabStorageSlot).GetComponent<GUIGuildStorageRoomElement>();
+                slotElement.gameObject.SetActive(true);
                 // A slot with a money cost is offered for money, otherwise for coins.
                 if(slot.CostMoney > 0)
-                    temp.InitializeUnlockableSlot(slot, "money");
+                    slotElement.InitializeUnlockableSlot(slot, "money");
                 else
-                    temp.InitializeUnlockableSlot(slot, "coins");
+                    slotElement.InitializeUnlockableSlot(slot, "coins");
 
-                temp.name = (index++).ToString();
+                slotElement.name = (index++).ToString();
 
-                instance.currentSlots.Add(temp);
+                instance.currentSlots.Add(slotElement);
             }
         }
 
@@ -147,15 +147,15 @@ public class GUIGuildStorageRoom : MonoBehaviour
             int maxRowCount = Mathf.CeilToInt((float)instance.currentSlots.Count / (float)instance.gridStoreRoom.maxPerLine);
             for(int i = 0; i < maxRowCount; i++)
             {
-                int index2 = i;
-                instance.currentSlots[index2].transform.parent = instance.gridStoreRoom.transform;
-                instance.currentSlots[index2].gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+                int slotIndex = i;
+                instance.currentSlots[slotIndex].transform.parent = instance.gridStoreRoom.transform;
+                instance.currentSlots[slotIndex].gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
 
-                index2 = Mathf.CeilToInt((float)instance.currentSlots.Count / (float)instance.gridStoreRoom.maxPerLine) + i;
-                if(index2 < instance.currentSlots.Count && instance.currentSlots[index2] != null)
+                slotIndex = Mathf.CeilToInt((float)instance.currentSlots.Count / (float)instance.gridStoreRoom.maxPerLine) + i;
+                if(slotIndex < instance.currentSlots.Count && instance.currentSlots[slotIndex] != null)
                 {
-                    instance.currentSlots[index2].transform.parent = instance.gridStoreRoom.transform;
-                    instance.currentSlots[index2].gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+                    instance.currentSlots[slotIndex].transform.parent = instance.gridStoreRoom.transform;
+                    instance.currentSlots[slotIndex].gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
                 }
             }
             // With more than 10 slots the grid sits inside the scroll view, and Reposition lays it

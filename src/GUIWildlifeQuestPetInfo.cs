@@ -53,49 +53,49 @@ public class GUIWildlifeQuestPetInfo : GUIBase
 			labelHead.text = petTypeTranslation + " " + data.Name;
 
 			//Description
-			string tmpText;
+			string descText;
 			// Cat and any unlisted type share the "_f" text, dog uses "_m", and pig has its own.
 			switch (petType)
 			{
 				case WildlifeQuestManager.WildlifeQuestType.Cat:
-					tmpText = TranslationManager.GetTranslation("popup_petInfo_desc_f");
+					descText = TranslationManager.GetTranslation("popup_petInfo_desc_f");
 					break;
 				case WildlifeQuestManager.WildlifeQuestType.Dog:
-					tmpText = TranslationManager.GetTranslation("popup_petInfo_desc_m");
+					descText = TranslationManager.GetTranslation("popup_petInfo_desc_m");
 					break;
 				case WildlifeQuestManager.WildlifeQuestType.Pig:
-					tmpText = TranslationManager.GetTranslation("popup_petInfo_desc_pig");
+					descText = TranslationManager.GetTranslation("popup_petInfo_desc_pig");
 					break;
 				default:
-					tmpText = TranslationManager.GetTranslation("popup_petInfo_desc_f");
+					descText = TranslationManager.GetTranslation("popup_petInfo_desc_f");
 					break;
 			}
 
 			// In this text VARIABLE1 is the type, VARIABLE3 the interval in minutes and VARIABLE4
 			// the money amount. VARIABLE2, 5 and 6 belong to the production text.
-			tmpText = tmpText.Replace("%%VARIABLE1%%", petTypeTranslation);
-			tmpText = tmpText.Replace("%%VARIABLE3%%", intervalMinutes.ToString());
-			tmpText = tmpText.Replace("%%VARIABLE4%%", config.MoneyAmount.ToString());
-			labelDesc.text = tmpText;
+			descText = descText.Replace("%%VARIABLE1%%", petTypeTranslation);
+			descText = descText.Replace("%%VARIABLE3%%", intervalMinutes.ToString());
+			descText = descText.Replace("%%VARIABLE4%%", config.MoneyAmount.ToString());
+			labelDesc.text = descText;
 
 			//Production description
-			string tmpText2 = TranslationManager.GetTranslation("popup_petInfo_productionDesc");
-			tmpText2 = tmpText2.Replace("%%VARIABLE2%%", petTypePluralTranslation);
-			tmpText2 = tmpText2.Replace("%%VARIABLE5%%", petSleep.ToString());
-			tmpText2 = tmpText2.Replace("%%VARIABLE6%%", petCount.ToString());
+			string productionDescText = TranslationManager.GetTranslation("popup_petInfo_productionDesc");
+			productionDescText = productionDescText.Replace("%%VARIABLE2%%", petTypePluralTranslation);
+			productionDescText = productionDescText.Replace("%%VARIABLE5%%", petSleep.ToString());
+			productionDescText = productionDescText.Replace("%%VARIABLE6%%", petCount.ToString());
 
-			string tmpText3 = string.Empty;
+			string bonusText = string.Empty;
 			// The bonus line is added only when a booster building of this pet type exists.
 			BuildingBooster currentBooster = BuildingManager.Buildings.Find(obj => obj is BuildingBooster && (obj as BuildingBooster).type == petType) as BuildingBooster;
 
 			if (currentBooster != null)
 			{
-				tmpText3 = "\n" + TranslationManager.GetTranslation("popup_petInfo_productionBonusDesc");
-				tmpText3 = tmpText3.Replace("%%VARIABLE1%%", TranslationManager.GetTranslation(currentBooster.Data.Name));
-				tmpText3 = tmpText3.Replace("%%VARIABLE2%%", WildlifeQuestManager.BoosterMultiplier.ToString());
+				bonusText = "\n" + TranslationManager.GetTranslation("popup_petInfo_productionBonusDesc");
+				bonusText = bonusText.Replace("%%VARIABLE1%%", TranslationManager.GetTranslation(currentBooster.Data.Name));
+				bonusText = bonusText.Replace("%%VARIABLE2%%", WildlifeQuestManager.BoosterMultiplier.ToString());
 			}
 
-			labelProductionDesc.text = tmpText2 + tmpText3;
+			labelProductionDesc.text = productionDescText + bonusText;
 
 			//Production
 			if (petType == WildlifeQuestManager.WildlifeQuestType.Pig)
@@ -111,10 +111,10 @@ public class GUIWildlifeQuestPetInfo : GUIBase
 			}
 
 			//Rename
-			string tmpText4 = TranslationManager.GetTranslation("popup_petInfo_renameDesc").Replace("%%VARIABLE1%%", petTypeTranslation);
-			tmpText4 = tmpText4.Replace("%%VARIABLE2%%", data.Name);
-			tmpText4 = tmpText4.Replace("%%VARIABLE3%%", config.RenameCost.ToString());
-			labelRenameDesc.text = tmpText4;
+			string renameDescText = TranslationManager.GetTranslation("popup_petInfo_renameDesc").Replace("%%VARIABLE1%%", petTypeTranslation);
+			renameDescText = renameDescText.Replace("%%VARIABLE2%%", data.Name);
+			renameDescText = renameDescText.Replace("%%VARIABLE3%%", config.RenameCost.ToString());
+			labelRenameDesc.text = renameDescText;
 
 			labelRenameCost.text = config.RenameCost.ToString();
 
