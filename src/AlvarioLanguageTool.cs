@@ -210,12 +210,11 @@ public class AlvarioLanguageTool : MonoBehaviour
 		// throws, and the catch returns "English".
 		try
 		{
-			AndroidJavaClass obj = new AndroidJavaClass("java.util.Locale");
-			AndroidJavaObject obj2 = obj.CallStatic<AndroidJavaObject>("getDefault", new object[0]);
+			AndroidJavaClass localeClass = new AndroidJavaClass("java.util.Locale");
+			AndroidJavaObject defaultLocale = localeClass.CallStatic<AndroidJavaObject>("getDefault", new object[0]);
 			// Locale.getLanguage gives a lowercase code such as "fr", which is resolved by the
 			// prefix match.
-			string language = obj2.Call<string>("getLanguage");
-			return GetLanguageByCode(language);
+			return GetLanguageByCode(defaultLocale.Call<string>("getLanguage"));
 		}
 		catch
 		{

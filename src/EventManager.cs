@@ -110,10 +110,10 @@ public class EventManager : MonoBehaviour
 	{
 		// An event with a known ID replaces the old entry in place, and an unknown ID is added to
 		// the list.
-		int num = Events.FindIndex((Event obj) => obj.ID == e.ID);
-		if (num >= 0)
+		int index = Events.FindIndex((Event obj) => obj.ID == e.ID);
+		if (index >= 0)
 		{
-			Events[num] = e;
+			Events[index] = e;
 		}
 		else
 		{
@@ -125,14 +125,14 @@ public class EventManager : MonoBehaviour
 
 	public static void OpenEventPage(Event e)
 	{
-		Event @event = Events.Find((Event obj) => obj.ID == e.ID);
-		if (@event == null)
+		Event storedEvent = Events.Find((Event obj) => obj.ID == e.ID);
+		if (storedEvent == null)
 		{
 			return;
 		}
-		if (@event is CollectEvent)
+		if (storedEvent is CollectEvent)
 		{
-			CollectEvent collectEvent = @event as CollectEvent;
+			CollectEvent collectEvent = storedEvent as CollectEvent;
 			// Collect events of type "cashback" have their own pages. Every other collect event
 			// uses the Halloween overview.
 			if (collectEvent.Type == "cashback")
@@ -151,17 +151,17 @@ public class EventManager : MonoBehaviour
 				((GUIEventHalloweenOverview)GameManager.GetGUIElement(typeof(GUIEventHalloweenOverview))).Initialize(collectEvent);
 			}
 		}
-		else if (@event is GiftEvent)
+		else if (storedEvent is GiftEvent)
 		{
-			((GUIEventGiftInfo)GameManager.GetGUIElement(typeof(GUIEventGiftInfo))).Initialize((GiftEvent)@event);
+			((GUIEventGiftInfo)GameManager.GetGUIElement(typeof(GUIEventGiftInfo))).Initialize((GiftEvent)storedEvent);
 		}
-		else if (@event is FriendRewardEvent)
+		else if (storedEvent is FriendRewardEvent)
 		{
-			((GUIEventFriendRewards)GameManager.GetGUIElement(typeof(GUIEventFriendRewards))).Initialize((FriendRewardEvent)@event);
+			((GUIEventFriendRewards)GameManager.GetGUIElement(typeof(GUIEventFriendRewards))).Initialize((FriendRewardEvent)storedEvent);
 		}
-		else if (@event is EventAnnouncement)
+		else if (storedEvent is EventAnnouncement)
 		{
-			EventAnnouncement eventAnnouncement = @event as EventAnnouncement;
+			EventAnnouncement eventAnnouncement = storedEvent as EventAnnouncement;
 			if (eventAnnouncement.Type == "cashback")
 			{
 				((GUIEventCashbackAnnouncement)GameManager.GetGUIElement(typeof(GUIEventCashbackAnnouncement))).Initialize(eventAnnouncement);
@@ -179,14 +179,14 @@ public class EventManager : MonoBehaviour
 
 	public static void SpendCollectEventItemsCallback(int eventID, int newAmount)
 	{
-		Event @event = Events.Find((Event obj) => obj.ID == eventID);
-		if (@event != null)
+		Event storedEvent = Events.Find((Event obj) => obj.ID == eventID);
+		if (storedEvent != null)
 		{
-			if (@event is CollectEvent)
+			if (storedEvent is CollectEvent)
 			{
-				((CollectEvent)@event).AmountCollected = newAmount;
+				((CollectEvent)storedEvent).AmountCollected = newAmount;
 			}
-			OpenEventPage(@event);
+			OpenEventPage(storedEvent);
 			// A storage menu that is open gets rebuilt so it shows the reduced stock.
 			if (GameManager.SelectedBuilding is BuildingStorage)
 			{
@@ -288,10 +288,10 @@ public class EventManager : MonoBehaviour
 		// is missing, the cached atlas is returned unchanged.
 		if (eventAtlas == null || eventAtlas.name != "EventAtlas_" + e.Name)
 		{
-			GameObject gameObject = (GameObject)Resources.Load("Interface/EventAtlas_" + e.Name);
-			if (gameObject != null)
+			GameObject atlasObject = (GameObject)Resources.Load("Interface/EventAtlas_" + e.Name);
+			if (atlasObject != null)
 			{
-				eventAtlas = gameObject.GetComponent<UIAtlas>();
+				eventAtlas = atlasObject.GetComponent<UIAtlas>();
 			}
 		}
 		return eventAtlas;
@@ -299,13 +299,13 @@ public class EventManager : MonoBehaviour
 
 	private void Update()
 	{
-		foreach (Event @event in Events)
+		foreach (Event runningEvent in Events)
 		{
 			// Counting stops once the value reaches 0 or below, so it may end slightly negative.
 			// Values of 0 or less mean the event has ended.
-			if (@event.TimeRemaining > 0.0)
+			if (runningEvent.TimeRemaining > 0.0)
 			{
-				@event.TimeRemaining -= Time.deltaTime;
+				runningEvent.TimeRemaining -= Time.deltaTime;
 			}
 		}
 	}

@@ -56,9 +56,9 @@ public class ExtensionManager : MonoBehaviour
 	{
 		if (floorParent == null)
 		{
-			GameObject gameObject = new GameObject("Extensions");
-			gameObject.AddComponent(typeof(DontDestroyOnLoad));
-			floorParent = gameObject.transform;
+			GameObject extensionsRoot = new GameObject("Extensions");
+			extensionsRoot.AddComponent(typeof(DontDestroyOnLoad));
+			floorParent = extensionsRoot.transform;
 		}
 		// Existing plot objects are reused when the count matches, and rebuilt only when the
 		// number of plots changes.
@@ -78,14 +78,13 @@ public class ExtensionManager : MonoBehaviour
 		}
 		for (int i = 0; i < extensionData.Count; i++)
 		{
-			ExtensionData extensionData2 = extensionData[i];
-			Extension extension = Extensions[i];
-			extension.Initialize(extensionData2);
+			ExtensionData plotData = extensionData[i];
+			Extensions[i].Initialize(plotData);
 			// Neighbours are found by exact StartPos offsets of one plot size (4) along each axis.
-			extensionData2.Neighbours.Add(extensionData.Find((ExtensionData obj) => obj.StartPos == extensionData2.StartPos - new Vector2(4f, 0f)));
-			extensionData2.Neighbours.Add(extensionData.Find((ExtensionData obj) => obj.StartPos == extensionData2.StartPos - new Vector2(0f, 4f)));
-			extensionData2.Neighbours.Add(extensionData.Find((ExtensionData obj) => obj.StartPos == extensionData2.StartPos + new Vector2(4f, 0f)));
-			extensionData2.Neighbours.Add(extensionData.Find((ExtensionData obj) => obj.StartPos == extensionData2.StartPos + new Vector2(0f, 4f)));
+			plotData.Neighbours.Add(extensionData.Find((ExtensionData obj) => obj.StartPos == plotData.StartPos - new Vector2(4f, 0f)));
+			plotData.Neighbours.Add(extensionData.Find((ExtensionData obj) => obj.StartPos == plotData.StartPos - new Vector2(0f, 4f)));
+			plotData.Neighbours.Add(extensionData.Find((ExtensionData obj) => obj.StartPos == plotData.StartPos + new Vector2(4f, 0f)));
+			plotData.Neighbours.Add(extensionData.Find((ExtensionData obj) => obj.StartPos == plotData.StartPos + new Vector2(0f, 4f)));
 		}
 		Extensions.ForEach(delegate(Extension obj)
 		{
@@ -99,8 +98,7 @@ public class ExtensionManager : MonoBehaviour
 		extension.Show();
 		AmbientAnimalManager.DeleteAnimalsInExtension(extension.Data);
 		// Buildings of type 4 switch to the Extend state after a purchase.
-		List<Building> list = BuildingManager.Buildings.FindAll((Building obj) => obj.Data.Type == 4);
-		list.ForEach(delegate(Building obj)
+		BuildingManager.Buildings.FindAll((Building obj) => obj.Data.Type == 4).ForEach(delegate(Building obj)
 		{
 			obj.ChangeState(Building.BuildingActionState.Extend);
 		});
@@ -165,16 +163,16 @@ public class ExtensionManager : MonoBehaviour
 
 	private static List<Extension> InstantiateNewExtensions(int amount)
 	{
-		List<Extension> list = new List<Extension>();
+		List<Extension> extensions = new List<Extension>();
 		for (int i = 0; i < amount; i++)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(instance.extensionPrefab.gameObject);
-			if (gameObject != null)
+			GameObject extensionObject = UnityEngine.Object.Instantiate(instance.extensionPrefab.gameObject);
+			if (extensionObject != null)
 			{
-				gameObject.transform.parent = floorParent;
-				list.Add(gameObject.GetComponent<Extension>());
+				extensionObject.transform.parent = floorParent;
+				extensions.Add(extensionObject.GetComponent<Extension>());
 			}
 		}
-		return list;
+		return extensions;
 	}
 }

@@ -87,11 +87,9 @@ public class GUIEventHalloweenOverview : GUIBase
                 collectEvent.EventContest.ItemsDonated = GUIGuildContests.CurrentContest.ItemsDonated;
             }
 
-            GuildManager.Contest contest = collectEvent.EventContest;
-
             // get 'correct' infos out of contest
-            collectEvent.ItemID = contest.ItemID;
-            collectEvent.AmountCollected = contest.ItemsDonated;
+            collectEvent.ItemID = collectEvent.EventContest.ItemID;
+            collectEvent.AmountCollected = collectEvent.EventContest.ItemsDonated;
         }
 
         // check for item
@@ -123,11 +121,11 @@ public class GUIEventHalloweenOverview : GUIBase
                 // reads as minutes/seconds.
                 if (timeLeft > 3600)
                 {
-                    time = TimeAddon.ConvertSecondsToTimeString((int)timeLeft, TimeAddon.TimeFormatOptions.DaysHoursMinutes, true);
+                    time = TimeAddon.ConvertSecondsToTimeString(timeLeft, TimeAddon.TimeFormatOptions.DaysHoursMinutes, true);
                 }
                 else
                 {
-                    time = TimeAddon.ConvertSecondsToTimeString((int)timeLeft, TimeAddon.TimeFormatOptions.MinutesSeconds, true);
+                    time = TimeAddon.ConvertSecondsToTimeString(timeLeft, TimeAddon.TimeFormatOptions.MinutesSeconds, true);
                 }
                 
                 labelHead.text = TranslationManager.GetTranslation(EventManager.GetEventTranslationIndex(collectEvent) + "_overview").Replace("%%VARIABLE2%%", itemType);

@@ -58,9 +58,9 @@ public class InputManager : MonoBehaviour
 
 	private float GetAngle(Vector2 pos1, Vector2 pos2)
 	{
-		Vector2 vector = pos1 - pos2;
+		Vector2 offset = pos1 - pos2;
 		// Converts radians to degrees and shifts by 180, so the angle lies in 0–360.
-		return Mathf.Atan2(vector.y, vector.x) * 57.29578f + 180f;
+		return Mathf.Atan2(offset.y, offset.x) * 57.29578f + 180f;
 	}
 
 	private IEnumerator OnPress()

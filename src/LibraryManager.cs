@@ -71,11 +71,10 @@ public class LibraryManager : MonoBehaviour
     {
         get
         {
-            Building libraryBuilding = BuildingManager.Buildings.Find(delegate(Building obj)
+            return BuildingManager.Buildings.Find(delegate(Building obj)
             {
                 return obj.Data.Type == LibraryTypeID;
             });
-            return libraryBuilding;
         }
     }
     public static int LibraryTypeID { get { return 254; } }

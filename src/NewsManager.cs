@@ -42,9 +42,9 @@ public class NewsManager : MonoBehaviour
 			{
 				// One PlayerPrefs key per entry, e.g. "NewsTimestamp_42"; text that fails to parse
 				// counts as never seen.
-				string @string = PlayerPrefs.GetString("NewsTimestamp_" + ID, string.Empty);
+				string timestampText = PlayerPrefs.GetString("NewsTimestamp_" + ID, string.Empty);
 				DateTime result;
-				if (!string.IsNullOrEmpty(@string) && DateTime.TryParse(@string, out result))
+				if (!string.IsNullOrEmpty(timestampText) && DateTime.TryParse(timestampText, out result))
 				{
 					return result;
 				}
@@ -74,13 +74,12 @@ public class NewsManager : MonoBehaviour
 		{
 			// Stored as a comma list such as "3,7,12"; an empty string splits to one blank item,
 			// which TryParse skips, giving an empty list.
-			string[] array = PlayerPrefs.GetString("NewsIDs", string.Empty).Split(',');
+			string[] idTexts = PlayerPrefs.GetString("NewsIDs", string.Empty).Split(',');
 			List<int> list = new List<int>();
-			string[] array2 = array;
-			foreach (string text in array2)
+			foreach (string idText in idTexts)
 			{
 				int result;
-				if (int.TryParse(text, out result))
+				if (int.TryParse(idText, out result))
 				{
 					list.Add(result);
 				}
@@ -89,19 +88,19 @@ public class NewsManager : MonoBehaviour
 		}
 		set
 		{
-			string text = string.Empty;
+			string idList = string.Empty;
 			if (value != null)
 			{
 				for (int i = 0; i < value.Count; i++)
 				{
-					text += value[i];
+					idList += value[i];
 					if (i < value.Count - 1)
 					{
-						text += ",";
+						idList += ",";
 					}
 				}
 			}
-			PlayerPrefs.SetString("NewsIDs", text);
+			PlayerPrefs.SetString("NewsIDs", idList);
 		}
 	}
 
@@ -115,17 +114,17 @@ public class NewsManager : MonoBehaviour
 		}
 		List<int> savedNewsIds = SavedNewsIds;
 		// Timestamps of IDs no longer on the server list are removed, so a reused ID shows as new.
-		foreach (int item in savedNewsIds)
+		foreach (int savedId in savedNewsIds)
 		{
-			if (!ids.Contains(item))
+			if (!ids.Contains(savedId))
 			{
-				PlayerPrefs.DeleteKey("NewsTimestamp_" + item);
+				PlayerPrefs.DeleteKey("NewsTimestamp_" + savedId);
 			}
 		}
 		SavedNewsIds = ids;
-		foreach (int item2 in ids)
+		foreach (int id in ids)
 		{
-			CheckNewsForID(item2);
+			CheckNewsForID(id);
 		}
 	}
 
@@ -150,20 +149,20 @@ public class NewsManager : MonoBehaviour
 		{
 			newsEntries.Add(newsEntry);
 		}
-		bool flag = false;
+		bool showNews = false;
 		DateTime now = DateTime.Now;
 		if (now >= newsEntry.StartTime && now <= newsEntry.EndTime)
 		{
 			DateTime? timestampLastSeen = newsEntry.TimestampLastSeen;
 			if (!timestampLastSeen.HasValue)
 			{
-				flag = true;
+				showNews = true;
 			}
 			else if (newsEntry.Daily)
 			{
 				// Daily entries show once per calendar day: seen yesterday at 23:59 means shown
 				// again after midnight.
-				flag |= timestampLastSeen.Value.Date < now.Date;
+				showNews |= timestampLastSeen.Value.Date < now.Date;
 			}
 			else
 			{
@@ -171,17 +170,16 @@ public class NewsManager : MonoBehaviour
 				{
 					// Interval is in seconds: seen at 10:00 with Interval 3600 means shown again
 					// from 11:00.
-					DateTime dateTime = timestampLastSeen.Value.AddSeconds(newsEntry.Interval);
-					if (dateTime <= now)
+					if (timestampLastSeen.Value.AddSeconds(newsEntry.Interval) <= now)
 					{
-						flag = true;
+						showNews = true;
 					}
 				}
 				if (newsEntry.StartDelay != 0)
 				{
 					// Any non-zero StartDelay makes a non-daily entry show on every check,
 					// whatever its interval.
-					flag = true;
+					showNews = true;
 				}
 			}
 		}
@@ -191,7 +189,7 @@ public class NewsManager : MonoBehaviour
 			// it becomes active again.
 			newsEntry.TimestampLastSeen = null;
 		}
-		if (flag && !TutorialManager.TutorialActive)
+		if (showNews && !TutorialManager.TutorialActive)
 		{
 			// Marked as seen before the picture loads; a failed download still uses up this
 			// showing.

@@ -57,7 +57,7 @@ public class ObstacleManager : MonoBehaviour
         ObstacleEvents = obstacleEvents;
 
         List<Building> buildings = BuildingManager.Buildings.FindAll(obj => obj is BuildingObstacle || obj is BuildingRuin);
-        buildings.ForEach(obj2 => obj2.ChangeState(Building.BuildingActionState.Production));
+        buildings.ForEach(building => building.ChangeState(Building.BuildingActionState.Production));
     }
 
     public static void SetEventValue(ObstacleEvent obstacleEvent)

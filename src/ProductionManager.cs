@@ -46,7 +46,7 @@ public class ProductionManager : MonoBehaviour {
 			// hidden from players without a guild.
 			List<Recipe> recipes = Recipes.FindAll(obj => {
 				if (obj.BuildingID == GameManager.SelectedBuilding.Data.Type) {
-					EventManager.Event even = EventManager.Events.Find(obj2 => obj2.ID == obj.Item.EventID && obj2.TimeRemaining > 0);
+					EventManager.Event even = EventManager.Events.Find(e => e.ID == obj.Item.EventID && e.TimeRemaining > 0);
 					if (even != null && even.Type == "guildcontest" && GuildManager.MyGuild == null) {
 						return false;
 					}
@@ -61,7 +61,7 @@ public class ProductionManager : MonoBehaviour {
 			if (animal != null && animal.ID != 0) {
 				List<Recipe> recipes = Recipes.FindAll(obj => {
 					if (obj.AnimalID == animal.ID) {
-						return obj.Item.EventID <= 0 || EventManager.Events.Exists(obj2 => obj2.ID == obj.Item.EventID && obj2.TimeRemaining > 0);
+						return obj.Item.EventID <= 0 || EventManager.Events.Exists(e => e.ID == obj.Item.EventID && e.TimeRemaining > 0);
 					}
 					return false;
 				});
@@ -78,7 +78,7 @@ public class ProductionManager : MonoBehaviour {
 					// Pony stables filter by building type, like workshops, and use the same event
 					// and guild rules.
 					if (obj.BuildingID == GameManager.SelectedBuilding.Data.Type) {
-						EventManager.Event even = EventManager.Events.Find(obj2 => obj2.ID == obj.Item.EventID && obj2.TimeRemaining > 0);
+						EventManager.Event even = EventManager.Events.Find(e => e.ID == obj.Item.EventID && e.TimeRemaining > 0);
 						if (even != null && even.Type == "guildcontest" && GuildManager.MyGuild == null) {
 							return false;
 						}
@@ -403,7 +403,6 @@ public class ProductionManager : MonoBehaviour {
 		}
 
 		int productionID = production.ID;
-		int buildingID = production.BuildingID;
 		Production prod = Productions.Find(obj => obj.ID == productionID);
 
 		bool buildingSet = building != null;
@@ -621,12 +620,12 @@ public class ProductionManager : MonoBehaviour {
 		if (amount > 0) {
 			// The flying display uses the building if one is given. Otherwise it uses the last
 			// selected transform, then the camera front object.
-			Transform obj = building == null ? GameManager.LastSelectedTransform ?? GameManager.CameraFrontObject : building.transform;
-			if (obj != null) {
+			Transform displayTransform = building == null ? GameManager.LastSelectedTransform ?? GameManager.CameraFrontObject : building.transform;
+			if (displayTransform != null) {
 				if (GameManager.ActualVisitedFriendID == null) {
-					ObjectInfoDisplayManager.CreateFlyingDisplay(obj, amount, "Icon_" + itemID, item.IsSilo ? ObjectInfoDisplayManager.FlyingDisplayType.SiloProduct : ObjectInfoDisplayManager.FlyingDisplayType.ShelterProduct, new Vector2(70f, 70f));
+					ObjectInfoDisplayManager.CreateFlyingDisplay(displayTransform, amount, "Icon_" + itemID, item.IsSilo ? ObjectInfoDisplayManager.FlyingDisplayType.SiloProduct : ObjectInfoDisplayManager.FlyingDisplayType.ShelterProduct, new Vector2(70f, 70f));
 				} else {
-					ObjectInfoDisplayManager.CreateFlyingDisplay(obj, amount, "Icon_" + itemID, ObjectInfoDisplayManager.FlyingDisplayType.Diamonds, new Vector2(70f, 70f));
+					ObjectInfoDisplayManager.CreateFlyingDisplay(displayTransform, amount, "Icon_" + itemID, ObjectInfoDisplayManager.FlyingDisplayType.Diamonds, new Vector2(70f, 70f));
 				}
 			} else {
 				Debug.LogWarning("No transform found for " + item.Name);
@@ -1062,7 +1061,7 @@ public class ProductionManager : MonoBehaviour {
 		/// </summary>
 		public Item ReturnCopy()
 		{
-			Item item = new Item
+			return new Item
 			{
 				ItemID = ItemID,
 				Name = Name,
@@ -1074,8 +1073,6 @@ public class ProductionManager : MonoBehaviour {
 				IsDayProduct = IsDayProduct,
 				EventID = EventID
 			};
-
-			return item;
 		}
 	}
 	[Serializable]

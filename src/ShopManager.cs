@@ -206,7 +206,7 @@ public class ShopManager : MonoBehaviour
         {
             //Get ShopEntries for specific tab
             List<ShopEntry> actualSection = ShopEntries.FindAll(obj => obj.Category == shopTab && obj.PurchaseableInShop &&
-                                                                (obj.EventID == 0 || EventManager.Events.Exists(obj2 => obj2.ID == obj.EventID)));
+                                                                (obj.EventID == 0 || EventManager.Events.Exists(e => e.ID == obj.EventID)));
 
             // Sorts by RequiredLevel first. Within a level, coin price decides only when both
             // entries cost coins and the prices differ; otherwise the translated names decide.

@@ -127,14 +127,13 @@ public class VideoAdsManager : MonoBehaviour
             // The list is replaced rather than appended to, so a repeated status response cannot
             // duplicate rewards.
             Rewards = new List<VideoReward>();
-            JsonArray array = data.GetArray("toolRewards");
-            foreach (JsonObject obj in array)
+            foreach (JsonObject rewardJson in data.GetArray("toolRewards"))
             {
                 VideoReward reward = new VideoReward
                 {
-                    ItemID = obj.GetInt("itemId").Value,
-                    Amount = obj.GetInt("amount").Value,
-                    Received = obj.GetInt("received").Value > 0
+                    ItemID = rewardJson.GetInt("itemId").Value,
+                    Amount = rewardJson.GetInt("amount").Value,
+                    Received = rewardJson.GetInt("received").Value > 0
                 };
                 Rewards.Add(reward);
             }
@@ -219,9 +218,9 @@ public class VideoAdsManager : MonoBehaviour
     /// </summary>
     private void RequestGoogleAdMobVideo()
     {
-        string s = string.Empty;
-        s = "YOUR_ADMOB_REWARDED_AD_UNIT_ID";
-        Instance.googleAdMobVideo = new RewardedAd(s);
+        string adUnitId = string.Empty;
+        adUnitId = "YOUR_ADMOB_REWARDED_AD_UNIT_ID";
+        Instance.googleAdMobVideo = new RewardedAd(adUnitId);
         Instance.googleAdMobVideo.OnAdLoaded += HandleRewardedAdLoaded;
         Instance.googleAdMobVideo.OnAdFailedToLoad += HandleRewardedAdFailedToLoad;
         Instance.googleAdMobVideo.OnAdFailedToShow += HandleRewardedAdFailedToShow;
