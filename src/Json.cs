@@ -22,19 +22,19 @@ public static class Json
         switch (token.Type)
         {
             case JTokenType.Object:
-                JsonObject obj = new JsonObject();
+                JsonObject jsonObject = new JsonObject();
                 foreach (JProperty property in ((JObject)token).Properties())
                 {
-                    obj[property.Name] = ToValue(property.Value);
+                    jsonObject[property.Name] = ToValue(property.Value);
                 }
-                return obj;
+                return jsonObject;
             case JTokenType.Array:
-                JsonArray array = new JsonArray();
+                JsonArray jsonArray = new JsonArray();
                 foreach (JToken element in (JArray)token)
                 {
-                    array.Add(ToValue(element));
+                    jsonArray.Add(ToValue(element));
                 }
-                return array;
+                return jsonArray;
             default:
                 return ((JValue)token).Value;
         }

@@ -32,9 +32,9 @@ public static partial class NetworkCallbacks
 	public static void BuyBuildingCallback(IJsonResult response)
 	{
 		JsonObject jObject = response.ToObject();
-		// flag becomes false only when PlaceBuildingFromShop rejects the building; then
+		// placed becomes false only when PlaceBuildingFromShop rejects the building; then
 		// UpdateRepeatingData is skipped for this reply, while the upgrade block below still runs.
-		bool flag = true;
+		bool placed = true;
 		switch (jObject.GetString("response"))
 		{
 			case BUY_PONY:
@@ -108,7 +108,7 @@ public static partial class NetworkCallbacks
 				{
 					data.isOutside = jObject.GetBool("isOutside").Value;
 				}
-				flag = BuildingManager.PlaceBuildingFromShop(data);
+				placed = BuildingManager.PlaceBuildingFromShop(data);
 				break;
 			// A toolbox purchase only changes items; nothing is placed.
 			case "buyToolbox":
@@ -122,19 +122,19 @@ public static partial class NetworkCallbacks
         // top-level "uniqueID" key. Keys are case-sensitive: pony replies use "uniqueId" instead.
         if (jObject.ContainsKey("upgrade"))
         {
-            JsonObject jsonObject3 = jObject.GetObject("upgrade");
+            JsonObject upgradeData = jObject.GetObject("upgrade");
             UpgradeManager.Upgrade upgrade = new UpgradeManager.Upgrade
             {
                 BuildingID = jObject.GetInt("uniqueID").Value,
-                Money = jsonObject3.GetInt("money").Value,
-                Coins = jsonObject3.GetInt("coins").Value,
-                Items = ReturnItemList(jsonObject3.GetArray("items"))
+                Money = upgradeData.GetInt("money").Value,
+                Coins = upgradeData.GetInt("coins").Value,
+                Items = ReturnItemList(upgradeData.GetArray("items"))
             };
             UpgradeManager.SetValues(upgrade);
         }
-        // Placement failure (flag false) keeps the shared repeating data from being applied to a
+        // Placement failure (placed false) keeps the shared repeating data from being applied to a
         // building that was not placed.
-        if (flag)
+        if (placed)
 		{
 			UpdateRepeatingData(jObject);
 		}
@@ -146,18 +146,18 @@ public static partial class NetworkCallbacks
         // Responses other than "upgradeBuilding" and "upgradeFail" are ignored.
         if (jObject.GetString("response") == "upgradeBuilding")
         {
-            int value = jObject.GetInt("uniqueID").Value;
+            int buildingId = jObject.GetInt("uniqueID").Value;
             if (jObject.ContainsKey("upgrade"))
             {
                 UpgradeManager.Upgrade upgrade = new UpgradeManager.Upgrade();
-                JsonObject jsonObject3 = jObject.GetObject("upgrade");
-                upgrade.BuildingID = value;
-                upgrade.Money = jsonObject3.GetInt("money").Value;
-                upgrade.Coins = jsonObject3.GetInt("coins").Value;
-                upgrade.Items = ReturnItemList(jsonObject3.GetArray("items"));
-                if (jsonObject3.ContainsKey("newCapacity"))
+                JsonObject upgradeData = jObject.GetObject("upgrade");
+                upgrade.BuildingID = buildingId;
+                upgrade.Money = upgradeData.GetInt("money").Value;
+                upgrade.Coins = upgradeData.GetInt("coins").Value;
+                upgrade.Items = ReturnItemList(upgradeData.GetArray("items"));
+                if (upgradeData.ContainsKey("newCapacity"))
                 {
-                    upgrade.NewCapacity = jsonObject3.GetInt("newCapacity").Value;
+                    upgrade.NewCapacity = upgradeData.GetInt("newCapacity").Value;
                 }
                 UpgradeManager.SetValues(upgrade);
             }
@@ -165,17 +165,17 @@ public static partial class NetworkCallbacks
             {
                 // A reply without an "upgrade" object removes the stored upgrade entry for this
                 // building.
-                UpgradeManager.RemoveUpgrade(value);
+                UpgradeManager.RemoveUpgrade(buildingId);
             }
 
             // "capacity" is optional; null is passed when it is absent.
             if (jObject.ContainsKey("capacity"))
             {
-                UpgradeManager.UpgradeBuildingCallback(value, jObject.GetInt("upgradeLevel").Value, jObject.GetInt("capacity").Value);
+                UpgradeManager.UpgradeBuildingCallback(buildingId, jObject.GetInt("upgradeLevel").Value, jObject.GetInt("capacity").Value);
             }
             else
             {
-                UpgradeManager.UpgradeBuildingCallback(value, jObject.GetInt("upgradeLevel").Value, null);
+                UpgradeManager.UpgradeBuildingCallback(buildingId, jObject.GetInt("upgradeLevel").Value, null);
             }
             if (jObject.ContainsKey("itemChanges"))
             {
@@ -185,11 +185,11 @@ public static partial class NetworkCallbacks
         }
         else if (jObject.GetString("response") == "upgradeFail")
         {
-            JsonObject jsonObject3 = jObject.GetObject("missing");
+            JsonObject missing = jObject.GetObject("missing");
             // items is null when the server reports no missing items; "money" has to be present,
             // or .Value throws.
-            List<ProductionManager.Item> items = (jsonObject3.ContainsKey("items")) ? ReturnItemList(jsonObject3.GetArray("items")) : null;
-            int? coinMiss = jsonObject3.GetInt("money");
+            List<ProductionManager.Item> items = (missing.ContainsKey("items")) ? ReturnItemList(missing.GetArray("items")) : null;
+            int? coinMiss = missing.GetInt("money");
             ProductionManager.GetProduceWithPremiumCostCallback(items, coinMiss.Value, jObject.GetInt("uniqueID").Value, jObject.GetInt("coinsCost").Value, GUIProduceWithPremium.PremiumProductionType.Upgrade);
         }
     }
@@ -508,9 +508,9 @@ public static partial class NetworkCallbacks
             JsonArray itemChanges = jObject.GetArray("itemChanges");
             // Each change is passed to the donation handler one item at a time; the whole array is
             // then synced once.
-            foreach (JsonObject obj in itemChanges)
+            foreach (JsonObject itemChange in itemChanges)
             {
-                ProductionManager.DonateItemCallback(obj.GetInt("itemID").Value, obj.GetInt("amount").Value);
+                ProductionManager.DonateItemCallback(itemChange.GetInt("itemID").Value, itemChange.GetInt("amount").Value);
             }
             SyncItems(jObject.GetArray("itemChanges"));
         }

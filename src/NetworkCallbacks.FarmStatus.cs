@@ -266,7 +266,7 @@ public static partial class NetworkCallbacks {
 
 					// skins is a '|'-separated list of integers, e.g. "3|7|12" gives 3, 7, 12.
 					// Every piece must parse as an int, or int.Parse throws a FormatException.
-					string skinString = ((string)animalObj.GetString("skins"));
+					string skinString = animalObj.GetString("skins");
 					var splittedSkins = skinString.Split('|');
 					foreach (string skin in splittedSkins)
 						skins.Add(int.Parse(skin));

@@ -360,9 +360,9 @@ public static partial class NetworkCallbacks
 
             var rewardList = rewardJsonObject.GetArray("rewards");
 
-            var jsonArray = GetFriendRewards(rewardList);
+            var friendRewards = GetFriendRewards(rewardList);
 
-            FriendRewardManager.InitializeCallback(rewardJsonObject.GetInt("amount").Value, jsonArray);
+            FriendRewardManager.InitializeCallback(rewardJsonObject.GetInt("amount").Value, friendRewards);
         }
     }
 
@@ -441,11 +441,11 @@ public static partial class NetworkCallbacks
     {
         var jsonObject = response.ToObject();
 
-        var arrayList = jsonObject.GetArray("possibleGifts");
+        var possibleGifts = jsonObject.GetArray("possibleGifts");
 
         var presents = new List<VisitFriendManager.FriendFarmPresent>();
 
-        foreach (JsonObject presentJsonObject in arrayList)
+        foreach (JsonObject presentJsonObject in possibleGifts)
         {
             var present = new VisitFriendManager.FriendFarmPresent()
             {

@@ -340,8 +340,8 @@ public static partial class NetworkCallbacks
             // bonus at 0.
             try
             {
-                if (((JsonObject)json.GetObject("currentContest")).ContainsKey("buff") &&
-                    ((JsonObject)json.GetObject("currentContest").GetObject("buff")).ContainsKey("multiMemberPoints"))
+                if (json.GetObject("currentContest").ContainsKey("buff") &&
+                    json.GetObject("currentContest").GetObject("buff").ContainsKey("multiMemberPoints"))
                     bonus = (float)json.GetObject("currentContest").GetObject("buff").GetDouble("multiMemberPoints");
             }
             catch { }
@@ -548,18 +548,18 @@ public static partial class NetworkCallbacks
             JsonArray overview_array = data.GetArray("libraryPages");
             List<LibraryManager.LibraryPage> library_pages = new List<LibraryManager.LibraryPage>();
 
-            foreach (JsonObject obj in overview_array)
+            foreach (JsonObject pageEntry in overview_array)
             {
                 LibraryManager.LibraryPage page = new LibraryManager.LibraryPage();
-                page.PageID = (int)obj.GetInt("pageId");
+                page.PageID = (int)pageEntry.GetInt("pageId");
                 page.Rewards = new List<int>();
 
                 // Rewards always holds three entries, in A, B, C order.
-                page.Rewards.Add((int)obj.GetInt("rewardA"));
-                page.Rewards.Add((int)obj.GetInt("rewardB"));
-                page.Rewards.Add((int)obj.GetInt("rewardC"));
+                page.Rewards.Add((int)pageEntry.GetInt("rewardA"));
+                page.Rewards.Add((int)pageEntry.GetInt("rewardB"));
+                page.Rewards.Add((int)pageEntry.GetInt("rewardC"));
 
-                JsonArray items_array = obj.GetArray("items");
+                JsonArray items_array = pageEntry.GetArray("items");
 
                 List<LibraryManager.LibraryItem> items = new List<LibraryManager.LibraryItem>();
 
@@ -712,7 +712,7 @@ public static partial class NetworkCallbacks
             GameManager.instance.GameServerUpdateInProgress = false;
             // Only one bonus form is used, in this priority: payBonusStructures, then bonusselect,
             // then choices. In each, only the first entry counts.
-            if (((JsonObject)data).ContainsKey("payBonusStructures"))
+            if (data.ContainsKey("payBonusStructures"))
             {
                 JsonArray packages = data.GetArray("payBonusStructures");
                 // payBonusStructures holds plain ids, bonusselect holds objects and choices holds
@@ -722,7 +722,7 @@ public static partial class NetworkCallbacks
                     SpecialOfferManager.ShowPaymentPopup((int)packages.GetInt(0), data.GetInt("coins").Value);
                 }
             }
-            else if (((JsonObject)data).ContainsKey("bonusselect"))
+            else if (data.ContainsKey("bonusselect"))
             {
                 JsonArray packages = data.GetArray("bonusselect");
 
@@ -736,7 +736,7 @@ public static partial class NetworkCallbacks
                     GameManager.GetGUIElement<GUIPaymentSelectables>().isChoices = false;
                 }
             }
-            else if (((JsonObject)data).ContainsKey("choices"))
+            else if (data.ContainsKey("choices"))
             {
                 JsonArray packages = data.GetArray("choices");
                 if (packages.Count > 0)
@@ -789,9 +789,9 @@ public static partial class NetworkCallbacks
     {
         JsonObject json = response.ToObject();
 
-        JsonArray array = json.GetArray("ranking");
+        JsonArray ranking = json.GetArray("ranking");
         List<HighscoreManager.HighscoreData> scoreData = new List<HighscoreManager.HighscoreData>();
-        foreach (JsonObject data in array)
+        foreach (JsonObject data in ranking)
         {
             HighscoreManager.HighscoreData highscoreData = new HighscoreManager.HighscoreData
             {
@@ -816,9 +816,9 @@ public static partial class NetworkCallbacks
     {
         JsonObject json = response.ToObject();
 
-        JsonArray array = json.GetArray("achievements");
+        JsonArray achievements = json.GetArray("achievements");
         List<AchievementManager.Achievement> achievementList = new List<AchievementManager.Achievement>();
-        foreach (JsonObject achievement in array)
+        foreach (JsonObject achievement in achievements)
         {
             achievementList.Add(ReturnAchievement(achievement));
         }
@@ -886,7 +886,7 @@ public static partial class NetworkCallbacks
     public static void GetNewspaperCallback(IJsonResult response)
     {
         JsonObject json = response.ToObject();
-        JsonArray array = json.GetArray("newsList");
+        JsonArray newsList = json.GetArray("newsList");
         // The existing list is cleared rather than replaced, so any holder of the same list
         // reference sees the new entries.
         if (NewspaperManager.Instance.News != null)
@@ -894,7 +894,7 @@ public static partial class NetworkCallbacks
         else
             NewspaperManager.Instance.News = new List<NewspaperManager.NewspaperEntry>();
 
-        foreach (JsonObject data in array)
+        foreach (JsonObject data in newsList)
         {
             NewspaperManager.NewspaperEntry newspaperEntry = new NewspaperManager.NewspaperEntry();
             newspaperEntry.ID = (int)data.GetInt("newsId");
@@ -907,7 +907,7 @@ public static partial class NetworkCallbacks
             newspaperEntry.ImagePath02 = data.GetString("image2");
             // Type is only set when "type" is present. Otherwise the entry keeps the default
             // NewsType, and any value other than "payment" maps to Standard.
-            if (((JsonObject)data).ContainsKey("type"))
+            if (data.ContainsKey("type"))
             {
                 switch (data.GetString("type"))
                 {
@@ -930,10 +930,9 @@ public static partial class NetworkCallbacks
 
             if (newspaperEntry.Layout == 3)
             {
-                string rawWeek = newspaperEntry.Text;
                 // Week is the last two characters of the text; Text.Length below 2 makes Remove
                 // throw. For a text such as "year: 2024 week 07" this gives "07".
-                var week = rawWeek.Remove(0, rawWeek.Length - 2); //last two chars seem to be the week, so we take them out
+                var week = newspaperEntry.Text.Remove(0, newspaperEntry.Text.Length - 2); //last two chars seem to be the week, so we take them out
                 // Trim strips spaces, colons and the lowercase letters y, e, a, r from both ends
                 // only. In the example above this leaves "2024 week 07".
                 var year = newspaperEntry.Text.Trim(new char[] { ' ', ':', 'y', 'e', 'a', 'r' });
@@ -974,9 +973,9 @@ public static partial class NetworkCallbacks
         JsonObject json = response.ToObject();
         if (json.ContainsKey("ponyRanking"))
         {
-            JsonArray array = json.GetArray("ponyRanking");
+            JsonArray ponyRanking = json.GetArray("ponyRanking");
             List<NewspaperManager.PonyPlayerRank> rankings = new List<NewspaperManager.PonyPlayerRank>();
-            foreach (JsonObject data in array)
+            foreach (JsonObject data in ponyRanking)
             {
                 NewspaperManager.PonyPlayerRank ppr = new NewspaperManager.PonyPlayerRank();
                 ppr.Rank = (int)data.GetInt("rank");

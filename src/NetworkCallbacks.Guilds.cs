@@ -12,9 +12,8 @@ public static partial class NetworkCallbacks
     public static void FindGuildByFullNameCallback(IJsonResult response)
     {
         JsonObject data = response.ToObject();
-        bool cont = CheckForGuildMemberShip(data);
 
-        if (!cont)
+        if (!CheckForGuildMemberShip(data))
             return;
 
         if (data.ContainsKey("page"))
@@ -39,8 +38,7 @@ public static partial class NetworkCallbacks
     public static void SearchNewGuildMembersCallback(IJsonResult response)
     {
         JsonObject data = response.ToObject();
-        bool cont = CheckForGuildMemberShip(data);
-        if (cont)
+        if (CheckForGuildMemberShip(data))
             SearchPlayersCallback(response);
     }
 
@@ -49,9 +47,8 @@ public static partial class NetworkCallbacks
     public static void GuildAbortDonationTargetCallback(IJsonResult response)
     {
         JsonObject data = response.ToObject();
-        bool cont = CheckForGuildMemberShip(data);
 
-        if (!cont)
+        if (!CheckForGuildMemberShip(data))
             return;
 
         if (!data.ContainsKey("warning"))
@@ -96,9 +93,8 @@ public static partial class NetworkCallbacks
     public static void SetGuildDonationTargetCallback(IJsonResult response)
     {
         JsonObject data = response.ToObject();
-        bool cont = CheckForGuildMemberShip(data);
 
-        if (!cont)
+        if (!CheckForGuildMemberShip(data))
             return;
 
         if (data.ContainsKey("guildCash"))
@@ -120,9 +116,8 @@ public static partial class NetworkCallbacks
     public static void ActivateGuildDonationBuffCallback(IJsonResult response)
     {
         JsonObject data = response.ToObject();
-        bool cont = CheckForGuildMemberShip(data);
 
-        if (!cont)
+        if (!CheckForGuildMemberShip(data))
             return;
 
         if (!data.ContainsKey("warning"))
@@ -135,9 +130,8 @@ public static partial class NetworkCallbacks
     public static void GuildDonateMoneyCallback(IJsonResult response)
     {
         JsonObject data = response.ToObject();
-        bool cont = CheckForGuildMemberShip(data);
 
-        if (!cont)
+        if (!CheckForGuildMemberShip(data))
             return;
 
         if (!data.ContainsKey("warning"))
@@ -162,9 +156,8 @@ public static partial class NetworkCallbacks
     public static void GuildDonateCoinsCallback(IJsonResult response)
     {
         JsonObject data = response.ToObject();
-        bool cont = CheckForGuildMemberShip(data);
 
-        if (!cont)
+        if (!CheckForGuildMemberShip(data))
             return;
 
         if (!data.ContainsKey("warning"))
@@ -185,9 +178,8 @@ public static partial class NetworkCallbacks
     public static void GetGuildInfoCallback(IJsonResult response)
     {
         JsonObject data = response.ToObject();
-        bool cont = CheckForGuildMemberShip(data);
 
-        if (!cont)
+        if (!CheckForGuildMemberShip(data))
             return;
 
 
@@ -387,9 +379,8 @@ public static partial class NetworkCallbacks
     public static void BuyGuildSlotCallback(IJsonResult response)
     {
         JsonObject data = response.ToObject();
-        bool cont = CheckForGuildMemberShip(data);
 
-        if (!cont)
+        if (!CheckForGuildMemberShip(data))
             return;
 
         if (!data.ContainsKey("warning"))
@@ -405,9 +396,8 @@ public static partial class NetworkCallbacks
     public static void SetGuildSloganCallback(IJsonResult response)
     {
         JsonObject data = response.ToObject();
-        bool cont = CheckForGuildMemberShip(data);
 
-        if (!cont)
+        if (!CheckForGuildMemberShip(data))
             return;
 
         // MyGuild must be non-null here, because it is not checked. Only the first entry is read.
@@ -427,9 +417,8 @@ public static partial class NetworkCallbacks
     public static void SetGuildMinimumLevelCallback(IJsonResult response)
     {
         JsonObject data = response.ToObject();
-        bool cont = CheckForGuildMemberShip(data);
 
-        if (!cont)
+        if (!CheckForGuildMemberShip(data))
             return;
 
         // MyGuild must be non-null here, because it is not checked. Only the first entry is read.
@@ -451,18 +440,16 @@ public static partial class NetworkCallbacks
     public static void SetGuildLanguageCallback(IJsonResult response)
     {
         JsonObject data = response.ToObject();
-        bool cont = CheckForGuildMemberShip(data);
 
-        if (!cont)
+        if (!CheckForGuildMemberShip(data))
             return;
     }
 
     public static void InviteToGuildCallback(IJsonResult response)
     {
         JsonObject data = response.ToObject();
-        bool cont = CheckForGuildMemberShip(data);
 
-        if (!cont)
+        if (!CheckForGuildMemberShip(data))
             return;
 
 
@@ -571,9 +558,8 @@ public static partial class NetworkCallbacks
     public static void AcceptGuildApplicantCallback(IJsonResult response)
     {
         JsonObject data = response.ToObject();
-        bool cont = CheckForGuildMemberShip(data);
 
-        if (!cont)
+        if (!CheckForGuildMemberShip(data))
             return;
 
         // Both checks are independent, so a reply with both "members" and "warning" shows both
@@ -595,9 +581,8 @@ public static partial class NetworkCallbacks
     public static void DeleteGuildCallback(IJsonResult response)
     {
         JsonObject data = response.ToObject();
-        bool cont = CheckForGuildMemberShip(data);
 
-        if (!cont)
+        if (!CheckForGuildMemberShip(data))
             return;
 
         if (data.Contains("deleteGuild"))
@@ -611,9 +596,8 @@ public static partial class NetworkCallbacks
     public static void LeaveGuildCallback(IJsonResult response)
     {
         JsonObject data = response.ToObject();
-        bool cont = CheckForGuildMemberShip(data);
 
-        if (!cont)
+        if (!CheckForGuildMemberShip(data))
             return;
 
         if (data.Contains("guildLeave"))
@@ -627,9 +611,8 @@ public static partial class NetworkCallbacks
     public static void SetGuildMemberRoleCallback(IJsonResult response)
     {
         JsonObject data = response.ToObject();
-        bool cont = CheckForGuildMemberShip(data);
 
-        if (!cont)
+        if (!CheckForGuildMemberShip(data))
             return;
 
         if (!data.Contains("warning"))
@@ -642,9 +625,8 @@ public static partial class NetworkCallbacks
     public static void FireGuildMemberCallback(IJsonResult response)
     {
         JsonObject data = response.ToObject();
-        bool cont = CheckForGuildMemberShip(data);
 
-        if (!cont)
+        if (!CheckForGuildMemberShip(data))
             return;
 
         if (!data.Contains("warning"))
@@ -689,9 +671,8 @@ public static partial class NetworkCallbacks
     public static void GetGuildMessagesCallback(IJsonResult response)
     {
         JsonObject data = response.ToObject();
-        bool cont = CheckForGuildMemberShip(data);
 
-        if (!cont)
+        if (!CheckForGuildMemberShip(data))
             return;
 
         if (data.ContainsKey("shouts"))
@@ -732,9 +713,8 @@ public static partial class NetworkCallbacks
     public static void GetGuildLogsCallback(IJsonResult response)
     {
         JsonObject data = response.ToObject();
-        bool cont = CheckForGuildMemberShip(data);
 
-        if (!cont)
+        if (!CheckForGuildMemberShip(data))
             return;
 
         if (data.ContainsKey("logs"))
@@ -781,36 +761,32 @@ public static partial class NetworkCallbacks
     public static void SendGuildMessageCallback(IJsonResult response)
     {
         JsonObject data = response.ToObject();
-        bool cont = CheckForGuildMemberShip(data);
 
-        if (!cont)
+        if (!CheckForGuildMemberShip(data))
             return;
 
     }
     public static void DeleteGuildMessageCallback(IJsonResult response)
     {
         JsonObject data = response.ToObject();
-        bool cont = CheckForGuildMemberShip(data);
 
-        if (!cont)
+        if (!CheckForGuildMemberShip(data))
             return;
 
     }
     public static void PinGuildMessageCallback(IJsonResult response)
     {
         JsonObject data = response.ToObject();
-        bool cont = CheckForGuildMemberShip(data);
 
-        if (!cont)
+        if (!CheckForGuildMemberShip(data))
             return;
 
     }
     public static void UnPinGuildMessageCallback(IJsonResult response)
     {
         JsonObject data = response.ToObject();
-        bool cont = CheckForGuildMemberShip(data);
 
-        if (!cont)
+        if (!CheckForGuildMemberShip(data))
             return;
 
     }
@@ -818,9 +794,8 @@ public static partial class NetworkCallbacks
     public static void GetGuildStorageCallback(IJsonResult response)
     {
         JsonObject data = response.ToObject();
-        bool cont = CheckForGuildMemberShip(data);
 
-        if (!cont)
+        if (!CheckForGuildMemberShip(data))
             return;
 
         if (data.ContainsKey("maximumSlotsPerType"))
@@ -907,9 +882,8 @@ public static partial class NetworkCallbacks
     public static void BuyGuildStorageSlotCallback(IJsonResult response)
     {
         JsonObject data = response.ToObject();
-        bool cont = CheckForGuildMemberShip(data);
 
-        if (!cont)
+        if (!CheckForGuildMemberShip(data))
             return;
 
         if (!data.ContainsKey("warning"))
@@ -922,9 +896,8 @@ public static partial class NetworkCallbacks
     public static void UpgradeGuildStorageSlotCallback(IJsonResult response)
     {
         JsonObject data = response.ToObject();
-        bool cont = CheckForGuildMemberShip(data);
 
-        if (!cont)
+        if (!CheckForGuildMemberShip(data))
             return;
 
         if (!data.ContainsKey("warning"))
@@ -937,9 +910,8 @@ public static partial class NetworkCallbacks
     public static void DonateGuildStorageProductCallback(IJsonResult response)
     {
         JsonObject data = response.ToObject();
-        bool cont = CheckForGuildMemberShip(data);
 
-        if (!cont)
+        if (!CheckForGuildMemberShip(data))
             return;
 
         if (!data.ContainsKey("warning"))
@@ -958,9 +930,8 @@ public static partial class NetworkCallbacks
     public static void TrashGuildStorageProductCallback(IJsonResult response)
     {
         JsonObject data = response.ToObject();
-        bool cont = CheckForGuildMemberShip(data);
 
-        if (!cont)
+        if (!CheckForGuildMemberShip(data))
             return;
 
         // Guild info is refreshed whether or not the reply carries a warning.

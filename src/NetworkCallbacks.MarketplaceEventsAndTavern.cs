@@ -170,14 +170,14 @@ public static partial class NetworkCallbacks
 		JsonObject o = response.ToObject();
 		if (o.ContainsKey("uniqueID"))
 		{
-			MarketplaceManager.Marketplace obj = new MarketplaceManager.Marketplace
+			MarketplaceManager.Marketplace marketplace = new MarketplaceManager.Marketplace
 			{
 				BuildingID = o.GetInt("uniqueID").Value,
 				Message = o.GetString("message").Replace("\\n", "\n"),
 				MarketplaceSlots = ReturnMarketplaceSlots(o.GetArray("marketInventory"), false),
 				MarketplaceWishSlots = ReturnMarketplaceSlots(o.GetArray("marketInventory"), true)
 			};
-			MarketplaceManager.InitializeFriendFarmOverviewCallback(obj);
+			MarketplaceManager.InitializeFriendFarmOverviewCallback(marketplace);
 		}
 	}
 
@@ -222,7 +222,7 @@ public static partial class NetworkCallbacks
 			JsonArray wishesData = o.GetArray("wishes");
 			// Friends whose entry has no "wishes" array are skipped. UpdateFriends is still
 			// called, possibly with an empty list.
-			foreach (JsonObject wishObject in (System.Collections.ArrayList)wishesData)
+			foreach (JsonObject wishObject in wishesData)
 			{
 				if (!wishObject.ContainsKey("wishes"))
 				{
@@ -238,7 +238,7 @@ public static partial class NetworkCallbacks
 					Items = new System.Collections.Generic.List<MarketplaceManager.FriendWishItem>()
 				};
 				JsonArray wishesObject = wishObject.GetArray("wishes");
-				foreach (JsonObject item in (System.Collections.ArrayList)wishesObject)
+				foreach (JsonObject item in wishesObject)
 				{
 					wish.Items.Add(new MarketplaceManager.FriendWishItem
 					{
@@ -281,7 +281,7 @@ public static partial class NetworkCallbacks
 		overview.PremiumOpenCost = o.GetInt("openOldCost").Value;
 		overview.Doors = new System.Collections.Generic.List<CalendarManager.CalendarDoorData>();
 		JsonArray doors = o.GetArray("calendarDays");
-		foreach (JsonObject door in (System.Collections.ArrayList)doors)
+		foreach (JsonObject door in doors)
 		{
 			CalendarManager.CalendarDoorData data = new CalendarManager.CalendarDoorData();
 			data.ID = door.GetInt("number").Value;
@@ -330,7 +330,7 @@ public static partial class NetworkCallbacks
 		}
 		JsonArray eventsArray = o.GetArray("events");
 		System.Collections.Generic.List<EventManager.Event> events = new System.Collections.Generic.List<EventManager.Event>();
-		foreach (JsonObject eventObject in (System.Collections.ArrayList)eventsArray)
+		foreach (JsonObject eventObject in eventsArray)
 		{
 			switch (eventObject.GetString("type"))
 			{
@@ -481,7 +481,7 @@ public static partial class NetworkCallbacks
 		if (o.ContainsKey("events"))
 		{
 			// Only the first entry of "events" is parsed and handed to the event manager.
-			JsonObject eventObject = (JsonObject)((System.Collections.ArrayList)o.GetArray("events"))[0];
+			JsonObject eventObject = (JsonObject)o.GetArray("events")[0];
 			EventManager.GetEventCallback(ReturnFriendRewardEvent(eventObject));
 		}
 	}
@@ -524,7 +524,7 @@ public static partial class NetworkCallbacks
 		{
 			System.Collections.Generic.List<TavernManager.TavernCustomer> customers = new System.Collections.Generic.List<TavernManager.TavernCustomer>();
 			JsonArray customerList = o.GetArray("tavernCustomers");
-			foreach (JsonObject customerEntry in (System.Collections.ArrayList)customerList)
+			foreach (JsonObject customerEntry in customerList)
 			{
 				TavernManager.TavernCustomer customer = new TavernManager.TavernCustomer
 				{
@@ -548,28 +548,28 @@ public static partial class NetworkCallbacks
 		{
 			return;
 		}
-		JsonObject customerEntry2 = o.GetObject("customer");
-		TavernManager.TavernCustomer existingCustomer = TavernManager.Customers.Find((TavernManager.TavernCustomer obj) => obj.CustomerID == customerEntry2.GetInt("customerID").Value);
+		JsonObject customerObject = o.GetObject("customer");
+		TavernManager.TavernCustomer existingCustomer = TavernManager.Customers.Find((TavernManager.TavernCustomer obj) => obj.CustomerID == customerObject.GetInt("customerID").Value);
 		if (existingCustomer != null)
 		{
-			existingCustomer.CustomerID = customerEntry2.GetInt("customerID").Value;
-			existingCustomer.SpawnTime = customerEntry2.GetInt("spawnTime").Value;
-			existingCustomer.LeaveTime = customerEntry2.GetInt("leaveTime").Value;
-			existingCustomer.ItemID = customerEntry2.GetInt("item").Value;
-			existingCustomer.RecipeID = customerEntry2.GetInt("recipe").Value;
-			existingCustomer.Money = customerEntry2.GetInt("money").Value;
-			existingCustomer.Served = customerEntry2.GetInt("served").Value == 1;
+			existingCustomer.CustomerID = customerObject.GetInt("customerID").Value;
+			existingCustomer.SpawnTime = customerObject.GetInt("spawnTime").Value;
+			existingCustomer.LeaveTime = customerObject.GetInt("leaveTime").Value;
+			existingCustomer.ItemID = customerObject.GetInt("item").Value;
+			existingCustomer.RecipeID = customerObject.GetInt("recipe").Value;
+			existingCustomer.Money = customerObject.GetInt("money").Value;
+			existingCustomer.Served = customerObject.GetInt("served").Value == 1;
 			return;
 		}
 		existingCustomer = new TavernManager.TavernCustomer
 		{
-			CustomerID = customerEntry2.GetInt("customerID").Value,
-			SpawnTime = customerEntry2.GetInt("spawnTime").Value,
-			LeaveTime = customerEntry2.GetInt("leaveTime").Value,
-			ItemID = customerEntry2.GetInt("item").Value,
-			RecipeID = customerEntry2.GetInt("recipe").Value,
-			Money = customerEntry2.GetInt("money").Value,
-			Served = customerEntry2.GetInt("served").Value == 1
+			CustomerID = customerObject.GetInt("customerID").Value,
+			SpawnTime = customerObject.GetInt("spawnTime").Value,
+			LeaveTime = customerObject.GetInt("leaveTime").Value,
+			ItemID = customerObject.GetInt("item").Value,
+			RecipeID = customerObject.GetInt("recipe").Value,
+			Money = customerObject.GetInt("money").Value,
+			Served = customerObject.GetInt("served").Value == 1
 		};
 		TavernManager.Customers.Add(existingCustomer);
 	}
@@ -592,8 +592,7 @@ public static partial class NetworkCallbacks
 			else if (o.GetString("response") == "productionFail")
 			{
 				System.Collections.Generic.List<ProductionManager.Item> missingItems = ReturnItemList(o.GetArray("missing"));
-				int? num = o.GetInt("customerID");
-				TavernManager.StartTavernProductionWithPremiumRequest(missingItems, num.Value, o.GetInt("coinsCost").Value);
+				TavernManager.StartTavernProductionWithPremiumRequest(missingItems, o.GetInt("customerID").Value, o.GetInt("coinsCost").Value);
 			}
 		}
 		// Receipts and repeating data are refreshed whatever the response value is, including when
@@ -692,7 +691,7 @@ public static partial class NetworkCallbacks
 			return;
 		}
 		int order = 1;
-		foreach (JsonObject guildEntry in (System.Collections.ArrayList)gulidList)
+		foreach (JsonObject guildEntry in gulidList)
 		{
 			GuildManager.Guild guild = new GuildManager.Guild
 			{
@@ -728,7 +727,7 @@ public static partial class NetworkCallbacks
 		{
 			GuildManager.MyGuild.Achievements = new System.Collections.Generic.List<GuildManager.Achievement>();
 			JsonArray list = o.GetArray("guildAchievements");
-			foreach (JsonObject entry in (System.Collections.ArrayList)list)
+			foreach (JsonObject entry in list)
 			{
 				GuildManager.Achievement achievementEntry = new GuildManager.Achievement
 				{

@@ -688,7 +688,7 @@ public static partial class NetworkCallbacks
 
             // A pet only gets its next drop time while it has room left. If "inventorySize" is
             // missing, or "currentItems" already holds that many entries, SleepTime is -1.
-            if (inventorySize != null && (data.GetArray("currentItems") as ArrayList).Count < inventorySize.GetValueOrDefault())
+            if (inventorySize != null && data.GetArray("currentItems").Count < inventorySize.GetValueOrDefault())
             {
                 pet.SleepTime = data.GetInt("nextDrop").Value;
             }

@@ -18,22 +18,22 @@ public static partial class NetworkCallbacks
         {
             JsonArray newCropsArr = jsonResponse.GetArray("newCrops");
 
-            foreach (JsonObject obj in newCropsArr)
+            foreach (JsonObject cropEntry in newCropsArr)
             {
                 // The server's replies replace the fake productions for each uniqueID in both
                 // lists. Both keys are optional and are checked separately.
                 ProductionManager.ChangeFakeToRealProductions(
-                    GetFieldProductions(obj.GetInt("uniqueID").Value, obj.GetArray("crops")));
+                    GetFieldProductions(cropEntry.GetInt("uniqueID").Value, cropEntry.GetArray("crops")));
             }
         }
         if (jsonResponse.ContainsKey("newProductions"))
         {
             JsonArray newProductionsArr = jsonResponse.GetArray("newProductions");
 
-            foreach (JsonObject obj in newProductionsArr)
+            foreach (JsonObject productionEntry in newProductionsArr)
             {
                 ProductionManager.ChangeFakeToRealProductions(
-                    GetItemProductions(obj.GetInt("uniqueID").Value, obj.GetArray("productions")));
+                    GetItemProductions(productionEntry.GetInt("uniqueID").Value, productionEntry.GetArray("productions")));
             }
         }
         // The flag passed here is false, the same as in ChangeUserNameCallback.
@@ -903,12 +903,12 @@ public static partial class NetworkCallbacks
             var giftsList = new List<SpecialOfferManager.Gift>();
 
             int giftCounter = 0;
-            foreach (JsonObject g in giftsResponse)
+            foreach (JsonObject giftEntry in giftsResponse)
             {
                 var gift = new SpecialOfferManager.Gift()
                 {
-                    ID = g.GetInt("giftID").Value,
-                    GiverName = g.GetString("fromUser")
+                    ID = giftEntry.GetInt("giftID").Value,
+                    GiverName = giftEntry.GetString("fromUser")
                 };
 
                 giftsList.Add(gift);
