@@ -684,10 +684,10 @@ public static partial class NetworkCallbacks
         // and level only.
         if (result.ContainsKey("blocks"))
         {
-            JsonArray blewblew = result.GetArray("blocks");
-            foreach (JsonObject player in blewblew)
+            JsonArray blockList = result.GetArray("blocks");
+            foreach (JsonObject player in blockList)
             {
-                RelationsManager.RelatedPlayer blockePlayer = new RelationsManager.RelatedPlayer
+                RelationsManager.RelatedPlayer blockedPlayer = new RelationsManager.RelatedPlayer
                 {
                     ID = player.GetInt("userID").Value,
                     Name = player.GetString("userName"),
@@ -695,7 +695,7 @@ public static partial class NetworkCallbacks
                     Level = player.GetInt("userLevel").Value
                 };
 
-                blocked.Add(blockePlayer);
+                blocked.Add(blockedPlayer);
             }
         }
 
@@ -773,10 +773,10 @@ public static partial class NetworkCallbacks
 
         if (result.ContainsKey("blocks"))
         {
-            JsonArray blewblew = result.GetArray("blocks");
-            foreach (JsonObject player in blewblew)
+            JsonArray blockList = result.GetArray("blocks");
+            foreach (JsonObject player in blockList)
             {
-                RelationsManager.RelatedPlayer blockePlayer = new RelationsManager.RelatedPlayer
+                RelationsManager.RelatedPlayer blockedPlayer = new RelationsManager.RelatedPlayer
                 {
                     ID = player.GetInt("userID").Value,
                     Name = player.GetString("userName"),
@@ -784,7 +784,7 @@ public static partial class NetworkCallbacks
                     Level = player.GetInt("userLevel").Value
                 };
 
-                blocked.Add(blockePlayer);
+                blocked.Add(blockedPlayer);
             }
         }
 
