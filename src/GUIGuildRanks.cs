@@ -468,11 +468,11 @@ public class GUIGuildRanks : MonoBehaviour
 			{
 				continue;
 			}
-			GUIProfileAchievementElement component = Instantiate(prefabAchievement).GetComponent<GUIProfileAchievementElement>();
-			component.gameObject.transform.parent = gridAchievements.transform;
-			component.gameObject.transform.localScale = new Vector3(0.81f, 0.81f, 1f);
-			component.InitializeGuildAchievement(achievement);
-			achievementsList.Add(component);
+			GUIProfileAchievementElement achievementElement = Instantiate(prefabAchievement).GetComponent<GUIProfileAchievementElement>();
+			achievementElement.gameObject.transform.parent = gridAchievements.transform;
+			achievementElement.gameObject.transform.localScale = new Vector3(0.81f, 0.81f, 1f);
+			achievementElement.InitializeGuildAchievement(achievement);
+			achievementsList.Add(achievementElement);
 		}
 		gridAchievements.Reposition();
 		scrollViewAchievements.ResetPosition();
@@ -551,26 +551,26 @@ public class GUIGuildRanks : MonoBehaviour
 			bool Add = true;
 			if (Add)
 			{
-				GUIGuildsRankingElement component = Instantiate(prefabGuildElement).GetComponent<GUIGuildsRankingElement>();
-				component.gameObject.transform.parent = gridGuilds.transform;
-				component.gameObject.transform.localScale = new Vector3(0.9f, 0.9f, 0.9f);
+				GUIGuildsRankingElement rankingElement = Instantiate(prefabGuildElement).GetComponent<GUIGuildsRankingElement>();
+				rankingElement.gameObject.transform.parent = gridGuilds.transform;
+				rankingElement.gameObject.transform.localScale = new Vector3(0.9f, 0.9f, 0.9f);
 				// Only the first row that matches the player's own guild gets the highlight,
 				// because the flag is cleared here. Any later list refresh shows no highlight.
 				if (whereAreWeActive && GuildManager.MyGuild != null && GuildManager.MyGuild.ID == currentGuild.ID)
 				{
-					component.Initialize(currentGuild, this, index++, true, true);
+					rankingElement.Initialize(currentGuild, this, index++, true, true);
 					whereAreWeActive = false;
 				}
 				else if (!string.IsNullOrEmpty(searchPhrase) && searchPhrase.Trim().ToLower().Equals(currentGuild.Name.Trim().ToLower()))
 				{
-					component.Initialize(currentGuild, this, index++, true, true);
+					rankingElement.Initialize(currentGuild, this, index++, true, true);
 					searchPhrase = string.Empty;
 				}
 				else
 				{
-					component.Initialize(currentGuild, this, index++, false, false);
+					rankingElement.Initialize(currentGuild, this, index++, false, false);
 				}
-				guildElementsList.Add(component);
+				guildElementsList.Add(rankingElement);
 			}
 		}
 		gridGuilds.Reposition();
