@@ -388,7 +388,7 @@ public class GUIRingMenuPonyProduction : MonoBehaviour
                 ProductionManager.Animal animal = ProductionManager.Animals.Find((ProductionManager.Animal obj) => obj.BuildingID == GameManager.SelectedBuilding.Data.ID.Value);
                 if (animal != null && SkinManager.GetSkinConfigForAnimal(animal.ID) != null && SkinManager.GetSkinConfigForAnimal(animal.ID).Count > 0)
                 {
-                    this.skinType = SkinManager.SkinType.Pony;
+                    this.skinType = SkinManager.SkinType.Animal;
                     this.skinReferenceID = animal.ID;
                     this.skinBuildingID = GameManager.SelectedBuilding.Data.ID.Value;
                     this.buttonSetSkin.gameObject.SetActive(true);
